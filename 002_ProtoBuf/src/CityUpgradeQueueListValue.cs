@@ -1,0 +1,10 @@
+using ProtoBuf;
+
+[ProtoContract]
+public class CityUpgradeQueueListValue
+{
+	[ProtoMember(1)]
+	public ActionResult actionResult;
+	[ProtoMember(2)]
+	public UpgradeColdListValue[] listvo;
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Rank is stored apart from the list value.
+/// </summary>
+public class FamilyTianxiaRankData
+{
+    public BattleTeamRankListValue value;
+    public int rank;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using RalrozaFramework;
+
+/// <summary>
+/// Holds a prefab reference and also runs in the editor.
+/// </summary>
+[ExecuteInEditMode]
+public class PrefabInstance : MonoBehaviour {
+
+	public GameObject prefab;
+}

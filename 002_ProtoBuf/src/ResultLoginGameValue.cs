@@ -1,0 +1,10 @@
+using ProtoBuf;
+
+[ProtoContract]
+public class ResultLoginGameValue
+{
+	[ProtoMember(1)]
+	public ActionResult actionResult;
+	[ProtoMember(2)]
+	public ListSettingPanelValue[] listValue;
+}

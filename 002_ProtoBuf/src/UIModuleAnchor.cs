@@ -1,0 +1,77 @@
+using UnityEngine;
+
+public class UIModuleAnchor : MonoBehaviour
+{
+    public enum Side
+    {
+        BottomLeft,
+        Left,
+        TopLeft,
+        Top,
+        TopRight,
+        Right,
+        BottomRight,
+        Bottom,
+        Center,
+        OnlyTop,
+        OnlyBottom,
+        OnlyLeft,
+        OnlyRight,
+    }
+
+    public Vector2 offset;
+
+    public Side side = Side.Top;
+
+    void Start()
+    {
+        Reposition();
+        // Positions once on start, then disables itself; call Reposition again after the screen
+        // size changes.
+        enabled = false;
+    }
+
+    [ContextMenu("Execute")]
+    public void Reposition()
+    {
+        if (!Application.isPlaying)
+        {
+            // Outside play mode the height is forced to 1136 so the Execute menu item gives a
+            // usable layout in the editor.
+            Config.RealHeight = 1136f;
+        }
+
+        Vector3 newPos = transform.localPosition;
+        // OnlyTop and OnlyBottom fall through every x branch and keep the current x.
+        if (side == Side.BottomLeft || side == Side.Left || side == Side.TopLeft || side == Side.OnlyLeft)
+        {
+            newPos.x = -Config.RealWidth / 2;
+        }
+        else if (side == Side.BottomRight || side == Side.Right || side == Side.TopRight || side == Side.OnlyRight)
+        {
+            newPos.x = Config.RealWidth / 2;
+        }
+        else if (side == Side.Top || side == Side.Center || side == Side.Bottom)
+        {
+            newPos.x = 0;
+        }
+        // Here y is measured down from the top edge: Top is 0, Center is -RealHeight/2 and Bottom
+        // is -RealHeight. OnlyLeft and OnlyRight keep the current y.
+        if (side == Side.TopLeft || side == Side.Top || side == Side.TopRight || side == Side.OnlyTop)
+        {
+            newPos.y = 0;
+        }
+        else if (side == Side.BottomLeft || side == Side.Bottom || side == Side.BottomRight || side == Side.OnlyBottom)
+        {
+            newPos.y = -Config.RealHeight;
+        }
+        else if (side == Side.Left || side == Side.Center || side == Side.Right)
+        {
+            newPos.y = -Config.RealHeight / 2;
+        }
+        // The offset is added after snapping, so it is relative to the chosen edge.
+        newPos.x += offset.x;
+        newPos.y += offset.y;
+        transform.localPosition = newPos;
+    }
+}

@@ -1,0 +1,94 @@
+using UnityEngine;
+using System.Collections;
+
+using System;
+//7日任务item
+public class UISevenDayDayItemRender : UIItemRenderer
+{
+    private UISprite mNormalSprite;
+    private UISprite mSelectSprite;
+    private UISprite mRedPointSprite;
+    private UILabel mLabel;
+
+    private System.Collections.ArrayList mXmlSevenTasks; 
+
+    protected override void Start()
+    {
+        //sprite   
+        mLabel = UnityHelper.GetLabel(transform, "label");
+        mNormalSprite = UnityHelper.GetSprite(transform, "normal");
+        mSelectSprite = UnityHelper.GetSprite(transform, "select");
+        mRedPointSprite = UnityHelper.GetSprite(transform, "redpoint");
+        base.Start();
+        DayBtnValue value = mData as DayBtnValue;
+        // A page of -1 marks a day button. It gets the label from the key sevenday_day plus its
+        // index, e.g. sevenday_day3.
+        if (value.page == -1)
+        {
+            mLabel.text = String.Format(XmlModel.GetLanguage(String.Format("sevenday_day{0}", value.index)));
+        }
+        //init
+        if (!value.isEnable)
+        {
+            mNormalSprite.enabled = value.isEnable;
+            UnityHelper.GetSprite(transform, "disable").enabled = !value.isEnable;
+            GetComponent<BoxCollider>().enabled = value.isEnable;
+        }
+        //set button click event
+        UIEventListener.Get(gameObject).onClick = OnSelectBtn;
+    }
+
+    protected override void CommitData()
+    {
+        DayBtnValue value = mData as DayBtnValue;
+        mNormalSprite.enabled = (value.isEnable && !value.isSelect);
+        mSelectSprite.enabled = (value.isEnable && value.isSelect);
+        mRedPointSprite.enabled = value.isRedPoint;
+        ChangePageBtnTitle(value);
+    }
+
+    //改变page btn title
+    private void ChangePageBtnTitle(DayBtnValue dayValue)
+    {
+        if (dayValue.page == -1)
+        {
+            return;
+        }
+        if (mXmlSevenTasks == null)
+        {
+            mXmlSevenTasks = XmlModel.GetAll("XmlSevenTasks");
+        }
+        foreach (XmlSevenTasks xmlTask in mXmlSevenTasks)
+        {
+            // The title matches the day currently selected in UISevenDayItemRender.INDEX, not this
+            // button's own index.
+            if (UISevenDayItemRender.INDEX == xmlTask.open_day && dayValue.page == xmlTask.task_page)
+            {
+                mLabel.text = xmlTask.task_title;
+                break;
+            }
+        }
+    }
+
+    /// <summary>
+    /// 选择day按钮
+    /// </summary>
+    /// <param name="gameObj"></param>
+    private void OnSelectBtn(GameObject gameObj)
+    {
+        DayBtnValue value = mData as DayBtnValue;
+        // Clicking the day or page that is already selected does nothing. A value of -1 means the
+        // field is not used.
+        if ((UISevenDayItemRender.INDEX == value.index && value.index != -1) || 
+            (UISevenDayItemRender.PAGE == value.page && value.page != -1))
+        {
+            return;
+        }
+        value.isSelect = true;
+        CommitData();
+        if (eventHandler != null)
+        {
+            eventHandler("Select", mData);
+        }
+    }
+}

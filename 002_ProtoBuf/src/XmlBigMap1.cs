@@ -1,0 +1,7 @@
+/// <summary>
+/// Separate type for its own map table.
+/// </summary>
+public class XmlBigMap1 : XmlBigMap
+{
+
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Separate type for the guide map table.
+/// </summary>
+public class XmlBigMapGuide : XmlBigMap
+{
+}

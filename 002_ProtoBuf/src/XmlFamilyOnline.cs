@@ -1,0 +1,7 @@
+[TConfigPath("XMLTfamilyonline")]
+public class XmlFamilyOnline
+{
+	public string online_id;
+
+	public string online_explain;
+}

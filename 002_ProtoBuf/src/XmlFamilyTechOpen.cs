@@ -1,0 +1,7 @@
+[TConfigPath("XMLTfamilytechopen")]
+public class XmlFamilyTechOpen
+{
+	public int id;
+
+	public int level;
+}

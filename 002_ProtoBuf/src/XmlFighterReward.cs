@@ -1,0 +1,9 @@
+[TConfigPath("XMLTfighterreward")]
+public class XmlFighterReward
+{
+	public string ranking;
+
+	public string award;
+
+	public int nextRanking;
+}

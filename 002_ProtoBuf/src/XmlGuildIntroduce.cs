@@ -1,0 +1,7 @@
+[TConfigPath("XMLTguildintrodu")]
+public class XmlGuildIntroduce
+{
+	public int id;
+
+	public string text;
+}

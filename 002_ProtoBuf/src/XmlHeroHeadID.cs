@@ -1,0 +1,4 @@
+public class XmlHeroHeadID
+{
+	public int id;
+}

@@ -1,0 +1,7 @@
+[TConfigPath("XMLTheroshow")]
+public class XmlHeroShow
+{
+	public int lv;
+
+	public string id;
+}

@@ -1,0 +1,7 @@
+[TConfigPath("XMLTherotipgem")]
+public class XmlHeroTipGem
+{
+	public int gem;
+
+	public string id;
+}

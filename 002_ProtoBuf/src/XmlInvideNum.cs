@@ -1,0 +1,9 @@
+[TConfigPath("XMLTinvitenum")]
+public class XmlInvideNum
+{
+	public int need_gold;
+
+	public string reward;
+
+	public string description;
+}

@@ -1,0 +1,5 @@
+[TConfigPath("XMLTinvitereward")]
+public class XmlInvideReward
+{
+	public string reward;
+}

@@ -1,0 +1,7 @@
+[TConfigPath("XMLTletterday")]
+public class XmlLetterDay
+{
+	public int key;
+
+	public string name;
+}

@@ -1,0 +1,9 @@
+[TConfigPath("XMLTletterdefinition")]
+public class XmlLetterDefinition
+{
+	public int id;
+
+	public string name;
+
+	public string content;
+}

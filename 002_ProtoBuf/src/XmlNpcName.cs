@@ -1,0 +1,7 @@
+[TConfigPath("XMLTnpcname")]
+public class XmlNpcName
+{
+	public int id;
+
+	public string name;
+}

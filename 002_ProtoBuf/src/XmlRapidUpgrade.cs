@@ -1,0 +1,7 @@
+[TConfigPath("XMLTrapidupgrade")]
+public class XmlRapidupgrade
+{
+	public int up_times;
+
+	public string cost;
+}

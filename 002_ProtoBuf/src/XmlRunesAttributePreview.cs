@@ -1,0 +1,7 @@
+[TConfigPath("XMLTrunes_attribute_preview")]
+public class XmlRunesAttributePreview
+{
+	public int attribute_type;
+
+	public string lvup;
+}
