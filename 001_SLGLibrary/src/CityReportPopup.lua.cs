@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SimpleJson;
-using GameGlobal;
-using Utils;
 
 namespace SLGLibrary
 {

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using xc.protocol;
-using xc.ui;
 
 namespace SLGLibrary
 {

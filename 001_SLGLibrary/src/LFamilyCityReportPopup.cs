@@ -1,4 +1,3 @@
-using GameGlobal;
 namespace SLGLibrary
 {
     partial class LFamilyCityReportPopup : LSharpBehaviour

@@ -1,4 +1,3 @@
-using Kit;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Text;
-using Logic;
 
 namespace SLGLibrary
 {

@@ -1,4 +1,3 @@
-using LSLibrary;
 using System;
 using UnityEngine;
 

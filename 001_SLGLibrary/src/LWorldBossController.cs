@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using Talritec.UI;
-using LuaInterface;
 
 namespace SLGLibrary
 {

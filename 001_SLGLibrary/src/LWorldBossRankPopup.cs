@@ -1,7 +1,4 @@
 using UnityEngine;
-using Talritec.UI;
-using LuaInterface;
-using XLua;
 
 namespace SLGLibrary
 {

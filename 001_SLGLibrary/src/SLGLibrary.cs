@@ -1,5 +1,3 @@
-using GameSystem;
-using Sunny;
 using UnityEngine;
 
 namespace SLGLibrary

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FenvaNor;
 using UnityEngine;
 
 public class AchievementController : Window

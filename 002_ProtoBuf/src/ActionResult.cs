@@ -1,7 +1,5 @@
 using System;
-using UnityConsole;
 using ProtoBuf;
-using PureMVC.Interfaces;
 using System.Text;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /// <summary>
 /// Push notice naming an activity type for a user.

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DataController;
-using DataVo;
 /// <summary>
 /// Rob popup: lists other players' materials that can be raided, shows free raid attempts left and
 /// lets the player buy more with gold. Only one instance exists at a time, held in mInstance.

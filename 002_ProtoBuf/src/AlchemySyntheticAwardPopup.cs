@@ -1,6 +1,4 @@
 using UnityEngine;
-using DataController;
-using DataVo;
 /// <summary>
 /// Confirmation popup showing the item produced by a synthesis, with its name from XmlEquip.
 /// </summary>

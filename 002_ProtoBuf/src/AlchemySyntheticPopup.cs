@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using DataController;
-using DataVo;
 /// <summary>
 /// Synthesis popup: chooses how many products to make from a stacked material, using buttons or a
 /// slider kept in step.

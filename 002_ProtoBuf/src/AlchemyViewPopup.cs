@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DataController;
-using DataVo;
 /// <summary>
 /// Seed picker: three quality tabs, the second and third unlocked at player levels 50 and 70.
 /// </summary>

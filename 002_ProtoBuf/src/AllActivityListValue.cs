@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /// <summary>
 /// One entry of the activity list; active is 1 when the activity exists.

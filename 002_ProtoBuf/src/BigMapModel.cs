@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UMad;
 using UnityEngine;
 
 public class BigMapModel : Model

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using LuaFramework;
 
 /// <summary>
 /// Ring menu shown over a tapped city object. At most one is open at a time through the static

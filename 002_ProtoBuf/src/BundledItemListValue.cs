@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /// <summary>
 /// Bundle sale activity with remaining seconds, display time text and the bundles on offer.

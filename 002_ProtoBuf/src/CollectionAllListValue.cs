@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /** 返回领取条件状态 */
 [ProtoContract]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientCommon;
 
 /// <summary>
 /// Passes Unity trigger events on to whichever handlers are assigned; each one may be null.

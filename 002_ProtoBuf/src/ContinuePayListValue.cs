@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /**
     资源类型   资源编号 数量

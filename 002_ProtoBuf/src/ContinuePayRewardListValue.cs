@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 /**
 从物品物品表 item.xml里面读取 C1 value1 c2 value2
 

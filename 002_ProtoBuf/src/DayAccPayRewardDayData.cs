@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /// <summary>
 /// Client-side pairing; gold holds the remaining top-up allowance for today.

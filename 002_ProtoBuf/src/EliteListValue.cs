@@ -1,6 +1,5 @@
 using System;
 using ProtoBuf;
-using PureMVC.Interfaces;
 using System.Collections.Generic;
 
 /// <summary>

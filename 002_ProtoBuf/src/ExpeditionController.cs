@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Game.UI;
 
 public class ExpeditionController : Controller
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityProject;
 
 /// <summary>
 /// Shows which ranks hold a power: the leader, elder and member icons in that order.

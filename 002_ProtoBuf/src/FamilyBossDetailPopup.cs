@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 
-using RalvaVia.Core;
-using RalvaVia.Data;
-using RalvaVia.UI;
 
 public class FamilyBossDetailPopup : Popup
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Module.ZoomScroll;
 
 /// <summary>
 /// 家族帮派城市数据弹窗类

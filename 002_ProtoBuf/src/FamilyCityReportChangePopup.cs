@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniJSON;
 
 /// <summary>
 /// Popup that offers to switch battles or go back to the city battle, depending on the status

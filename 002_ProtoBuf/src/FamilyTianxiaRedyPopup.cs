@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityProject;
 using System.Collections.Generic;
 using System;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AS3.Types;
 
 /// <summary>
 /// Window for the summon screen. It listens for model notifications and updates buttons, the star

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AS3.Types;
 
 /// <summary>
 /// Network model for the summon screen. Each command 25/n is registered with its reply type and

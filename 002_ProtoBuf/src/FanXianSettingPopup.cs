@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using AS3.Types;
 
 /// <summary>
 /// Popup that lists the items kept and the items sold, and shows toggles for which qualities are

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AS3.Types;
 
 /// <summary>
 /// Result popup for a bulk summon. It lists kept awards, sold awards and the total sale price.

@@ -1,7 +1,3 @@
-using Ixlarel.Assets;
-using Ixlarel.Config;
-using Ixlarel.Net;
-using Ixlarel.Utils;
 using System;
 using System.Collections.Generic;
 using System.Text;

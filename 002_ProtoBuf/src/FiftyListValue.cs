@@ -1,6 +1,5 @@
 using System;
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /**
 前50充值活动

@@ -1,5 +1,4 @@
 using System;
-using UnityHelper;
 
 /// <summary>
 /// Popup for picking a formation from the global formation list; the choice is reported only if it

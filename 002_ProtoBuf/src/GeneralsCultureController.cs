@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Module.Log;
-using Data;
 using LitJson;
 using ProtoBuf;
 

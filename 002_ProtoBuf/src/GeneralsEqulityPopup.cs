@@ -1,5 +1,4 @@
 using System;
-using UnityHelper;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Tools;
 
 /// <summary>
 /// 武将技能系统界面控制器

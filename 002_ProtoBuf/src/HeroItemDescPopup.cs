@@ -1,5 +1,3 @@
-using Ixlarel.Assets;
-using Ixlarel.Config;
 using System;
 using System.Text;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RalrozaFramework;
 
 /// <summary>
 /// Startup behaviour: display settings, per-frame manager updates and the quit prompt.

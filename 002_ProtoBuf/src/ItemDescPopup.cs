@@ -1,5 +1,3 @@
-using Ixlarel.Assets;
-using Ixlarel.Config;
 using UnityEngine;
 
 public class ItemDescPopup : ItemDescView

@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /// <summary>
 /// Level reward activity with remaining seconds, time text and per-level rewards.

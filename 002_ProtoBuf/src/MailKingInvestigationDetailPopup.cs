@@ -1,5 +1,4 @@
 using UnityEngine;
-using ASQLib;
 
 /// <summary>
 /// Popup showing a scout mail: the defender's name and position, a defense summary and the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Com.Game.Module;
 
 /// <summary>
 /// Client-side mail state and requests. Each reply handler only notifies observers when

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ASQLib;
 
 /// <summary>
 /// Mail history list, paged horizontally with one mail per page; the page label shows

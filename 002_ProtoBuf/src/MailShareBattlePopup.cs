@@ -1,5 +1,4 @@
 using UnityEngine;
-using ASQLib;
 
 /// <summary>
 /// Popup for sharing a battle report to alliance chat, world chat or both, with a message typed by

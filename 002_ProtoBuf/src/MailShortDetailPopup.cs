@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ASQLib;
 
 /// <summary>
 /// Popup for short map notices, such as resource results, attacks and scouting, whose text and

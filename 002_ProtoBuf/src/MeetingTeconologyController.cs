@@ -1,11 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Zenlevel.Core.Mvc.Controller;
-using Zenlevel.Core.Mvc.Command;
-using Zenlevel.Core.Mvc.Messenger;
-using Zenlevel.Core.Mvc.Tool;
-using Zenlevel.Core.Mvc.Log;
 /// <summary>
 /// Screen for the meeting building's technology list: builds one head per entry of the model's
 /// MilitaryData, opens the upgrade popup on tap and applies the level-up when the model reports it.

@@ -1,10 +1,6 @@
 using UnityEngine;
-using Zenlevel.Core.Mvc.Model;
-using Zenlevel.Core.Mvc.Messenger;
 using System;
 using System.Collections.Generic;
-using Zenlevel.Core.Mvc.View;
-using Zenlevel.Core.Mvc.Controller;
 
 
 /// <summary>

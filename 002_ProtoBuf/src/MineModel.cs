@@ -1,4 +1,3 @@
-using PCustomDataType;
 
 /// <summary>
 /// Holds the farmland plots of the area last requested and talks to the server over the

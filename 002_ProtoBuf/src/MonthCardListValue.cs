@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /// result:1:领取成功 0:无法领取（1：当天不能领取有最高限制，每天一次 2：剩余天数=0,无法领取了）
 [ProtoContract]

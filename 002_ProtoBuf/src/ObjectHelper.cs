@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using AS3.AMFSerializer;
 
 using System.Collections;
 using System.Collections.Generic;

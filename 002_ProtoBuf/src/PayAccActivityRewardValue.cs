@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /// <summary>
 /// One tier, claimable when has is 2, needing the gold amount shown.

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using PCustomDataType;
 
 /// <summary>
 /// Gem shop window. It lists every XmlRecharge row and shows the event bundle rows (cid 10 and

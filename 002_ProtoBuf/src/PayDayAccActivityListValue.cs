@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /// <summary>
 /// Daily cumulative top-up: today's total, big-pack count, today's reward and per-day rewards.

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using LuaInterface;
-using AssetPipeline;
 
 /// <summary>
 /// City screen with one region page of building slots at a time, region paging and a battle

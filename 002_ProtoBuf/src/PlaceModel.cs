@@ -1,5 +1,4 @@
 using UnityEngine;
-using Elvalin;
 
 /// <summary>
 /// Client model for the world map: sends Place requests over the socket and caches the replies,

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RalrozaFramework;
 
 /// <summary>
 /// Holds a prefab reference and also runs in the editor.

@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 /**活动公告描述和开启时间*/
 [ProtoContract]
 public class PresultActiveDescValue

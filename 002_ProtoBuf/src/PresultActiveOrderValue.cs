@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 /**活动中领取免费军令结果*/
 [ProtoContract]
 public class PresultActiveOrderValue

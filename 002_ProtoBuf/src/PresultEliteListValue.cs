@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 [ProtoContract]
 public class PresultEliteListValue

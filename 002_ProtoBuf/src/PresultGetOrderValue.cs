@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 /**
 微信红包神将降临 是否可以领取兵符
 */

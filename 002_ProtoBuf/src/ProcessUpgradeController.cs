@@ -1,6 +1,4 @@
 using UnityEngine;
-using Torbedex.Net;
-using Torbedex.Model;
 
 /// <summary>
 /// 建筑升级流程。

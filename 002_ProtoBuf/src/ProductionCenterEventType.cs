@@ -1,5 +1,4 @@
 using UnityEngine;
-using Torbedex.Net;
 
 /// <summary>
 /// Event names passed to eventHandler by the production-center item renderers; listeners compare

@@ -2,7 +2,6 @@ using UnityEngine;
 
 
 
-using LuaInterface;
 
 public class RankingModel : Model
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using PCustomDataType;
 
 /// <summary>
 /// Popup for one recharge row. Layout Type1 covers normal packs (cid below 10), and Type2 covers

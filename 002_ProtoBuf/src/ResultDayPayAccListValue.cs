@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /// 返回状态 result:1:充值成功，有奖励 0:充值成功，没有奖励 2:已经大于最高限额了
 

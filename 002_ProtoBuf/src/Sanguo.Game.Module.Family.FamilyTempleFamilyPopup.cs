@@ -1,11 +1,6 @@
 using System;
-using ChaseConst;
-using ChaseSocket;
-using ChaseSocket.Net;
-using LuaInterface;
 using ProtoBuf;
 using UnityEngine;
-using Sanguo.Game.Module.Office;
 /// <summary>
 /// 主城堂皇府FamilyTempleFamilyPopup - P1阶段
 /// </summary>

@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ChaseConst;
-using ChaseSocket;
-using ChaseSocket.Net;
-using LuaInterface;
 using ProtoBuf;
 using UnityEngine;
-using Sanguo.Game.Module.Office;
 /// <summary>
 /// 主城堂皇府FamilyTempleOthersPopup - P1阶段
 /// </summary>

@@ -1,10 +1,5 @@
-using ChaseConst;
-using ChaseSocket;
-using ChaseSocket.Net;
-using LuaInterface;
 using ProtoBuf;
 using UnityEngine;
-using Sanguo.Game.Module.Office;
 /// <summary>
 /// 主城堂皇府FamilyTemplePeoplePopup - P1阶段
 /// </summary>

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using LuaInterface;
-using AssetPipeline;
 
 /// <summary>
 /// Shop screen for premium currency packs. Each list row holds two recharge entries, keyed

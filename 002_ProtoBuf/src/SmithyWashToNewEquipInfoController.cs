@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Client.UI;
 
 /// <summary>
 /// One side of the transfer screen. It shows a single item's icon, level, quality and attribute

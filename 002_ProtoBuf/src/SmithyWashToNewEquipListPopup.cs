@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Client.UI;
-using Client.Utils;
 
 /// <summary>
 /// A popup that lists the candidate items as tiles. Picking one opens a detail popup, and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Client.UI;
 
 /// <summary>
 /// Detail view of one candidate item, with a button to put it into the transfer slot.

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Client.UI;
-using Client.Model;
-using Client.Utils;
 
 /// <summary>
 /// The transfer screen. The left panel shows the current item (mSelectedItem) and the right panel

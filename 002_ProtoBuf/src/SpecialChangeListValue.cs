@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /// <summary>
 /// Exchange activity with remaining seconds, time text and the exchange entries, each listing what

@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 
 /// 领取之后返回的数据 GetCollectionListValue
 /// 收集活动数据  CollectionAllListValue

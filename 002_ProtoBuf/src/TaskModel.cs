@@ -1,5 +1,4 @@
 using UnityEngine;
-using XMLData;
 using System.Collections.Generic;
 using System;
 

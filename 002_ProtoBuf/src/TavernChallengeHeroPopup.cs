@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Data;
-using MiniGames;
 public class TavernChallengeHeroPopup : UIScriptBehaviour
 {
 	private UITexture mBody;

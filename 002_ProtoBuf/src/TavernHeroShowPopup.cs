@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using PCustomDataType;
 
 /// <summary>
 /// Single-instance hero preview popup: attributes, power, arms, arm skills and a button to put the

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PCustomDataType;
 
 /// <summary>
 /// Preview of a hero's nine detailed attributes and three main attributes, with the gain from the

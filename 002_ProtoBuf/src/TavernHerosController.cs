@@ -1,4 +1,3 @@
-using GameCore.View;
 using System;
 using System.Collections;
 using System.Collections.Generic;

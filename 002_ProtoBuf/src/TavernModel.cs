@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameCore.Data;
 
 /// <summary>
 /// Tavern state and server traffic: recruiting (2,11), recharge count (2,25), challenge list, fight

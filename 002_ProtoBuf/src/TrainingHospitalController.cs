@@ -1,5 +1,3 @@
-using USpeedUI;
-using USpeedUI.TweenEffects;
 using UnityEngine;
 using System.Collections.Generic;
 using System;

@@ -1,7 +1,5 @@
 using UnityEngine;
-using XmlParser;
 using System;
-using AS3.Modules.Restfuls;
 
 /// <summary>
 /// Client side of the treasure-hunt protocol. Requests and their replies travel on channel DEST

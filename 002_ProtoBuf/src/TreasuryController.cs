@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using XmlParser;
 
 /// <summary>
 /// Window for choosing a treasure map. It shows the map grid and rewards, shows the entry cost for

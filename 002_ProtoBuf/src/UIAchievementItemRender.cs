@@ -1,4 +1,3 @@
-using FenvaNor;
 using UnityEngine;
 
 public class UIAchievementItemRender : UIItemRenderer

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientCommon;
 
 /// <summary>
 /// Moves a UI sprite toward a target or stands for a set time, choosing one of eight facing

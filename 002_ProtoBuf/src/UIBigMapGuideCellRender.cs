@@ -1,5 +1,4 @@
 using UnityEngine;
-using JetBrains.Annotations;
 
 /// <summary>
 /// Renders one tutorial map tile; mData's string form must parse as an int code that picks a

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JetBrains.Annotations;
 
 /// <summary>
 /// Plays a fixed tutorial attack arrow: a scrolling clipped line and a unit walking along it for 3

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SelvaVex;
 
 /// <summary>
 /// Row of the expedition battle report listing a player's level, name and power.

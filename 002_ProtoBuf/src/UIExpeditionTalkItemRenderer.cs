@@ -1,5 +1,4 @@
 using UnityEngine; 
-using SelvaVex;
 
 /// <summary>
 /// Dialogue row built from a string array: entry 1 is the speaker and entry 3 is the line.

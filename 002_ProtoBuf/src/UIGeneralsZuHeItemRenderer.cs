@@ -1,5 +1,4 @@
 using System;
-using UnityHelper;
 
 /// <summary>
 /// Row that shows one talent combination: its name, its description and an icon for each talent id

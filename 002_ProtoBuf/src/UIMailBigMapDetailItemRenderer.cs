@@ -4,7 +4,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Cfg;
 /// <summary>
 /// 邮件Item，战斗数据Item
 /// </summary>

@@ -1,4 +1,3 @@
-using Com.Game.Module;
 using UnityEngine;
 
 public class UIMailFriendItemRenderer : UIItemRenderer

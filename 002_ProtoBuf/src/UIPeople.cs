@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientCommon;
 
 /// <summary>
 /// Wanders at random, either moving or standing for 3 seconds, and picks a new action whenever the

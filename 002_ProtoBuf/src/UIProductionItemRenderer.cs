@@ -1,6 +1,4 @@
 using UnityEngine;
-using Torbedex.Net;
-using Torbedex.Model;
 
 /// <summary>
 /// One production-center card. XmlProductionCenter entries show hourly output with no timer;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Torbedex.Model;
 
 /// <summary>
 /// One upgrade cost row showing held / required, with an add button for the resource types 27 to

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XMLData;
 
     /// <summary>
     /// 任务界面标签ItemRenderer

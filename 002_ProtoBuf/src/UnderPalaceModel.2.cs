@@ -1,5 +1,4 @@
 using UnityEngine;
-using PDFramework;
 using System.Collections.Generic;
 
 public class UnderPalaceModel:Model

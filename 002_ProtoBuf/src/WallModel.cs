@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.taldenix.game.town.protos;
 
 /// <summary>
 /// Wall state and requests: defence teams, friend defenders, repair countdown, protection, stored

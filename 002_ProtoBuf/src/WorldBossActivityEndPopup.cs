@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Model;
 
 /// <summary>
 /// 奖励值

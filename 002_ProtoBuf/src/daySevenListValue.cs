@@ -1,5 +1,4 @@
 using ProtoBuf;
-using PureMVC.Interfaces;
 /**
 全部的充值(包括7天登录)活动
 
