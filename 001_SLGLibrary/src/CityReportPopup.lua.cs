@@ -767,7 +767,7 @@ namespace SLGLibrary
         void OnPlayBattle(string type, object data)
         {
             var item = data as BattleCityReportInfoBaseValue;
-            GameGlobal.BattleController.ShowReport(item.BattleKey, true);
+            BattleController.ShowReport(item.BattleKey, true);
         }
 
 

@@ -116,7 +116,7 @@ namespace SLGLibrary{
 		
 		private void OnOpenView(object data){
 			mData=data as TigerMachineListValue;
-			ActTabData ad=mController.TabData as ActTabData;
+			ActTabData ad=mController.TabData() as ActTabData;
 			mLbTips.text=string.Format(XmlModel.GetLanguage("activity_slot_time"),ad.stime,ad.etime,mData.active_desc).Replace("\\n","\n");
 			for(var i=0;i<mData.chooselist.Length;i++){
 				for(var j=0;j<mController.slotPanels.Length;j++){

@@ -649,7 +649,7 @@ namespace SLGLibrary
                 emi.transform.localPosition = mPanelTransform.InverseTransformPoint(go.transform.position);
                 UICoin coin = emi.GetComponent<UICoin>();
                 Transform target = UnityHelper.GetObject(transform, "Box/Animate/AllStar").transform;
-                coin.Move(target, UICoin.Type.Star, delegate() { this.mModel.RefreshStar(); });
+                coin.Move(target, UICoin.Type.STAR, delegate() { this.mModel.RefreshStar(); });
             });
 
         }

@@ -542,7 +542,7 @@ namespace SLGLibrary
 			                    {
 			                        if (Detail == 1)
 			                        { 
-			                            if (mGlobalModel.User.gold >= orders.cost)
+			                            if (mGlobalModel.User.gold >= orders.Gold)
 			                            { 
 			                                mGlobalModel.RequestBuyOrder();
 			                            }
@@ -565,7 +565,7 @@ namespace SLGLibrary
 			                    }; 
                                 GoldAlert.Show(show_cost,message,title,level,null,evfn); 
                             }
-                            else if (mGlobalModel.User.gold >= orders.cost)
+                            else if (mGlobalModel.User.gold >= orders.Gold)
                             {
                                 mGlobalModel.RequestBuyOrder();
                             }

@@ -114,7 +114,7 @@ namespace SLGLibrary
 								{
 									if (detail == 1)
 									{
-										if (GlobalModel.GetUser().gold >= order.cost)
+										if (GlobalModel.GetUser().gold >= order.Gold)
 										{
 											// Only energy is bought here. The sweep is not
 											// retried, so the player has to press the button
@@ -148,7 +148,7 @@ namespace SLGLibrary
 							}
 							GoldAlert.Show(isOpen, content, title, showType, null, handler);
 						}else{
-							if(GlobalModel.GetUser().gold >= order.cost)
+							if(GlobalModel.GetUser().gold >= order.Gold)
 							{
 								ModelManager.GetModel<GlobalModel>().RequestBuyOrder();
 							}
@@ -236,7 +236,7 @@ namespace SLGLibrary
 								{
 									if (detail == 1)
 									{
-										if (GlobalModel.GetUser().gold >= order.cost)
+										if (GlobalModel.GetUser().gold >= order.Gold)
 										{
 											ModelManager.GetModel<GlobalModel>().RequestBuyOrder();
 										}
@@ -266,7 +266,7 @@ namespace SLGLibrary
 							}
 							GoldAlert.Show(isOpen, content, title, showType, null, handler);
 						}else{
-							if(GlobalModel.GetUser().gold >= order.cost)
+							if(GlobalModel.GetUser().gold >= order.Gold)
 							{
 								ModelManager.GetModel<GlobalModel>().RequestBuyOrder();
 							}

@@ -66,16 +66,16 @@ namespace SLGLibrary
         /// </summary>
         protected void CommitData()
         {
-            if (mMain.mData != null)
+            if (mMain.data != null)
             {
 				mList.DataProvider.Clear();
 				
-				if (mMain.mData.listVO != null && mMain.mData.listVO.Length > 0)
+				if (mMain.data.listVO != null && mMain.data.listVO.Length > 0)
 				{
-					for (int i = 0; i < mMain.mData.listVO.Length; i ++)
+					for (int i = 0; i < mMain.data.listVO.Length; i ++)
 					{
 						ApplyListData data = new ApplyListData();
-						data.value = mMain.mData.listVO[i];
+						data.value = mMain.data.listVO[i];
 						data.index = i;
 						mList.DataProvider.Add(data);
 					}

@@ -623,7 +623,7 @@ namespace SLGLibrary
 				Hour = 0;
 			}
 			XmlCityGain xCityGain = XmlModel.Get ("XmlCityGain", mModel.nowCityID) as XmlCityGain;
-			string[] xArray = (xCityGain.award).Split('|');
+			string[] xArray = (xCityGain.time_award).Split('|');
 			foreach (string sub in xArray) 
 			{
 				string[] tempArray = sub.Split(',');
@@ -646,10 +646,10 @@ namespace SLGLibrary
 			// maxTime is the index of the last tier in the award string, so a current hour in the
 			// last tier makes outTime run past it and wrap back to tier 0. With three tiers,
 			// maxTime is 2, and an hour in tier 2 gives outTime 3, which wraps to 0.
-			int maxTime = (XmlModel.Get ("XmlCityGain", mModel.nowCityID) as XmlCityGain).award.Split('|').Length - 1;
+			int maxTime = (XmlModel.Get ("XmlCityGain", mModel.nowCityID) as XmlCityGain).time_award.Split('|').Length - 1;
 			int outTime = 0;
 			XmlCityGain xCityGain = XmlModel.Get ("XmlCityGain", mModel.nowCityID) as XmlCityGain;
-			string[] xArray = (xCityGain.award).Split('|');
+			string[] xArray = (xCityGain.time_award).Split('|');
 			for (int i = 0; i < xArray.Length; i++) {
 				string[] tempArray = xArray[i].Split(',');
 				if(Hour >=int.Parse(tempArray[0])&&Hour<=int.Parse(tempArray[1]))

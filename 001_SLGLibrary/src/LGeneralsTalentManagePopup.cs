@@ -143,7 +143,7 @@ namespace SLGLibrary
 			}
 			else
 			{
-				GeneralsZuHePopup.Show();
+				GeneralsZuHePopup.Show(null);
 			}
 		}
 

@@ -141,7 +141,7 @@ namespace SLGLibrary
 			AudioManager.PlayButtonSound ();
 
 			if (this.mMain.eventHandler != null)
-				this.mMain.eventHandler (null);
+				this.mMain.eventHandler (string.Empty, null);
 
 			this.Close ();
 		}

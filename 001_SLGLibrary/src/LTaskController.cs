@@ -30,7 +30,7 @@ namespace SLGLibrary
             this.mMain.HideTab();
             this.mModel = ModelManager.GetModel<TaskModel>();
             // The list arrives asynchronously through "GetViewInfo". It is not used here directly.
-            this.mModel.RequestGetTaskList();
+            this.mModel.OpenMainTaskView();
             this.mModel.AddObserver("GetViewInfo", this.OpenViewCallBack);
             this.mModel.AddObserver("GetReward", this.GetRewardCallBack);
             this.mScrollView = UnityHelper.Get<UIListContent>(this.transform, "ScrollView/ListContent");
@@ -167,7 +167,7 @@ namespace SLGLibrary
                     this.taskValue = (this.mCurTask.Data as TaskListValue);
                     ASObject ao = new ASObject();
                     ao["task_id"] = this.taskValue.task_id;
-                    this.mModel.RequestGetReward(ao);
+                    this.mModel.GetReward(this.taskValue.task_id);
                     break;
                 case "DeleteNull":
                     this.mScrollView.DataProvider.Remove(data as TaskListValue);

@@ -236,7 +236,7 @@ namespace SLGLibrary {
 			mSpArrow2.gameObject.SetActive(false);
 			mLblAuto.text = XmlModel.GetLanguage ("under_auto");
 			mAutoLabel.gameObject.SetActive(false);
-			mPlayerAnim.PlayStandAction (UIActionAnimation.Dire.UP_LEFT);
+			mPlayerAnim.PlayStandAction (UIActionAnimation.Dire.LEFTUP);
 			SetStopAuto ();
 		}
 
@@ -290,7 +290,7 @@ namespace SLGLibrary {
 				// still queued shows "75%". This runs again as the load callback until the queue
 				// is empty, and only then does SetViewData run.
 				CloudAlert.SetText ((((float)(mHeroPrefabCount - mNeedLoadPrefabs.Count) / (float)mHeroPrefabCount) * 100.0f).ToString ("0.") + "%");
-				AssetManager.LoadHeroPrefab (mNeedLoadPrefabs.Dequeue (), StartLoadHero, UIActionAnimation.Dire.DOWN_LEFT);
+				AssetManager.LoadHeroPrefab (mNeedLoadPrefabs.Dequeue (), StartLoadHero, UIActionAnimation.Dire.LEFTDOWN);
 			}
 		}
 		private void SetViewData(){
@@ -555,7 +555,7 @@ namespace SLGLibrary {
 			// The NPC container is rebuilt from scratch on every refresh, so earlier instances
 			// never remain.
 			if (builds != null) {
-				Destroy (builds.gameObject);
+				GameObject.Destroy (builds.gameObject);
 			}
 			builds = new GameObject ("builds").GetComponent<Transform> ();
 			builds.parent = mSpBg.transform;
@@ -648,7 +648,7 @@ namespace SLGLibrary {
 		private void LoadPlayer(string img){
 			AssetManager.LoadHeroPrefab (img, (data)=>{
 				CreatePlayer (data as GameObject);
-			}, UIActionAnimation.Dire.DOWN_LEFT);
+			}, UIActionAnimation.Dire.LEFTDOWN);
 		}
 		private void CreatePlayer(GameObject prefab){
 			
@@ -673,16 +673,16 @@ namespace SLGLibrary {
 			if (!mUpValue.Equals(mCurValue) && mUpValue.npc_id != 0) {
 				mPlayerAnim.gameObject.SetActive(true);
 				TweenPosition tween = TweenPosition.Begin (mPlayerAnim.gameObject, 1.5f, new Vector3 (mArrow.transform.localPosition.x - 130, mArrow.transform.localPosition.y-150, mArrow.transform.localPosition.z));
-				mPlayerAnim.PlayMoveAction (UIActionAnimation.Dire.UP_LEFT);
+				mPlayerAnim.PlayMoveAction (UIActionAnimation.Dire.LEFTUP);
 				tween.method=UITweener.Method.EaseOut;
 				EventDelegate.Callback callback = null;
 				EventDelegate.Add (tween.onFinished, callback = () => {
 					// This is read when the walk ends, so switching auto during the walk changes
 					// which attack plays.
 					if (isClickAuto) {
-						mPlayerAnim.PlayAttackLoop (UIActionAnimation.Dire.UP_LEFT);
+						mPlayerAnim.PlayAttackLoop (UIActionAnimation.Dire.LEFTUP);
 					} else {
-						mPlayerAnim.PlayAttackAction (UIActionAnimation.Dire.UP_LEFT);
+						mPlayerAnim.PlayAttackAction (UIActionAnimation.Dire.LEFTUP);
 					}
 					return;}
 				, true);
@@ -690,9 +690,9 @@ namespace SLGLibrary {
 				mPlayerAnim.gameObject.SetActive(true);
 				mPlayerAnim.transform.localPosition = new Vector3 (mArrow.transform.localPosition.x - 130, mArrow.transform.localPosition.y-150, mArrow.transform.localPosition.z);
 				if (mMapValue.is_auto == 1&&global.underWinFlag>0&&global.underWinFlag<4) {
-					mPlayerAnim.PlayAttackLoop (UIActionAnimation.Dire.UP_LEFT);
+					mPlayerAnim.PlayAttackLoop (UIActionAnimation.Dire.LEFTUP);
 				} else {
-					mPlayerAnim.PlayAttackAction (UIActionAnimation.Dire.UP_LEFT);
+					mPlayerAnim.PlayAttackAction (UIActionAnimation.Dire.LEFTUP);
 				}
 			}
 		}
@@ -868,12 +868,12 @@ namespace SLGLibrary {
 				if (mMapValue.is_auto != 1) {
 					mModel.SetAutoBreak (mMapValue.mausoleum_id);
 				}
-				mPlayerAnim.PlayAttackLoop (UIActionAnimation.Dire.UP_LEFT);
+				mPlayerAnim.PlayAttackLoop (UIActionAnimation.Dire.LEFTUP);
 			} else {
 				if (mMapValue.is_auto != 0) {
 					mModel.StopAutoBreak (mMapValue.mausoleum_id);
 				}
-				mPlayerAnim.PlayStandAction (UIActionAnimation.Dire.UP_LEFT);
+				mPlayerAnim.PlayStandAction (UIActionAnimation.Dire.LEFTUP);
 				// Stopping auto clears the cooldown and its timer, so no stale count is shown on
 				// the next start.
 				cTime = -1;

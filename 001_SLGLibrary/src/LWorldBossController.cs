@@ -388,7 +388,7 @@ namespace SLGLibrary
             {
                 if (Auto_attack == 1)
                 {
-                    mBattleModel.RequestBattleFight("worldboss");
+                    mBattleModel.RequestBattleFight("worldboss", null);
                 }
                 else
                 {
@@ -415,7 +415,7 @@ namespace SLGLibrary
             }
             else if (Auto_attack == 1)
             {
-                mBattleModel.RequestBattleFight("worldboss");
+                mBattleModel.RequestBattleFight("worldboss", null);
             }
         }
 
@@ -485,7 +485,7 @@ namespace SLGLibrary
             //showHurt
             int ranX = NGUITools.RandomRange(-200, 200);
             int ranY = NGUITools.RandomRange(-135, 135);
-            GameObject atLabel = Instantiate(mLabelPrefab);
+            GameObject atLabel = GameObject.Instantiate(mLabelPrefab);
             atLabel.transform.parent = showHurtTrans;
             atLabel.transform.localScale = Vector3.one;
             atLabel.transform.localPosition = new Vector3(ranX, ranY);
@@ -495,7 +495,7 @@ namespace SLGLibrary
             atBattle.label.text = hurtDesc;
             atBattle.StartTween(1f, 1f);
 
-            GameObject atLabel2 = Instantiate(mLabelPrefab);
+            GameObject atLabel2 = GameObject.Instantiate(mLabelPrefab);
             atLabel2.transform.parent = showHurtTrans;
             atLabel2.transform.localScale = Vector3.one;
             // The name is placed 38 units below the damage number so the two labels do not
@@ -569,8 +569,8 @@ namespace SLGLibrary
                 if (GlobalModel.GetUser().gold < 10)
                 {
                     Alert alert = Alert.Show(XmlModel.GetLanguage("under_payTip"),
-                                             buttonCount: 2,
-                                             closeEvent: delegate (int Detail)
+                                             flag: 2,
+                                             closeHandler: delegate (int Detail)
                                              {
                                                  if (Detail == 1)
                                                  {
@@ -583,8 +583,8 @@ namespace SLGLibrary
                 else
                 {
                     Alert.Show(XmlModel.GetLanguage("family_bossInspireDiamond"), "",
-                               buttonCount: 3,
-                               closeEvent: InspireByDiamond);
+                               flag: 3,
+                               closeHandler: InspireByDiamond);
                 }
             }
         }
@@ -689,7 +689,7 @@ namespace SLGLibrary
                             BuyLive(1);
                             return;
                         }
-                        Alert alert = Alert.Show(XmlModel.GetLanguage("under_payTip"), buttonCount: 2, closeEvent: delegate (int Detail)
+                        Alert alert = Alert.Show(XmlModel.GetLanguage("under_payTip"), flag: 2, closeHandler: delegate (int Detail)
                             {
                                 if (Detail == 1)
                                 {
@@ -710,7 +710,7 @@ namespace SLGLibrary
                 }
                 else
                 {
-                    Alert alert = Alert.Show(XmlModel.GetLanguage("under_payTip"), buttonCount: 2, closeEvent: delegate (int Detail)
+                    Alert alert = Alert.Show(XmlModel.GetLanguage("under_payTip"), flag: 2, closeHandler: delegate (int Detail)
                         {
                             if (Detail == 1)
                             {

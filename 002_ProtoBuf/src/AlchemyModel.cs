@@ -1,4 +1,3 @@
-using SmokeAndFire.Protocol;
 using System.Collections.Generic;
 using UnityEngine;
 

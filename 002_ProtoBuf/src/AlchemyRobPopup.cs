@@ -8,14 +8,14 @@ using UnityEngine;
 public class AlchemyRobPopup:UIAutoCommitBehaviour
 {
 	
-	private static AlchemyRobPopup mInstance = null;
+	public static AlchemyRobPopup mInstance = null;
 
 	private AlchemyModel mModel = null; 
 	private BattleModel mBattleModel = null;
 
 	private RankingModel mRankingModel = null;
 
-	private TalchemyMulctListValue mData = null;
+	public TalchemyMulctListValue mData = null;
 
 	// child gameObject
 	private UILabel mLblTitle = null;
@@ -143,7 +143,7 @@ public class AlchemyRobPopup:UIAutoCommitBehaviour
 		// With the setting on, the purchase is confirmed first; either way the gold check happens
 		// on the client before the request is sent.
 		if(SettingConfig.isGoldAlchemyRob){
-			GoldAlert.Show(SettingConfig.isGoldAlchemyRob,string.Format(XmlModel.GetLanguage("alchemy_robBuyTimes"),price),XmlModel.GetLanguage("family_hint"),3,delegate(int args) {
+			GoldAlert.Show(SettingConfig.isGoldAlchemyRob,string.Format(XmlModel.GetLanguage("alchemy_robBuyTimes"),price),XmlModel.GetLanguage("family_hint"),3,null,delegate(int args) {
 				if(args==1){
 					if(GlobalModel.GetUser().gold>=price){
 						mModel.RequestRobAddTimes();

@@ -6,12 +6,20 @@ using UnityEngine;
 /// </summary>
 public class AlchemyViewPopup:UIAutoCommitBehaviour
 {
-	private static AlchemyViewPopup mInstance = null;
+	/// <summary>
+	/// The status Show opens with: 1, as the building opens it.
+	/// </summary>
+	public class CHECKTYPE
+	{
+		public const int BUILD = 1;
+	}
+
+	public static AlchemyViewPopup mInstance = null;
 	private AlchemyModel mModel;
 	/// <summary>
 	/// Selected quality tier, 1 to 3; 0 means no tab chosen yet and the list stays empty.
 	/// </summary>
-	private int status = 0;
+	public int status = 0;
 
 	private UILabel mLblTitle = null;
 	private UILabel mLblToggle1 = null;

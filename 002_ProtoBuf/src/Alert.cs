@@ -15,6 +15,66 @@ public class Alert : DisableBehaviour
     public const int NO = 0;
     public const int YES = 1;
 
+    /// <summary>
+    /// The other names callers give the button flags of Show (2 shows OK and cancel) and the
+    /// button that closed the alert (YES).
+    /// </summary>
+    public const int ALERT_TWO_BUTTON = 2;
+    public const int YELLOW_OKANDCANCEL = 2;
+    public const int RIGHT = YES;
+
+    public enum AlertType
+    {
+        COM_YES_NO = 2,
+    }
+
+    public enum ButtonFlags
+    {
+        OK = YES,
+        OKCancel = 2,
+    }
+
+    public class ButtonStyle
+    {
+        public const int YesNo = 2;
+    }
+
+    public class eAlertType
+    {
+        public const int OkCancel = 2;
+    }
+
+    public class ALERTTYPE
+    {
+        public const int ALERT_DOUBLE = 2;
+    }
+
+    public class eCloseDetail
+    {
+        public const int Ok = YES;
+    }
+
+    public class AlertDetail
+    {
+        public const int Confirm = YES;
+    }
+
+    public enum CloseEvent
+    {
+        YES = Alert.YES,
+    }
+
+    public enum ALERT_TYPE
+    {
+        YES = Alert.YES,
+        YES_NO = 2,
+    }
+
+    public class AlertButtonType
+    {
+        public const int OK = YES;
+    }
+
     public CloseEventHandler closeHandler;
 
     public UIGrid grid;

@@ -6,6 +6,7 @@ public class AppStorePlatform : MonoBehaviour, IPlatform
     private static string NAME = "AppStorePlatform";
 
 	private TypeEventHandler mHandler;
+	public TypeEventHandler Handler { set { mHandler = value; } }
     private bool isInit = false;
     
     private string udid = string.Empty;

@@ -304,7 +304,7 @@ public class BigMapHelper {
 			CityModel model = ModelManager.GetModel<CityModel>();
 			UserValue uservalue = GlobalModel.GetUser();
 			// Uses the first office returned for the user's prestige; an empty result throws.
-			XmlPrestige prestige = model.GetOfficeByPoint(uservalue.prestige)[0];
+			XmlOffice prestige = model.GetOfficeByPoint(uservalue.prestige)[0];
 			return prestige.prestige_id * value;
 		}
 	}
@@ -327,7 +327,7 @@ public class BigMapHelper {
 		int officeBuff = int.Parse(tmp[3]);
 		CityModel cityModel = ModelManager.GetModel<CityModel>();
 		UserValue user = GlobalModel.GetUser();
-		XmlPrestige prestige = cityModel.GetOfficeByPoint(user.prestige)[0];
+		XmlOffice prestige = cityModel.GetOfficeByPoint(user.prestige)[0];
 		
 		return Mathf.CeilToInt((user.level * levelBuff + prestige.prestige_id * officeBuff + addition + techLvl * techBUff) * (1 + debuff));
 	}

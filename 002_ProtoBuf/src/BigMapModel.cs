@@ -1203,7 +1203,7 @@ public class BigMapModel : Model
 	/// <summary>
 	/// The target coordinates go as x2 and y2, the keys the server expects for a destination.
 	/// </summary>
-	public void DoAddScoutQueue(int userid, int x, int y, int type, int resid)
+	public void DoAddScoutQueue(int userid, int x, int y, int type, int resid = 0)
 	{
 		ASObject aSObject = new ASObject();
 		aSObject["targetUserId"] = userid;

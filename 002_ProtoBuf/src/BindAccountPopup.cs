@@ -17,7 +17,7 @@ public class BindAccountPopup : UIAutoCommitBehaviour
         GameObject obj = AssetManager.LoadAtModule("BindAccountPopup", "Setting/Part");
         GameObject go = GameObject.Instantiate(obj) as GameObject;
         BindAccountPopup bindController = go.GetComponent<BindAccountPopup>();
-        PopupManager.AddPopup(go, delAction: false, parent: parent);
+        PopupManager.AddPopup(go, hasAction: false, parent: parent);
         // Called right after AddPopup, before Start runs, so SetView fetches its own buttons
         // instead of relying on Start.
         bindController.SetView(bindState);

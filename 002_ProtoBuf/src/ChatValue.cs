@@ -40,4 +40,10 @@ public class ChatValue
 	/// </summary>
 	public int status = 1; //1：发送中
 	public string translate;
+
+	/// <summary>
+	/// status values once shown: the message as sent, or its translation.
+	/// </summary>
+	public const int SHOW_SRC = 2;
+	public const int SHOW_TARGET = 3;
 }

@@ -529,7 +529,7 @@ public class CityModel : Model
 
     private void ChangeNameCallback(ASObject response, ASObject request)
     {
-        if (ActionResult.Check(response, isWarning: true, needReturn: true))
+        if (ActionResult.Check(response, showError: true, showSuccess: true))
         {
             // Name and avatar changes share one protocol, so the pending nickname is checked
             // first; a name change waiting in lastNiceName takes the reply even if a head change
@@ -665,7 +665,7 @@ public class CityModel : Model
     {
         BuildUpLevelValue result = response["data"] as BuildUpLevelValue;
         int bid = (int)request["bid"];
-        if (ActionResult.Check(result.actionResult, isWarning: false))
+        if (ActionResult.Check(result.actionResult, showError: false))
         {
             // The cold list is replaced from the reply but the cached level is raised locally; a
             // later building info refresh overwrites both.
@@ -827,7 +827,7 @@ public class CityModel : Model
         int itemId = (int)request["item_id"];
         int num = (int)request["num"];
         ActionResult result = response["data"] as ActionResult;
-        if (ActionResult.Check(response, isWarning: false))
+        if (ActionResult.Check(response, showError: false))
         {
             if (type == (int)TextConsts.QUEUE_SPEED_TYPE.MEETING)
             {

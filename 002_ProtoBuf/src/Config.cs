@@ -154,7 +154,8 @@ public enum PlatformTarget {
 	/// <summary>
 	/// 猫牛IOS
 	/// </summary>
-	MaoNiuIos
+	MaoNiuIos,
+	Native, Tencent, AppStore, LordenixAppStore, LordenixGoogle, WINDOWS
 }
 #endregion
 

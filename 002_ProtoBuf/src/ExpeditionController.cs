@@ -537,7 +537,7 @@ public class ExpeditionController : Controller
 				}
 				if (isFinishTask) {
 					isFinishTask = false;
-					TextAlert.Show(XmlModel.GetLanguage("task_finishTip"));
+					TextAlert.Show(XmlModel.GetLanguage("task_finishTip"), ColorConfig.Green);
 				}
 
 				for( int i = 0 ; i < mGlobalModel.mHeroCollection.Count; i++ )

@@ -9,11 +9,11 @@ public class ExpeditionSweepPopup : UIAutoCommitBehaviour
 {
     public static ExpeditionSweepPopup mInstance;
 
-    private EventHandler eventHandler;
+    public EventHandler eventHandler;
 
     private ExpeditionModel mModel;
 
-    private NpcListValue mData;
+    public NpcListValue mData;
 
     private SweepFightMapValue value;
 

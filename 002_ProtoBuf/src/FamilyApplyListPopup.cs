@@ -5,10 +5,10 @@ using UnityEngine;
 /// and the list can be cleared by a model notification.
 /// </summary>
 public class FamilyApplyListPopup : UIAutoCommitBehaviour {
-	private static FamilyApplyListPopup mInstance;
+	public static FamilyApplyListPopup mInstance;
 	
 	TypeEventHandler eventHandler;
-	FamilyApplyListValue data;
+	public FamilyApplyListValue data;
 	FamilyModel mModel;
 	
 	UILabel mLblTitle;

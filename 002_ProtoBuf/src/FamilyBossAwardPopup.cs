@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class FamilyBossAwardPopup : UIAutoCommitBehaviour
 {
-    private static FamilyBossAwardPopup mInstance;
+    public static FamilyBossAwardPopup mInstance;
 
     private UILabel mLblTitle;
     private UIButton mBtnClose;

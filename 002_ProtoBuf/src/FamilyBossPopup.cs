@@ -7,11 +7,11 @@ using UnityEngine;
 /// </summary>
 public class FamilyBossPopup : UIAutoCommitBehaviour
 {
-	private static FamilyBossPopup mInstance;
+	public static FamilyBossPopup mInstance;
 
-	private TypeEventHandler eventHandler;
+	public TypeEventHandler eventHandler;
 
-	private BossValue mData;
+	public BossValue mData;
 
 	private FamilyModel mModel;
 

@@ -7,9 +7,9 @@ using UnityEngine;
 /// </summary>
 public class FamilyBossRankPopup : UIAutoCommitBehaviour
 {
-	private static FamilyBossRankPopup mInstance;
+	public static FamilyBossRankPopup mInstance;
 
-	private FamilyBossTopListValue mData;
+	public FamilyBossTopListValue mData;
 
 	private FamilyModel mModel;
 

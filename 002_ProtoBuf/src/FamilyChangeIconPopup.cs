@@ -6,11 +6,11 @@ using UnityEngine;
 /// icon string and handler on it.
 /// </summary>
 public class FamilyChangeIconPopup : UIAutoCommitBehaviour {
-   private static FamilyChangeIconPopup mInstance;
+   public static FamilyChangeIconPopup mInstance;
    private EventHandler eventHandler;
 
-   private int FamilyLevel;
-   private string iconNum;
+   public int FamilyLevel;
+   public string iconNum;
 
    //List
    private UIListContent listTop;

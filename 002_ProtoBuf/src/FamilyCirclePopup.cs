@@ -8,9 +8,9 @@ using UnityEngine;
 /// </summary>
 public class FamilyCirclePopup : UIAutoCommitBehaviour
 {
-    private static FamilyCirclePopup mInstance = null;
+    public static FamilyCirclePopup mInstance = null;
 
-    private FamilyCircleValue mData = null;
+    public FamilyCircleValue mData = null;
 
     private FamilyModel mModel = null;
     private ChatModel mChatModel = null;

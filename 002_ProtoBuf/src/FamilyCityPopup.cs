@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class FamilyCityPopup : UIAutoCommitBehaviour
 {
-	private static FamilyCityPopup mInstance;
-	private object mData;
+	public static FamilyCityPopup mInstance;
+	public object mData;
 
 	private BattleCityWarInfoListValue tokenValue;//令牌数据
 	private BattleCityInfoBaseListValue detailValue;//详细数据

@@ -10,9 +10,9 @@ public class FamilyCityRedyPopup : UIAutoCommitBehaviour
     /// <summary>
     /// Only one instance exists at a time; Show reuses it and Close clears it.
     /// </summary>
-    private static FamilyCityRedyPopup mInstance;
+    public static FamilyCityRedyPopup mInstance;
 
-    private BattleCityApplyInfoListValue mData;
+    public BattleCityApplyInfoListValue mData;
     private FamilyModel mModel;
 
     private UILabel mLblTitle;

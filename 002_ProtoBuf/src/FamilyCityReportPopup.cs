@@ -6,9 +6,9 @@ using System.Collections.Generic;
 /// mInstance by Show and released by Close.
 /// </summary>
 public class FamilyCityReportPopup : UIAutoCommitBehaviour {
-	private static FamilyCityReportPopup mInstance;
+	public static FamilyCityReportPopup mInstance;
 	
-	private BattleCityReportInfoListValue mData;
+	public BattleCityReportInfoListValue mData;
 	private FamilyModel mModel;
 	//center
 	private GameObject mSprWin;

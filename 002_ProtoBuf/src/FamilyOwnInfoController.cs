@@ -439,13 +439,13 @@ public class FamilyOwnInfoController : Controller
 		switch (type)
 		{
 		case "oneAgree":
-			mModel.RequestApply(applyListValue.user_id);
+			mModel.RequestApply(applyListValue.user_id, false);
 			break;
 		case "allAgree":
 			mModel.RequestApply(0, true);
 			break;
 		case "oneRefuse":
-			mModel.RequestRefuse(applyListValue.user_id);
+			mModel.RequestRefuse(applyListValue.user_id, false);
 			break;
 		case "allRefuse":
 			mModel.RequestRefuse(0, true);
@@ -768,7 +768,7 @@ public class FamilyOwnInfoController : Controller
 				// ifirst 0 opens the boss detail popup instead of placing a new event.
 				if (mFamilyData.ifirst == 0)
 				{
-					FamilyBossDetailPopup.Show();
+					FamilyBossDetailPopup.Show(null);
 					return;
 				}
 				UserValue user = mGlobalModel.User;

@@ -5,11 +5,11 @@ using UnityEngine;
 /// </summary>
 public class FamilyStoreBuyPopup:UIAutoCommitBehaviour
 {
-	private static FamilyStoreBuyPopup mInstance;
+	public static FamilyStoreBuyPopup mInstance;
 
-	private TypeEventHandler eventHandler;
+	public TypeEventHandler eventHandler;
 
-	private StoreValue mData;
+	public StoreValue mData;
 	private FamilyModel mModel;
 
 	private UIItemItemRenderer mItem;

@@ -3,9 +3,9 @@ using UnityEngine;
 
 public class FamilyTemplePopup : UIAutoCommitBehaviour
 {
-	private static FamilyTemplePopup mInstance;
-	private TempleValue mData;
-	private int time = 0;
+	public static FamilyTemplePopup mInstance;
+	public TempleValue mData;
+	public int time = 0;
 	private FamilyModel mModel;
 	private int boxState;
 

@@ -6,9 +6,9 @@ using UnityEngine;
 /// </summary>
 public class FamilyTempleRankPopup : UIAutoCommitBehaviour
 {
-    protected static FamilyTempleRankPopup mInstance;
+    public static FamilyTempleRankPopup mInstance;
 
-    protected FamilyRankingValue mData;
+    public FamilyRankingValue mData;
 
     #region Children
     protected UIButton mBtnClose;

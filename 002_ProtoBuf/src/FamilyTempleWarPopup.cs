@@ -5,9 +5,9 @@ using UnityEngine;
 /// </summary>
 public class FamilyTempleWarPopup : UIAutoCommitBehaviour
 {
-	protected static FamilyTempleWarPopup mInstance;
+	public static FamilyTempleWarPopup mInstance;
 
-    protected FamilyTempleCanWarFamilyListValue mData;
+    public FamilyTempleCanWarFamilyListValue mData;
     protected FamilyModel mModel;
     #region Children
 

@@ -6,9 +6,9 @@ using UnityEngine;
 /// </summary>
 public class FamilyTianxiaAgainstPopup : UIAutoCommitBehaviour
 {
-	protected static FamilyTianxiaAgainstPopup mInstance;
+	public static FamilyTianxiaAgainstPopup mInstance;
 
-    protected FamilyTianxiaAgainstData mData;
+    public FamilyTianxiaAgainstData mData;
     #region Children
     protected UILabel mLblTitle;          
     protected GameObject[] Sixteen;       

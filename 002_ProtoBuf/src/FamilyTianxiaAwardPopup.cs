@@ -6,15 +6,15 @@ using UnityEngine;
 /// </summary>
 public class FamilyTianxiaAwardPopup : UIAutoCommitBehaviour
 {
-	protected static FamilyTianxiaAwardPopup mInstance;
+	public static FamilyTianxiaAwardPopup mInstance;
 
-    protected FamilyBattleTeamAwardValue mData;
+    public FamilyBattleTeamAwardValue mData;
     protected FamilyModel mModel;
 
     /// <summary>
     /// Set by Show on every call, so a reused popup switches request type along with its data.
     /// </summary>
-    protected bool isTianxia = true;
+    public bool isTianxia = true;
 
     #region Children
     protected UIButton mBtnClose;

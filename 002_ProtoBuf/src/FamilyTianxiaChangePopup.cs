@@ -14,7 +14,7 @@ public class FamilyTianxiaChangePopup : UIAutoCommitBehaviour
     /// </summary>
     public static FamilyTianxiaChangePopup mInstance;
     public bool isAdd = true;
-    private FamilyBattleTeamMemberValue mData;
+    public FamilyBattleTeamMemberValue mData;
     private UIListContent mListMember;
     private FamilyGridController mGrid;
     private UIButton mBtnClose;

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class FamilyTianxiaJoinerPopup : UIAutoCommitBehaviour
 {
-    private static FamilyTianxiaJoinerPopup mInstance;
+    public static FamilyTianxiaJoinerPopup mInstance;
     private UIButton mBtnClose;
     private UILabel mLblClose;
     private UILabel mLblTitle;
@@ -19,7 +19,7 @@ public class FamilyTianxiaJoinerPopup : UIAutoCommitBehaviour
     /// <summary>
     /// Replaced by each Show call and drawn in CommitData.
     /// </summary>
-    private FamilyBattleTeamJoinValue mData;
+    public FamilyBattleTeamJoinValue mData;
 
     protected override void Start()
     {

@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class FamilyTianxiaPopup : UIAutoCommitBehaviour
 {
-    private static FamilyTianxiaPopup mInstance;
+    public static FamilyTianxiaPopup mInstance;
     private UILabel mLblTitle;
     private UILabel mLblTimeTitle;
     private UILabel mLblTime;
@@ -19,7 +19,7 @@ public class FamilyTianxiaPopup : UIAutoCommitBehaviour
     private UIButton mBtnClose;
     private UIListContent mListRank;
 
-    private FamilyBattleTeamRankValue mData;
+    public FamilyBattleTeamRankValue mData;
     FamilyModel mModel;
 
     /// <summary>

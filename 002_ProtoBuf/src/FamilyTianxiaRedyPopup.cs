@@ -8,12 +8,12 @@ using System;
 public class FamilyTianxiaRedyPopup : UIAutoCommitBehaviour
 {
     //------------------------------------------static---------------------------------
-    static FamilyTianxiaRedyPopup mInstance;
+    public static FamilyTianxiaRedyPopup mInstance;
     //--------------------------------------------------------------------------
 
     //--------------------------------变量---------------------------------
 
-    FamilyBattleTeamMemberValue mData;
+    public FamilyBattleTeamMemberValue mData;
 
     /// <summary>
     /// Models are fetched in Start; the observers registered on the chat and ranking models are
@@ -64,13 +64,13 @@ public class FamilyTianxiaRedyPopup : UIAutoCommitBehaviour
     List<UIFamilyTianxiaHeadItemRenderer> mListRender;
 
     //是否群聊
-    bool isSendMessage = false;
+    public bool isSendMessage = false;
 
     /// <summary>
     /// Set on Open so the first CommitData after opening adds 10 seconds to the countdown, once
     /// only.
     /// </summary>
-    bool isNeedAddTime = false;
+    public bool isNeedAddTime = false;
 
     GameObject mFacePanel;
     UIButton mBtnFace;

@@ -7,12 +7,12 @@ using System.Collections.Generic;
 public class FamilyTianxiaVSPopup : UIAutoCommitBehaviour
 {
     //------------------------------------------static---------------------------------
-    static FamilyTianxiaVSPopup mInstance;
+    public static FamilyTianxiaVSPopup mInstance;
     //--------------------------------------------------------------------------
 
     //--------------------------------变量---------------------------------
 
-    FamilyBattleTeamReportValue mData;
+    public FamilyBattleTeamReportValue mData;
 
     //顶部标题
     UILabel mLblTopTitle;

@@ -28,16 +28,16 @@ public class GeneralsChooseFormPopup : Popup
 		
 		mGlobalModel = ModelManager.GetModel<GlobalModel>();
 		
-		mLblTitle = UnityHelper.UnityHelper.GetLabel(transform, "title");
-		mBtnClose = UnityHelper.UnityHelper.GetButton(transform, "cancel");
+		mLblTitle = UnityHelper.GetLabel(transform, "title");
+		mBtnClose = UnityHelper.GetButton(transform, "cancel");
 		EventDelegate.Add(mBtnClose.onClick, Close);
 		
-		mBtnChoose = UnityHelper.UnityHelper.GetButton(transform, "choose");
-		UnityHelper.UnityHelper.GetLabel(mBtnChoose, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_select");
+		mBtnChoose = UnityHelper.GetButton(transform, "choose");
+		UnityHelper.GetLabel(mBtnChoose, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_select");
 		EventDelegate.Add(mBtnChoose.onClick, OnClickChoose);
 		
 		
-		mScrollView = UnityHelper.UnityHelper.Get<UIListLayoutTiled>(transform, "ScrollView/Layout");
+		mScrollView = UnityHelper.Get<UIListLayoutTiled>(transform, "ScrollView/Layout");
 		mScrollView.ItemRenderer = AssetManager.LoadAtModule("GeneralsFormItemRenderer", "Generals");
 		mScrollView.EventHandler = OnClickSelect;
 		mScrollView.DataProvider = mGlobalModel.formationListData;

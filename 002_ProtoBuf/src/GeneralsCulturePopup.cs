@@ -51,51 +51,51 @@ public class GeneralsCulturePopup : UIAutoCommitBehaviour
 		mGeneralsModel.AddObserver("TurnOnMedicamentCallBack", UseItemCallBack);
 		mGeneralsModel.AddObserver("CombaindMedicamentCallBack", ConbaindMedicamentCallBack);
 		
-		mBtnClose = UnityHelper.UnityHelper.GetButton(transform, "btnClose");
+		mBtnClose = UnityHelper.GetButton(transform, "btnClose");
 		EventDelegate.Add(mBtnClose.onClick, Close);
 		
-		mBtnUse = UnityHelper.UnityHelper.GetButton(transform, "Btn_use");
+		mBtnUse = UnityHelper.GetButton(transform, "Btn_use");
 		EventDelegate.Add(mBtnUse.onClick, ClickUseMedicament);
-		UnityHelper.UnityHelper.GetLabel(mBtnUse, "Label").text = XmlModel.GetLanguage("bag_use");
+		UnityHelper.GetLabel(mBtnUse, "Label").text = XmlModel.GetLanguage("bag_use");
 		
-		mBtnCombound = UnityHelper.UnityHelper.GetButton(transform, "Btn_up");
+		mBtnCombound = UnityHelper.GetButton(transform, "Btn_up");
 		EventDelegate.Add(mBtnCombound.onClick, ClickCommbindMedicament);
-		UnityHelper.UnityHelper.GetLabel(mBtnCombound, "Label").text = XmlModel.GetLanguage("smithy_compose");
+		UnityHelper.GetLabel(mBtnCombound, "Label").text = XmlModel.GetLanguage("smithy_compose");
 		
-		mBtnShop = UnityHelper.UnityHelper.GetButton(transform, "Btn_shop");
+		mBtnShop = UnityHelper.GetButton(transform, "Btn_shop");
 		EventDelegate.Add(mBtnShop.onClick, ClickGoToShop);
-		UnityHelper.UnityHelper.GetLabel(mBtnShop, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_shop");
+		UnityHelper.GetLabel(mBtnShop, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_shop");
 		
-		mLblOne = UnityHelper.UnityHelper.GetLabel(transform, "OneLevel");
+		mLblOne = UnityHelper.GetLabel(transform, "OneLevel");
 		mLblOne.text = XmlModel.GetLanguage("generalsHeroPopu_1");
 		
-		mLblTwo = UnityHelper.UnityHelper.GetLabel(transform, "TwoLevel");
+		mLblTwo = UnityHelper.GetLabel(transform, "TwoLevel");
 		mLblTwo.text = XmlModel.GetLanguage("generalsHeroPopu_2");
 
-		mLblThree = UnityHelper.UnityHelper.GetLabel(transform, "ThreeLevel");
+		mLblThree = UnityHelper.GetLabel(transform, "ThreeLevel");
 		mLblThree.text = XmlModel.GetLanguage("generalsHeroPopu_3");
 
-		mLblFour = UnityHelper.UnityHelper.GetLabel(transform, "FourLevel");
+		mLblFour = UnityHelper.GetLabel(transform, "FourLevel");
 		mLblFour.text = XmlModel.GetLanguage("generalsHeroPopu_4");
 		
-		mLblShow = UnityHelper.UnityHelper.GetLabel(transform, "Add");
+		mLblShow = UnityHelper.GetLabel(transform, "Add");
 		
-		mLblTitle = UnityHelper.UnityHelper.GetLabel(transform, "title");
+		mLblTitle = UnityHelper.GetLabel(transform, "title");
 		mLblTitle.text = XmlModel.GetLanguage("generalsHeroPopu_yaoji");
 		
-		mTabCommand = UnityHelper.UnityHelper.Get<UIToggle>(transform, "Menu/TabCommand");
+		mTabCommand = UnityHelper.Get<UIToggle>(transform, "Menu/TabCommand");
 		EventDelegate.Add(mTabCommand.onChange, UpdateCommandTapData);
 		// The strength and intelligence tabs take their label keys crosswise; the list a tab shows
 		// is set by its onChange handler.
-		UnityHelper.UnityHelper.GetLabel(mTabCommand, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_commanders");
+		UnityHelper.GetLabel(mTabCommand, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_commanders");
 		
-		mTabStrength = UnityHelper.UnityHelper.Get<UIToggle>(transform, "Menu/TabStrength");
+		mTabStrength = UnityHelper.Get<UIToggle>(transform, "Menu/TabStrength");
 		EventDelegate.Add(mTabStrength.onChange, UpdateStrengthTapData);
-		UnityHelper.UnityHelper.GetLabel(mTabStrength, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_intelligences");
+		UnityHelper.GetLabel(mTabStrength, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_intelligences");
 		
-		mTabIntelligences = UnityHelper.UnityHelper.Get<UIToggle>(transform, "Menu/TabIntelligence");
+		mTabIntelligences = UnityHelper.Get<UIToggle>(transform, "Menu/TabIntelligence");
 		EventDelegate.Add(mTabIntelligences.onChange, UpdateIntelligencesTapData);
-		UnityHelper.UnityHelper.GetLabel(mTabIntelligences, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_strengths");
+		UnityHelper.GetLabel(mTabIntelligences, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_strengths");
 		
 		mCommandData = new ListCollection();
 		mStrengthData = new ListCollection();
@@ -104,7 +104,7 @@ public class GeneralsCulturePopup : UIAutoCommitBehaviour
 		// This needs the buttons found above, because it sets their enabled state.
 		GetAllCultureItem();
 		
-		mListContent = UnityHelper.UnityHelper.Get<UIListContent>(transform, "ScrollView/ListContent");
+		mListContent = UnityHelper.Get<UIListContent>(transform, "ScrollView/ListContent");
 		mListContent.ItemRenderer = AssetManager.LoadAtModule("GeneralsCultureItemRenderer", "Generals");
 		mListContent.eventHandler = ClickItemReturn;
 		

@@ -47,27 +47,27 @@ public class GeneralsEqulityPopup : Popup
 		// The observer is removed in Close, which runs on every way out of the popup.
 		mModel.AddObserver("SkillTuFei", UpdateSkillDesc);
 
-		mBtnBack = UnityHelper.UnityHelper.GetButton(transform, "Back");
+		mBtnBack = UnityHelper.GetButton(transform, "Back");
 		EventDelegate.Add(mBtnBack.onClick, Close);
 
-		mBtnLearn = UnityHelper.UnityHelper.GetButton(transform, "Learn");
+		mBtnLearn = UnityHelper.GetButton(transform, "Learn");
 		EventDelegate.Add(mBtnLearn.onClick, OnClickLearn);
-		UnityHelper.UnityHelper.GetLabel(mBtnLearn, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_learn");
+		UnityHelper.GetLabel(mBtnLearn, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_learn");
 
-		mBtnLook = UnityHelper.UnityHelper.GetButton(transform, "Look");
+		mBtnLook = UnityHelper.GetButton(transform, "Look");
 		EventDelegate.Add(mBtnLook.onClick, OnClickLook);
-		UnityHelper.UnityHelper.GetLabel(mBtnLook, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_skillLook");
+		UnityHelper.GetLabel(mBtnLook, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_skillLook");
 		
-		mLblTitle = UnityHelper.UnityHelper.GetLabel(transform, "nameBg/Label");
+		mLblTitle = UnityHelper.GetLabel(transform, "nameBg/Label");
 		mLblTitle.text = XmlModel.GetLanguage("generalsHeroPopu_changskill");
 		
-		mLblNull = UnityHelper.UnityHelper.GetLabel(transform, "bg/Label");
+		mLblNull = UnityHelper.GetLabel(transform, "bg/Label");
 		mLblNull.text = XmlModel.GetLanguage("generalsHeroPopu_wujineng");
 		
-		mItem = UnityHelper.UnityHelper.Get<UIItemItemRenderer>(transform, "ItemDescView/Item");
-		mItemDesc = UnityHelper.UnityHelper.GetObject(transform, "ItemDescView").GetComponent<ItemDescView>();
+		mItem = UnityHelper.Get<UIItemItemRenderer>(transform, "ItemDescView/Item");
+		mItemDesc = UnityHelper.GetObject(transform, "ItemDescView").GetComponent<ItemDescView>();
 		mItemList = new ListCollection();
-		mListContent = UnityHelper.UnityHelper.Get<UIListLayoutTiled>(transform, "ItemListPanel/Layout");
+		mListContent = UnityHelper.Get<UIListLayoutTiled>(transform, "ItemListPanel/Layout");
 		mListContent.ItemRenderer = AssetManager.LoadAtModule("ItemItemRender", "Controls");
 		mListContent.DataProvider = itemData(mGlobalModel.Items);
 		mListContent.EventHandler = OnChooseItem; 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.nucleus.h9.protocal;
 
 /// <summary>
 /// List item for one combo: hero head, combo text and a highlight when the combo is active.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.nucleus.h9.protocal;
 
 /// <summary>
 /// One rune attribute row; values that just changed are drawn in green and get a short pulse.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.nucleus.h9.protocal;
 
 /// <summary>
 /// MDC09-011 军团  培养面板  选择将领界面  数据

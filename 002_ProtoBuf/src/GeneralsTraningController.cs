@@ -1,4 +1,3 @@
-using com.nucleus.h9.protocal;
 using System.Collections.Generic;
 using UnityEngine;
 

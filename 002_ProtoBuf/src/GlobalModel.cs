@@ -2,13 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Model;
 
 //! 全局数据
 /*!
  * 统一管理全局数据
  */
-public class GlobalModel : Model.Model
+public class GlobalModel : Model
 {
 	//! 战斗胜利标识
 	/*!
@@ -327,72 +326,72 @@ public class GlobalModel : Model.Model
 		mSocketManager.RegisterCallback(100, 138, new SocketCallback(PushResourceCallBack), true);
 
 		mTraningModel = ModelManager.GetModel<TrainingModel>();
-		mTraningModel.AddObserver("TeconologyView", new Model.NotificationObserver(this.GetTecInfo));
-		mTraningModel.AddObserver("BusinessView", new Model.NotificationObserver(this.GetBusinessInfo));
-		mTraningModel.AddObserver("ArenaView", new Model.NotificationObserver(this.GetArmyData));
-		mTraningModel.AddObserver("UPDATE_USER_OVER_POWER", new Model.NotificationObserver(this.OnUpdateUserOverPower));
+		mTraningModel.AddObserver("TeconologyView", new NotificationObserver(this.GetTecInfo));
+		mTraningModel.AddObserver("BusinessView", new NotificationObserver(this.GetBusinessInfo));
+		mTraningModel.AddObserver("ArenaView", new NotificationObserver(this.GetArmyData));
+		mTraningModel.AddObserver("UPDATE_USER_OVER_POWER", new NotificationObserver(this.OnUpdateUserOverPower));
 
 		mCityModel = ModelManager.GetModel<CityModel>();
-		mCityModel.AddObserver("GetBuildInfo", new Model.NotificationObserver(this.OnGetBuildInfo));
-		mCityModel.AddOnceObserver("SET_PUSH", new Model.NotificationObserver(this.OnSetPush));
+		mCityModel.AddObserver("GetBuildInfo", new NotificationObserver(this.OnGetBuildInfo));
+		mCityModel.AddOnceObserver("SET_PUSH", new NotificationObserver(this.OnSetPush));
 
 		mTaskModel = ModelManager.GetModel<TaskModel>();
-		mTaskModel.AddObserver("GetViewInfo", new Model.NotificationObserver(this.GetTaskInfo));
-		mTaskModel.AddObserver("GetReward", new Model.NotificationObserver(this.GetTaskReward));
-		mTaskModel.AddObserver("GetViewInterior", new Model.NotificationObserver(this.GetInteriorTaskInfo));
-		mTaskModel.AddObserver("GetViewFamily", new Model.NotificationObserver(this.GetFamilyTaskInfo));
-		mTaskModel.AddObserver("GetInteriorReward", new Model.NotificationObserver(this.GetInteriorTaskInfo));
-		mTaskModel.AddObserver("GetFamilyReward", new Model.NotificationObserver(this.GetFamilyTaskInfo));
-		mTaskModel.AddObserver("GetViewChest", new Model.NotificationObserver(this.GetChestTaskInfo));
-		mTaskModel.AddObserver("GetChestReward", new Model.NotificationObserver(this.GetChestTaskInfo));
+		mTaskModel.AddObserver("GetViewInfo", new NotificationObserver(this.GetTaskInfo));
+		mTaskModel.AddObserver("GetReward", new NotificationObserver(this.GetTaskReward));
+		mTaskModel.AddObserver("GetViewInterior", new NotificationObserver(this.GetInteriorTaskInfo));
+		mTaskModel.AddObserver("GetViewFamily", new NotificationObserver(this.GetFamilyTaskInfo));
+		mTaskModel.AddObserver("GetInteriorReward", new NotificationObserver(this.GetInteriorTaskInfo));
+		mTaskModel.AddObserver("GetFamilyReward", new NotificationObserver(this.GetFamilyTaskInfo));
+		mTaskModel.AddObserver("GetViewChest", new NotificationObserver(this.GetChestTaskInfo));
+		mTaskModel.AddObserver("GetChestReward", new NotificationObserver(this.GetChestTaskInfo));
 
 		mMailModel = ModelManager.GetModel<MailModel>();
-		mMailModel.AddObserver("Update_mail", new Model.NotificationObserver(this.UpdateMailList));
+		mMailModel.AddObserver("Update_mail", new NotificationObserver(this.UpdateMailList));
 
 		mBigMapModel = ModelManager.GetModel<BigMapModel>();
-		mBigMapModel.AddObserver("GetMainCityInfoSucceed", new Model.NotificationObserver(this.GetBigMapMainCity));
+		mBigMapModel.AddObserver("GetMainCityInfoSucceed", new NotificationObserver(this.GetBigMapMainCity));
 
 		mSevenDayModel = ModelManager.GetModel<SevenDayModel>();
-		mSevenDayModel.AddObserver("OPEN_SEVENDAY_VIEW", new Model.NotificationObserver(this.GetSevenDay));
+		mSevenDayModel.AddObserver("OPEN_SEVENDAY_VIEW", new NotificationObserver(this.GetSevenDay));
 
 		mAtvDegreeModel = ModelManager.GetModel<AtvDegreeModel>();
-		mAtvDegreeModel.AddObserver("CHECK_RED_POINT", new Model.NotificationObserver(this.CheckAtvDegreeRedPoint));
+		mAtvDegreeModel.AddObserver("CHECK_RED_POINT", new NotificationObserver(this.CheckAtvDegreeRedPoint));
 
 		mTavernModel = ModelManager.GetModel<TavernModel>();
-		mTavernModel.AddObserver("check_status", new Model.NotificationObserver(this.GetGodHero));
+		mTavernModel.AddObserver("check_status", new NotificationObserver(this.GetGodHero));
 
 		mPalaceModel = ModelManager.GetModel<UnderPalaceModel>();
-		mPalaceModel.AddObserver("FirstFlag", new Model.NotificationObserver(this.GetAllPalaces));
+		mPalaceModel.AddObserver("FirstFlag", new NotificationObserver(this.GetAllPalaces));
 
 		mTreaMapModel = ModelManager.GetModel<TreasureMapModel>();
-		mTreaMapModel.AddOnceObserver("OpenView", new Model.NotificationObserver(this.GetAllTreasureMap));
+		mTreaMapModel.AddOnceObserver("OpenView", new NotificationObserver(this.GetAllTreasureMap));
 
 		mActivityModel = ModelManager.GetModel<ActivityModel>();
-		mActivityModel.AddObserver("GetAll", new Model.NotificationObserver(this.GetActivityList));
+		mActivityModel.AddObserver("GetAll", new NotificationObserver(this.GetActivityList));
 
 		mArenaModel = ModelManager.GetModel<ArenaModel>();
-		mArenaModel.AddObserver("fight_count", new Model.NotificationObserver(this.GetArenaFightCount));
+		mArenaModel.AddObserver("fight_count", new NotificationObserver(this.GetArenaFightCount));
 
 		mCampModel = ModelManager.GetModel<CampModel>();
-		mCampModel.AddObserver("GetMedals", new Model.NotificationObserver(this.GetMedalsCallBack));
+		mCampModel.AddObserver("GetMedals", new NotificationObserver(this.GetMedalsCallBack));
 
 		mShopModel = ModelManager.GetModel<ShopModel>();
-		mShopModel.AddObserver("show_package_info", new Model.NotificationObserver(this.CheckPackageRedPoint));
+		mShopModel.AddObserver("show_package_info", new NotificationObserver(this.CheckPackageRedPoint));
 
 		mProductionCenterModel = ModelManager.GetModel<ProductionCenterModel>();
-		mProductionCenterModel.AddObserver("GET_PRODUCTION_INFO_SUCCEED", new Model.NotificationObserver(this.GetProductionInfoSucceed));
+		mProductionCenterModel.AddObserver("GET_PRODUCTION_INFO_SUCCEED", new NotificationObserver(this.GetProductionInfoSucceed));
 
 		mFamilyModel = ModelManager.GetModel<FamilyModel>();
-		mFamilyModel.AddObserver("GET_FAMILY_ASSIST_OTHER_SUCCEED", new Model.NotificationObserver(this.GetFamilyAssistOtherSucceed));
-		mFamilyModel.AddObserver("GET_OPEN_FAMILY_BOARD_SUCCEED", new Model.NotificationObserver(this.GetOpenFamilyBoardSucceed));
-		mFamilyModel.AddObserver("GET_FAMILY_BOX_LIST_SUCCEED", new Model.NotificationObserver(this.GetFamilyBoxListSucceed));
-		mFamilyModel.AddObserver("LEAVE_FAMILY_BY_MYSELF", new Model.NotificationObserver(this.LeaveFamilyByMyself));
+		mFamilyModel.AddObserver("GET_FAMILY_ASSIST_OTHER_SUCCEED", new NotificationObserver(this.GetFamilyAssistOtherSucceed));
+		mFamilyModel.AddObserver("GET_OPEN_FAMILY_BOARD_SUCCEED", new NotificationObserver(this.GetOpenFamilyBoardSucceed));
+		mFamilyModel.AddObserver("GET_FAMILY_BOX_LIST_SUCCEED", new NotificationObserver(this.GetFamilyBoxListSucceed));
+		mFamilyModel.AddObserver("LEAVE_FAMILY_BY_MYSELF", new NotificationObserver(this.LeaveFamilyByMyself));
 
 		mWallModel = ModelManager.GetModel<WallModel>();
-		mWallModel.AddObserver("Get_Wall_Defend_List_Succ", new Model.NotificationObserver(this.GetWallDataSucceed));
+		mWallModel.AddObserver("Get_Wall_Defend_List_Succ", new NotificationObserver(this.GetWallDataSucceed));
 
 		mWarHallModel = ModelManager.GetModel<WarHallModel>();
-		mWarHallModel.AddObserver("OpenCaptiveView", new Model.NotificationObserver(this.GetWarHallCaptiveSucceed));
+		mWarHallModel.AddObserver("OpenCaptiveView", new NotificationObserver(this.GetWarHallCaptiveSucceed));
 
 		Heros = new List<HeroValue>();
 		Items = new List<ItemValue>();
@@ -1471,20 +1470,20 @@ public class GlobalModel : Model.Model
 		CheckStatus();
 		// This is a one-shot listener. Removing it keeps later view refreshes from calling
 		// CheckStatus again and throwing off the load counter.
-		mTraningModel.RemoveObserver("TeconologyView", new Model.NotificationObserver(this.GetTecInfo));
+		mTraningModel.RemoveObserver("TeconologyView", new NotificationObserver(this.GetTecInfo));
 	}
 
 	private void GetBusinessInfo(object data)
 	{
 		CheckStatus();
-		mTraningModel.RemoveObserver("BusinessView", new Model.NotificationObserver(this.GetBusinessInfo));
+		mTraningModel.RemoveObserver("BusinessView", new NotificationObserver(this.GetBusinessInfo));
 	}
 
 	private void GetArmyData(object data)
 	{
 		CheckStatus();
 		ArmyValue = data as ArenaOpenSoldierValue;
-		mTraningModel.RemoveObserver("ArenaView", new Model.NotificationObserver(this.GetArmyData));
+		mTraningModel.RemoveObserver("ArenaView", new NotificationObserver(this.GetArmyData));
 	}
 
 	//! 更新玩家战力
@@ -1758,7 +1757,7 @@ public class GlobalModel : Model.Model
 
 	private void GetFriendInfo(object data)
 	{
-		List<Model.FriendValue> temp = data as List<Model.FriendValue>;
+		List<FriendValue> temp = data as List<FriendValue>;
 		friendFlagNum = temp.Count;
 		CheckStatus();
 	}
@@ -1774,11 +1773,11 @@ public class GlobalModel : Model.Model
 		SevenDayListValue temp = data as SevenDayListValue;
 		isOpenSevenDay = temp.rewardTime > 0 ? true : false;
 		if (isOpenSevenDay) {
-			mSevenDayModel.AddObserver("GET_REDPOINT", new Model.NotificationObserver(GetSevenDayRedPoint));
+			mSevenDayModel.AddObserver("GET_REDPOINT", new NotificationObserver(GetSevenDayRedPoint));
 		}
 		// This is a one-shot, like the other initial-load observers. The red-point listener is
 		// only attached when the seven-day event still has reward time left.
-		mSevenDayModel.RemoveObserver("OPEN_SEVENDAY_VIEW", new Model.NotificationObserver(this.GetSevenDay));
+		mSevenDayModel.RemoveObserver("OPEN_SEVENDAY_VIEW", new NotificationObserver(this.GetSevenDay));
 		
 		CheckStatus();
 	}
@@ -1809,7 +1808,7 @@ public class GlobalModel : Model.Model
 			}
 		}
 		// Each red-point query is answered once; CheckAfterFlag subscribes again when it asks.
-		mSevenDayModel.RemoveObserver("GET_REDPOINT", new Model.NotificationObserver(GetSevenDayRedPoint));
+		mSevenDayModel.RemoveObserver("GET_REDPOINT", new NotificationObserver(GetSevenDayRedPoint));
 		CheckStatus();
 	}
 	#endregion
@@ -1857,7 +1856,7 @@ public class GlobalModel : Model.Model
 			}
 		}
 		CheckStatus();
-		mPalaceModel.RemoveObserver ("FirstFlag", new Model.NotificationObserver (GetAllPalaces));
+		mPalaceModel.RemoveObserver ("FirstFlag", new NotificationObserver (GetAllPalaces));
 	}
 	#endregion
 
@@ -1913,7 +1912,7 @@ public class GlobalModel : Model.Model
 	//! 获取军衔
 	private void GetMedalsCallBack(object data)
 	{
-		mCampModel.RemoveObserver("GetMedals", new Model.NotificationObserver(GetMedalsCallBack));
+		mCampModel.RemoveObserver("GetMedals", new NotificationObserver(GetMedalsCallBack));
 		CheckHeroAdvanced ();
 		CheckStatus();
 	}
@@ -1946,7 +1945,7 @@ public class GlobalModel : Model.Model
 		// The package badge is decided only once every outstanding package has answered. The
 		// observer is then removed so later shop notifications no longer reach here.
 		if(this.packageNum <= 0) {
-			mShopModel.RemoveObserver("show_package_info", new Model.NotificationObserver(this.CheckPackageRedPoint));
+			mShopModel.RemoveObserver("show_package_info", new NotificationObserver(this.CheckPackageRedPoint));
 			foreach (PresultPackageListValue p_result in this.mListPresultPackageListValue)
 			{
 				if(p_result.listvo.limt_buy - p_result.listvo.buyNum > 0) {
@@ -1975,7 +1974,7 @@ public class GlobalModel : Model.Model
 
 	private void GetProductionInfoSucceed (object data)
 	{
-		mProductionCenterModel.RemoveObserver("GET_PRODUCTION_INFO_SUCCEED", new Model.NotificationObserver(this.GetProductionInfoSucceed));
+		mProductionCenterModel.RemoveObserver("GET_PRODUCTION_INFO_SUCCEED", new NotificationObserver(this.GetProductionInfoSucceed));
 	}
 
 	#endregion
@@ -1984,7 +1983,7 @@ public class GlobalModel : Model.Model
 	
 	private void GetWarHallCaptiveSucceed(object data)
 	{
-		mWarHallModel.RemoveObserver("OpenCaptiveView", new Model.NotificationObserver(this.GetWarHallCaptiveSucceed));
+		mWarHallModel.RemoveObserver("OpenCaptiveView", new NotificationObserver(this.GetWarHallCaptiveSucceed));
 	}
 	#endregion
 
@@ -2005,7 +2004,7 @@ public class GlobalModel : Model.Model
 			}
 		}
 		NotifyAnObserver("REFRESH_CITY_FAMILY_HELP_BUTTON", tmpNum);
-		mFamilyModel.RemoveObserver("GET_FAMILY_ASSIST_OTHER_SUCCEED", new Model.NotificationObserver(this.GetFamilyAssistOtherSucceed));
+		mFamilyModel.RemoveObserver("GET_FAMILY_ASSIST_OTHER_SUCCEED", new NotificationObserver(this.GetFamilyAssistOtherSucceed));
 	}
 
 	//! 军团留言板描点
@@ -2021,7 +2020,7 @@ public class GlobalModel : Model.Model
 			mFamilyBoardNum = 0;
 		}
 		UpdateFamilyFlag ();
-		mFamilyModel.RemoveObserver("GET_OPEN_FAMILY_BOARD_SUCCEED", new Model.NotificationObserver(this.GetOpenFamilyBoardSucceed));
+		mFamilyModel.RemoveObserver("GET_OPEN_FAMILY_BOARD_SUCCEED", new NotificationObserver(this.GetOpenFamilyBoardSucceed));
 	}
 	#endregion
 	#region 获取宝箱列表
@@ -2063,7 +2062,7 @@ public class GlobalModel : Model.Model
 			
 			// The observer is attached again for this fetch; its handler removes itself after it
 			// runs.
-			mFamilyModel.AddObserver("GET_FAMILY_ASSIST_OTHER_SUCCEED", new Model.NotificationObserver(this.GetFamilyAssistOtherSucceed));
+			mFamilyModel.AddObserver("GET_FAMILY_ASSIST_OTHER_SUCCEED", new NotificationObserver(this.GetFamilyAssistOtherSucceed));
 			mFamilyModel.DoGetAssistOther();
 		}
 		
@@ -2224,14 +2223,14 @@ public class GlobalModel : Model.Model
 	//! 王城城池等级
 	private void GetBigMapMainCity(object data)
 	{
-		mBigMapModel.RemoveObserver("GetMainCityInfoSucceed", new Model.NotificationObserver(this.GetBigMapMainCity));
+		mBigMapModel.RemoveObserver("GetMainCityInfoSucceed", new NotificationObserver(this.GetBigMapMainCity));
 		CheckStatus();
 	}
 
 	//! 城墙数据
 	private void GetWallDataSucceed(object data)
 	{
-		mWallModel.RemoveObserver("Get_Wall_Defend_List_Succ", new Model.NotificationObserver(this.GetWallDataSucceed));
+		mWallModel.RemoveObserver("Get_Wall_Defend_List_Succ", new NotificationObserver(this.GetWallDataSucceed));
 		CheckStatus();
 	}
 

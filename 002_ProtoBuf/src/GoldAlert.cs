@@ -8,6 +8,14 @@ using UnityEngine;
 public class GoldAlert : Alert
 {
     /// <summary>
+    /// Button flags for Show, as an enum: hasCancel shows OK and cancel.
+    /// </summary>
+    public enum Type
+    {
+        hasCancel = 2,
+    }
+
+    /// <summary>
     /// Hides Alert's counter; the panel depth here counts only GoldAlerts.
     /// </summary>
     private static int mCount;

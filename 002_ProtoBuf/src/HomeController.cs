@@ -26,6 +26,12 @@ public class HomeController : Controller
 	
 	private bool mTrigger;
 
+	// Home is a drag module: ModuleManager swaps it in under the city ("City/Home", CurDrag).
+	public HomeController()
+	{
+		isDrag = true;
+	}
+
 	/// <summary>
 	/// Scrolls the home map so the named build is centred. It does nothing if the "City/Home"
 	/// object is absent, but a name with no XmlBuild would fail on build.x.

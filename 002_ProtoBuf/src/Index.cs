@@ -49,7 +49,7 @@ public class Index : MonoBehaviour {
         UpdateManager.GetInstance().Update();
 
         // isEsc stops holding the key from opening a new dialog every frame.
-        if (Config.Target == TargetPlatform.WINDOWS && !isEsc && Input.GetKey(KeyCode.Escape))
+        if (Config.Target == PlatformTarget.WINDOWS && !isEsc && Input.GetKey(KeyCode.Escape))
         {
             isEsc = true;
             Alert.Show("Quit?", string.Empty, 3, null, (int detail) =>

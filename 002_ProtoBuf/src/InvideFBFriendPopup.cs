@@ -19,7 +19,7 @@ public class InvideFBFriendPopup : UIAutoCommitBehaviour
         GameObject obj = AssetManager.LoadAtModule("InvideFBFriendPopup", "Setting/Part");
         GameObject go = GameObject.Instantiate(obj) as GameObject;
         InvideFBFriendPopup bindController = go.GetComponent<InvideFBFriendPopup>();
-        PopupManager.AddPopup(go, delAction: false, parent: parent);
+        PopupManager.AddPopup(go, hasAction: false, parent: parent);
 
         // The code is set after AddPopup, so OnSendInvide relies on it being non-null by click
         // time.

@@ -407,7 +407,7 @@ public class LoadController : Controller
 
         mProgressBar.gameObject.SetActive(false);
 
-        LoadXml();
+        StartCoroutine(OnLoadLSharp());
     }
 
     /// <summary>

@@ -11,6 +11,7 @@ using LitJson;
 public class LordenixAppStorePlatform : MonoBehaviour,IPlatform
 {
 	private TypeEventHandler mHandler;
+	public TypeEventHandler Handler { set { mHandler = value; } }
 	private bool isInit = false;
 	
 	private string udid = string.Empty;

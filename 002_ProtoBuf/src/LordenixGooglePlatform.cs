@@ -10,6 +10,7 @@ using LitJson;
 public class LordenixGooglePlatform : MonoBehaviour,IPlatform
 {
 	private TypeEventHandler mHandler;
+	public TypeEventHandler Handler { set { mHandler = value; } }
 	private AndroidJavaObject activity;
 	private bool isInit = false;
 	

@@ -4,10 +4,10 @@ using UnityEngine;
 public class MGPlatform : IPlatform
 {
     public TypeEventHandler Callback;
-    public EventHandler OnInitialize;
-    public EventHandler OnLogin;
-    public EventHandler OnLogout;
-    public EventHandler OnPurchase;
+    public System.EventHandler OnInitialize;
+    public System.EventHandler OnLogin;
+    public System.EventHandler OnLogout;
+    public System.EventHandler OnPurchase;
 
     private static MGPlatform mInstance;
     public TypeEventHandler Handler

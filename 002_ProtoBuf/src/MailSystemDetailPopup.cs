@@ -106,7 +106,7 @@ public class MailSystemDetailPopup : Popup
                       LabelAlert.Show(XmlModel.GetLanguage("family_xianxuanzelianmeng"));
                   }
               }
-          });
+          }, 1);
         Close();
     }
 

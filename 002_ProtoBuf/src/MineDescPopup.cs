@@ -67,7 +67,7 @@ public class MineDescPopup : Popup {
 			
 			descs[2].SetData("[404040]" + XmlModel.GetLanguage("place_user") + "[-]", mData.nickname);
 			descs[3].SetData("[404040]" + XmlModel.GetLanguage("place_userlevel") + "[-]", mData.level);
-			descs[4].SetData("[404040]" + XmlModel.GetLanguage("place_userfamily") + "[-]");
+			descs[4].SetData("[404040]" + XmlModel.GetLanguage("place_userfamily") + "[-]", string.Empty);
 			if(!string.IsNullOrEmpty(mData.huid))
 			{
 				UIFamilyEM em = UnityHelper.Get<UIFamilyEM>(descs[4].transform, "FamilyEM");

@@ -226,7 +226,7 @@ public class ObjectHelper
     {
         string output = "{\n";
 
-        foreach (KeyValuePair<string, Object> kvp in asObj)
+        foreach (KeyValuePair<string, object> kvp in asObj)
         {
             output += GetIndent(depth); //输出缩进
             output += GetPropertyName(kvp.Key, false);

@@ -42,7 +42,7 @@ public class PlatformManager
 			                +"mParamPid:" + array [0] + "\n"
 			                +"mRuneId:" + array [1] + "\n"
 			                +"mActiveId:" + array [2] + "\n"
-			                +"mSpecialActivityId:" + array [3] + ""
+			                +"mSpecialActivityId:" + array [2] + ""
 			                );
 		}
 		if(mPlatform != null)

@@ -543,6 +543,18 @@ public class SettingConfig {
 	}
 	
 	/// <summary>
+	/// Gold spent to produce a hero's training items again.
+	/// </summary>
+	public static bool isGoldReProduce
+	{
+		get{
+            mGoldKey = "isGoldReProduce";
+			bool value = GetSetting("isGoldReProduce");
+			return value;
+		}
+	}
+
+	/// <summary>
 	/// 消耗钻石 家族试炼清CD
 	/// </summary>
 	public static bool isGoldFamilyReMission

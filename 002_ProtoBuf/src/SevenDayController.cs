@@ -195,7 +195,7 @@ public class SevenDayController : Window
     void JudgeIfJump(XmlMissionInterface value)
     {
         int userLevel = GlobalModel.GetUser().level;
-        XmlBuild build = XmlBuildManager.GetXmlByName(value.modules_name);
+        XmlBuild build = ModelManager.GetModel<CityModel>().GetXmlByName(value.modules_name);
         if (build != null)
         {
             string[] openValue = value.open_point.Split('_');

@@ -13,7 +13,7 @@ public class ShopController : Window
 		AllActivityListValue[] allActiveList = ModelManager.GetModel<ActivityModel>().mResultAllActivityListValue.listValue;
 		for(int i = 0; i < allActiveList.Length; i++)
         {
-			XmlActiveConfig xmlActiveConfig = XmlModel.Get<XmlActiveConfig>("XmlActiveConfig", allActiveList[i].id);
+			XmlActiveConfig xmlActiveConfig = XmlModel.Get<XmlActiveConfig>(allActiveList[i].id);
             // Type 5 uses the hero package layout, other positive types the plain package view,
             // and activity 50 with a non-positive type the other package view; anything else gets
             // no tab.

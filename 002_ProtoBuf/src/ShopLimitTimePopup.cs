@@ -86,7 +86,7 @@ public class ShopLimitTimePopup : UIAutoCommitBehaviour
 
     protected override void CommitData()
     {
-        XmlEquip mEquipXML = XmlModel.Get<XmlEquip>("XmlEquip", mEquipValue.item_id);
+        XmlEquip mEquipXML = XmlModel.Get<XmlEquip>(mEquipValue.item_id);
         // Renderer data is a comma string of type, id and count; the 7 and the 1 are passed
         // through as they stand.
         mItemRenderer.Data = "7," + mEquipXML.item_id + ",1";
@@ -145,7 +145,7 @@ public class ShopLimitTimePopup : UIAutoCommitBehaviour
             mLblEquipAttributeNum.gameObject.SetActive(false);
         }
 
-        XmlShop ShopXML = XmlModel.Get<XmlShop>("XmlShop", mEquipValue.item_id);
+        XmlShop ShopXML = XmlModel.Get<XmlShop>(mEquipValue.item_id);
 
         mLblUnitPriceNum.text = ShopXML.cost.ToString();
         // The strike line over the full price is the label width plus 60, so a cost label 40 wide

@@ -8,6 +8,14 @@ using UnityEngine;
 /// </summary>
 public class ShopModel : Model
 {
+    /// <summary>
+    /// The "type" of BuyShopGoods: what kind of goods is bought.
+    /// </summary>
+    public enum Buy_Type
+    {
+        Equip = 1,
+    }
+
     public SocketManager mSocketManager;
 
     /// <summary>

@@ -442,7 +442,7 @@ public class SmithyEquipViewController : Controller
                     }
                     else
                     {
-                        mModel.RequestUseItem(mLastItem.tid);
+                        mModel.RequestUseItem(mLastItem.tid, 1);
                         break;
                     }
                 }

@@ -24,6 +24,11 @@ public class TabView : Popup
 		mTabData = data;
 	}
 
+	public TabData TabData()
+	{
+		return mTabData;
+	}
+
 	public int selectIndex { get { return mTabData.window.selectIndex; } set { mTabData.window.selectIndex = value; } }
 
 	protected GameObject LoadViewAtModule(string name, string module)

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ASObject = GameFramework.ASObject;
 
 /// <summary>
 /// Tavern challenge screen. Lists challengeable heroes, shows the order count and bar, and opens

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ASObject = GameFramework.ASObject;
-using ASUtils = GameFramework.ASUtils;
 
 /// <summary>
 /// Expedition popup for a tavern challenge. It picks heroes and soldier counts, keeps the soldier

@@ -272,7 +272,7 @@ public class UIBattleTeam : Script
 			return;
 		}
 
-		GameObject prefab = AssetManager.GetHeroPrefabCache(armry, mIsOwn ? UIActionAnimation.Dire.RightDown : UIActionAnimation.Dire.LeftUp);
+		GameObject prefab = AssetManager.GetHeroPrefabCache(armry, mIsOwn ? UIActionAnimation.Dire.RIGHTDOWN : UIActionAnimation.Dire.LEFTUP);
 		if (prefab == null) {
 			return;
 		}
@@ -1014,7 +1014,7 @@ public class UIBattleTeam : Script
 		// amount, so each MoveForth must be paired with exactly one MoveBack.
 		mEffectPanel.depth += OVER_DEPTH;
 
-        PlayReadyAnim((target - localPosition).y > 0 ? UIActionAnimation.Dire.RightDown : UIActionAnimation.Dire.LeftUp);
+        PlayReadyAnim((target - localPosition).y > 0 ? UIActionAnimation.Dire.RIGHTDOWN : UIActionAnimation.Dire.LEFTUP);
 
 		TweenPosition tp = TweenPosition.Begin(gameObject, duration, target);
 
@@ -1033,7 +1033,7 @@ public class UIBattleTeam : Script
 
         EventDelegate.Add(tp.onFinished, () => {
 			RefreshDepth();
-            PlayStandAnim(mIsOwn ? UIActionAnimation.Dire.RightDown : UIActionAnimation.Dire.LeftUp);
+            PlayStandAnim(mIsOwn ? UIActionAnimation.Dire.RIGHTDOWN : UIActionAnimation.Dire.LEFTUP);
 		}, true);
     }
 

@@ -333,4 +333,13 @@ public class UICircleContent : MonoBehaviour
             }
         }
     }
+
+    public TypeEventHandler eventHandler
+    {
+        set
+        {
+            mHandler = value;
+            AddEventListener();
+        }
+    }
 }

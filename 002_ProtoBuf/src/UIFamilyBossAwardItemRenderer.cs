@@ -31,7 +31,7 @@ public class UIFamilyBossAwardItemRenderer : UIItemRenderer
     {
         if (mData != null)
         {
-            var xmlFamilyBossAward = mData as Config.XmlFamilyBossAward;
+            var xmlFamilyBossAward = mData as XmlFamilyBossAward;
             mLblTime.text = xmlFamilyBossAward.award_grade;
             string[] array = xmlFamilyBossAward.award_1.Split('|');
             for (var i = 0; i < array.Length; i++)

@@ -16,9 +16,9 @@ public class UIGeneralsZuHeItemRenderer : UIItemRenderer
 
 	protected override void Start ()
 	{
-		mLblName = UnityHelper.UnityHelper.GetLabel(transform, "name");
-		mLblDesc = UnityHelper.UnityHelper.GetLabel(transform, "desc");
-		mListContent = UnityHelper.UnityHelper.Get<UIListContent>(transform, "ScrollView/ListContent");
+		mLblName = UnityHelper.GetLabel(transform, "name");
+		mLblDesc = UnityHelper.GetLabel(transform, "desc");
+		mListContent = UnityHelper.Get<UIListContent>(transform, "ScrollView/ListContent");
 
 		mListContent.ItemRenderer = AssetManager.LoadAtModule("GeneralsTelentHeadItemRenderer", "Generals");
 		mListContent.eventHandler = ClickShowIetm;

@@ -1,5 +1,370 @@
 using UnityEngine;
 /// <summary>
+/// A list of item renderers bound to a ListCollection: one renderer (a copy of the ItemRenderer
+/// prefab) per item, or childrenCount if that is more; the children past the data are hidden. The
+/// list follows the collection's changes (added, removed or cleared items rebuild it, an updated
+/// item redraws its renderer) and hands EventHandler to every renderer. Subclasses place the
+/// children in ResetPosition; the children move with the UIScrollView above the list, which
+/// ResetPosition scrolls back to the start. Changes made before Start are applied when it runs.
+/// </summary>
+public class UIListLayout : MonoBehaviour
+{
+    // Seconds between the entry animations of two renderers (InvalidAnimateNow)
+    private const float ANIMATE_TIME = 0.2f;
+
+    public int childrenCount;
+
+    public VoidEventHandler onValidate;
+
+    protected ListCollection mDataProvider;
+    protected GameObject mItemRenderer;
+    protected TypeEventHandler mHandler;
+    protected bool mIsStart;
+    protected bool mInvalidData;
+    protected bool mInvalidRenderer;
+    // Position (from 1) of the first renderer that animates in at the next validate; 0: none
+    protected int mAnimateIndex;
+    protected UIPanel mPanel;
+    protected UIScrollView mScroll;
+    protected BetterList<Transform> mChildren = new BetterList<Transform>();
+    protected System.Collections.Generic.Dictionary<object, UIItemRenderer> mRenderMap = new System.Collections.Generic.Dictionary<object, UIItemRenderer>();
+
+    protected virtual void Start()
+    {
+        mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
+        mScroll = NGUITools.FindInParents<UIScrollView>(gameObject);
+        if (mPanel != null)
+        {
+            mPanel.onClipMove += OnClipMove;
+        }
+        mIsStart = true;
+        enabled = false;
+        Validate();
+    }
+
+    protected virtual void OnDestroy()
+    {
+        if (mPanel != null)
+        {
+            mPanel.onClipMove -= OnClipMove;
+        }
+        if (mDataProvider != null)
+        {
+            mDataProvider.OnAddItem -= OnAddItem;
+            mDataProvider.OnRemoveItem -= OnRemoveItem;
+            mDataProvider.OnUpdateItem -= OnUpdateItem;
+            mDataProvider.OnClearItem -= OnClearItem;
+            mDataProvider = null;
+        }
+    }
+
+    private void OnClipMove(UIPanel panel)
+    {
+        if (mDataProvider != null)
+        {
+            UpdateContent();
+        }
+    }
+
+    protected void Validate()
+    {
+        if (mInvalidRenderer)
+        {
+            mInvalidRenderer = false;
+            ClearChildren();
+        }
+
+        if (mInvalidData)
+        {
+            mInvalidData = false;
+            CheckCount();
+            CalculateBounds();
+            ResetPosition();
+            if (mAnimateIndex > 0)
+            {
+                Animate(mAnimateIndex - 1);
+                mAnimateIndex = 0;
+            }
+            if (onValidate != null)
+            {
+                onValidate();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Rebuilds the list now (at Start when it has not started yet).
+    /// </summary>
+    public void InvalidDataNow()
+    {
+        mInvalidData = true;
+        if (mIsStart)
+        {
+            Validate();
+        }
+    }
+
+    /// <summary>
+    /// Rebuilds the list with an entry animation: from the index-th renderer on (counting from 1),
+    /// the renderers grow in one after another, ANIMATE_TIME seconds apart; the ones before it
+    /// show at once.
+    /// </summary>
+    public void InvalidAnimateNow(float index = 1f)
+    {
+        mAnimateIndex = (int)index;
+        InvalidDataNow();
+    }
+
+    /// <summary>
+    /// Recycling layouts rebind their children as the panel scrolls.
+    /// </summary>
+    protected virtual void UpdateContent()
+    {
+    }
+
+    /// <summary>
+    /// Binds child i to item i and scrolls back to the start.
+    /// </summary>
+    protected virtual void ResetPosition()
+    {
+        mRenderMap.Clear();
+        for (int i = 0; i < mChildren.size; i++)
+        {
+            UpdateItem(mChildren[i], i, false);
+        }
+        if (mScroll != null)
+        {
+            mScroll.ResetPosition();
+        }
+    }
+
+    protected virtual void CalculateBounds()
+    {
+    }
+
+    /// <summary>
+    /// Binds the child to the item at index and records which renderer shows which item, so an
+    /// updated item reaches its renderer.
+    /// </summary>
+    protected virtual void UpdateItem(Transform item, int index, bool checkOriginal)
+    {
+        if (mDataProvider == null || index >= mDataProvider.Count)
+        {
+            return;
+        }
+
+        UIItemRenderer render = item.GetComponent<UIItemRenderer>();
+        if (render == null)
+        {
+            return;
+        }
+        object originalData = render.Data;
+        object d = mDataProvider[index];
+
+        if (checkOriginal && originalData != null && mRenderMap.ContainsKey(originalData))
+        {
+            mRenderMap.Remove(originalData);
+        }
+
+        render.Data = d;
+        if (d != null && !mRenderMap.ContainsKey(d))
+        {
+            mRenderMap.Add(d, render);
+        }
+    }
+
+    /// <summary>
+    /// Makes the children the data needs and shows only as many as there are items.
+    /// </summary>
+    protected void CheckCount()
+    {
+        int dataCount = mDataProvider == null ? 0 : mDataProvider.Count;
+        if (mItemRenderer != null)
+        {
+            int count = Mathf.Max(dataCount, childrenCount);
+            while (mChildren.size < count)
+            {
+                GameObject obj = Instantiate(mItemRenderer) as GameObject;
+                obj.name = "item" + mChildren.size;
+                obj.transform.parent = transform;
+                obj.transform.localPosition = Vector3.zero;
+                obj.transform.localRotation = Quaternion.identity;
+                obj.transform.localScale = Vector3.one;
+                UIItemRenderer render = obj.GetComponent<UIItemRenderer>();
+                if (render != null)
+                {
+                    render.eventHandler = mHandler;
+                }
+                mChildren.Add(obj.transform);
+            }
+        }
+        for (int i = 0; i < mChildren.size; i++)
+        {
+            mChildren[i].gameObject.SetActive(i < dataCount);
+        }
+    }
+
+    protected void ClearChildren()
+    {
+        for (int i = 0; i < mChildren.size; i++)
+        {
+            Destroy(mChildren[i].gameObject);
+        }
+        mChildren.Clear();
+        mRenderMap.Clear();
+    }
+
+    private void Animate(int start)
+    {
+        int count = mDataProvider == null ? 0 : Mathf.Min(mDataProvider.Count, mChildren.size);
+        for (int i = start; i < count; i++)
+        {
+            GameObject go = mChildren[i].gameObject;
+            go.transform.localScale = Vector3.zero;
+            TweenScale tween = TweenScale.Begin(go, ANIMATE_TIME, Vector3.one);
+            tween.from = Vector3.zero;
+            tween.delay = (i - start) * ANIMATE_TIME;
+        }
+    }
+
+    /// <summary>
+    /// The renderers of type T, in list order.
+    /// </summary>
+    public System.Collections.Generic.List<T> GetItemRenderer<T>() where T : UIItemRenderer
+    {
+        System.Collections.Generic.List<T> list = new System.Collections.Generic.List<T>();
+        for (int i = 0; i < mChildren.size; i++)
+        {
+            T render = mChildren[i].GetComponent<T>();
+            if (render != null)
+            {
+                list.Add(render);
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Shrinks the renderer of data over duration seconds, then removes data from the collection;
+    /// the list is rebuilt with its entry animation from index on (see InvalidAnimateNow).
+    /// </summary>
+    public void RemoveAnimate(object data, float duration, int index)
+    {
+        UIItemRenderer render;
+        if (mDataProvider == null || data == null || !mRenderMap.TryGetValue(data, out render))
+        {
+            return;
+        }
+        TweenScale tween = TweenScale.Begin(render.gameObject, duration, Vector3.zero);
+        UpdateManager.GetInstance().DelayCall((object item) =>
+        {
+            if (mDataProvider != null && render != null)
+            {
+                // The shrunk renderer is bound to the next item, so it gets its size back
+                tween.enabled = false;
+                render.transform.localScale = Vector3.one;
+                mAnimateIndex = index;
+                mDataProvider.Remove(item);
+            }
+        }, duration, data);
+    }
+
+    private void OnAddItem(object data)
+    {
+        InvalidDataNow();
+    }
+
+    private void OnRemoveItem(object data)
+    {
+        InvalidDataNow();
+    }
+
+    /// <summary>
+    /// Redraws only the renderer showing that item.
+    /// </summary>
+    private void OnUpdateItem(object data)
+    {
+        UIItemRenderer item;
+        if (data != null && mRenderMap.TryGetValue(data, out item))
+        {
+            item.InvalidNow();
+        }
+    }
+
+    private void OnClearItem(object data)
+    {
+        mRenderMap.Clear();
+        CheckCount();
+    }
+
+    /// <summary>
+    /// The items shown; setting it (even to the same collection) rebuilds the list.
+    /// </summary>
+    public ListCollection DataProvider
+    {
+        get { return mDataProvider; }
+        set
+        {
+            if (mDataProvider != value)
+            {
+                if (mDataProvider != null)
+                {
+                    mDataProvider.OnAddItem -= OnAddItem;
+                    mDataProvider.OnRemoveItem -= OnRemoveItem;
+                    mDataProvider.OnUpdateItem -= OnUpdateItem;
+                    mDataProvider.OnClearItem -= OnClearItem;
+                }
+                mDataProvider = value;
+                if (mDataProvider != null)
+                {
+                    mDataProvider.OnAddItem += OnAddItem;
+                    mDataProvider.OnRemoveItem += OnRemoveItem;
+                    mDataProvider.OnUpdateItem += OnUpdateItem;
+                    mDataProvider.OnClearItem += OnClearItem;
+                }
+            }
+            InvalidDataNow();
+        }
+    }
+
+    /// <summary>
+    /// The prefab every renderer is copied from; setting another one makes the renderers again.
+    /// </summary>
+    public GameObject ItemRenderer
+    {
+        get { return mItemRenderer; }
+        set
+        {
+            if (mItemRenderer != value)
+            {
+                mItemRenderer = value;
+                mInvalidRenderer = true;
+                InvalidDataNow();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Handler of the renderers' events, e.g. ("Select", data).
+    /// </summary>
+    public TypeEventHandler EventHandler
+    {
+        get { return mHandler; }
+        set
+        {
+            mHandler = value;
+            for (int i = 0; i < mChildren.size; i++)
+            {
+                UIItemRenderer render = mChildren[i].GetComponent<UIItemRenderer>();
+                if (render != null)
+                {
+                    render.eventHandler = value;
+                }
+            }
+        }
+    }
+}
+/// <summary>
 /// Recycling list that uses only a few child cells. When a cell drifts more than half the
 /// children's span from the view centre, it jumps by the full span and is rebound to the data index
 /// of its new slot.

@@ -41,7 +41,7 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
     private string[] STRLOAD = new string[] { string.Empty, ".", "..", "..."};
 
     private int mHeroPrefabCount;
-    private EventHandler eventHandler;
+    public EventHandler eventHandler;
     protected Queue<string> mNeedLoadPrefabs;
     private CampModel mCampModel;
     private CommonRewardValue[] lastReward;

@@ -5,10 +5,10 @@ using UnityEngine;
 public class WorldBossEndPopup : UIAutoCommitBehaviour
 {
 	//窗口实例
-	private static WorldBossEndPopup mInstance = null;
+	public static WorldBossEndPopup mInstance = null;
 
     //数据
-    private BossEndRewardValue mData = null;
+    public BossEndRewardValue mData = null;
 
     private UILabel mLblTitle = null;
     private UILabel mLblTopTitle = null;

@@ -5,7 +5,7 @@ using UnityEngine;
 //泰坦冲刺规则奖励
 public class WorldBossRulePopup : UIAutoCommitBehaviour
 {
-    private static WorldBossRulePopup mInstance = null;
+    public static WorldBossRulePopup mInstance = null;
 
     private UILabel mLblRuleTitle = null;
     private UILabel mLblRule = null;
@@ -26,7 +26,7 @@ public class WorldBossRulePopup : UIAutoCommitBehaviour
     /// Tab index 1 to 4 stands for levels 60, 80, 90 and 100. Reward rows get this index, not the
     /// level. For example, the 80 tab gives level 2.
     /// </summary>
-    private int status = 1;//1:60级  2:80级  3:90级  4:100级
+    public int status = 1;//1:60级  2:80级  3:90级  4:100级
     protected override void Start()
     {
         mLblRuleTitle = UnityHelper.GetLabel(transform, "Lbl_ruleTitle");

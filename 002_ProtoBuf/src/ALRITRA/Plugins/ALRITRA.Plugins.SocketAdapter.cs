@@ -58,7 +58,7 @@ namespace ALRITRA.Plugins
 				mSocket = null;
 				var ipHost = Dns.GetHostAddresses(host);
 				var ipEndPoint = new IPEndPoint(ipHost[0], port);
-				mSocket = new Socket(ipEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+				mSocket = new Socket(ipEndPoint.AddressFamily, SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
 				mSocket.BeginConnect(ipEndPoint, ConnectCallback, mSocket);
 			}
 			catch
@@ -77,7 +77,7 @@ namespace ALRITRA.Plugins
 			}
 			catch
 			{
-				OnConnectFailed(-1);
+				if (OnConnectFailed != null) OnConnectFailed(-1);
 			}
 		}
 
@@ -103,7 +103,7 @@ namespace ALRITRA.Plugins
 			}
 			catch
 			{
-				OnSendFailed(-1);
+				if (OnSendFailed != null) OnSendFailed(-1);
 			}
 		}
 
@@ -136,6 +136,7 @@ namespace ALRITRA.Plugins
 					data.length = recvLen;
 					OnReceived(data);
 				}
+				else throw new SocketException((int)SocketError.ConnectionReset);
 
 				// 继续接收数据
 				socket.BeginReceive(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ReceiveCallback, state);
@@ -143,7 +144,7 @@ namespace ALRITRA.Plugins
 			catch (Exception ex)
 			{
 				Log("receive failed:" + ex.Message);
-				OnReceiveFailed(-1);
+				if (OnReceiveFailed != null) OnReceiveFailed(-1);
 			}
 		}
 

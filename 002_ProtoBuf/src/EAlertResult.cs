@@ -1,0 +1,7 @@
+/// <summary>
+/// The button that closed an alert (Alert.YES).
+/// </summary>
+public enum EAlertResult
+{
+    YES = 1,
+}

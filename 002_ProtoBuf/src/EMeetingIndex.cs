@@ -1,0 +1,7 @@
+/// <summary>
+/// Pages of the Meeting window.
+/// </summary>
+public enum EMeetingIndex
+{
+    POSITION = 4,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// What a chat message shows: an item.
+/// </summary>
+public class EShowType
+{
+    public const int ITEM = 1;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kinds of ItemDescPopup.
+/// </summary>
+public class ItemDescType
+{
+    public const int Normal = 1;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Reward types of a "type,id,num" reward string; a potion is an item.
+/// </summary>
+public enum ItemType
+{
+    Potion = 7,
+}

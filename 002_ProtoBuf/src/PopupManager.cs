@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Opens and closes the popups and module windows. A popup goes under the given parent, or under
+/// the UI root (UIRoot.list[0]) when none is given, keeping its own local position and scale; its
+/// panels are raised above the popups already open. A modal popup gets a screen-sized collider
+/// ("Modal") just behind it, so nothing under it can be touched; the collider goes with the popup.
+/// hasAction scales the popup in when it opens and out when it closes.
+/// </summary>
+public class PopupManager
+{
+    // Seconds of the open and close scale action
+    private const float ACTION_TIME = 0.25f;
+    // Panel depth between one open popup and the next
+    private const int DEPTH_STEP = 10;
+
+    private class PopupItem
+    {
+        public GameObject popup;
+        public GameObject modal;
+        public int depth;
+    }
+
+    private static List<PopupItem> mPopups = new List<PopupItem>();
+
+    private static VoidEventHandler mOpenCallbacks;
+
+    public static void AddPopup(GameObject popup, bool isModal = true, bool hasAction = false, Transform parent = null)
+    {
+        if (popup == null)
+        {
+            return;
+        }
+        ClearDestroyed();
+
+        if (parent == null && UIRoot.list.Count > 0)
+        {
+            parent = UIRoot.list[0].transform;
+        }
+        popup.transform.SetParent(parent, false);
+
+        PopupItem item = new PopupItem();
+        item.popup = popup;
+        item.depth = (mPopups.Count > 0 ? mPopups[mPopups.Count - 1].depth : 0) + DEPTH_STEP;
+        mPopups.Add(item);
+
+        UIPanel[] panels = popup.GetComponentsInChildren<UIPanel>(true);
+        for (int i = 0; i < panels.Length; i++)
+        {
+            panels[i].depth += item.depth;
+        }
+
+        if (isModal)
+        {
+            item.modal = new GameObject("Modal");
+            item.modal.layer = popup.layer;
+            item.modal.transform.SetParent(parent, false);
+            item.modal.transform.SetSiblingIndex(popup.transform.GetSiblingIndex());
+            BoxCollider blocker = item.modal.AddComponent<BoxCollider>();
+            blocker.size = new Vector3(Config.RealWidth, Config.RealHeight, 0f);
+        }
+
+        if (hasAction)
+        {
+            TweenScale tween = TweenScale.Begin(popup, ACTION_TIME, popup.transform.localScale);
+            tween.from = Vector3.zero;
+        }
+
+        if (mOpenCallbacks != null)
+        {
+            mOpenCallbacks();
+        }
+    }
+
+    /// <summary>
+    /// Closes the popup and its modal collider; with hasAction the popup scales out before it is
+    /// destroyed.
+    /// </summary>
+    public static void RemovePopup(GameObject popup, bool hasAction = false)
+    {
+        if (popup == null)
+        {
+            return;
+        }
+
+        for (int i = mPopups.Count - 1; i >= 0; i--)
+        {
+            if (mPopups[i].popup == popup)
+            {
+                if (mPopups[i].modal != null)
+                {
+                    Object.Destroy(mPopups[i].modal);
+                }
+                mPopups.RemoveAt(i);
+            }
+        }
+        ClearDestroyed();
+
+        if (hasAction && popup.activeInHierarchy)
+        {
+            TweenScale.Begin(popup, ACTION_TIME, Vector3.zero);
+            Object.Destroy(popup, ACTION_TIME);
+        }
+        else
+        {
+            Object.Destroy(popup);
+        }
+    }
+
+    /// <summary>
+    /// callback runs each time a popup or module opens.
+    /// </summary>
+    public static void AddOpenCallback(VoidEventHandler callback)
+    {
+        mOpenCallbacks += callback;
+    }
+
+    public static void RemoveOpenCallback(VoidEventHandler callback)
+    {
+        mOpenCallbacks -= callback;
+    }
+
+    // Popups destroyed without RemovePopup (or by a scene load) take their modal collider along
+    private static void ClearDestroyed()
+    {
+        for (int i = mPopups.Count - 1; i >= 0; i--)
+        {
+            if (mPopups[i].popup == null)
+            {
+                if (mPopups[i].modal != null)
+                {
+                    Object.Destroy(mPopups[i].modal);
+                }
+                mPopups.RemoveAt(i);
+            }
+        }
+    }
+}

@@ -1,0 +1,170 @@
+// Stand-in for the game's server: the reply data, one plain-text file per protocol under replies/.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace GameServer
+{
+    /// <summary>
+    /// Socket replies: replies/DEST-CMD.txt, lines "class Name" (a reply class of the game) and
+    /// "member.member[index].member = value". HTTP replies: replies/PATH (e.g. api/appstore/register.php),
+    /// the reply text itself. In a value, {key} is the request's field key and {DEST-CMD:key} that field
+    /// of the last request of DEST-CMD; '#' starts a comment line.
+    /// </summary>
+    public class Replies
+    {
+        private static readonly Regex FIELD = new Regex(@"\{(?:(\d+-\d+):)?(\w+)\}");
+
+        private string mFolder;
+        private Assembly mGame = typeof(ASObject).Assembly;
+        private Dictionary<string, ASObject> mLastRequests = new Dictionary<string, ASObject>();
+
+        public Replies(string folder)
+        {
+            mFolder = folder;
+        }
+
+        /// <summary>
+        /// The reply to a request of dest-cmd, or null when there is no reply file for it.
+        /// </summary>
+        public object Build(int dest, int cmd, ASObject request)
+        {
+            string key = dest + "-" + cmd;
+            lock (mLastRequests)
+            {
+                mLastRequests[key] = request;
+            }
+            string path = Path.Combine(mFolder, key + ".txt");
+            if (!File.Exists(path)) return null;
+
+            object reply = null;
+            foreach (string raw in File.ReadAllLines(path))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (line.StartsWith("class "))
+                {
+                    string name = line.Substring(6).Trim();
+                    Type type = mGame.GetType(name);
+                    if (type == null) throw new InvalidDataException(path + ": no reply class " + name);
+                    reply = Activator.CreateInstance(type);
+                    continue;
+                }
+                int equals = line.IndexOf('=');
+                if (reply == null || equals < 0) throw new InvalidDataException(path + ": can't read \"" + line + "\"");
+                string value = Fill(line.Substring(equals + 1).Trim(), request);
+                Set(reply, line.Substring(0, equals).Trim().Split('.'), 0, value);
+            }
+            return reply;
+        }
+
+        /// <summary>
+        /// The HTTP reply of a path, or null when there is no reply file for it.
+        /// </summary>
+        public string Text(string path, ASObject fields)
+        {
+            string file = Path.Combine(mFolder, path);
+            if (!File.Exists(file)) return null;
+            return Fill(File.ReadAllText(file, Encoding.UTF8).Trim(), fields);
+        }
+
+        private string Fill(string text, ASObject request)
+        {
+            return FIELD.Replace(text, delegate(Match m)
+            {
+                ASObject source = request;
+                if (m.Groups[1].Success)
+                {
+                    lock (mLastRequests)
+                    {
+                        mLastRequests.TryGetValue(m.Groups[1].Value, out source);
+                    }
+                }
+                object value = source != null ? source[m.Groups[2].Value] : null;
+                return value != null ? Convert.ToString(value, CultureInfo.InvariantCulture) : string.Empty;
+            });
+        }
+
+        // Sets the member path[i..] of target to value, making the objects, lists and arrays on the way
+        private void Set(object target, string[] path, int i, string value)
+        {
+            string name = path[i];
+            int index = -1;
+            int bracket = name.IndexOf('[');
+            if (bracket > 0)
+            {
+                index = int.Parse(name.Substring(bracket + 1, name.Length - bracket - 2));
+                name = name.Substring(0, bracket);
+            }
+            MemberInfo member = Member(target.GetType(), name);
+            Type type = member is FieldInfo ? ((FieldInfo)member).FieldType : ((PropertyInfo)member).PropertyType;
+            bool last = i == path.Length - 1;
+
+            if (index < 0)
+            {
+                object child = last ? ToType(value, type) : (GetValue(member, target) ?? Activator.CreateInstance(type));
+                SetValue(member, target, child);
+                if (!last) Set(child, path, i + 1, value);
+                return;
+            }
+
+            Type itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            IList list = (IList)GetValue(member, target);
+            if (type.IsArray)
+            {
+                if (list == null || list.Count <= index)
+                {
+                    Array grown = Array.CreateInstance(itemType, index + 1);
+                    if (list != null) ((Array)list).CopyTo(grown, 0);
+                    list = grown;
+                }
+            }
+            else
+            {
+                if (list == null) list = (IList)Activator.CreateInstance(type);
+                while (list.Count <= index) list.Add(itemType.IsValueType ? Activator.CreateInstance(itemType) : null);
+            }
+            SetValue(member, target, list);
+            if (last)
+            {
+                list[index] = ToType(value, itemType);
+                return;
+            }
+            object item = list[index] ?? Activator.CreateInstance(itemType);
+            list[index] = item;
+            Set(item, path, i + 1, value);
+        }
+
+        private static MemberInfo Member(Type type, string name)
+        {
+            MemberInfo[] members = type.GetMember(name, MemberTypes.Field | MemberTypes.Property, BindingFlags.Public | BindingFlags.Instance);
+            if (members.Length == 0) throw new InvalidDataException(type.Name + " has no member " + name);
+            return members[0];
+        }
+
+        private static object GetValue(MemberInfo member, object target)
+        {
+            return member is FieldInfo ? ((FieldInfo)member).GetValue(target) : ((PropertyInfo)member).GetValue(target);
+        }
+
+        private static void SetValue(MemberInfo member, object target, object value)
+        {
+            if (member is FieldInfo) ((FieldInfo)member).SetValue(target, value);
+            else ((PropertyInfo)member).SetValue(target, value);
+        }
+
+        private static object ToType(string value, Type type)
+        {
+            if (type == typeof(string)) return value;
+            if (value.Length == 0) return type.IsValueType ? Activator.CreateInstance(type) : null;
+            if (type.IsEnum) return Enum.Parse(type, value);
+            if (type == typeof(bool)) return value == "1" || value.ToLower() == "true";
+            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+    }
+}

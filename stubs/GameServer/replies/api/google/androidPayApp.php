@@ -1,0 +1,1 @@
+{receipt}#1#ok

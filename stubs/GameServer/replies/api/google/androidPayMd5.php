@@ -1,0 +1,1 @@
+{"key":"{userid}_{pid}","status":1}

@@ -1,0 +1,47 @@
+// Stand-in for the NGUI toolkit: UIInput, an editable text field; a changed value fires onChange, Submit fires onSubmit.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIInput : MonoBehaviour
+{
+    /// <summary>The input whose delegates are running.</summary>
+    public static UIInput current;
+
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+    public List<EventDelegate> onSubmit = new List<EventDelegate>();
+
+    /// <summary>Text shown while the value is empty.</summary>
+    public string defaultText = "";
+
+    /// <summary>Longest value kept; 0 means no limit.</summary>
+    public int characterLimit;
+
+    public bool isSelected;
+
+    [SerializeField] string mValue = "";
+
+    public string value
+    {
+        get { return mValue; }
+        set
+        {
+            string v = value ?? "";
+            if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+            if (v == mValue) return;
+            mValue = v;
+            UIInput prev = current;
+            current = this;
+            EventDelegate.Execute(onChange);
+            current = prev;
+        }
+    }
+
+    /// <summary>Sent when the player confirms the text (Enter).</summary>
+    public void Submit()
+    {
+        UIInput prev = current;
+        current = this;
+        EventDelegate.Execute(onSubmit);
+        current = prev;
+    }
+}
