@@ -398,7 +398,7 @@ namespace SLGLibrary
 		{
 			if (!this.mLblTodayHave.gameObject.activeSelf)
 			{
-				FamilyCircleAwardPopup.Show(80000, 2000, this.box);
+				FamilyCircleAwardPopup.Show(80000, 2000);
 			}
 			else
 			{

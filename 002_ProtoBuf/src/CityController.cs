@@ -44,8 +44,8 @@ public class CityController : Script
     public GameObject[] mNavigations;
 
     /// <summary>
-    /// The attack warning stays on across the city's life, so a warning pushed before the city
-    /// opens still shows.
+    /// The attack warning is kept while no city is open, so a warning pushed before the city opens
+    /// still shows; it ends with the city (logout).
     /// </summary>
     private static bool mIsWarning;
     private GameObject mWarning;
@@ -102,6 +102,7 @@ public class CityController : Script
         if (mInstance == this)
         {
             mInstance = null;
+            mIsWarning = false;
         }
     }
 

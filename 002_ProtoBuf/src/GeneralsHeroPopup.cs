@@ -670,7 +670,7 @@ public class GeneralsHeroPopup : UIAutoCommitBehaviour {
     private UIGrid mGridArmySkill;
     private UIGeneralsHeroArmySkillItemRenderer[] mHeroArmySkillItems;
 
-    public bool isShowFire;
+    private bool isShowFire;
 
     /// <summary>
     /// Observers are removed first, so a later model event cannot reach a closed popup. The
@@ -699,7 +699,7 @@ public class GeneralsHeroPopup : UIAutoCommitBehaviour {
         }
     }
 
-    public EventHandler eventHandler;
+    private EventHandler eventHandler;
 
     private bool isGodHero;
 }

@@ -599,7 +599,7 @@ public class GeneralsSkillController : Script
     /// <param name="data"></param>
     private void OpenHeroDetail(object data)
     {
-        GeneralsHeroPopup.Show(mModel.mCurHeroItem, mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero, null, needConfirm: true, callback: FireHeroBack);
+        GeneralsHeroPopup.Show(mModel.mCurHeroItem, mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero, null, true, FireHeroBack);
     }
     /// <summary>
     /// This reloads the labels and talent grid after the hero detail popup reports back, using

@@ -74,7 +74,7 @@ public class UIAtvProcessItemRender : UIItemRenderer
         if (info.isGet)
         {
             // Already claimed: only a tip is shown and nothing is sent.
-            LabelAlert.Show(XmlModel.GetLanguage("atvdegree_tip_reward"), scale: SCALE, depth: 888);
+            LabelAlert.Show(XmlModel.GetLanguage("atvdegree_tip_reward"), delay: SCALE, depth: 888);
         }
         else if (!info.isCanGet)
         {

@@ -507,7 +507,7 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
                             if (mValue.reward_record[j].bid == 2 && mLblReward1.text != mValue.reward_record[j].num.ToString())
                             {
                                 PingAnimation(mSpReward1.gameObject);
-                                UITweenNumber.Begin(mLblReward1, mValue.reward_record[j].num, 1, tweenEndCallback: null);
+                                UITweenNumber.Begin(mLblReward1, mValue.reward_record[j].num, 1, onFinish: null);
                                 break;
                             }
                         }
@@ -529,7 +529,7 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
                                 {
                                     mCampModel.MedalData.copper_medal += delt;
                                 }
-                                UITweenNumber.Begin(mLblReward2, mValue.reward_record[j].num, 1, tweenEndCallback: null);
+                                UITweenNumber.Begin(mLblReward2, mValue.reward_record[j].num, 1, onFinish: null);
                                 break;
                             }
                         }
@@ -548,7 +548,7 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
                                 {
                                     mCampModel.MedalData.sliver_medal += delt;
                                 }
-                                UITweenNumber.Begin(mLblReward3, mValue.reward_record[j].num, 1, tweenEndCallback: null);
+                                UITweenNumber.Begin(mLblReward3, mValue.reward_record[j].num, 1, onFinish: null);
                                 break;
                             }
                         }
@@ -567,7 +567,7 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
                                 {
                                     mCampModel.MedalData.gold_medal += delt;
                                 }
-                                UITweenNumber.Begin(mLblReward4, mValue.reward_record[j].num, 1, tweenEndCallback: null);
+                                UITweenNumber.Begin(mLblReward4, mValue.reward_record[j].num, 1, onFinish: null);
                                 break;
                             }
                         }

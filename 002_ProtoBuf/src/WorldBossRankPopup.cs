@@ -5,14 +5,14 @@ using UnityEngine;
 //异次元幻境排行榜
 public class WorldBossRankPopup : UIAutoCommitBehaviour
 {
-    public static WorldBossRankPopup mInstance = null;
+    private static WorldBossRankPopup mInstance = null;
 
-    public FamilyBossTopListValue mData;
+    private FamilyBossTopListValue mData;
     /// <summary>
     /// CommitData casts this to WorldBossValue and uses it without a check, so Show must be given
     /// one.
     /// </summary>
-    public object mValue;
+    private object mValue;
 
     private UILabel mLblTitle = null;
     private UILabel mLblRank = null;

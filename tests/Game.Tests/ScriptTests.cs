@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -15,12 +16,15 @@ public class ScriptTests : IDisposable
         if (!sLoaded)
         {
             // what LoadController.OnLoadLSharp does with the library the build placed in the data folder
-            DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "002_ProtoBuf", "Data"))) dir = dir.Parent;
-            WWW www = new WWW("file://" + Path.Combine(dir.FullName, "002_ProtoBuf", "Data", "library", "slglibrary"));
+            WWW www = new WWW("file://" + Path.Combine(RepoFolder(), "002_ProtoBuf", "Data", "library", "slglibrary"));
             ScriptManager.Instance.LoadLSharp(www.assetBundle.LoadAsset<TextAsset>("slglibrary"));
             sLoaded = true;
         }
+    }
+
+    private static string RepoFolder([CallerFilePath] string file = null)
+    {
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
     }
 
     public void Dispose()
