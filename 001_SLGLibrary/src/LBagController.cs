@@ -521,7 +521,7 @@ namespace SLGLibrary
 						}
 					};
 					string message = String.Format(XmlModel.GetLanguage("bag_confirmsell"), _silver);
-					Alert.Show(message, XmlModel.GetLanguage("com_tips"), 3, processHandler: request, btnTitles: new string[] { "com_confirm", "com_cancel" });
+					Alert.Show(message, XmlModel.GetLanguage("com_tips"), 3, closeHandler: request);
 				}
 			}
 			else if (type == "ShowItem")
@@ -609,7 +609,7 @@ namespace SLGLibrary
 					}
 				};
 				string message = String.Format(XmlModel.GetLanguage("bag_beibaoquan"), count);
-				Alert.Show(message, "", 3, btnTitles:new string[] { "com_confirm", "com_cancel" }, processHandler: buyRequest);
+				Alert.Show(message, "", 3, closeHandler: buyRequest);
 				SetListPosition();
 				return;
 			}
@@ -637,7 +637,7 @@ namespace SLGLibrary
 			// check runs straight away.
 			if (SettingConfig.isGoldUpdateBag)
 			{
-				GoldAlert.Show(SettingConfig.isGoldUpdateBag, String.Format(XmlModel.GetLanguage("bag_quedingkuochong"), gold), "", 3, processHandler: request);
+				GoldAlert.Show(SettingConfig.isGoldUpdateBag, String.Format(XmlModel.GetLanguage("bag_quedingkuochong"), gold), "", 3, closeHandler: request);
 			}
 			else
 			{
@@ -656,13 +656,13 @@ namespace SLGLibrary
 			else
 			{
 				// With too little gold, the confirm button opens the Pay module instead of buying.
-				var alert = Alert.Show(XmlModel.GetLanguage("under_payTip"), null, 2, processHandler: delegate (int detail)
+				var alert = Alert.Show(XmlModel.GetLanguage("under_payTip"), null, 2, closeHandler: delegate (int detail)
 				{
 					if (detail == 1)
 					{
 						ModuleManager.Show("Pay");
 					}
-				}, btnTitles: new string[] { "com_confirm", "com_cancel" });
+				});
 				alert.LabelYes = XmlModel.GetLanguage("under_pay");
 			}
 		}
@@ -757,7 +757,7 @@ namespace SLGLibrary
 					mModel.lastSilver = -1;
 					if (count > 0)
 					{
-						RewardPopup.Show("2,0," + count, XmlModel.GetLanguage("bag_getsilver"), hideGSClose: true);
+						RewardPopup.Show("2,0," + count, XmlModel.GetLanguage("bag_getsilver"));
 					}
 				}
 			}

@@ -327,7 +327,7 @@ namespace SLGLibrary
         private void OnClickSet()
         {
             AudioManager.PlayButtonSound();
-            FamilyCreatePopup.Show(XmlModel.GetLanguage("family_create_name"), OnCreateFamily);
+            FamilyCreateSetPopup.Show(XmlModel.GetLanguage("family_create_name"), new FamilySetWinData { is_check = 1, level = int.Parse(XmlModel.GetLanguage("family_join_level")), desc = "" }, (type, param) => OnCreateFamily(param));
         }
 
         /// <summary>
@@ -356,8 +356,7 @@ namespace SLGLibrary
         }
         private void OnCreateFamily(object data)
         {
-            string name = data.ToString();
-            mModel.RequestCreateFamily(name);
+            mModel.RequestCreateFamily(data as ASObject);
         }
         private void OnClickFind()
         {

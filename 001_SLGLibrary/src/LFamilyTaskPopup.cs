@@ -374,7 +374,7 @@ namespace SLGLibrary
 					}
 				}
 				mBtnFinish.isEnabled = mMain.mData.Info.Task_id > 0;
-				mListRank.InvalidAnimateNow(ListState.LapsedModeExpand);
+				mListRank.InvalidAnimateNow();
 				CreateWithoutRank();
 			}
 		}
@@ -400,7 +400,7 @@ namespace SLGLibrary
 					}
 					mListTask.DataProvider.Add(mXml);
 				}
-				mListTask.InvalidAnimateNow(ListState.LapsedModeExpand);
+				mListTask.InvalidAnimateNow();
 			}
 			//左侧信息：
 			if(mMain.mData.Info.Task_id == 0)

@@ -233,7 +233,7 @@ namespace SLGLibrary
             // switch.
             if (mModel.CheckFlag(mGlobalModel.Items))
             {
-                mBtnChangeSkill.transform.AddFlag(67, 30, "flag");
+                CityController.AddFlag(mBtnChangeSkill.transform, 67, 30, "flag");
             }
             mBtnLook = UnityHelper.GetButton(transform, "CurrentSkill/Look");
             EventDelegate.Add(mBtnLook.onClick, OnClickLook);
@@ -481,11 +481,10 @@ namespace SLGLibrary
             }
             string[] str = val.hero.talent_id_arr.Split('_');
             int num = mGlobalModel.SpecailTalentNum(val);
-            int heroid = mGlobalModel.HeroHasSkillNums(val.hero.hero_id);
             float[] values = GeneralsRunesController.HeroRunesAttributeAdd(val.hero.hero_id);
             mLblPower.text = MathSLG.Power(mGlobalModel.GetAllDataTypeNum(val.hero),
                 hero.att_typeid, skill.quality_lv, val.hero.skill_lv,
-                val.hero.talent_id_arr == "" ? 0 : str.Length, num, heroid, values[9]).ToString();
+                val.hero.talent_id_arr == "" ? 0 : str.Length, num, values[9]).ToString();
         }
 
         /// <summary>
@@ -571,7 +570,7 @@ namespace SLGLibrary
         {
             AudioManager.PlayButtonSound();
             GeneralsEqulityPopup.Show();
-            mBtnChangeSkill.transform.RemoveFlag();
+            CityController.RemoveFlag(mBtnChangeSkill.transform);
         }
 
         private void OnClickLook()
@@ -712,10 +711,10 @@ namespace SLGLibrary
                 SetLabelText(val);
                 mStr = val.hero.talent_id_arr.Split('_');
                 setGridTalentData(mStr);
-                mBtnChangeSkill.transform.RemoveFlag();
+                CityController.RemoveFlag(mBtnChangeSkill.transform);
                 if (mModel.CheckFlag(mGlobalModel.Items))
                 {
-                    mBtnChangeSkill.transform.AddFlag(67, 30, "flag");
+                    CityController.AddFlag(mBtnChangeSkill.transform, 67, 30, "flag");
                 }
             }
         }

@@ -263,7 +263,7 @@ namespace SLGLibrary
                 mModel.ResquetTagRead(mCurValue.emailValue.type, mCurValue.emailValue.id);
             }
             // 列表详情
-            MailFriendDetailPopup.Show(mCurValue,transform, mCurValue.emailValue.type == 0 ? new Vector3(0, -95, 0) : new Vector3(0, -50, 0), ApplyFriend);
+            MailFriendDetailPopup.Show(mCurValue, (type, data) => { if (type == "DeleteMail") mModel.ResquetDelete((data as EmailData).emailValue.id, (data as EmailData).emailValue.type); else ApplyFriend(data); }, transform);
         }
 
         /// <summary>
@@ -723,7 +723,7 @@ namespace SLGLibrary
                 param["title"] = tite;
                 param["content"] = context;
 
-                mModel.ResquetWrite(name, tite, context);
+                mModel.ResquetWrite(name, tite, context, MailModel.isMap);
                 
             }
         }

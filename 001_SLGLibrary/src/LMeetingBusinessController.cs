@@ -45,10 +45,10 @@ namespace SLGLibrary
             this.mGloablModel = ModelManager.GetModel<GlobalModel>();
             this.mModel = ModelManager.GetModel<TrainingModel>();
             // The request goes out before the observers are added, so the reply must arrive after
-            // this method returns for businessView to be handled.
-            this.mModel.requestBusinessOpenView();
-            this.mModel.AddObserver("businessView", new NotificationObserver(UpdateViewInfo));
-            this.mModel.AddObserver("UpBusiness", new NotificationObserver(UpCallBack));
+            // this method returns for BusinessView to be handled.
+            this.mModel.OpenBusyView();
+            this.mModel.AddObserver("BusinessView", new NotificationObserver(UpdateViewInfo));
+            this.mModel.AddObserver("UpdateBusy", new NotificationObserver(UpCallBack));
 
             this.mSpLeft = UnityHelper.GetSprite(this.transform, "ArrowPanel/left");
             this.mSpRight = UnityHelper.GetSprite(this.transform, "ArrowPanel/right");
@@ -89,7 +89,7 @@ namespace SLGLibrary
             // Beyond level 26 the whole list is refetched instead of being patched locally.
             if (this.mCurValue.busValue.cur_level > 26)
             {
-                this.mModel.requestBusinessOpenView();
+                this.mModel.OpenBusyView();
             }
             else
             {
@@ -228,7 +228,7 @@ namespace SLGLibrary
                 LabelAlert.Show(XmlModel.GetLanguage("8_4"));
                 return;
             }
-            mModel.requestUpBusiness(this.mCurValue.busValue.business_id);
+            mModel.UpdateBusy(this.mCurValue.busValue.business_id);
         }
         public void UpdateSelected(BusinessViewData value)
         {
@@ -251,8 +251,8 @@ namespace SLGLibrary
         {
             if (this.mModel != null)
             {
-                this.mModel.RemoveObserver("businessView", new NotificationObserver(UpdateViewInfo));
-                this.mModel.RemoveObserver("UpBusiness", new NotificationObserver(UpCallBack));
+                this.mModel.RemoveObserver("BusinessView", new NotificationObserver(UpdateViewInfo));
+                this.mModel.RemoveObserver("UpdateBusy", new NotificationObserver(UpCallBack));
             }
         }
         /// <summary>

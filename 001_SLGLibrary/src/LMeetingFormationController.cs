@@ -123,10 +123,9 @@ namespace SLGLibrary
             XmlUpdateFormation xmlCon = XmlModel.Get("XmlUpdateFormation", xmlID) as XmlUpdateFormation;
             if (xmlCon != null)
             {
-                string[] c = xmlCon.upgrade_limit.Split(':');
-                // The marker needs both the building level from upgrade_limit field 2 and a level
+                // The marker needs both the building level in upgrade_limit and a level
                 // below the cap of 25.
-                if ((mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(c[2])) && mCurValue.formValue.level < 25)
+                if ((mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= xmlCon.upgrade_limit) && mCurValue.formValue.level < 25)
                 {
                     mCurValue.isFlag = true;
                 }
@@ -162,8 +161,7 @@ namespace SLGLibrary
                 // upCost is updated only when a config row exists, so without one ClickUp keeps
                 // the previous formation's cost.
                 upCost = int.Parse(cost[1]);
-                opencost = xConstruc.upgrade_limit.Split(':');
-                if ((mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(opencost[2])) && value.formValue.level < 25)
+                if ((mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= xConstruc.upgrade_limit) && value.formValue.level < 25)
                 {
                     CheckAddFlag();
                     mBtnUp.isEnabled = true;
@@ -223,8 +221,7 @@ namespace SLGLibrary
                 XmlUpdateFormation xmlCon = XmlModel.Get("XmlUpdateFormation", Nowkey) as XmlUpdateFormation;
                 // Every formation at its current level, including level 0, is assumed to have a
                 // config row.
-                string[] c = xmlCon.upgrade_limit.Split(':');
-                if ((mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(c[2])) && v.formValue.level < 25)
+                if ((mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= xmlCon.upgrade_limit) && v.formValue.level < 25)
                 {
                     v.isFlag = true;
                 }

@@ -44,13 +44,13 @@ namespace SLGLibrary
         void Invalidate()
         {
             mModel = ModelManager.GetModel<TrainingModel>();
-            // The "UpBusiness" observer is registered before the open-view request, so the upgrade
+            // The "UpdateMilitary" observer is registered before the open-view request, so the upgrade
             // reply has a handler whenever it comes back.
-            mModel.AddObserver("UpBusiness", UpCallBack);
-            mModel.RequestMilitaryOpenView();
-            // Registered after the request is sent; this works only if the "teconologyView" reply
+            mModel.AddObserver("UpdateMilitary", UpCallBack);
+            mModel.OpenMilitaryView();
+            // Registered after the request is sent; this works only if the "TeconologyView" reply
             // arrives after this call returns.
-            mModel.AddObserver("teconologyView", UpdateViewInfo);
+            mModel.AddObserver("TeconologyView", UpdateViewInfo);
             mCityModel = ModelManager.GetModel<CityModel>();
             mGlobalModel = ModelManager.GetModel<GlobalModel>();
 
@@ -109,7 +109,7 @@ namespace SLGLibrary
             mCurValue.militaryValue.cur_level++;
             if (mCurValue.militaryValue.cur_level > 41)
             {
-                mModel.requestBusinessOpenView();
+                mModel.OpenBusyView();
             }
             else
             {
@@ -256,7 +256,7 @@ namespace SLGLibrary
             }
             else
             {
-                mModel.requestUpMilitary(mCurValue.militaryValue.tech_id);
+                mModel.UpdateMilitary(mCurValue.militaryValue.tech_id);
             }
         }
 
@@ -290,8 +290,8 @@ namespace SLGLibrary
         {
             if (mModel != null)
             {
-                mModel.RemoveObserver("teconologyView", UpdateViewInfo);
-                mModel.RemoveObserver("UpBusiness", UpCallBack);
+                mModel.RemoveObserver("TeconologyView", UpdateViewInfo);
+                mModel.RemoveObserver("UpdateMilitary", UpCallBack);
             }
         }
 

@@ -171,12 +171,12 @@ namespace SLGLibrary
 			if (mEnchantRock != null && mEnchantRock.num > 0)
 			{
 				//附魔请求 使用附魔原石
-				mSmithyModel.RequestWashItem(mSelectItemValue.tid, mEnchantRock.tid, 0, 0, mSelectItemValue.wash_finall != null ? locks : "");
+				mSmithyModel.RequestWashItem(new ASObject { { "tid", mSelectItemValue.tid }, { "type", 0 }, { "active", 1 }, { "num", 0 } });
 				return;
 			}
 
 			//消耗钻石
-			mSmithyModel.RequestWashItem(mSelectItemValue.tid, 0, 0, 1, mSelectItemValue.wash_finall != null ? locks : "");
+			mSmithyModel.RequestWashItem(new ASObject { { "tid", mSelectItemValue.tid }, { "type", 0 }, { "active", 1 }, { "num", 0 } });
 
 		}
 

@@ -96,13 +96,13 @@ namespace SLGLibrary
 
                 mLblRankNum.text = value.Self_hurt[2].ToString();
 
-                // An empty killer name means no one has killed the boss yet: the portrait is
-                // cleared and a placeholder text is shown. A null Last_win_name would throw here.
-                if (value.Last_win_name.Kname != "")
+                // No killer (null or empty Last_win_name) means no one has killed the boss yet: the
+                // portrait is cleared and a placeholder text is shown; otherwise the first killer shows.
+                if (value.Last_win_name != null && value.Last_win_name.Length > 0)
                 {
                     // Portrait sprite names are "h" followed by the avatar id, for example "h12".
-                    mSprHead.spriteName = "h" + value.Last_win_name.AvatarID;
-                    mLblTopPlayerName.text = value.Last_win_name.Kname;
+                    mSprHead.spriteName = "h" + value.Last_win_name[0].AvatarID;
+                    mLblTopPlayerName.text = value.Last_win_name[0].Kname;
                 }
                 else {
                     mSprHead.spriteName = "";

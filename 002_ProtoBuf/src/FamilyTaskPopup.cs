@@ -15,8 +15,8 @@ public class FamilyTaskPopup : UIAutoCommitBehaviour
     /// Only one instance exists at a time. Close clears this field so the next Show builds a fresh
     /// popup from the prefab.
     /// </summary>
-    private static FamilyTaskPopup mInstance;
-    private FamilyTaskValue mData;
+    public static FamilyTaskPopup mInstance;
+    public FamilyTaskValue mData;
     private FamilyModel mModel;
     private UILabel mLblTitle;
     private UIButton mBtnClose;

@@ -670,7 +670,7 @@ public class GeneralsHeroPopup : UIAutoCommitBehaviour {
     private UIGrid mGridArmySkill;
     private UIGeneralsHeroArmySkillItemRenderer[] mHeroArmySkillItems;
 
-    private bool isShowFire;
+    public bool isShowFire;
 
     /// <summary>
     /// Observers are removed first, so a later model event cannot reach a closed popup. The
@@ -699,7 +699,7 @@ public class GeneralsHeroPopup : UIAutoCommitBehaviour {
         }
     }
 
-    private EventHandler eventHandler;
+    public EventHandler eventHandler;
 
     private bool isGodHero;
 }

@@ -74,6 +74,9 @@ public class GlobalModel : Model
 	//! 武将升级
 	public bool isHeroUp = false;
 
+	//! 武将进阶: set once the advance button was pressed, so its flag is not shown again
+	public bool isAdvaceHero = false;
+
 	//! 符文合成
 	public bool isCompose = false;
 
@@ -283,6 +286,7 @@ public class GlobalModel : Model
 		mSocketManager.RegisterProtocol(1, 8, typeof(ResultUserBlackValue));
 		mSocketManager.RegisterProtocol(1, 9, typeof(ResultUserBlackValue));
 		mSocketManager.RegisterProtocol(100, 137, typeof(ReturnPushResourceValue));
+		mSocketManager.RegisterProtocol(8, 5, typeof(ResultCollectionArmyValue));
 
 		mSocketManager.RegisterCallback(99999, 99999, new SocketCallback(OnKick), false);
 		mSocketManager.RegisterCallback(99999, 99998, new SocketCallback(OnHeartbeat), false);
@@ -324,6 +328,7 @@ public class GlobalModel : Model
 		mSocketManager.RegisterCallback(1, 9, new SocketCallback(JoinOrRemoveBlackMemberListCallback), true);
 		mSocketManager.RegisterCallback(100, 137, new SocketCallback(GetCommonPushCallback), true);
 		mSocketManager.RegisterCallback(100, 138, new SocketCallback(PushResourceCallBack), true);
+		mSocketManager.RegisterCallback(8, 5, new SocketCallback(GetLevyInfoCallBack), true);
 
 		mTraningModel = ModelManager.GetModel<TrainingModel>();
 		mTraningModel.AddObserver("TeconologyView", new NotificationObserver(this.GetTecInfo));
@@ -1140,6 +1145,20 @@ public class GlobalModel : Model
 			NotifyAnObserver("GetInfo", result);
 		}
 		CheckStatus();
+	}
+
+	//! 征兵信息: the levy cooldown and today's levy count, told to "GetInfo" observers
+	public void RequestLevyInfo()
+	{
+		mSocketManager.PushMessage(8, 5, null);
+	}
+
+	private void GetLevyInfoCallBack(ASObject response, ASObject request)
+	{
+		ResultCollectionArmyValue result = response ["data"] as ResultCollectionArmyValue;
+		if (ActionResult.Check(result.actionResult)) {
+			NotifyAnObserver("GetInfo", result);
+		}
 	}
 
 	public void SetFormData(FormValue[] mFormImg)
@@ -3020,6 +3039,42 @@ public class GlobalModel : Model
 		return num;
 	}
 	#endregion
+
+	/// <summary>
+	/// 羁绊 ids that the heroes of the current formation, counsellors included, complete: a fate
+	/// counts when every hero id of its condition is among them; fates of the same name count once.
+	/// </summary>
+	public List<int> ZuheSkill()
+	{
+		List<int> heros = CurFormAllHero(isOnFormValue.form_id);
+		for (int i = 0; i < JunshiList.Count; i++)
+		{
+			heros.Add(JunshiList[i].hero_id);
+		}
+		List<int> zuhe = new List<int>();
+		for (int i = 0; i < heros.Count; i++)
+		{
+			XmlHero xmlHero = XmlModel.Get<XmlHero>(heros[i]);
+			int[] fates = new int[] { xmlHero.group_1_id, xmlHero.group_2_id };
+			for (int j = 0; j < fates.Length; j++)
+			{
+				string[] condition = XmlModel.Get<XmlFate>(fates[j]).condition.Split('|');
+				int temp = 0;
+				for (int k = 0; k < condition.Length; k++)
+				{
+					if (heros.Contains(int.Parse(condition[k])))
+					{
+						temp++;
+					}
+				}
+				if (temp == condition.Length)
+				{
+					zuhe.Add(fates[j]);
+				}
+			}
+		}
+		return deleteSame(zuhe);
+	}
 
 	/// <summary>
 	/// 去除相同数值

@@ -5,7 +5,8 @@ using UnityEngine;
 /// Opens and closes the popups and module windows. A popup goes under the given parent, or under
 /// the UI root (UIRoot.list[0]) when none is given, keeping its own local position and scale; its
 /// panels are raised above the popups already open. A modal popup gets a screen-sized collider
-/// ("Modal") just behind it, so nothing under it can be touched; the collider goes with the popup.
+/// ("Modal") as its first child, behind its content, so nothing under it can be touched; the
+/// collider is hidden and destroyed with the popup.
 /// hasAction scales the popup in when it opens and out when it closes.
 /// </summary>
 public class PopupManager
@@ -55,8 +56,8 @@ public class PopupManager
         {
             item.modal = new GameObject("Modal");
             item.modal.layer = popup.layer;
-            item.modal.transform.SetParent(parent, false);
-            item.modal.transform.SetSiblingIndex(popup.transform.GetSiblingIndex());
+            item.modal.transform.SetParent(popup.transform, false);
+            item.modal.transform.SetSiblingIndex(0);
             BoxCollider blocker = item.modal.AddComponent<BoxCollider>();
             blocker.size = new Vector3(Config.RealWidth, Config.RealHeight, 0f);
         }

@@ -90,6 +90,9 @@ public class TrainingModel : Model
         mSocketManager.RegisterProtocol(DEST, 6, typeof(ResultCollectionArmyValue));
         mSocketManager.RegisterCallback(DEST, 6, GetViewRecuitCallBack, true);
 
+        mSocketManager.RegisterProtocol(DEST, 7, typeof(ActionResult));
+        mSocketManager.RegisterCallback(DEST, 7, ZhengBingCallBack, true);
+
         mSocketManager.RegisterProtocol(DEST, CMD_OPEN_ARENA, typeof(ArenaOpenValue));
         mSocketManager.RegisterCallback(DEST, CMD_OPEN_ARENA, OpenArenaViewCallBack, true);
 
@@ -380,6 +383,24 @@ public class TrainingModel : Model
         // Records building 22000005 as the last one clicked before sending command 6.
         ModelManager.GetModel<CityModel>().lastClickBuild = 22000005;
         mSocketManager.PushMessage(DEST, 6, null);
+    }
+
+    /// <summary>
+    /// 征兵: turns num food into soldiers; on success "ZhengBing" gets the same num.
+    /// </summary>
+    public void requestZheng(int num)
+    {
+        ASObject data = new ASObject();
+        data[NUM] = num;
+        mSocketManager.PushMessage(DEST, 7, data);
+    }
+
+    private void ZhengBingCallBack(ASObject response, ASObject request)
+    {
+        if (ActionResult.Check(response))
+        {
+            NotifyAnObserver("ZhengBing", request[NUM]);
+        }
     }
 
     #region 地图科技

@@ -5,14 +5,14 @@ using UnityEngine;
 //异次元幻境排行榜
 public class WorldBossRankPopup : UIAutoCommitBehaviour
 {
-    private static WorldBossRankPopup mInstance = null;
+    public static WorldBossRankPopup mInstance = null;
 
-    private FamilyBossTopListValue mData;
+    public FamilyBossTopListValue mData;
     /// <summary>
     /// CommitData casts this to WorldBossValue and uses it without a check, so Show must be given
     /// one.
     /// </summary>
-    private object mValue;
+    public object mValue;
 
     private UILabel mLblTitle = null;
     private UILabel mLblRank = null;

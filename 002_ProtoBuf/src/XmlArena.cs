@@ -10,6 +10,8 @@ public class XmlArena
 	public int soldier;
 	public int wounded;
 	public int quick_upgrade;
+	public int mercenaries;		// soldiers one levy (RequestRescuit) gives
+	public float conscript;		// food one recruited soldier costs
 	public string lvup_required;
 	public string lvup_limit;
 	public string  lvup_gift;

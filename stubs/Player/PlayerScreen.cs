@@ -26,8 +26,8 @@ public static class PlayerScreen
         }
         foreach (UIButton button in go.GetComponents<UIButton>())
         {
-            UILabel[] labels = go.GetComponentsInChildren<UILabel>();
-            sb.Append(button.isEnabled ? " [button: " : " [button off: ").Append(labels.Length > 0 ? OneLine(labels[0].text) : string.Empty).Append(']');
+            UILabel label = FirstLabel(go);
+            sb.Append(button.isEnabled ? " [button: " : " [button off: ").Append(label != null ? OneLine(label.text) : string.Empty).Append(']');
         }
         foreach (UIInput input in go.GetComponents<UIInput>())
         {
@@ -35,6 +35,20 @@ public static class PlayerScreen
         }
         sb.Append('\n');
         for (int i = 0; i < go.transform.childCount; i++) Print(go.transform.GetChild(i).gameObject, depth + 1, sb);
+    }
+
+    // The first label of the object or its active children (GetComponentsInChildren would make one in a placeholder).
+    private static UILabel FirstLabel(GameObject go)
+    {
+        UILabel[] labels = go.GetComponents<UILabel>();
+        if (labels.Length > 0) return labels[0];
+        for (int i = 0; i < go.transform.childCount; i++)
+        {
+            GameObject child = go.transform.GetChild(i).gameObject;
+            UILabel label = child.activeSelf ? FirstLabel(child) : null;
+            if (label != null) return label;
+        }
+        return null;
     }
 
     private static string OneLine(string s)

@@ -14,7 +14,9 @@ namespace UnityEngine
             {
                 foreach (GameObject root in Engine.Roots)
                 {
-                    foreach (Camera c in root.GetComponentsInChildren<Camera>())
+                    System.Collections.Generic.List<Component> found = new System.Collections.Generic.List<Component>();
+                    Engine.CollectInChildren(root, typeof(Camera), false, found);
+                    foreach (Camera c in found)
                     {
                         if (c.enabled) return c;
                     }

@@ -31,6 +31,7 @@ namespace UnityEngine
         private static string sDataFolder;
         private static string sPendingScene;
         private static int sPhase;
+        private static int sFilling;
 
         /// <summary>Seconds of game time one Frame() covers (unscaled).</summary>
         public static float FrameTime = 1f / 60f;
@@ -224,6 +225,39 @@ namespace UnityEngine
             go.mTransform.mParent = parent;
             parent.mChildren.Add(go.mTransform);
             return go;
+        }
+
+        // A behaviour added to a placeholder: each of its empty serialized fields (public or [SerializeField])
+        // of GameObject or component type gets the placeholder child named after the field (carrying that
+        // component), of another asset type a blank instance. The toolkit's (NGUI's) own behaviours are left as they are.
+        internal static void FillPlaceholderFields(Component c)
+        {
+            Type type = c.GetType();
+            if (!(c is MonoBehaviour) || type.Assembly == typeof(Object).Assembly || type.Assembly.GetName().Name == "NGUI" || sFilling > 3) return;
+            sFilling++;
+            try
+            {
+                for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(Methods))
+                    {
+                        Type ft = f.FieldType;
+                        if (f.IsInitOnly || !typeof(Object).IsAssignableFrom(ft) || !Object.IsNull((Object)f.GetValue(c))) continue;
+                        if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                        Object value = null;
+                        if (ft == typeof(GameObject)) value = c.transform.Find(f.Name).gameObject;
+                        else if (ft == typeof(Transform)) value = c.transform.Find(f.Name);
+                        else if (typeof(Component).IsAssignableFrom(ft)) value = CanMake(ft) ? c.transform.Find(f.Name).gameObject.GetComponent(ft) : null;
+                        else if (!ft.IsAbstract) value = (Object)Activator.CreateInstance(ft == typeof(Texture) ? typeof(Texture2D) : ft, true);
+                        if (value != null && !(value is Component) && !(value is GameObject)) value.name = f.Name;
+                        if (value != null) f.SetValue(c, value);
+                    }
+                }
+            }
+            finally
+            {
+                sFilling--;
+            }
         }
 
         internal static bool CanMake(Type type)

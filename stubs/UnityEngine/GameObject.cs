@@ -98,6 +98,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.mGameObject = this;
             mComponents.Add(c);
+            if (mPlaceholder) Engine.FillPlaceholderFields(c);
             return c;
         }
 
@@ -159,10 +160,12 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(false);
         }
 
+        /// <summary>Inside a placeholder that holds none, one is made on this object, as GetComponentInChildren does.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<Component> found = new List<Component>();
             Engine.CollectInChildren(this, typeof(T), includeInactive, found);
+            if (found.Count == 0 && mPlaceholder && Engine.CanMake(typeof(T))) found.Add(AddComponent(typeof(T)));
             return Engine.Cast<T>(found);
         }
 

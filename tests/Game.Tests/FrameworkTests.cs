@@ -89,9 +89,9 @@ public class FrameworkTests : IDisposable
 
         PopupManager.AddPopup(popup, true, true);
         Assert.Same(root.transform, popup.transform.parent);
-        Transform modal = root.transform.Find("Modal");
+        Transform modal = popup.transform.Find("Modal");
         Assert.NotNull(modal.GetComponent<BoxCollider>());
-        Assert.True(modal.GetSiblingIndex() < popup.transform.GetSiblingIndex());
+        Assert.Equal(0, modal.GetSiblingIndex());
 
         PopupManager.RemovePopup(popup, true);
         Engine.Run(30);

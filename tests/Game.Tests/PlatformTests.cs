@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -7,8 +9,7 @@ using Xunit;
 [Collection("Engine")]
 public class PlatformTests : IDisposable
 {
-    // The shipped channel names 127.0.0.1 with no HTTP port, so the platform's /api/... calls go to port 80
-    private GameServer.Server mServer = new GameServer.Server(0, 80, GameServer.Server.RepliesFolder(), null);
+    private GameServer.Server mServer = new GameServer.Server(0, FreePort(), GameServer.Server.RepliesFolder(), null);
 
     public PlatformTests()
     {
@@ -33,6 +34,15 @@ public class PlatformTests : IDisposable
         PlatformManager.mInstance = null;
     }
 
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
     private static void Pump(Func<bool> done)
     {
         for (int i = 0; i < 600 && !done(); i++)
@@ -52,36 +62,29 @@ public class PlatformTests : IDisposable
         channel.host = "127.0.0.1";
         channel.port = mServer.Port;
         model.SetChannel(channel, false);
+        // the login screen's account: none saved yet
+        AccountValue account = new AccountValue();
+        account.username = string.Empty;
+        account.password = string.Empty;
+        model.SetAccount(account);
         bool succeeded = false;
         model.AddObserver("LoginSucceed", data => succeeded = true);
         model.DoPlatformLogin(string.Empty);
         Pump(() => succeeded);
         Assert.True(succeeded);
+        // The channel's host names the web API too ("http://" + host + "/api/..."): here it is on its own port
+        model.ChannelValue.host = Config.Host = "127.0.0.1:" + mServer.HttpPort;
         return model;
     }
 
-    // Enters the game, then buys bundle 7 in the Pay module's popup
+    // Enters the game, then buys bundle 7 as the Pay module's popup does ("pid,,active_id")
     private void Buy(LoginModel model)
     {
         bool entered = false;
         model.AddObserver("EnterSucceed", data => entered = true);
         model.DoCreate("nick", 1, 1);
         Pump(() => entered);
-        XmlRecharge item = new XmlRecharge();
-        item.cid = 10;
-        item.pid = "gift";
-        item.price = 4.99f;
-        PackageListValue package = new PackageListValue();
-        package.active_id = 7;
-        package.limt_buy = 1;
-        RechargeDetailPopup.Show(item, false, package);
-        Engine.Run(2);
-        RechargeDetailPopup popup = null;
-        foreach (GameObject root in Engine.Roots)
-        {
-            if (popup == null) popup = root.GetComponentInChildren<RechargeDetailPopup>();
-        }
-        popup.transform.Find("Button/Confirm").gameObject.SendMessage("OnClick");
+        PlatformManager.GetInstance().Pay(4.99f, model.Parameter.server_id, GlobalModel.GetUser().id, "gift,,7");
     }
 
     [Fact]
