@@ -1,19 +1,12 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
+[Collection("Engine")]
 public class DataTests
 {
-    // A file of the shipped data folder, found from this source file's place in the repository
-    private static string DataFile(string path, [CallerFilePath] string source = "")
-    {
-        return File.ReadAllText(Path.Combine(Path.GetDirectoryName(source), "..", "..", "002_ProtoBuf", "Data", path));
-    }
-
     // LoadController.ReadXml, the private reader every table goes through
     private static Dictionary<string, object> ReadXml(string text, string name)
     {
@@ -22,27 +15,11 @@ public class DataTests
         return (Dictionary<string, object>)read.Invoke(controller, new object[] { text, name });
     }
 
-    private static string Captured(Action action)
-    {
-        TextWriter stdout = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
-        return log.ToString();
-    }
-
     [Fact]
     public void ShippedBuildTableLoadsThroughReadXmlAndServesItsRows()
     {
         XmlModel model = new XmlModel();
-        model.AddXml("XmlBuild", ReadXml(DataFile("xml/en/xmltbuild"), "XmlBuild"));
+        model.AddXml("XmlBuild", ReadXml(File.ReadAllText(Path.Combine(TestSupport.DataFolder(), "xml/en/xmltbuild")), "XmlBuild"));
 
         XmlBuild town = model.GetXmlItem<XmlBuild>(22000001);
         Assert.Equal("Town", town.key);
@@ -68,10 +45,10 @@ public class DataTests
     public void MissingKeyLogsTheWarningAndReadsAsNull()
     {
         XmlModel model = new XmlModel();
-        model.AddXml("XmlLanguage", ReadXml(DataFile("language/en/slg_common"), "XmlLanguage"));
+        model.AddXml("XmlLanguage", ReadXml(File.ReadAllText(Path.Combine(TestSupport.DataFolder(), "language/en/slg_common")), "XmlLanguage"));
         XmlLanguage row = null;
 
-        string log = Captured(() => row = model.GetXmlItem<XmlLanguage>("no_such_key"));
+        string log = TestSupport.Captured(() => row = model.GetXmlItem<XmlLanguage>("no_such_key"));
 
         Assert.Null(row);
         Assert.Contains("Warning:XmlLanguage.xml is not found key 'no_such_key'", log);

@@ -1,42 +1,23 @@
 using System;
-using System.IO;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
 public class EngineTests : IDisposable
 {
-    private readonly string mDataFolder = Engine.DataFolder;
+    private string mData;
+    private GameServer.Server mServer;
 
     public EngineTests()
     {
-        Engine.Reset();
-        Engine.PrefsFile = null;
-        UpdateManager.DisposeInstance();
-        ModelManager.DisposeInstance();
-        SocketManager.DisposeInstance();
-        PlatformManager.mInstance = null;
-        ModuleManager.Current = null;
-        Config.IsLogined = false;
-        Config.IsInitGame = false;
-        Config.IsCheckHot = false;
+        mServer = TestSupport.Start(out mData);
+        // not the first start: the login's notice closes without asking the web API
+        Config.IsFirstStart = false;
     }
 
     public void Dispose()
     {
-        Engine.Reset();
-        SocketManager.DisposeInstance();
-        ModelManager.DisposeInstance();
-        PlatformManager.mInstance = null;
-        ModuleManager.Current = null;
-        Engine.DataFolder = mDataFolder;
-    }
-
-    // The game's shipped data folder, found from this source file's place in the repository
-    private static string DataFolder([CallerFilePath] string source = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..", "002_ProtoBuf", "Data"));
+        TestSupport.Stop(mServer, mData);
     }
 
     private static string Text(string path)
@@ -47,7 +28,6 @@ public class EngineTests : IDisposable
     [Fact]
     public void IndexOpensTheLoadModuleWhoseControllerShowsTheStartStateThenTheLogin()
     {
-        Engine.DataFolder = DataFolder();
         // the start object, as the Player (the engine) makes it
         new GameObject("Index").AddComponent<Index>();
 

@@ -8,14 +8,12 @@ public class FrameworkTests : IDisposable
 {
     public FrameworkTests()
     {
-        Engine.Reset();
-        UpdateManager.DisposeInstance();
+        TestSupport.Reset();
     }
 
     public void Dispose()
     {
-        Engine.Reset();
-        UpdateManager.DisposeInstance();
+        TestSupport.Reset();
     }
 
     // The data of the renderers the list shows, in order

@@ -8,19 +8,12 @@ public class LoginTests : IDisposable
 {
     public LoginTests()
     {
-        Engine.Reset();
-        UpdateManager.DisposeInstance();
-        ModelManager.DisposeInstance();
-        SocketManager.DisposeInstance();
-        PlatformManager.mInstance = null;
+        TestSupport.Reset();
     }
 
     public void Dispose()
     {
-        Engine.Reset();
-        SocketManager.DisposeInstance();
-        ModelManager.DisposeInstance();
-        PlatformManager.mInstance = null;
+        TestSupport.Reset();
     }
 
     private static void Language(params string[] pairs)

@@ -9,12 +9,7 @@ public class ModuleTests : IDisposable
 
     public ModuleTests()
     {
-        Engine.Reset();
-        UpdateManager.DisposeInstance();
-        ModelManager.DisposeInstance();
-        SocketManager.DisposeInstance();
-        PlatformManager.mInstance = null;
-        ModuleManager.Current = null;
+        TestSupport.Reset();
         // the city as LCityController.Awake hands it to ModuleManager
         mCity = new GameObject("City");
         ModuleManager.City = mCity;
@@ -27,11 +22,7 @@ public class ModuleTests : IDisposable
 
     public void Dispose()
     {
-        Engine.Reset();
-        SocketManager.DisposeInstance();
-        ModelManager.DisposeInstance();
-        PlatformManager.mInstance = null;
-        ModuleManager.Current = null;
+        TestSupport.Reset();
         ModuleManager.City = null;
         ModuleManager.UIPanel = null;
         ModuleManager.Parent = null;

@@ -8,6 +8,7 @@ using ICSharpCode.SharpZipLib.GZip;
 using Network;
 using Xunit;
 
+[Collection("Engine")]
 public class NetworkTests
 {
     // Runs the frame loop's part of the network: the socket's Update and the delayed calls
@@ -18,15 +19,6 @@ public class NetworkTests
             Thread.Sleep(10);
             update();
         }
-    }
-
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
     }
 
     [Fact]
@@ -79,7 +71,7 @@ public class NetworkTests
         SocketManager manager = new SocketManager();
         bool notified = false;
         manager.RegisterCallback(99999, 99997, delegate(ASObject response, ASObject request) { notified = true; }, false);
-        manager.Start("127.0.0.1", FreePort());
+        manager.Start("127.0.0.1", TestSupport.FreePort());
 
         Pump(() => notified, manager.Update);
 
@@ -89,7 +81,7 @@ public class NetworkTests
     [Fact]
     public void HttpPostGetsTheReplyTextOnTheMainThread()
     {
-        GameServer.Server server = new GameServer.Server(0, FreePort(), GameServer.Server.RepliesFolder(), null);
+        GameServer.Server server = new GameServer.Server(0, TestSupport.FreePort(), GameServer.Server.RepliesFolder(), null);
         server.Start();
         try
         {

@@ -1,23 +1,16 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
 public class PlatformTests : IDisposable
 {
-    private GameServer.Server mServer = new GameServer.Server(0, FreePort(), GameServer.Server.RepliesFolder(), null);
+    private GameServer.Server mServer = new GameServer.Server(0, TestSupport.FreePort(), GameServer.Server.RepliesFolder(), null);
 
     public PlatformTests()
     {
-        Engine.Reset();
-        UpdateManager.DisposeInstance();
-        ModelManager.DisposeInstance();
-        SocketManager.DisposeInstance();
-        PlatformManager.mInstance = null;
+        TestSupport.Reset();
         AndroidJavaObject.PurchasesPaid = false;
         mServer.Start();
         // Index runs the socket and the delayed calls each frame; isObb keeps it from opening the Load module
@@ -27,29 +20,8 @@ public class PlatformTests : IDisposable
     public void Dispose()
     {
         AndroidJavaObject.PurchasesPaid = false;
-        SocketManager.DisposeInstance();
+        TestSupport.Reset();
         mServer.Stop();
-        Engine.Reset();
-        ModelManager.DisposeInstance();
-        PlatformManager.mInstance = null;
-    }
-
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    private static void Pump(Func<bool> done)
-    {
-        for (int i = 0; i < 600 && !done(); i++)
-        {
-            Thread.Sleep(5);
-            Engine.Frame();
-        }
     }
 
     // Starts the platform as the Load screen does and logs in through PlatformManager
@@ -70,7 +42,7 @@ public class PlatformTests : IDisposable
         bool succeeded = false;
         model.AddObserver("LoginSucceed", data => succeeded = true);
         model.DoPlatformLogin(string.Empty);
-        Pump(() => succeeded);
+        TestSupport.Frames(() => succeeded);
         Assert.True(succeeded);
         // The channel's host names the web API too ("http://" + host + "/api/..."): here it is on its own port
         model.ChannelValue.host = Config.Host = "127.0.0.1:" + mServer.HttpPort;
@@ -83,7 +55,7 @@ public class PlatformTests : IDisposable
         bool entered = false;
         model.AddObserver("EnterSucceed", data => entered = true);
         model.DoCreate("nick", 1, 1);
-        Pump(() => entered);
+        TestSupport.Frames(() => entered);
         PlatformManager.GetInstance().Pay(4.99f, model.Parameter.server_id, GlobalModel.GetUser().id, "gift,,7");
     }
 
@@ -110,7 +82,7 @@ public class PlatformTests : IDisposable
         try
         {
             Buy(model);
-            Pump(() => log.ToString().Contains("U3D_payCallBack 充值回调异常！"));
+            TestSupport.Frames(() => log.ToString().Contains("U3D_payCallBack 充值回调异常！"));
         }
         finally
         {
@@ -131,7 +103,7 @@ public class PlatformTests : IDisposable
         AndroidJavaObject.PurchasesPaid = true;
 
         Buy(model);
-        Pump(() => bought);
+        TestSupport.Frames(() => bought);
 
         Assert.True(bought);
         Assert.Empty(Engine.Exceptions);

@@ -7,21 +7,12 @@ public class ScreenTests : IDisposable
 {
     public ScreenTests()
     {
-        Engine.Reset();
-        UpdateManager.DisposeInstance();
-        ModelManager.DisposeInstance();
-        SocketManager.DisposeInstance();
-        PlatformManager.mInstance = null;
-        ModuleManager.Current = null;
+        TestSupport.Reset();
     }
 
     public void Dispose()
     {
-        Engine.Reset();
-        SocketManager.DisposeInstance();
-        ModelManager.DisposeInstance();
-        PlatformManager.mInstance = null;
-        ModuleManager.Current = null;
+        TestSupport.Reset();
     }
 
     // The Create module as LoginController opens it when the account has no character yet

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -16,15 +15,10 @@ public class ScriptTests : IDisposable
         if (!sLoaded)
         {
             // what LoadController.OnLoadLSharp does with the library the build placed in the data folder
-            WWW www = new WWW("file://" + Path.Combine(RepoFolder(), "002_ProtoBuf", "Data", "library", "slglibrary"));
+            WWW www = new WWW("file://" + Path.Combine(TestSupport.DataFolder(), "library", "slglibrary"));
             ScriptManager.Instance.LoadLSharp(www.assetBundle.LoadAsset<TextAsset>("slglibrary"));
             sLoaded = true;
         }
-    }
-
-    private static string RepoFolder([CallerFilePath] string file = null)
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
     }
 
     public void Dispose()
@@ -37,22 +31,6 @@ public class ScriptTests : IDisposable
     {
         MethodInfo call = typeof(Script).GetMethod("CallMethod", BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(string), typeof(object) }, null);
         return call.Invoke(script, new object[] { function, arg });
-    }
-
-    private static string Captured(Action action)
-    {
-        TextWriter stdout = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
-        return log.ToString();
     }
 
     [Fact]
@@ -79,7 +57,7 @@ public class ScriptTests : IDisposable
         BindAccountPopup popup = new GameObject("BindAccountPopup").AddComponent<BindAccountPopup>();
         object result = "not called";
 
-        string log = Captured(() => result = CallMethod(popup, "NoSuchMethod", null));
+        string log = TestSupport.Captured(() => result = CallMethod(popup, "NoSuchMethod", null));
 
         Assert.Null(result);
         Assert.Contains("不存在 LBindAccountPopup.NoSuchMethod 函数", log);
@@ -91,7 +69,7 @@ public class ScriptTests : IDisposable
         LoadController controller = new GameObject("Load").AddComponent<LoadController>();
         object result = "not called";
 
-        string log = Captured(() => result = CallMethod(controller, "Start", null));
+        string log = TestSupport.Captured(() => result = CallMethod(controller, "Start", null));
 
         Assert.Null(ScriptManager.GetType("SLGLibrary.LLoadController"));
         Assert.Null(result);

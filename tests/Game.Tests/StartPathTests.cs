@@ -1,9 +1,4 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -12,79 +7,24 @@ using Xunit;
 [Collection("Engine")]
 public class StartPathTests : IDisposable
 {
-    private string mData = Path.Combine(Path.GetTempPath(), "slg-start-" + Guid.NewGuid().ToString("N"));
+    private string mData;
     private GameServer.Server mServer;
 
     public StartPathTests()
     {
-        // The shipped data folder, its channel list pointed at this test's server (web API on its own port)
-        CopyFolder(Path.Combine(RepoFolder(), "002_ProtoBuf", "Data"), mData);
-        mServer = new GameServer.Server(0, FreePort(), GameServer.Server.RepliesFolder(), mData);
-        mServer.Start();
-        string channel = Path.Combine(mData, "channel.xml");
-        File.WriteAllText(channel, File.ReadAllText(channel).Replace("port=\"7100\"", "port=\"" + mServer.Port + "\"")
-            .Replace("http://127.0.0.1/", "http://127.0.0.1:" + mServer.HttpPort + "/"));
-
-        Engine.Reset();
-        Engine.PrefsFile = null;
-        Engine.DataFolder = mData;
-        UpdateManager.DisposeInstance();
-        ModelManager.DisposeInstance();
-        SocketManager.DisposeInstance();
-        PlatformManager.mInstance = null;
-        // a first start of the program
-        Config.IsLogined = Config.IsInitGame = Config.IsCheckHot = Config.IsCheckPreNotice = false;
-        Config.IsFirstStart = true;
+        mServer = TestSupport.Start(out mData);
         new GameObject("Index").AddComponent<Index>();
     }
 
     public void Dispose()
     {
-        SocketManager.DisposeInstance();
-        mServer.Stop();
-        Engine.Reset();
-        Engine.DataFolder = null;
-        ModelManager.DisposeInstance();
-        PlatformManager.mInstance = null;
-        Config.IsLogined = false;
-        Directory.Delete(mData, true);
-    }
-
-    private static string RepoFolder([CallerFilePath] string file = null)
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-    }
-
-    private static void CopyFolder(string from, string to)
-    {
-        Directory.CreateDirectory(to);
-        foreach (string file in Directory.GetFiles(from)) File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-        foreach (string dir in Directory.GetDirectories(from)) CopyFolder(dir, Path.Combine(to, Path.GetFileName(dir)));
-    }
-
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // Runs frames (the network has a moment each) until done
-    private static void Frames(Func<bool> done)
-    {
-        for (int i = 0; i < 3000 && !done(); i++)
-        {
-            Thread.Sleep(2);
-            Engine.Frame();
-        }
+        TestSupport.Stop(mServer, mData);
     }
 
     // The object at path once it is on the screen (a label with text, when it is one)
     private static GameObject WaitFor(string path)
     {
-        Frames(delegate
+        TestSupport.Frames(delegate
         {
             GameObject go = Engine.Find(path);
             UILabel[] labels = go != null && go.activeInHierarchy ? go.GetComponents<UILabel>() : null;
@@ -119,7 +59,7 @@ public class StartPathTests : IDisposable
         // The web API ("http://" + channel host + "/api/...") is on the test server's own port
         Config.Host = "127.0.0.1:" + mServer.HttpPort;
         // the first start's notice is checked and closes
-        Frames(() => Engine.Find("PreNotice") == null);
+        TestSupport.Frames(() => Engine.Find("PreNotice") == null);
         Click("Login/Bottom/EnterButton");
         WaitFor("Create/BottomPanel/btnConfirm");
     }
@@ -150,7 +90,7 @@ public class StartPathTests : IDisposable
         Click("Create/BottomPanel/btnConfirm");
 
         Assert.Equal(XmlModel.GetLanguage("town_input"), Text("LabelAlert(Clone)/label"));
-        Frames(() => Engine.Find("LabelAlert(Clone)") == null);
+        TestSupport.Frames(() => Engine.Find("LabelAlert(Clone)") == null);
         Assert.Null(Engine.Find("City"));
         Assert.True(Engine.Find("Create/BottomPanel/btnConfirm").GetComponent<UIButton>().isEnabled);
     }

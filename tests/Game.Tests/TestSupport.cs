@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using UnityEngine;
+
+// What the test classes share: the engine and managers emptied, the data folder, the server stand-in, the console
+public static class TestSupport
+{
+    public static void Reset()
+    {
+        Engine.Reset();
+        UpdateManager.DisposeInstance();
+        ModelManager.DisposeInstance();
+        SocketManager.DisposeInstance();
+        PlatformManager.mInstance = null;
+        ModuleManager.Current = null;
+    }
+
+    // The game's shipped data folder, found from this source file's place in the repository
+    public static string DataFolder([CallerFilePath] string source = "")
+    {
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..", "002_ProtoBuf", "Data"));
+    }
+
+    private static void Copy(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from)) File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+        foreach (string dir in Directory.GetDirectories(from)) Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+    }
+
+    // A first start of the program on data, a copy of the shipped data folder whose channel list points at
+    // the server stand-in started here (socket and web API on their own ports)
+    public static GameServer.Server Start(out string data)
+    {
+        data = Path.Combine(Path.GetTempPath(), "slg-start-" + Guid.NewGuid().ToString("N"));
+        Copy(DataFolder(), data);
+        GameServer.Server server = new GameServer.Server(0, FreePort(), GameServer.Server.RepliesFolder(), data);
+        server.Start();
+        string channel = Path.Combine(data, "channel.xml");
+        File.WriteAllText(channel, File.ReadAllText(channel).Replace("port=\"7100\"", "port=\"" + server.Port + "\"")
+            .Replace("http://127.0.0.1/", "http://127.0.0.1:" + server.HttpPort + "/"));
+        Reset();
+        Engine.DataFolder = data;
+        Config.IsLogined = Config.IsInitGame = Config.IsCheckHot = Config.IsCheckPreNotice = false;
+        Config.IsFirstStart = true;
+        return server;
+    }
+
+    public static void Stop(GameServer.Server server, string data)
+    {
+        Reset();
+        server.Stop();
+        Engine.DataFolder = null;
+        Config.IsLogined = false;
+        Directory.Delete(data, true);
+    }
+
+    public static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    // Runs frames (the network has a moment each) until done
+    public static void Frames(Func<bool> done)
+    {
+        for (int i = 0; i < 3000 && !done(); i++)
+        {
+            Thread.Sleep(2);
+            Engine.Frame();
+        }
+    }
+
+    public static string Captured(Action action)
+    {
+        TextWriter stdout = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+        return log.ToString();
+    }
+}
