@@ -42,8 +42,8 @@ public class PayTests : IDisposable
     [Fact]
     public void BuyingABundleFromThePayScreenIsNotPaidByTheStore()
     {
-        Config.Host = "127.0.0.1:" + mServer.HttpPort;
         Assert.Equal("Local", Text("Login/Bottom/ChannelButton/Label"));
+        Config.Host = "127.0.0.1:" + mServer.HttpPort;
         TestSupport.Frames(() => Engine.Find("PreNotice") == null);
         Click("Login/Bottom/EnterButton");
         TestSupport.Frames(() => Engine.Find("Create/BottomPanel/btnConfirm") != null);
