@@ -101,20 +101,22 @@ namespace GameServer
                 index = int.Parse(name.Substring(bracket + 1, name.Length - bracket - 2));
                 name = name.Substring(0, bracket);
             }
-            MemberInfo member = Member(target.GetType(), name);
-            Type type = member is FieldInfo ? ((FieldInfo)member).FieldType : ((PropertyInfo)member).PropertyType;
+            // the reply classes hold their members as public fields
+            FieldInfo field = target.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance);
+            if (field == null) throw new InvalidDataException(target.GetType().Name + " has no member " + name);
+            Type type = field.FieldType;
             bool last = i == path.Length - 1;
 
             if (index < 0)
             {
-                object child = last ? ToType(value, type) : (GetValue(member, target) ?? Activator.CreateInstance(type));
-                SetValue(member, target, child);
+                object child = last ? ToType(value, type) : (field.GetValue(target) ?? Activator.CreateInstance(type));
+                field.SetValue(target, child);
                 if (!last) Set(child, path, i + 1, value);
                 return;
             }
 
             Type itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-            IList list = (IList)GetValue(member, target);
+            IList list = (IList)field.GetValue(target);
             if (type.IsArray)
             {
                 if (list == null || list.Count <= index)
@@ -129,7 +131,7 @@ namespace GameServer
                 if (list == null) list = (IList)Activator.CreateInstance(type);
                 while (list.Count <= index) list.Add(itemType.IsValueType ? Activator.CreateInstance(itemType) : null);
             }
-            SetValue(member, target, list);
+            field.SetValue(target, list);
             if (last)
             {
                 list[index] = ToType(value, itemType);
@@ -140,31 +142,10 @@ namespace GameServer
             Set(item, path, i + 1, value);
         }
 
-        private static MemberInfo Member(Type type, string name)
-        {
-            MemberInfo[] members = type.GetMember(name, MemberTypes.Field | MemberTypes.Property, BindingFlags.Public | BindingFlags.Instance);
-            if (members.Length == 0) throw new InvalidDataException(type.Name + " has no member " + name);
-            return members[0];
-        }
-
-        private static object GetValue(MemberInfo member, object target)
-        {
-            return member is FieldInfo ? ((FieldInfo)member).GetValue(target) : ((PropertyInfo)member).GetValue(target);
-        }
-
-        private static void SetValue(MemberInfo member, object target, object value)
-        {
-            if (member is FieldInfo) ((FieldInfo)member).SetValue(target, value);
-            else ((PropertyInfo)member).SetValue(target, value);
-        }
-
+        // An empty value (a request field that was not sent) is the type's default, an empty string for a string
         private static object ToType(string value, Type type)
         {
-            if (type == typeof(string)) return value;
-            if (value.Length == 0) return type.IsValueType ? Activator.CreateInstance(type) : null;
-            if (type.IsEnum) return Enum.Parse(type, value);
-            if (type == typeof(bool)) return value == "1" || value.ToLower() == "true";
-            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+            return TypeHelper.ChangeType(value.Length == 0 && type != typeof(string) ? null : value, type);
         }
     }
 }
