@@ -234,10 +234,7 @@ public class CityController : Script
     /// </summary>
     public static void AddBuildFlag(UIHomeBuild build, int num)
     {
-        if (build != null)
-        {
-            AddFlag(build.transform, BUILD_FLAG_X, BUILD_FLAG_Y, "flag", num);
-        }
+        AddBuildExclamation(build, num, "flag");
     }
 
     public static void AddBuildExclamation(UIHomeBuild build, int num, string sprite)
@@ -272,10 +269,7 @@ public class CityController : Script
 
     public static void RemoveIdle(UIHomeBuild build)
     {
-        if (build != null)
-        {
-            RemoveFlag(build.transform);
-        }
+        RemoveExclamation(build);
     }
     #endregion
 

@@ -33,7 +33,7 @@ public class PopupManager
         {
             return;
         }
-        ClearDestroyed();
+        RemoveItems(null);
 
         if (parent == null && UIRoot.list.Count > 0)
         {
@@ -85,18 +85,7 @@ public class PopupManager
             return;
         }
 
-        for (int i = mPopups.Count - 1; i >= 0; i--)
-        {
-            if (mPopups[i].popup == popup)
-            {
-                if (mPopups[i].modal != null)
-                {
-                    Object.Destroy(mPopups[i].modal);
-                }
-                mPopups.RemoveAt(i);
-            }
-        }
-        ClearDestroyed();
+        RemoveItems(popup);
 
         if (hasAction && popup.activeInHierarchy)
         {
@@ -122,12 +111,13 @@ public class PopupManager
         mOpenCallbacks -= callback;
     }
 
-    // Popups destroyed without RemovePopup (or by a scene load) take their modal collider along
-    private static void ClearDestroyed()
+    // Drops popup, and the popups destroyed without RemovePopup (or by a scene load), with their
+    // modal colliders
+    private static void RemoveItems(GameObject popup)
     {
         for (int i = mPopups.Count - 1; i >= 0; i--)
         {
-            if (mPopups[i].popup == null)
+            if (mPopups[i].popup == null || mPopups[i].popup == popup)
             {
                 if (mPopups[i].modal != null)
                 {

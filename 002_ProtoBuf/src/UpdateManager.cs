@@ -10,9 +10,16 @@ using UnityEngine;
 /// </summary>
 public class UpdateManager
 {
+    /// <summary>
+    /// A timer or a delayed call: it fires each time interval seconds have passed, count times
+    /// (-1: until removed); a delayed call is a timer that fires once.
+    /// </summary>
     private class TimerHandler
     {
         public VoidEventHandler handler;
+        // Called with data instead of handler when handler is null
+        public EventHandler dataHandler;
+        public object data;
         public float interval;
         // Ticks left; -1 ticks until removed
         public int count;
@@ -20,22 +27,13 @@ public class UpdateManager
         public bool removed;
     }
 
-    private class DelayHandler
-    {
-        public VoidEventHandler handler;
-        public EventHandler dataHandler;
-        public object data;
-        public float time;
-        public bool removed;
-    }
-
     private static UpdateManager mInstance;
 
     private List<TimerHandler> mTimers;
-    private List<DelayHandler> mDelays;
+    private List<TimerHandler> mDelays;
     private List<Action<float>> mUpdates;
     // Calls for the next frame; filled from any thread, so guarded by its own lock
-    private List<DelayHandler> mNextFrame;
+    private List<TimerHandler> mNextFrame;
 
     public static UpdateManager GetInstance()
     {
@@ -67,9 +65,9 @@ public class UpdateManager
     public UpdateManager()
     {
         mTimers = new List<TimerHandler>();
-        mDelays = new List<DelayHandler>();
+        mDelays = new List<TimerHandler>();
         mUpdates = new List<Action<float>>();
-        mNextFrame = new List<DelayHandler>();
+        mNextFrame = new List<TimerHandler>();
     }
 
     /// <summary>
@@ -78,23 +76,12 @@ public class UpdateManager
     /// </summary>
     public void AddTimerHandler(VoidEventHandler handler, float interval = 1f, int timer = -1)
     {
-        TimerHandler item = new TimerHandler();
-        item.handler = handler;
-        item.interval = interval;
-        item.count = timer;
-        mTimers.Add(item);
+        Add(mTimers, interval, timer).handler = handler;
     }
 
     public void RemoveTimerHandler(VoidEventHandler handler)
     {
-        for (int i = mTimers.Count - 1; i >= 0; i--)
-        {
-            if (mTimers[i].handler == handler)
-            {
-                mTimers[i].removed = true;
-                mTimers.RemoveAt(i);
-            }
-        }
+        Remove(mTimers, handler);
     }
 
     /// <summary>
@@ -102,10 +89,7 @@ public class UpdateManager
     /// </summary>
     public void DelayCall(VoidEventHandler handler, float delay = 0f)
     {
-        DelayHandler call = new DelayHandler();
-        call.handler = handler;
-        call.time = delay;
-        mDelays.Add(call);
+        Add(mDelays, delay, 1).handler = handler;
     }
 
     /// <summary>
@@ -113,23 +97,14 @@ public class UpdateManager
     /// </summary>
     public void DelayCall(EventHandler handler, float delay, object data = null)
     {
-        DelayHandler call = new DelayHandler();
+        TimerHandler call = Add(mDelays, delay, 1);
         call.dataHandler = handler;
         call.data = data;
-        call.time = delay;
-        mDelays.Add(call);
     }
 
     public void RemoveDelayCall(VoidEventHandler handler)
     {
-        for (int i = mDelays.Count - 1; i >= 0; i--)
-        {
-            if (mDelays[i].handler == handler)
-            {
-                mDelays[i].removed = true;
-                mDelays.RemoveAt(i);
-            }
-        }
+        Remove(mDelays, handler);
     }
 
     /// <summary>
@@ -137,7 +112,7 @@ public class UpdateManager
     /// </summary>
     public void DelayCallNextFrame(EventHandler handler, object data = null)
     {
-        DelayHandler call = new DelayHandler();
+        TimerHandler call = new TimerHandler();
         call.dataHandler = handler;
         call.data = data;
         lock (mNextFrame)
@@ -163,7 +138,7 @@ public class UpdateManager
     {
         float deltaTime = Time.deltaTime;
 
-        DelayHandler[] nextFrame;
+        TimerHandler[] nextFrame;
         lock (mNextFrame)
         {
             nextFrame = mNextFrame.ToArray();
@@ -184,51 +159,65 @@ public class UpdateManager
             }
         }
 
-        TimerHandler[] timers = mTimers.ToArray();
-        for (int i = 0; i < timers.Length; i++)
+        Tick(mTimers, deltaTime);
+        Tick(mDelays, deltaTime);
+    }
+
+    private static TimerHandler Add(List<TimerHandler> list, float interval, int count)
+    {
+        TimerHandler item = new TimerHandler();
+        item.interval = interval;
+        item.count = count;
+        list.Add(item);
+        return item;
+    }
+
+    private static void Remove(List<TimerHandler> list, VoidEventHandler handler)
+    {
+        for (int i = list.Count - 1; i >= 0; i--)
         {
-            TimerHandler timer = timers[i];
-            if (timer.removed)
+            if (list[i].handler == handler)
             {
-                continue;
-            }
-            timer.time += deltaTime;
-            if (timer.time >= timer.interval)
-            {
-                timer.time -= timer.interval;
-                if (timer.count > 0)
-                {
-                    timer.count--;
-                    if (timer.count == 0)
-                    {
-                        timer.removed = true;
-                        mTimers.Remove(timer);
-                    }
-                }
-                timer.handler();
+                list[i].removed = true;
+                list.RemoveAt(i);
             }
         }
+    }
 
-        DelayHandler[] delays = mDelays.ToArray();
-        for (int i = 0; i < delays.Length; i++)
+    /// <summary>
+    /// Advances the items by deltaTime and calls those whose interval has passed; an item that
+    /// has no ticks left is removed before it is called.
+    /// </summary>
+    private static void Tick(List<TimerHandler> list, float deltaTime)
+    {
+        TimerHandler[] items = list.ToArray();
+        for (int i = 0; i < items.Length; i++)
         {
-            DelayHandler call = delays[i];
-            if (call.removed)
+            TimerHandler item = items[i];
+            if (item.removed)
             {
                 continue;
             }
-            call.time -= deltaTime;
-            if (call.time <= 0)
+            item.time += deltaTime;
+            if (item.time >= item.interval)
             {
-                call.removed = true;
-                mDelays.Remove(call);
-                if (call.handler != null)
+                item.time -= item.interval;
+                if (item.count > 0)
                 {
-                    call.handler();
+                    item.count--;
+                    if (item.count == 0)
+                    {
+                        item.removed = true;
+                        list.Remove(item);
+                    }
+                }
+                if (item.handler != null)
+                {
+                    item.handler();
                 }
                 else
                 {
-                    call.dataHandler(call.data);
+                    item.dataHandler(item.data);
                 }
             }
         }
