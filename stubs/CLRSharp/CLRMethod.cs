@@ -12,11 +12,6 @@ namespace CLRSharp
             mMethod = method;
         }
 
-        public string Name
-        {
-            get { return mMethod.Name; }
-        }
-
         public object Invoke(ScriptContext context, object _this, object[] _params)
         {
             ConstructorInfo ctor = mMethod as ConstructorInfo;

@@ -14,11 +14,6 @@ namespace CLRSharp
             mType = type;
         }
 
-        public string FullName
-        {
-            get { return mType.FullName; }
-        }
-
         public System.Type TypeForSystem
         {
             get { return mType; }

@@ -3,8 +3,6 @@ namespace CLRSharp
 {
     public interface ICLRType
     {
-        string FullName { get; }
-
         System.Type TypeForSystem { get; }
 
         /// <summary>

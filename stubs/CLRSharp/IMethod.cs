@@ -3,8 +3,6 @@ namespace CLRSharp
 {
     public interface IMethod
     {
-        string Name { get; }
-
         /// <summary>
         /// Runs the method on _this (ignored for a static method); a constructor returns the new object.
         /// </summary>

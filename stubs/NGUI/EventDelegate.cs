@@ -72,4 +72,13 @@ public class EventDelegate
             i++;
         }
     }
+
+    /// <summary>Runs the list with sender as its class's current (UIButton.current, UIToggle.current ...), then puts the previous one back.</summary>
+    internal static void Execute<T>(List<EventDelegate> list, ref T current, T sender)
+    {
+        T prev = current;
+        current = sender;
+        Execute(list);
+        current = prev;
+    }
 }

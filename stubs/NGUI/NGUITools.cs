@@ -8,15 +8,7 @@ public static class NGUITools
     {
         GameObject go = Object.Instantiate(prefab) as GameObject;
         go.name = prefab.name;
-        if (parent != null)
-        {
-            Transform t = go.transform;
-            t.parent = parent.transform;
-            t.localPosition = Vector3.zero;
-            t.localRotation = Quaternion.identity;
-            t.localScale = Vector3.one;
-            go.layer = parent.layer;
-        }
+        if (parent != null) Attach(go, parent);
         return go;
     }
 
@@ -24,13 +16,19 @@ public static class NGUITools
     public static T AddWidget<T>(GameObject go) where T : UIWidget
     {
         GameObject child = new GameObject(typeof(T).Name);
+        Attach(child, go);
+        return child.AddComponent<T>();
+    }
+
+    /// <summary>Places the child under the parent at its origin, unrotated, unscaled, on the parent's layer.</summary>
+    static void Attach(GameObject child, GameObject parent)
+    {
         Transform t = child.transform;
-        t.parent = go.transform;
+        t.parent = parent.transform;
         t.localPosition = Vector3.zero;
         t.localRotation = Quaternion.identity;
         t.localScale = Vector3.one;
-        child.layer = go.layer;
-        return child.AddComponent<T>();
+        child.layer = parent.layer;
     }
 
     /// <summary>A new child sprite showing the named sprite of the atlas.</summary>

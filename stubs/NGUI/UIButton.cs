@@ -26,9 +26,6 @@ public class UIButton : MonoBehaviour
     public void OnClick()
     {
         if (!isEnabled) return;
-        UIButton prev = current;
-        current = this;
-        EventDelegate.Execute(onClick);
-        current = prev;
+        EventDelegate.Execute(onClick, ref current, this);
     }
 }

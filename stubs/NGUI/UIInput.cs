@@ -1,4 +1,4 @@
-// Stand-in for the NGUI toolkit: UIInput, an editable text field; a changed value fires onChange, Submit fires onSubmit.
+// Stand-in for the NGUI toolkit: UIInput, an editable text field; a changed value fires onChange.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -29,19 +29,7 @@ public class UIInput : MonoBehaviour
             if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
             if (v == mValue) return;
             mValue = v;
-            UIInput prev = current;
-            current = this;
-            EventDelegate.Execute(onChange);
-            current = prev;
+            EventDelegate.Execute(onChange, ref current, this);
         }
-    }
-
-    /// <summary>Sent when the player confirms the text (Enter).</summary>
-    public void Submit()
-    {
-        UIInput prev = current;
-        current = this;
-        EventDelegate.Execute(onSubmit);
-        current = prev;
     }
 }

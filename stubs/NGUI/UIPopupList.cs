@@ -19,10 +19,7 @@ public class UIPopupList : MonoBehaviour
         {
             if (mValue == value) return;
             mValue = value;
-            UIPopupList prev = current;
-            current = this;
-            EventDelegate.Execute(onChange);
-            current = prev;
+            EventDelegate.Execute(onChange, ref current, this);
         }
     }
 

@@ -23,10 +23,7 @@ public class UIProgressBar : MonoBehaviour
             if (numberOfSteps > 1) v = (float)System.Math.Round(v * (numberOfSteps - 1)) / (numberOfSteps - 1);
             if (v == mValue) return;
             mValue = v;
-            UIProgressBar prev = current;
-            current = this;
-            EventDelegate.Execute(onChange);
-            current = prev;
+            EventDelegate.Execute(onChange, ref current, this);
         }
     }
 }

@@ -37,10 +37,7 @@ public class UIToggle : MonoBehaviour
                     if (t != this && t.group == group && t.mValue) t.value = false;
                 }
             }
-            UIToggle prev = current;
-            current = this;
-            EventDelegate.Execute(onChange);
-            current = prev;
+            EventDelegate.Execute(onChange, ref current, this);
         }
     }
 

@@ -20,9 +20,6 @@ public abstract class UITweener : MonoBehaviour
         PingPong,
     }
 
-    /// <summary>The tween whose onFinished delegates are running.</summary>
-    public static UITweener current;
-
     public Method method = Method.Linear;
     public Style style = Style.Once;
     /// <summary>Kept for the caller; the easing comes from method.</summary>
@@ -131,10 +128,7 @@ public abstract class UITweener : MonoBehaviour
         {
             // Stopped before the callbacks run, so a callback may start the tween again.
             enabled = false;
-            UITweener prev = current;
-            current = this;
             EventDelegate.Execute(onFinished);
-            current = prev;
         }
     }
 
