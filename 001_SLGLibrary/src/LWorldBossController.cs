@@ -388,7 +388,7 @@ namespace SLGLibrary
             {
                 if (Auto_attack == 1)
                 {
-                    mBattleModel.RequestBattleFight("worldboss", null);
+                    mBattleModel.RequestBattleFight("worldboss");
                 }
                 else
                 {
@@ -415,7 +415,7 @@ namespace SLGLibrary
             }
             else if (Auto_attack == 1)
             {
-                mBattleModel.RequestBattleFight("worldboss", null);
+                mBattleModel.RequestBattleFight("worldboss");
             }
         }
 

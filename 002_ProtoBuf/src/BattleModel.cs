@@ -141,7 +141,7 @@ public class BattleModel : Model
     /// <summary>
     /// 创建战斗。
     /// </summary>
-    public void RequestBattleFight(string type, object[] param, bool canSkip = true, bool isShowBattle = true, bool closedShowCity = true)
+    public void RequestBattleFight(string type, object[] param = null, bool canSkip = true, bool isShowBattle = true, bool closedShowCity = true)
     {
         // param is positional per battle type and must match the indexes read below; e.g. a map
         // battle needs [map_id, npc_id, type_army, addition string] with npc_id boxed as int.
