@@ -48,7 +48,7 @@ public class DataTests
         model.AddXml("XmlLanguage", ReadXml(File.ReadAllText(Path.Combine(TestSupport.DataFolder(), "language/en/slg_common")), "XmlLanguage"));
         XmlLanguage row = null;
 
-        string log = TestSupport.Captured(() => row = model.GetXmlItem<XmlLanguage>("no_such_key"));
+        string log = TestSupport.Captured(_ => row = model.GetXmlItem<XmlLanguage>("no_such_key"));
 
         Assert.Null(row);
         Assert.Contains("Warning:XmlLanguage.xml is not found key 'no_such_key'", log);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -76,20 +75,13 @@ public class PlatformTests : IDisposable
         LoginModel model = Login();
         bool bought = false;
         ModelManager.GetModel<ActivityModel>().AddObserver("BuySpecialActivitySuccess", data => bought = true);
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
+        string log = TestSupport.Captured(console =>
         {
             Buy(model);
-            TestSupport.Frames(() => log.ToString().Contains("U3D_payCallBack 充值回调异常！"));
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+            TestSupport.Frames(() => console.ToString().Contains("U3D_payCallBack 充值回调异常！"));
+        });
 
-        Assert.Contains("U3D_payCallBack 充值回调异常！", log.ToString());
+        Assert.Contains("U3D_payCallBack 充值回调异常！", log);
         Assert.False(bought);
         Assert.Empty(Engine.Exceptions);
     }

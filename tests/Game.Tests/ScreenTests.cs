@@ -22,13 +22,6 @@ public class ScreenTests : IDisposable
         Engine.Frame();
     }
 
-    // A touch on the object, as the Player's click sends it
-    private static void Click(string path)
-    {
-        UICamera.Notify(Engine.Find(path), "OnClick", null);
-        Engine.Frame();
-    }
-
     private static UIInput NameInput()
     {
         return Engine.Find("Create/BottomPanel/Input").GetComponent<UIInput>();
@@ -41,7 +34,7 @@ public class ScreenTests : IDisposable
         // the screen opens with a random name already in the input; the player types another
         NameInput().value = "my name";
 
-        Click("Create/BottomPanel/btnRandom");
+        TestSupport.Click("Create/BottomPanel/btnRandom");
 
         string name = NameInput().value;
         Assert.NotEqual("my name", name);

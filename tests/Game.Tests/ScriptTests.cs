@@ -57,7 +57,7 @@ public class ScriptTests : IDisposable
         BindAccountPopup popup = new GameObject("BindAccountPopup").AddComponent<BindAccountPopup>();
         object result = "not called";
 
-        string log = TestSupport.Captured(() => result = CallMethod(popup, "NoSuchMethod", null));
+        string log = TestSupport.Captured(_ => result = CallMethod(popup, "NoSuchMethod", null));
 
         Assert.Null(result);
         Assert.Contains("不存在 LBindAccountPopup.NoSuchMethod 函数", log);
@@ -69,7 +69,7 @@ public class ScriptTests : IDisposable
         LoadController controller = new GameObject("Load").AddComponent<LoadController>();
         object result = "not called";
 
-        string log = TestSupport.Captured(() => result = CallMethod(controller, "Start", null));
+        string log = TestSupport.Captured(_ => result = CallMethod(controller, "Start", null));
 
         Assert.Null(ScriptManager.GetType("SLGLibrary.LLoadController"));
         Assert.Null(result);

@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
+using Xunit;
 
 // What the test classes share: the engine and managers emptied, the data folder, the server stand-in, the console
 public static class TestSupport
@@ -78,19 +79,63 @@ public static class TestSupport
         }
     }
 
-    public static string Captured(Action action)
+    // What action writes to the console; the action gets the log as it grows
+    public static string Captured(Action<StringWriter> action)
     {
         TextWriter stdout = Console.Out;
         StringWriter log = new StringWriter();
         Console.SetOut(log);
         try
         {
-            action();
+            action(log);
         }
         finally
         {
             Console.SetOut(stdout);
         }
         return log.ToString();
+    }
+
+    // The object at path once it is on the screen (a label with text, when it is one)
+    public static GameObject WaitFor(string path)
+    {
+        Frames(delegate
+        {
+            GameObject go = Engine.Find(path);
+            UILabel[] labels = go != null && go.activeInHierarchy ? go.GetComponents<UILabel>() : null;
+            return labels != null && (labels.Length == 0 || !string.IsNullOrEmpty(labels[0].text));
+        });
+        Assert.NotNull(Engine.Find(path));
+        return Engine.Find(path);
+    }
+
+    public static string Text(string path)
+    {
+        return WaitFor(path).GetComponent<UILabel>().text;
+    }
+
+    // A touch on the object, as the Player's click sends it, then a frame
+    public static void Click(string path)
+    {
+        UICamera.Notify(WaitFor(path), "OnClick", null);
+        Engine.Frame();
+    }
+
+    public static void Type(string path, string text)
+    {
+        WaitFor(path).GetComponents<UIInput>()[0].value = text;
+        Engine.Frame();
+    }
+
+    // From the start to the character creation: the login screen's enter button signs in through the platform
+    public static void ToCreate(GameServer.Server server)
+    {
+        Assert.Equal("Local", Text("Login/Bottom/ChannelButton/Label"));
+        // The web API ("http://" + channel host + "/api/...") is on the test server's own port
+        Config.Host = "127.0.0.1:" + server.HttpPort;
+        // the first start's notice is checked and closes
+        Frames(() => Engine.Find("PreNotice") == null);
+        Click("Login/Bottom/EnterButton");
+        WaitFor("Create/BottomPanel/btnConfirm");
     }
 }
