@@ -3,19 +3,16 @@ namespace UnityEngine
 {
     public static class Application
     {
-        internal static string sPersistentDataPath = ".";
-        internal static string sStreamingAssetsPath = ".";
-
         /// <summary>Engine.DataFolder.</summary>
         public static string persistentDataPath
         {
-            get { return sPersistentDataPath; }
+            get { return Engine.DataFolder; }
         }
 
         /// <summary>Engine.DataFolder.</summary>
         public static string streamingAssetsPath
         {
-            get { return sStreamingAssetsPath; }
+            get { return Engine.DataFolder; }
         }
 
         public static RuntimePlatform platform

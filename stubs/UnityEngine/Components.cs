@@ -12,14 +12,11 @@ namespace UnityEngine
         {
             get
             {
-                foreach (GameObject root in Engine.Roots)
+                System.Collections.Generic.List<Component> found = new System.Collections.Generic.List<Component>();
+                foreach (GameObject root in Engine.Roots) Engine.CollectInChildren(root, typeof(Camera), false, found);
+                foreach (Camera c in found)
                 {
-                    System.Collections.Generic.List<Component> found = new System.Collections.Generic.List<Component>();
-                    Engine.CollectInChildren(root, typeof(Camera), false, found);
-                    foreach (Camera c in found)
-                    {
-                        if (c.enabled) return c;
-                    }
+                    if (c.enabled) return c;
                 }
                 return null;
             }

@@ -28,7 +28,7 @@ namespace UnityEngine
         private static readonly List<Object> sDestroyQueue = new List<Object>();
         private static readonly List<KeyValuePair<Object, float>> sDestroyLater = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> sMethodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
-        private static string sDataFolder;
+        private static string sDataFolder = ".";
         private static string sPendingScene;
         private static int sPhase;
         private static int sFilling;
@@ -52,12 +52,7 @@ namespace UnityEngine
         public static string DataFolder
         {
             get { return sDataFolder; }
-            set
-            {
-                sDataFolder = value == null ? null : value.Replace('\\', '/').TrimEnd('/');
-                Application.sPersistentDataPath = sDataFolder;
-                Application.sStreamingAssetsPath = sDataFolder;
-            }
+            set { sDataFolder = value == null ? null : value.Replace('\\', '/').TrimEnd('/'); }
         }
 
         /// <summary>The file PlayerPrefs are kept in (null: kept in memory only). Setting it reads the file.</summary>
@@ -80,20 +75,24 @@ namespace UnityEngine
         /// <summary>The object at PATH from a scene root ("Login/btnEnter"); never makes placeholder children.</summary>
         public static GameObject Find(string path)
         {
-            Transform t = FindPath(path);
-            return t != null ? t.gameObject : null;
+            string[] parts = path.Split('/');
+            Transform current = null;
+            foreach (GameObject root in sRoots)
+            {
+                if (root.name == parts[0])
+                {
+                    current = root.mTransform;
+                    break;
+                }
+            }
+            for (int i = 1; i < parts.Length && current != null; i++) current = current.Child(parts[i]);
+            return current != null ? current.mGameObject : null;
         }
 
         /// <summary>True for a blank placeholder asset (or a copy or part of one).</summary>
         public static bool IsPlaceholder(GameObject go)
         {
             return go != null && go.mPlaceholder;
-        }
-
-        /// <summary>Holds a key down (true) or lets it go (false), for Input.GetKey/GetKeyDown.</summary>
-        public static void SetKey(KeyCode key, bool down)
-        {
-            Input.Set(key, down);
         }
 
         /// <summary>
@@ -156,7 +155,6 @@ namespace UnityEngine
             sPendingScene = null;
             Resources.Clear();
             Time.Clear();
-            Input.Clear();
             PlayerPrefs.Read();
             Exceptions.Clear();
             QuitRequested = false;
@@ -186,34 +184,6 @@ namespace UnityEngine
             if (index < 0) index = 0;
             if (index > sRoots.Count) index = sRoots.Count;
             sRoots.Insert(index, go);
-        }
-
-        internal static Transform FindPath(string path)
-        {
-            string[] parts = path.Split('/');
-            Transform current = null;
-            foreach (GameObject root in sRoots)
-            {
-                if (root.name == parts[0])
-                {
-                    current = root.mTransform;
-                    break;
-                }
-            }
-            for (int i = 1; i < parts.Length && current != null; i++)
-            {
-                Transform next = null;
-                foreach (Transform child in current.mChildren)
-                {
-                    if (child.mGameObject.name == parts[i])
-                    {
-                        next = child;
-                        break;
-                    }
-                }
-                current = next;
-            }
-            return current;
         }
 
         internal static GameObject MakePlaceholderChild(Transform parent, string name)
@@ -248,8 +218,7 @@ namespace UnityEngine
                         if (ft == typeof(GameObject)) value = c.transform.Find(f.Name).gameObject;
                         else if (ft == typeof(Transform)) value = c.transform.Find(f.Name);
                         else if (typeof(Component).IsAssignableFrom(ft)) value = CanMake(ft) ? c.transform.Find(f.Name).gameObject.GetComponent(ft) : null;
-                        else if (!ft.IsAbstract) value = (Object)Activator.CreateInstance(ft == typeof(Texture) ? typeof(Texture2D) : ft, true);
-                        if (value != null && !(value is Component) && !(value is GameObject)) value.name = f.Name;
+                        else value = Resources.Blank(ft, f.Name);
                         if (value != null) f.SetValue(c, value);
                     }
                 }

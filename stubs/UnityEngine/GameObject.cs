@@ -111,12 +111,16 @@ namespace UnityEngine
             return null;
         }
 
-        // Inside a placeholder the component asked for is made when it is not there.
+        // Inside a placeholder the component asked for and not found is made on this object.
+        private Component MakeInPlaceholder(Type type)
+        {
+            return mPlaceholder && Engine.CanMake(type) ? AddComponent(type) : null;
+        }
+
         private Component FindOrMake(Type type)
         {
             Component c = FindComponent(type);
-            if (c == null && mPlaceholder && Engine.CanMake(type)) c = AddComponent(type);
-            return c;
+            return c != null ? c : MakeInPlaceholder(type);
         }
 
         public T GetComponent<T>()
@@ -151,8 +155,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             Component c = Engine.FindInChildren(this, typeof(T));
-            if (c == null && mPlaceholder && Engine.CanMake(typeof(T))) c = AddComponent(typeof(T));
-            return (T)(object)c;
+            return (T)(object)(c != null ? c : MakeInPlaceholder(typeof(T)));
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -179,8 +182,7 @@ namespace UnityEngine
                 Component c = go.FindComponent(typeof(T));
                 if (c != null) return (T)(object)c;
             }
-            if (mPlaceholder && Engine.CanMake(typeof(T))) return (T)(object)AddComponent(typeof(T));
-            return default(T);
+            return (T)(object)MakeInPlaceholder(typeof(T));
         }
 
         public void SendMessage(string methodName, object value)

@@ -78,15 +78,7 @@ namespace UnityEngine
             foreach (string part in n.Split('/'))
             {
                 if (part.Length == 0) continue;
-                Transform next = null;
-                foreach (Transform child in current.mChildren)
-                {
-                    if (child.mGameObject.name == part)
-                    {
-                        next = child;
-                        break;
-                    }
-                }
+                Transform next = current.Child(part);
                 if (next == null)
                 {
                     if (!current.mGameObject.mPlaceholder) return null;
@@ -95,6 +87,16 @@ namespace UnityEngine
                 current = next;
             }
             return current;
+        }
+
+        // The direct child of this name, or null (makes nothing).
+        internal Transform Child(string name)
+        {
+            foreach (Transform child in mChildren)
+            {
+                if (child.mGameObject.name == name) return child;
+            }
+            return null;
         }
 
         public int GetSiblingIndex()

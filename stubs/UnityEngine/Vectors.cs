@@ -60,7 +60,7 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            return other is Vector2 && x == ((Vector2)other).x && y == ((Vector2)other).y;
+            return other is Vector2 && this == (Vector2)other;
         }
 
         public override int GetHashCode()
@@ -87,11 +87,8 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y)
+        public Vector3(float x, float y) : this(x, y, 0f)
         {
-            this.x = x;
-            this.y = y;
-            z = 0f;
         }
 
         public void Set(float newX, float newY, float newZ)
@@ -195,7 +192,7 @@ namespace UnityEngine
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
 
-        /// <summary>The angle in degrees between two directions.</summary>
+        /// <summary>The distance between two points.</summary>
         public static float Distance(Vector3 a, Vector3 b)
         {
             return (a - b).magnitude;
