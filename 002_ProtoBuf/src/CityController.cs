@@ -29,13 +29,15 @@ public class CityController : Script
     private const string FIRE = "Fire";
 
     /// <summary>
-    /// The bars that hold the navigation buttons, under the city's UIPanel.
+    /// The bars that hold the navigation buttons, under the city's UIPanel, and the panel the More
+    /// button opens.
     /// </summary>
     private static readonly string[] NAVIGATION_BARS = new string[]
     {
         "UIPanel/AnchorTopRight/Buttons/Navigations",
         "UIPanel/AnchorBottomRight/RNavigations",
         "UIPanel/AnchorBottomRight/Navigations",
+        "UIPanel/AnchorBottomRight/MorePanel",
     };
 
     /// <summary>

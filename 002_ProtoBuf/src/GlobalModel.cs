@@ -2271,6 +2271,7 @@ public class GlobalModel : Model
 		this.OpenRunesView();				//符文数据
 		this.RequestOpenView();				//阵型数据
 		DoGetBlackMemberList ();			//黑名单
+		ModelManager.GetModel<PlaceModel>().RequestWorldInfo();	//城池列表: the city reads its own city (PlaceModel.ownCity)
 		this.mCityModel.RequsetBuildingInfo(true);
 		this.mCityModel.RequsetSetPush();	//获取是否消息推送
 		this.mActivityModel.RequestAllActivity (); //天下大势记录红点开启活动

@@ -387,8 +387,23 @@ public class HomeController : Controller
         }
     }
 
+    /// <summary>
+    /// The queue's bar on the building in it (qid is the building's id), named "TimeBar": the build
+    /// menu reads an upgrade running from it. Its buttons speed the queue up (OnClickSub).
+    /// </summary>
     private void AddTimeBar(ColdListValue data)
     {
+        UIHomeBuild build;
+        if (!mAllBuilds.TryGetValue(data.qid, out build))
+        {
+            return;
+        }
+        GameObject go = NGUITools.AddChild(build.gameObject, Load("TimeQueueItemRenderer"));
+        go.name = "TimeBar";
+        UITimeQueueItemRenderer render = go.GetComponent<UITimeQueueItemRenderer>();
+        render.eventHandler = OnClickSub;
+        render.SetData(data);
+        mTimeQueue[data.qid] = render;
     }
 
 	private void OnClickSub(string type, object data){

@@ -72,6 +72,8 @@ public class UIHomeBuild : UIBuild
         }
         else
         {
+            // The building's window (BuildDecsController) shows the building opened last.
+            ModelManager.GetModel<CityModel>().openBuildID = mXml.id;
             BuildMenuPopup.Show(this);
         }
         base.OnClickBuild(go);
@@ -89,11 +91,22 @@ public class UIHomeBuild : UIBuild
     }
 
     /// <summary>
-    /// The build menu sent the collection request: the store is emptied.
+    /// The build menu sent the collection request: the store is emptied and its amount rises from
+    /// the building. The top bar, held back meanwhile (GlobalModel.needDelay, set by the request),
+    /// then shows the resources the server pushed.
     /// </summary>
     public void OnCollection()
     {
+        TextAlert.Show("+" + Mathf.FloorToInt(mCurNum), Color.green, 45, transform);
         ClearFlag(0);
+        UpdateManager.GetInstance().DelayCall(EndCollection, 1f);
+    }
+
+    private void EndCollection()
+    {
+        GlobalModel global = GlobalModel.GetInstance();
+        global.needDelay = false;
+        global.NotifyAnObserver("UpdateResource", null);
     }
 
     /// <summary>

@@ -12,7 +12,9 @@ namespace GameServer
 {
     /// <summary>
     /// Socket replies: replies/DEST-CMD.txt, lines "class Name" (a reply class of the game) and
-    /// "member.member[index].member = value". HTTP replies: replies/PATH (e.g. api/appstore/register.php),
+    /// "member.member[index].member = value". A line "push DEST-CMD" starts a message the server sends
+    /// after the reply, in the same form (a push: a resource the action changed, a reward). HTTP
+    /// replies: replies/PATH (e.g. api/appstore/register.php),
     /// the reply text itself. In a value, {key} is the request's field key and {DEST-CMD:key} that field
     /// of the last request of DEST-CMD; '#' starts a comment line.
     /// </summary>
@@ -30,9 +32,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The reply to a request of dest-cmd, or null when there is no reply file for it.
+        /// The reply to a request of dest-cmd, or null when there is no reply file for it; the pushes
+        /// that follow it are added to pushes ("DEST-CMD" and the message).
         /// </summary>
-        public object Build(int dest, int cmd, ASObject request)
+        public object Build(int dest, int cmd, ASObject request, List<KeyValuePair<string, object>> pushes)
         {
             string key = dest + "-" + cmd;
             lock (mLastRequests)
@@ -43,22 +46,32 @@ namespace GameServer
             if (!File.Exists(path)) return null;
 
             object reply = null;
+            object message = null;
+            string push = null;
             foreach (string raw in File.ReadAllLines(path))
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (line.StartsWith("push "))
+                {
+                    push = line.Substring(5).Trim();
+                    message = null;
+                    continue;
+                }
                 if (line.StartsWith("class "))
                 {
                     string name = line.Substring(6).Trim();
                     Type type = mGame.GetType(name);
                     if (type == null) throw new InvalidDataException(path + ": no reply class " + name);
-                    reply = Activator.CreateInstance(type);
+                    message = Activator.CreateInstance(type);
+                    if (push == null) reply = message;
+                    else pushes.Add(new KeyValuePair<string, object>(push, message));
                     continue;
                 }
                 int equals = line.IndexOf('=');
-                if (reply == null || equals < 0) throw new InvalidDataException(path + ": can't read \"" + line + "\"");
+                if (message == null || equals < 0) throw new InvalidDataException(path + ": can't read \"" + line + "\"");
                 string value = Fill(line.Substring(equals + 1).Trim(), request);
-                Set(reply, line.Substring(0, equals).Trim().Split('.'), 0, value);
+                Set(message, line.Substring(0, equals).Trim().Split('.'), 0, value);
             }
             return reply;
         }

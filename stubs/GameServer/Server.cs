@@ -182,13 +182,29 @@ namespace GameServer
             buffer.Read(out data, body.Length - REQUEST_HEAD);
             ASObject request = AMFCoder.Decode(data) as ASObject;
 
-            object value = mReplies.Build(dest, cmd, request);
+            List<KeyValuePair<string, object>> pushes = new List<KeyValuePair<string, object>>();
+            object value = mReplies.Build(dest, cmd, request, pushes);
             if (value == null)
             {
                 Log(dest + "-" + cmd + " sn " + sn + ": no reply file");
                 return null;
             }
             Log(dest + "-" + cmd + " sn " + sn + ": " + value.GetType().Name);
+            MemoryStream frames = new MemoryStream();
+            Frame(frames, sn, dest, cmd, no, value);
+            foreach (KeyValuePair<string, object> push in pushes)
+            {
+                // a push answers no request: sn 0
+                string[] key = push.Key.Split('-');
+                Log("push " + push.Key + ": " + push.Value.GetType().Name);
+                Frame(frames, 0, int.Parse(key[0]), int.Parse(key[1]), 0, push.Value);
+            }
+            return frames.ToArray();
+        }
+
+        // Writes one reply frame of the message
+        private static void Frame(MemoryStream frames, int sn, int dest, int cmd, int no, object value)
+        {
             byte[] payload = ProtobufCoder.Encode(value);
             ByteBuffer frame = new ByteBuffer(4 + REPLY_HEAD + payload.Length);
             frame.Write(REPLY_HEAD + payload.Length);
@@ -201,7 +217,7 @@ namespace GameServer
             frame.Write(0);
             frame.Write(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             frame.Write(payload);
-            return frame.Data;
+            frames.Write(frame.Data, 0, frame.Data.Length);
         }
 
         private static byte[] ReadFully(NetworkStream stream, int count)

@@ -126,9 +126,15 @@ public abstract class UITweener : MonoBehaviour
 
         if (finished)
         {
-            // Stopped before the callbacks run, so a callback may start the tween again.
+            // Stopped before the callbacks run, so a callback may start the tween again. What a
+            // callback adds is for the next finish: the list runs as it stood, then the delegates
+            // that stay (not one-shot) go before the added ones.
             enabled = false;
-            EventDelegate.Execute(onFinished);
+            List<EventDelegate> ran = onFinished;
+            onFinished = new List<EventDelegate>();
+            EventDelegate.Execute(ran);
+            ran.AddRange(onFinished);
+            onFinished = ran;
         }
     }
 

@@ -55,6 +55,9 @@ namespace UnityEngine
             set { sDataFolder = value == null ? null : value.Replace('\\', '/').TrimEnd('/'); }
         }
 
+        /// <summary>The folder of the project's views, Resources paths + ".txt" (see Resources.Load); null: none.</summary>
+        public static string ResourcesFolder;
+
         /// <summary>The file PlayerPrefs are kept in (null: kept in memory only). Setting it reads the file.</summary>
         public static string PrefsFile
         {
@@ -487,7 +490,7 @@ namespace UnityEngine
         }
 
         // A message with no argument; a returned IEnumerator runs as a coroutine (e.g. IEnumerator Start()).
-        private static void Call(MonoBehaviour b, string name)
+        internal static void Call(MonoBehaviour b, string name)
         {
             MethodInfo m = FindMethod(b.GetType(), name, 0);
             if (m == null) return;

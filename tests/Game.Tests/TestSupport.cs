@@ -13,6 +13,7 @@ public static class TestSupport
     public static void Reset()
     {
         Engine.Reset();
+        Engine.ResourcesFolder = Path.Combine(DataFolder(), "..", "Resources");
         UpdateManager.DisposeInstance();
         ModelManager.DisposeInstance();
         SocketManager.DisposeInstance();
