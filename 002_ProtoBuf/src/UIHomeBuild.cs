@@ -72,8 +72,6 @@ public class UIHomeBuild : UIBuild
         }
         else
         {
-            // The building's window (BuildDecsController) shows the building opened last.
-            ModelManager.GetModel<CityModel>().openBuildID = mXml.id;
             BuildMenuPopup.Show(this);
         }
         base.OnClickBuild(go);
@@ -97,7 +95,7 @@ public class UIHomeBuild : UIBuild
     /// </summary>
     public void OnCollection()
     {
-        TextAlert.Show("+" + Mathf.FloorToInt(mCurNum), Color.green, 45, transform);
+        TextAlert.Show("+" + Mathf.FloorToInt(mCurNum), Color.green);
         ClearFlag(0);
         UpdateManager.GetInstance().DelayCall(EndCollection, 1f);
     }

@@ -31,6 +31,13 @@ public class Window : Controller
     /// </summary>
     public static void Show(string name, int page = 0, Transform parent = null)
     {
+        // A building's window shows that building (BuildDecsController reads it)
+        CityModel city = ModelManager.GetModel<CityModel>();
+        XmlBuild build = city.GetXmlByName(name);
+        if (build != null)
+        {
+            city.openBuildID = build.id;
+        }
         GameObject go = null;
         if (parent != null)
         {

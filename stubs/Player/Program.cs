@@ -52,9 +52,12 @@ public static class Program
         return 0;
     }
 
+    // The scene: its one object carries the start behaviour and is the UI's root (UIRoot), which the
+    // game's screens and popups are put under.
     private static void CreateStart()
     {
         GameObject go = new GameObject(sStart.Name);
+        go.AddComponent<UIRoot>();
         go.AddComponent(sStart);
     }
 

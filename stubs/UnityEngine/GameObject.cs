@@ -163,12 +163,11 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(false);
         }
 
-        /// <summary>Inside a placeholder that holds none, one is made on this object, as GetComponentInChildren does.</summary>
+        /// <summary>The ones in this object and its children; a placeholder holds none it was not given (the children a code walks are in its view).</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<Component> found = new List<Component>();
             Engine.CollectInChildren(this, typeof(T), includeInactive, found);
-            if (found.Count == 0 && mPlaceholder && Engine.CanMake(typeof(T))) found.Add(AddComponent(typeof(T)));
             return Engine.Cast<T>(found);
         }
 

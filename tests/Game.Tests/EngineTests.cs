@@ -29,18 +29,18 @@ public class EngineTests : IDisposable
     public void IndexOpensTheLoadModuleWhoseControllerShowsTheStartStateThenTheLogin()
     {
         // the start object, as the Player (the engine) makes it
-        new GameObject("Index").AddComponent<Index>();
+        TestSupport.StartObject();
 
         // Index.Start opens Load; LoadController.Start shows its state and reads config.xml
         Engine.Run(2);
-        Assert.Equal("Initialize the game", Text("Load/lbState"));
-        Assert.Equal(string.Empty, Text("Load/lbState/lbDot"));
-        Assert.False(Engine.Find("Load/lbTips").activeSelf);
+        Assert.Equal("Initialize the game", Text("Index/Load/lbState"));
+        Assert.Equal(string.Empty, Text("Index/Load/lbState/lbDot"));
+        Assert.False(Engine.Find("Index/Load/lbTips").activeSelf);
 
         // config.xml read, the common language table loaded: the Login module takes the Load module's place
-        for (int i = 0; i < 60 && Engine.Find("Load") != null; i++) Engine.Frame();
-        Assert.Null(Engine.Find("Load"));
-        Assert.Same(Engine.Find("Login"), ModuleManager.Current);
+        for (int i = 0; i < 60 && Engine.Find("Index/Load") != null; i++) Engine.Frame();
+        Assert.Null(Engine.Find("Index/Load"));
+        Assert.Same(Engine.Find("Index/Login"), ModuleManager.Current);
         Assert.Equal("1.0.0", Config.Version);
         Assert.Empty(Engine.Exceptions);
     }

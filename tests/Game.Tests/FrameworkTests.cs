@@ -60,7 +60,7 @@ public class FrameworkTests : IDisposable
     public void TimerTicksEveryIntervalUntilRemoved()
     {
         // Index drives UpdateManager once a frame; isObb keeps it from opening the Load module
-        Index index = new GameObject("Index").AddComponent<Index>();
+        Index index = TestSupport.StartObject();
         index.isObb = true;
         int ticks = 0;
         VoidEventHandler tick = () => ticks++;

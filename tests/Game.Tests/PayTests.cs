@@ -13,7 +13,7 @@ public class PayTests : IDisposable
     public PayTests()
     {
         mServer = TestSupport.Start(out mData);
-        new GameObject("Index").AddComponent<Index>();
+        TestSupport.StartObject();
     }
 
     public void Dispose()
@@ -25,29 +25,29 @@ public class PayTests : IDisposable
     public void BuyingABundleFromThePayScreenIsNotPaidByTheStore()
     {
         TestSupport.ToCreate(mServer);
-        TestSupport.Type("Create/BottomPanel/Input", "Ann Lee");
-        TestSupport.Click("Create/BottomPanel/btnConfirm");
-        Assert.Equal("100", TestSupport.Text("City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Diamond/Label"));
+        TestSupport.Type("Index/Create/BottomPanel/Input", "Ann Lee");
+        TestSupport.Click("Index/Create/BottomPanel/btnConfirm");
+        Assert.Equal("100", TestSupport.Text("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Diamond/Label"));
         // the platform's web API ("http://" + channel host + "/api/...") is on the test server's own port
         ModelManager.GetModel<LoginModel>().ChannelValue.host = Config.Host;
 
-        TestSupport.Click("City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Diamond/Add");
-        Assert.Equal("Gems", TestSupport.Text("City/ModulePanel/Pay/background/Title/Label"));
+        TestSupport.Click("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Diamond/Add");
+        Assert.Equal("Gems", TestSupport.Text("Index/City/ModulePanel/Pay/background/Title/Label"));
         // the running bundle (cid 10) comes first, then the plain packs
-        Assert.Equal("Rune pack", TestSupport.Text("City/ModulePanel/Pay/View/ScrollView/ListContent/item0/item1/Btn/LblItemInfo"));
-        Assert.Equal("A pouch of gems", TestSupport.Text("City/ModulePanel/Pay/View/ScrollView/ListContent/item1/item1/Btn/LblItemInfo"));
-        TestSupport.Click("City/ModulePanel/Pay/View/ScrollView/ListContent/item0/item1/Btn");
-        Assert.Equal("Purchases left: 1", TestSupport.Text("City/ModulePanel/Activity/ActivityPackageView(Clone)/GameObject/LabelBuyNum"));
+        Assert.Equal("Rune pack", TestSupport.Text("Index/City/ModulePanel/Pay/View/ScrollView/ListContent/item0/item1/Btn/LblItemInfo"));
+        Assert.Equal("A pouch of gems", TestSupport.Text("Index/City/ModulePanel/Pay/View/ScrollView/ListContent/item1/item1/Btn/LblItemInfo"));
+        TestSupport.Click("Index/City/ModulePanel/Pay/View/ScrollView/ListContent/item0/item1/Btn");
+        Assert.Equal("Purchases left: 1", TestSupport.Text("Index/City/ModulePanel/Activity/ActivityPackageView(Clone)/GameObject/LabelBuyNum"));
 
         string log = TestSupport.Captured(console =>
         {
-            TestSupport.Click("City/ModulePanel/Activity/ActivityPackageView(Clone)/GameObject/Button");
-            Assert.Contains("mParamPid:bundle10", TestSupport.Text("LabelAlert(Clone)/label"));
+            TestSupport.Click("Index/City/ModulePanel/Activity/ActivityPackageView(Clone)/GameObject/Button");
+            Assert.Contains("mParamPid:bundle10", TestSupport.Text("Index/LabelAlert(Clone)/label"));
             TestSupport.Frames(() => console.ToString().Contains("U3D_payCallBack"));
         });
 
         Assert.Contains("U3D_payCallBack 充值回调异常！", log);
         Assert.Equal(100, GlobalModel.GetUser().gold);
-        Assert.Equal("Purchases left: 1", TestSupport.Text("City/ModulePanel/Activity/ActivityPackageView(Clone)/GameObject/LabelBuyNum"));
+        Assert.Equal("Purchases left: 1", TestSupport.Text("Index/City/ModulePanel/Activity/ActivityPackageView(Clone)/GameObject/LabelBuyNum"));
     }
 }

@@ -13,7 +13,7 @@ public class PlatformTests : IDisposable
         AndroidJavaObject.PurchasesPaid = false;
         mServer.Start();
         // Index runs the socket and the delayed calls each frame; isObb keeps it from opening the Load module
-        new GameObject("Index").AddComponent<Index>().isObb = true;
+        TestSupport.StartObject().isObb = true;
     }
 
     public void Dispose()

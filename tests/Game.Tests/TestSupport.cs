@@ -52,6 +52,14 @@ public static class TestSupport
         return server;
     }
 
+    // The start object, as the Player (the engine) makes it: the start behaviour on the UI's root
+    public static Index StartObject()
+    {
+        GameObject go = new GameObject("Index");
+        go.AddComponent<UIRoot>();
+        return go.AddComponent<Index>();
+    }
+
     public static void Stop(GameServer.Server server, string data)
     {
         Reset();
@@ -115,10 +123,24 @@ public static class TestSupport
         return WaitFor(path).GetComponent<UILabel>().text;
     }
 
-    // A touch on the object, as the Player's click sends it, then a frame
+    // The label's text once it shows what is expected (what it shows when it never does)
+    public static string Text(string path, string expected)
+    {
+        Frames(delegate
+        {
+            GameObject go = Engine.Find(path);
+            return go != null && go.activeInHierarchy && go.GetComponent<UILabel>().text == expected;
+        });
+        return Text(path);
+    }
+
+    // A touch on the object, as the Player's click sends it, a frame after it shows (when its behaviours
+    // have started), then a frame
     public static void Click(string path)
     {
-        UICamera.Notify(WaitFor(path), "OnClick", null);
+        GameObject go = WaitFor(path);
+        Engine.Frame();
+        UICamera.Notify(go, "OnClick", null);
         Engine.Frame();
     }
 
@@ -131,12 +153,21 @@ public static class TestSupport
     // From the start to the character creation: the login screen's enter button signs in through the platform
     public static void ToCreate(GameServer.Server server)
     {
-        Assert.Equal("Local", Text("Login/Bottom/ChannelButton/Label"));
+        Assert.Equal("Local", Text("Index/Login/Bottom/ChannelButton/Label"));
         // The web API ("http://" + channel host + "/api/...") is on the test server's own port
         Config.Host = "127.0.0.1:" + server.HttpPort;
         // the first start's notice is checked and closes
-        Frames(() => Engine.Find("PreNotice") == null);
-        Click("Login/Bottom/EnterButton");
-        WaitFor("Create/BottomPanel/btnConfirm");
+        Frames(() => Engine.Find("Index/PreNotice") == null);
+        Click("Index/Login/Bottom/EnterButton");
+        WaitFor("Index/Create/BottomPanel/btnConfirm");
+    }
+
+    // From the start to the city: a character named Ann Lee is created, and the city has its buildings
+    public static void ToCity(GameServer.Server server)
+    {
+        ToCreate(server);
+        Type("Index/Create/BottomPanel/Input", "Ann Lee");
+        Click("Index/Create/BottomPanel/btnConfirm");
+        WaitFor("Index/City/Home/BuildScalePanel/BuildTransform/Town/Info/lbLevel");
     }
 }

@@ -1,0 +1,115 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The city (job 4): its navigation buttons, the building menus and what they do, through the program
+// as the Player runs it against the server stand-in.
+[Collection("Engine")]
+public class CityTests : IDisposable
+{
+    private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public CityTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    // A building's menu item: its menu opens on a click, then the item is clicked
+    private static void Menu(string build, string item)
+    {
+        TestSupport.Click(BUILDS + build);
+        TestSupport.Click(BUILDS + build + "/BuildMenuPopup(Clone)/CircleList/" + item);
+    }
+
+    [Fact]
+    public void TheNavigationOpensModulesAndAnUpgradeQueuesTheBuildingUntilGoldSpeedsItUp()
+    {
+        Assert.Empty(Engine.Exceptions);
+        // the buttons are named after their modules and show their XmlBuild row's name
+        Assert.Equal("Tasks", TestSupport.Text("Index/City/UIPanel/AnchorBottomRight/RNavigations/Task/Label"));
+        TestSupport.Click("Index/City/UIPanel/AnchorTopRight/Buttons/Navigations/Shop");
+        Assert.Same(TestSupport.WaitFor("Index/City/ModulePanel/Shop"), ModuleManager.Current);
+        ModuleManager.Hide();
+
+        Menu("Town", "menu0");
+        Assert.Equal("Lv.2", TestSupport.Text(BUILDS + "Town/Info/lbLevel", "Lv.2"));
+        Assert.Equal("00:29:59", TestSupport.Text(BUILDS + "Town/TimeBar/Bar/Label", "00:29:59"));
+
+        // 30 minutes left cost 31 gold: asked first, then sped up; the server pushes the gold left
+        TestSupport.Click(BUILDS + "Town/TimeBar/btnSub");
+        TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
+        Assert.Equal("69", TestSupport.Text("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Diamond/Label", "69"));
+        TestSupport.Frames(() => Engine.Find(BUILDS + "Town/TimeBar") == null);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ALockedHouseIsBuiltAndTheHousesAndTheFarmAreCollected()
+    {
+        Assert.True(Engine.Find(BUILDS + "House1/Unlock").activeSelf);
+        TestSupport.Click(BUILDS + "House1/Unlock");
+        TestSupport.Click(BUILDS + "House1/BuildMenuPopup(Clone)/CircleList/menu0");
+        Assert.Equal("Lv.1", TestSupport.Text(BUILDS + "House1/Info/lbLevel", "Lv.1"));
+        Assert.False(Engine.Find(BUILDS + "House1/Unlock").activeSelf);
+
+        Menu("House", "menu1");
+        Assert.Equal("+120", TestSupport.Text("Index/TextAlert/Label1"));
+        // the top bar waits for the collection, then shows the silver the server pushed
+        Assert.Equal("5,120", TestSupport.Text("Index/City/UIPanel/AnchorTopRight/InfoGrid/Gold/Label", "5,120"));
+        Menu("Farm", "menu1");
+        Assert.Equal(1200, GlobalModel.GetUser().forage);
+    }
+
+    [Fact]
+    public void AnUpgradeIsRefusedWhileTheTownHallIsTooLowAndTheTownWindowUpgradesIt()
+    {
+        // a building above the player's level: the toast tells its level, and is read for about two seconds
+        TestSupport.Click(BUILDS + "Alchemy");
+        Assert.Equal("Opens at level 10", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Engine.Run(90);
+        Assert.NotNull(Engine.Find("Index/LabelAlert(Clone)"));
+        Assert.Null(Engine.Find(BUILDS + "Alchemy/BuildMenuPopup(Clone)"));
+
+        Menu("Smithy", "menu1");
+        // the building's tab shows its level once the town's bonuses (10-1) arrived
+        Assert.Equal("1", TestSupport.Text("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/Info/NowInfo/level"));
+        TestSupport.Click("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/Build/btnUpGrade");
+        string condition = "Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/UpgradeCost/Condition/Label";
+        Assert.Equal("[ff0000]Town Hall Lv.2", TestSupport.Text(condition, "[ff0000]Town Hall Lv.2"));
+        TestSupport.Click("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/UpgradeCost/UpgradeBtn");
+        Assert.Equal("Town Hall level too low.", TestSupport.Text("Index/Alert(Clone)/text"));
+
+        // its Go button opens the Town Hall's window, whose upgrade sends the request
+        TestSupport.Click("Index/Alert(Clone)/btnYes");
+        Assert.Equal("1", TestSupport.Text("Index/City/ModulePanel/Town/BuildDecsView(Clone)/Info/NowInfo/level"));
+        TestSupport.Click("Index/City/ModulePanel/Town/BuildDecsView(Clone)/Build/btnUpGrade");
+        TestSupport.Click("Index/City/ModulePanel/Town/BuildDecsView(Clone)/UpgradeCost/UpgradeBtn");
+        Assert.Equal("Lv.2", TestSupport.Text(BUILDS + "Town/Info/lbLevel", "Lv.2"));
+        Assert.Equal(1, GlobalModel.GetUser().level);
+    }
+
+    [Fact]
+    public void ThePlayersIconShowsTheLordAndTheTownsBonuses()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Icon");
+        string lord = "Index/City/ModulePanel/Town/TownCastellanView(Clone)/";
+        Assert.Equal("Ann Lee", TestSupport.Text(lord + "castellanDecs/chengzhu"));
+        Assert.Equal("Commoner", TestSupport.Text(lord + "jobDecs/job"));
+        Assert.Equal("2", TestSupport.Text(lord + "castellanDecs/rankNum"));
+
+        TestSupport.Click("Index/City/ModulePanel/Town/TabView/listContent/item2/mToggle");
+        // the first bonus: the troops the player's level adds (bigmap_expedition_config)
+        Assert.Equal("+100", TestSupport.Text("Index/City/ModulePanel/Town/TownAdditionView(Clone)/ScrollView/Grid/TownAdditionRender/TownAdditionDetailRender/Value"));
+        Assert.Empty(Engine.Exceptions);
+    }
+}
