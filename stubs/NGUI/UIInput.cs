@@ -32,4 +32,10 @@ public class UIInput : MonoBehaviour
             EventDelegate.Execute(onChange, ref current, this);
         }
     }
+
+    /// <summary>The Enter key in the field: runs onSubmit (the Player's submit command sends it).</summary>
+    public void Submit()
+    {
+        EventDelegate.Execute(onSubmit, ref current, this);
+    }
 }

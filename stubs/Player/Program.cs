@@ -14,7 +14,7 @@ public static class Program
 
     /// <summary>
     /// Settings: stubs/Player/player.ini, then key=value arguments. Commands, one a line:
-    /// frames N | click PATH | type PATH TEXT | screen | quit. Each command is followed by one frame.
+    /// frames N | click PATH | type PATH TEXT | submit PATH | screen | quit. Each command is followed by one frame.
     /// </summary>
     public static int Main(string[] args)
     {
@@ -85,8 +85,12 @@ public static class Program
                 if (parts.Length < 2) Console.WriteLine("usage: type PATH TEXT");
                 else TypeText(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
                 break;
+            case "submit":
+                UIInput input = parts.Length < 2 ? null : FindInput(parts[1]);
+                if (input != null) input.Submit();
+                break;
             default:
-                Console.WriteLine("commands: frames N, click PATH, type PATH TEXT, screen, quit");
+                Console.WriteLine("commands: frames N, click PATH, type PATH TEXT, submit PATH, screen, quit");
                 return true;
         }
         RunFrames(1);
@@ -112,14 +116,21 @@ public static class Program
 
     private static void TypeText(string path, string text)
     {
+        UIInput input = FindInput(path);
+        if (input != null) input.value = text;
+    }
+
+    // The input at path (the Enter key goes to it with submit), or null, told
+    private static UIInput FindInput(string path)
+    {
         GameObject go = Engine.Find(path);
         UIInput[] inputs = go != null ? go.GetComponents<UIInput>() : new UIInput[0];
         if (inputs.Length == 0)
         {
             Console.WriteLine("No input at " + path);
-            return;
+            return null;
         }
-        inputs[0].value = text;
+        return inputs[0];
     }
 
     private static void RunFrames(int count)
