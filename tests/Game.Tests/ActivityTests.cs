@@ -1,0 +1,119 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Activities (job 22): the activity list and its views, the seven-day event, the activity degree,
+// the rebate summons and glory, each from its navigation button
+[Collection("Engine")]
+public class ActivityTests : IDisposable
+{
+    private const string NAVIGATIONS = "Index/City/UIPanel/AnchorTopRight/Buttons/Navigations/";
+    private const string ACTIVITY = "Index/City/ModulePanel/Activity/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public ActivityTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    [Fact]
+    public void TheActivityListShowsTheServersActivitiesAndALevelGiftIsClaimed()
+    {
+        TestSupport.Click(NAVIGATIONS + "Activity");
+        Assert.Equal("Rune Pack", TestSupport.Text(ACTIVITY + "ScrollView/ListContent/item0/Title/Label"));
+        Assert.Equal("Level Gifts", TestSupport.Text(ACTIVITY + "ScrollView/ListContent/item1/Title/Label"));
+
+        TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item1");
+        string gifts = ACTIVITY + "ActivityLvPackageView(Clone)/ScrollView/ListContent/";
+        Assert.Equal("Level 1 gift", TestSupport.Text(gifts + "item0/lbTitle"));
+        Assert.Equal("(1/5)", TestSupport.Text(gifts + "item1/lbProgress"));
+        TestSupport.Click(gifts + "item0/btnGet");
+        Assert.Equal("2000", TestSupport.Text("Index/RewardPopup(Clone)/Grid/ItemNameRender(Clone)/ItemItemRender/lbNum"));
+        Assert.Equal("Claimed", TestSupport.Text(gifts + "item0/background/lbFinish"));
+        Assert.False(Engine.Find(gifts + "item0/btnGet").activeSelf);
+
+        // the login rewards' first day is claimed by a touch on its item
+        TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item2");
+        TestSupport.Click(ACTIVITY + "ActivityLoginRewardView(Clone)/ScrollView/ListContent/LoginRewardItemRender(Clone)/ItemItemRender");
+        Assert.Equal("All rewards so far are claimed.", TestSupport.Text(ACTIVITY + "ActivityLoginRewardView(Clone)/TipsRight"));
+    }
+
+    [Fact]
+    public void TheFeastIsRefusedWhileTheOrdersAreFull()
+    {
+        TestSupport.Click(NAVIGATIONS + "Activity");
+        TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item3");
+        Assert.Equal("Reward: 5 orders", TestSupport.Text(ACTIVITY + "ActivityEatChickenView(Clone)/textView/lbTip3"));
+        TestSupport.Click(ACTIVITY + "ActivityEatChickenView(Clone)/Btn");
+        Assert.Equal("Your orders are full.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+    }
+
+    [Fact]
+    public void ASevenDayRewardIsClaimedAndAJumpToAFeatureNotOpenIsRefused()
+    {
+        // the button shows because the seven-day reply at load has time left to claim
+        TestSupport.Click(NAVIGATIONS + "SevenDay");
+        string rewards = "Index/City/ModulePanel/SevenDay/rewardView/listContent/";
+        Assert.Equal("Log in on the first day.", TestSupport.Text(rewards + "item0/lbTitle"));
+        Assert.Equal("2/5", TestSupport.Text(rewards + "item1/lbProgress"));
+        TestSupport.Click(rewards + "item0/button");
+        Assert.Equal("Claimed", TestSupport.Text(rewards + "item0/button/label", "Claimed"));
+        Assert.Equal("50", TestSupport.Text("Index/RewardPopup(Clone)/Grid/ItemNameRender(Clone)/ItemItemRender/lbNum"));
+
+        TestSupport.Click("Index/City/ModulePanel/SevenDay/pageButton/listContent/item1");
+        Assert.Equal("Brew 3 medicines.", TestSupport.Text(rewards + "item0/lbTitle", "Brew 3 medicines."));
+        TestSupport.Click(rewards + "item0/button");
+        Assert.Equal("That feature is not open yet.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+    }
+
+    [Fact]
+    public void AnActivityTierIsClaimedOnceAndRefusedWithItsMessageAfter()
+    {
+        TestSupport.Click(NAVIGATIONS + "AtvDegree");
+        Assert.Equal("20", TestSupport.Text("Index/City/ModulePanel/AtvDegree/Information/AtvProcess/Thumb/num"));
+        Assert.Equal("Done", TestSupport.Text("Index/City/ModulePanel/AtvDegree/TaskView/ListContent/item1/lbFinish"));
+        string tier = "Index/City/ModulePanel/AtvDegree/Information/AtvProcess/AtvProcessItemRender(Clone)/flag";
+        TestSupport.Click(tier);
+        Assert.Equal("500", TestSupport.Text("Index/RewardPopup(Clone)/Grid/ItemNameRender(Clone)/ItemItemRender/lbNum"));
+        TestSupport.Click(tier);
+        Assert.Equal("This reward has been claimed.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+    }
+
+    [Fact]
+    public void ASummonRaisesTheRebateLevelAndTheBulkSummonWaitsForLevel80()
+    {
+        TestSupport.Click(NAVIGATIONS + "FanXian");
+        string view = "Index/City/ModulePanel/FanXian/View/";
+        Assert.Equal("Summon level: Bronze", TestSupport.Text(view + "level", "Summon level: Bronze"));
+        TestSupport.Click(view + "one");
+        Assert.Equal("Skill Book: Charge", TestSupport.Text(view + "SkillShowPopup/name"));
+        Assert.Equal("2000", TestSupport.Text(view + "one/hua", "2000"));
+        Assert.Equal("4000", TestSupport.Text(view + "gold/Label", "4000"));
+
+        TestSupport.Click(view + "ten");
+        Assert.Equal("Bulk summon opens at level 80.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        TestSupport.Click(view + "Setting");
+        Assert.Equal("800", TestSupport.Text("Index/FanXianSettingPopup(Clone)/sellNum"));
+    }
+
+    [Fact]
+    public void GloryShowsTheArenaChampionTheLegionsMatchAndTheKing()
+    {
+        TestSupport.Click(NAVIGATIONS + "Glory");
+        string panel = "Index/City/ModulePanel/Glory/Panel/";
+        Assert.Equal("Kai Storm", TestSupport.Text(panel + "ScrollView/FirstRankDetail/GloryArenaFirstView/Name"));
+        TestSupport.Click(panel + "Toggle0/Button");
+        Assert.Equal("Leader: Kai Storm", TestSupport.Text(panel + "ScrollView/FirstRankDetail/GloryNumberOneFirstView/FamilyDetail/FamilyMaster"));
+        TestSupport.Click(panel + "Toggle2/Button");
+        Assert.Equal("[Iron]Iron Wolves", TestSupport.Text(panel + "GloryKingView/KingDetail/Family/Name"));
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The ranking (job 25): its boards from the server stand-in, and a player's info from a row
+[Collection("Engine")]
+public class RankingTests : IDisposable
+{
+    private const string RANKING = "Index/City/ModulePanel/Ranking/Panel/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public RankingTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    [Fact]
+    public void TheBoardsShowTheServersRowsAndAPlayersRowOpensHisInfo()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/Ranking");
+        // the power board opens first; the player's own row carries his legion's short name
+        Assert.Equal("Kai Storm", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item0/LblNickName"));
+        Assert.Equal("[Iron]Ann Lee", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item1/LblNickName"));
+        Assert.Equal("2", TestSupport.Text(RANKING + "ScrollView/ListContent/item0/LblRankingNum", "2"));
+
+        // the prosperity board numbers its rows by their place
+        TestSupport.Click(RANKING + "ScrollView/ListContent/item1");
+        Assert.Equal("Mara Vale", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item0/LblNickName", "Mara Vale"));
+        Assert.Equal("12,000", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item0/LblProsperityNum"));
+
+        TestSupport.Click(RANKING + "RankingScrollView/ListContent/item1/Btn");
+        Assert.Equal("Lv.12", TestSupport.Text("Index/PlayerInfoPopup(Clone)/LblLv"));
+        Assert.Equal("Battles won : 30", TestSupport.Text("Index/PlayerInfoPopup(Clone)/DetailView/ListContent/item1/Desc"));
+    }
+}

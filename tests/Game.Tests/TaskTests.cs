@@ -1,0 +1,81 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Tasks (job 23): the main tasks from the city's task tip, achievements and quests from the More panel
+[Collection("Engine")]
+public class TaskTests : IDisposable
+{
+    private const string MAIN = "Index/City/ModulePanel/Task/TaskMainView(Clone)/";
+    private const string QUEST = "Index/City/ModulePanel/Quest/Panel/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public TaskTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    private static void More(string button)
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/More");
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/MorePanel/" + button);
+    }
+
+    [Fact]
+    public void TheTaskTipOpensTheTasksAndAFinishedTasksRewardIsClaimed()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorTopRight/TaskTips");
+        Assert.Equal("Upgrade the Town Hall to level 2.", TestSupport.Text(MAIN + "mListCompleted/item0/mLbDescription"));
+        Assert.Equal("Upgrade the Training Ground to level 2.", TestSupport.Text(MAIN + "mLbRecommend"));
+
+        // the row slides away before the claim is sent (its tween plays once as the row appears)
+        Engine.Run(90);
+        TestSupport.Click(MAIN + "mListCompleted/item0/btnGet");
+        Assert.Equal("Tasks: reward claimed.", TestSupport.Text("Index/TextAlert/Label1"));
+        Assert.False(Engine.Find(MAIN + "mListCompleted/item0").activeSelf);
+        // the next task's rewards show, and the server pushed the silver the reward added
+        Assert.Equal("+500", TestSupport.Text(MAIN + "mListReward/item1/mLblText"));
+        TestSupport.Frames(() => GlobalModel.GetUser().silver == 5500);
+        Assert.Equal(5500, GlobalModel.GetUser().silver);
+    }
+
+    [Fact]
+    public void AReachedAchievementIsClaimedAndShowsCompleted()
+    {
+        More("Achievement");
+        string list = "Index/City/ModulePanel/Achievement/Panel/ScrollView/ListContent/";
+        Assert.Equal("Builder", TestSupport.Text(list + "item0/LblName"));
+        Assert.Equal("3/10", TestSupport.Text(list + "item1/ProgressBar/Lbl"));
+        Assert.False(Engine.Find(list + "item1/BtnReceive").GetComponent<UIButton>().isEnabled);
+
+        TestSupport.Click(list + "item0/BtnReceive");
+        Assert.Equal("Achievement reward", TestSupport.Text("Index/RewardPopup(Clone)/Background/Label"));
+        Assert.Equal("Completed", TestSupport.Text(list + "item0/LblComplete"));
+    }
+
+    [Fact]
+    public void AFreeQuestShowsItsFindsAndTooFewGemsOrALockedAreaAreRefused()
+    {
+        More("Quest");
+        Assert.Equal("Free quests: 1/1", TestSupport.Text(QUEST + "Bottom/LabelFreeNum"));
+        TestSupport.Click(QUEST + "Bottom/Button1");
+        Assert.Equal("Quest rewards", TestSupport.Text("Index/QuestRewardPopup(Clone)/Background/Label"));
+        Assert.Contains("Forest: Grain x800", TestSupport.Text(QUEST + "Info/PersonalInfoScrollView/LabelPersonalInfo"));
+        Assert.Equal("500", TestSupport.Text(QUEST + "Bottom/Button1/LabelGoldNum", "500"));
+
+        // thirty quests cost 250 gems; the player has 100
+        TestSupport.Click(QUEST + "Bottom/Button30");
+        Assert.Equal("Not enough gems. Buy more?", TestSupport.Text("Index/Alert(Clone)/text"));
+        TestSupport.Click(QUEST + "TopScrollView/ListContent/item1/Button");
+        Assert.Equal("The Desert opens at level 5.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+    }
+}
