@@ -48,6 +48,18 @@ public class ActivityTests : IDisposable
     }
 
     [Fact]
+    public void TheSevenDayLoginsRewardShowsTomorrowsOnceItsPopupCloses()
+    {
+        TestSupport.Click(NAVIGATIONS + "Activity");
+        TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item5");
+        Assert.Equal("Days logged in: 1", TestSupport.Text(ACTIVITY + "ActivitySevenView(Clone)/Top/Day/Label"));
+        TestSupport.Click(ACTIVITY + "ActivitySevenView(Clone)/Bottom/Btn_get");
+        TestSupport.Click("Index/RewardPopup(Clone)");
+        Assert.Equal("20", TestSupport.Text("Index/AtySevenRewardPopup(Clone)/RewardView/ListContent/item0/lbNum"));
+        Assert.False(Engine.Find(ACTIVITY + "ActivitySevenView(Clone)/Bottom/Btn_get").GetComponent<UIButton>().isEnabled);
+    }
+
+    [Fact]
     public void TheFeastIsRefusedWhileTheOrdersAreFull()
     {
         TestSupport.Click(NAVIGATIONS + "Activity");
