@@ -342,8 +342,7 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
         mHeroPrefabCount = mNeedLoadPrefabs.Count;
         CloudAlert.SetText("0%");
         StartLoadHero();
-        // This restores the auto UI state for a resumed auto run. If the map is not flagged auto,
-        // OnClickAuto toggles auto on below.
+        // This restores the auto UI state for a resumed auto run.
         if (mMapValue.is_auto == 1 && global.underWinFlag > 0 && global.underWinFlag < 4)
         {
             isClickAuto = true;
@@ -351,10 +350,6 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
             mAutoLabel.gameObject.SetActive(isClickAuto);
             mSpArrow1.gameObject.SetActive(false);
             mSpArrow2.gameObject.SetActive(true);
-        }
-        if (mMapValue.is_auto != 1)
-        {
-            OnClickAuto();
         }
     }
 
