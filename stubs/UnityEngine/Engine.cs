@@ -215,6 +215,9 @@ namespace UnityEngine
                     foreach (FieldInfo f in t.GetFields(Methods))
                     {
                         Type ft = f.FieldType;
+                        // A serialized array is never null (an empty one when the prefab lists nothing)
+                        if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()) && f.GetValue(c) == null
+                            && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
                         if (f.IsInitOnly || !typeof(Object).IsAssignableFrom(ft) || !Object.IsNull((Object)f.GetValue(c))) continue;
                         if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
                         Object value = null;
