@@ -23,6 +23,12 @@ public class UIPopupList : MonoBehaviour
         }
     }
 
+    // A list with no value chooses its first item when it starts
+    void Start()
+    {
+        if (string.IsNullOrEmpty(mValue) && items.Count > 0) value = items[0];
+    }
+
     public void AddItem(string text)
     {
         items.Add(text);
