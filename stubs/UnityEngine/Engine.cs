@@ -75,7 +75,10 @@ namespace UnityEngine
             get { return sRoots.ToArray(); }
         }
 
-        /// <summary>The object at PATH from a scene root ("Login/btnEnter"); never makes placeholder children.</summary>
+        /// <summary>
+        /// The object at PATH from a scene root ("Login/btnEnter"); never makes placeholder children. Of
+        /// children sharing a name, "Name[i]" is the i-th (from 0), "Name" the first.
+        /// </summary>
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/');
@@ -88,8 +91,23 @@ namespace UnityEngine
                     break;
                 }
             }
-            for (int i = 1; i < parts.Length && current != null; i++) current = current.Child(parts[i]);
+            for (int i = 1; i < parts.Length && current != null; i++) current = Nth(current, parts[i]);
             return current != null ? current.mGameObject : null;
+        }
+
+        // The child named part, or for "Name[i]" the i-th child named Name
+        private static Transform Nth(Transform parent, string part)
+        {
+            Transform child = parent.Child(part);
+            int open = part.LastIndexOf('[');
+            int index;
+            if (child != null || open < 1 || !part.EndsWith("]") || !int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index)) return child;
+            string name = part.Substring(0, open);
+            foreach (Transform t in parent.mChildren)
+            {
+                if (t.mGameObject.name == name && index-- == 0) return t;
+            }
+            return null;
         }
 
         /// <summary>True for a blank placeholder asset (or a copy or part of one).</summary>
@@ -99,7 +117,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Time advances by FrameTime; Start for behaviours not yet started, Update, due Invoke
+        /// One frame: Time advances by FrameTime; Start for behaviours not yet started (and those made meanwhile), Update, due Invoke
         /// calls, coroutines (yield null, WaitForSeconds, WWW, Coroutine), LateUpdate, WaitForEndOfFrame
         /// coroutines, due Destroy calls, then a scene load asked for by SceneManager.LoadScene.
         /// </summary>
@@ -107,15 +125,24 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             sPhase++;
-            MonoBehaviour[] list = sBehaviours.ToArray();
-            foreach (MonoBehaviour b in list)
+            // Behaviours made while others start (a screen building its rows) start in the same frame
+            MonoBehaviour[] list;
+            bool started;
+            do
             {
-                if (!b.mDestroyed && !b.mStarted && b.isActiveAndEnabled)
+                started = false;
+                list = sBehaviours.ToArray();
+                foreach (MonoBehaviour b in list)
                 {
-                    b.mStarted = true;
-                    Call(b, "Start");
+                    if (!b.mDestroyed && !b.mStarted && b.isActiveAndEnabled)
+                    {
+                        b.mStarted = true;
+                        started = true;
+                        Call(b, "Start");
+                    }
                 }
             }
+            while (started);
             foreach (MonoBehaviour b in list)
             {
                 if (!b.mDestroyed && b.mStarted && b.isActiveAndEnabled) Call(b, "Update");
