@@ -14,7 +14,7 @@ public static class Program
 
     /// <summary>
     /// Settings: stubs/Player/player.ini, then key=value arguments. Commands, one a line:
-    /// frames N | click PATH | type PATH TEXT | submit PATH | screen | quit. Each command is followed by one frame.
+    /// frames N | click PATH | type PATH TEXT | submit PATH | tap X Y | screen | quit. Each command is followed by one frame.
     /// </summary>
     public static int Main(string[] args)
     {
@@ -85,12 +85,18 @@ public static class Program
                 if (parts.Length < 2) Console.WriteLine("usage: type PATH TEXT");
                 else TypeText(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
                 break;
+            case "tap":
+                // a touch on the screen at (X, Y) pixels from its bottom left, not on an object
+                float x, y;
+                if (parts.Length < 3 || !float.TryParse(parts[1], out x) || !float.TryParse(parts[2], out y)) Console.WriteLine("usage: tap X Y");
+                else Engine.Tap(x, y);
+                break;
             case "submit":
                 UIInput input = parts.Length < 2 ? null : FindInput(parts[1]);
                 if (input != null) input.Submit();
                 break;
             default:
-                Console.WriteLine("commands: frames N, click PATH, type PATH TEXT, submit PATH, screen, quit");
+                Console.WriteLine("commands: frames N, click PATH, type PATH TEXT, submit PATH, tap X Y, screen, quit");
                 return true;
         }
         RunFrames(1);

@@ -110,6 +110,13 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>A tap on the screen at (x, y) pixels from the bottom left: Input has it during the next frame.</summary>
+        public static void Tap(float x, float y)
+        {
+            Input.sTap = new Vector3(x, y);
+            Input.sTapped = true;
+        }
+
         /// <summary>True for a blank placeholder asset (or a copy or part of one).</summary>
         public static bool IsPlaceholder(GameObject go)
         {
@@ -154,6 +161,7 @@ namespace UnityEngine
                 if (!b.mDestroyed && b.mStarted && b.isActiveAndEnabled) Call(b, "LateUpdate");
             }
             RunCoroutines(true);
+            Input.sTapped = false;
             RunDestroys();
             if (sPendingScene != null)
             {
