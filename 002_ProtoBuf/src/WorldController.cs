@@ -94,9 +94,10 @@ public class WorldController : Controller
         CloudAlert.Hide(null, 0.7f);
     }
 
+    // A place's reply carries no cities (PlaceModel sends null): the cities are the model's world list
     private void GetPlaceInfo(object data)
     {
-        RefreshBuild(data as WorldCityValue[]);
+        RefreshBuild(mPlaceModel.worldList);
         StartUpdateTime();
         CloudAlert.Hide(null, 0.7f);
     }
