@@ -1,0 +1,133 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Places, the world's cities, mines, the war hall, the farm, force collection and the siege (job 29),
+// through the program as the Player runs it against the server stand-in.
+[Collection("Engine")]
+public class PlacesTests : IDisposable
+{
+    private const string NAV = "Index/City/UIPanel/AnchorBottomRight/";
+    private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
+    private const string GOLD = "Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Diamond/Label";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public PlacesTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    private static void More(string button)
+    {
+        TestSupport.Click(NAV + "Navigations/More");
+        TestSupport.Click(NAV + "MorePanel/" + button);
+    }
+
+    [Fact]
+    public void ThePlayersDistrictShowsItsManorsAndTheOwnManorBuysProtection()
+    {
+        TestSupport.Click(NAV + "Navigations/Place");
+        string place = "Index/City/Place/BuildScalePanel/BuildTransform/";
+        Assert.Equal("[ffff00]Iron Moss[-]\n[ff6060]Bo Chen[-]", TestSupport.Text(place + "Place2/Info/lbName"));
+        Assert.Equal("Riverside\n1/3", TestSupport.Text("Index/City/Place/UIPanel/Change/Info"));
+        Assert.StartsWith("You defeated Bo Chen, took 300 silver", TestSupport.Text("Index/City/Place/UIPanel/RightPanel/HistoryPanel/Desc/Label"));
+
+        TestSupport.Click(place + "Place1");
+        TestSupport.Click(place + "Place1/BuildMenuPopup(Clone)/CircleList/menu2");
+        Assert.Equal("Cost: 20 gold", TestSupport.Text("Index/PlaceProtectPopup(Clone)/lbGold"));
+        TestSupport.Click("Index/PlaceProtectPopup(Clone)/btnConfirm");
+        Assert.Equal("Protection bought.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.Equal("80", TestSupport.Text(GOLD, "80"));
+    }
+
+    [Fact]
+    public void ACityShowsItsBonusAndACityWithNoDataIsNotOpen()
+    {
+        More("World");
+        string world = "Index/City/World/BuildScalePanel/BuildTransform/";
+        TestSupport.Click(world + "Hillfort");
+        TestSupport.Click(world + "Hillfort/BuildMenuPopup(Clone)/CircleList/menu2");
+        Assert.Equal("[e02800]Iron Hills[-]\n[320000]Iron output +10%[-]", TestSupport.Text("Index/WorldDescPopup(Clone)/lbBuff"));
+        TestSupport.Click(world + "Marshgate");
+        Assert.Equal("Not open yet", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+    }
+
+    [Fact]
+    public void AMineOpensAtItsLevelAndTheOwnMineIsProtectedForGold()
+    {
+        TestSupport.Click(NAV + "Navigations/Mine");
+        string mines = "Index/City/Mine/BuildScalePanel/BuildTransform/";
+        Assert.Equal("Bo Chen", TestSupport.Text(mines + "Mine2/Info/lbName"));
+        TestSupport.Click(mines + "Mine4");
+        Assert.Equal("Opens at level 5", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+
+        TestSupport.Click(mines + "Mine1");
+        Assert.Equal("#G#  300/h", TestSupport.Text("Index/MineDescPopup(Clone)/View/Descs/Output/lbValue"));
+        TestSupport.Click("Index/MineDescPopup(Clone)/View/Buttons/btnLeft");
+        TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
+        Assert.Equal("80", TestSupport.Text(GOLD, "80"));
+    }
+
+    [Fact]
+    public void TheWarHallReleasesAPrisonerAndTheFarmShowsItsGrain()
+    {
+        TestSupport.Click(BUILDS + "WarHall");
+        TestSupport.Click(BUILDS + "WarHall/BuildMenuPopup(Clone)/CircleList/menu1");
+        string hall = "Index/City/ModulePanel/WarHall/";
+        TestSupport.Click(hall + "TabView/listContent/item1/mToggle");
+        Assert.Equal("Cells: [00ff00]2/2[-]", TestSupport.Text(hall + "WarHallPrisonView(Clone)/mLbPrisonLimit"));
+        TestSupport.Click(hall + "WarHallPrisonView(Clone)/mHeroList/item0");
+        TestSupport.Click("Index/PrisonHeroPopup(Clone)/btnRelease");
+        Assert.Equal("Cells: [ff0000]1[-]/2", TestSupport.Text(hall + "WarHallPrisonView(Clone)/mLbPrisonLimit", "Cells: [ff0000]1[-]/2"));
+        ModuleManager.Hide();
+
+        TestSupport.Click(BUILDS + "Farm");
+        TestSupport.Click(BUILDS + "Farm/BuildMenuPopup(Clone)/CircleList/menu2");
+        Assert.Equal("Farm", TestSupport.Text("Index/City/ModulePanel/Farm/TabView/listContent/item0/mName"));
+        Assert.Equal("Grain per hour", TestSupport.Text("Index/City/ModulePanel/Farm/BuildDecsView(Clone)/Info/NowInfo/Effer/TownItemRender(Clone)[1]/typeName"));
+    }
+
+    [Fact]
+    public void ALevyRaisesTheDaysCountAndTenLeviesAskForGold()
+    {
+        More("ForceCollection");
+        string levy = "Index/City/ModulePanel/ForceCollection/";
+        Assert.Equal("5", TestSupport.Text(levy + "ButtonOnce/LabelNum"));
+        TestSupport.Click(levy + "ButtonOnce");
+        Assert.Equal("Levies today: 1", TestSupport.Text(levy + "LabelCollectionNumber", "Levies today: 1"));
+        Assert.Equal("10", TestSupport.Text(levy + "ButtonOnce/LabelNum"));
+
+        // ten levies cost 10+15+20+30x7 = 255 gold, more than the player has (asked once the levy's second is over)
+        Engine.Run(61);
+        TestSupport.Click(levy + "ButtonTenTimes");
+        Assert.Equal("Not enough gold. Buy gold now?", TestSupport.Text("Index/Alert(Clone)/text"));
+    }
+
+    [Fact]
+    public void TheSiegesWallFallsToShotsAboveTheBottomOfTheScreen()
+    {
+        More("Siege");
+        string siege = "Index/City/ModulePanel/Siege/";
+        Assert.Equal("30/30", TestSupport.Text(siege + "HP"));
+        // a tap in the bottom sixth of the screen fires a shot that does no damage
+        Engine.Tap(640, 50);
+        Engine.Run(30);
+        Assert.Equal("30/30", TestSupport.Text(siege + "HP"));
+        for (int i = 0; i < 3; i++)
+        {
+            Engine.Tap(640, 400);
+            Engine.Run(30);
+        }
+        Assert.Equal("0/30", TestSupport.Text(siege + "HP", "0/30"));
+        Assert.NotNull(TestSupport.WaitFor(siege + "BattleWinPopup(Clone)/Buttons/btnConfirm"));
+    }
+}
