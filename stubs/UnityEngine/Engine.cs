@@ -75,7 +75,10 @@ namespace UnityEngine
             get { return sRoots.ToArray(); }
         }
 
-        /// <summary>The object at PATH from a scene root ("Login/btnEnter"); never makes placeholder children.</summary>
+        /// <summary>
+        /// The object at PATH from a scene root ("Login/btnEnter"); never makes placeholder children. Of
+        /// children sharing a name, "Name[i]" is the i-th (from 0), "Name" the first.
+        /// </summary>
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/');
@@ -88,8 +91,30 @@ namespace UnityEngine
                     break;
                 }
             }
-            for (int i = 1; i < parts.Length && current != null; i++) current = current.Child(parts[i]);
+            for (int i = 1; i < parts.Length && current != null; i++) current = Nth(current, parts[i]);
             return current != null ? current.mGameObject : null;
+        }
+
+        // The child named part, or for "Name[i]" the i-th child named Name
+        private static Transform Nth(Transform parent, string part)
+        {
+            Transform child = parent.Child(part);
+            int open = part.LastIndexOf('[');
+            int index;
+            if (child != null || open < 1 || !part.EndsWith("]") || !int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index)) return child;
+            string name = part.Substring(0, open);
+            foreach (Transform t in parent.mChildren)
+            {
+                if (t.mGameObject.name == name && index-- == 0) return t;
+            }
+            return null;
+        }
+
+        /// <summary>A tap on the screen at (x, y) pixels from the bottom left: Input has it during the next frame.</summary>
+        public static void Tap(float x, float y)
+        {
+            Input.sTap = new Vector3(x, y);
+            Input.sTapped = true;
         }
 
         /// <summary>True for a blank placeholder asset (or a copy or part of one).</summary>
@@ -99,7 +124,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Time advances by FrameTime; Start for behaviours not yet started, Update, due Invoke
+        /// One frame: Time advances by FrameTime; Start for behaviours not yet started (and those made meanwhile), Update, due Invoke
         /// calls, coroutines (yield null, WaitForSeconds, WWW, Coroutine), LateUpdate, WaitForEndOfFrame
         /// coroutines, due Destroy calls, then a scene load asked for by SceneManager.LoadScene.
         /// </summary>
@@ -107,15 +132,24 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             sPhase++;
-            MonoBehaviour[] list = sBehaviours.ToArray();
-            foreach (MonoBehaviour b in list)
+            // Behaviours made while others start (a screen building its rows) start in the same frame
+            MonoBehaviour[] list;
+            bool started;
+            do
             {
-                if (!b.mDestroyed && !b.mStarted && b.isActiveAndEnabled)
+                started = false;
+                list = sBehaviours.ToArray();
+                foreach (MonoBehaviour b in list)
                 {
-                    b.mStarted = true;
-                    Call(b, "Start");
+                    if (!b.mDestroyed && !b.mStarted && b.isActiveAndEnabled)
+                    {
+                        b.mStarted = true;
+                        started = true;
+                        Call(b, "Start");
+                    }
                 }
             }
+            while (started);
             foreach (MonoBehaviour b in list)
             {
                 if (!b.mDestroyed && b.mStarted && b.isActiveAndEnabled) Call(b, "Update");
@@ -127,6 +161,7 @@ namespace UnityEngine
                 if (!b.mDestroyed && b.mStarted && b.isActiveAndEnabled) Call(b, "LateUpdate");
             }
             RunCoroutines(true);
+            Input.sTapped = false;
             RunDestroys();
             if (sPendingScene != null)
             {
@@ -215,6 +250,9 @@ namespace UnityEngine
                     foreach (FieldInfo f in t.GetFields(Methods))
                     {
                         Type ft = f.FieldType;
+                        // A serialized array is never null (an empty one when the prefab lists nothing)
+                        if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()) && f.GetValue(c) == null
+                            && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
                         if (f.IsInitOnly || !typeof(Object).IsAssignableFrom(ft) || !Object.IsNull((Object)f.GetValue(c))) continue;
                         if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
                         Object value = null;
