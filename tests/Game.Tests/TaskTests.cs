@@ -74,7 +74,7 @@ public class TaskTests : IDisposable
 
         // thirty quests cost 250 gems; the player has 100
         TestSupport.Click(QUEST + "Bottom/Button30");
-        Assert.Equal("Not enough gems. Buy more?", TestSupport.Text("Index/Alert(Clone)/text"));
+        Assert.Equal("Not enough gold. Buy gold now?", TestSupport.Text("Index/Alert(Clone)/text"));
         TestSupport.Click(QUEST + "TopScrollView/ListContent/item1/Button");
         Assert.Equal("The Desert opens at level 5.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
     }
