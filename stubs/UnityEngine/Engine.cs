@@ -99,7 +99,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Time advances by FrameTime; Start for behaviours not yet started, Update, due Invoke
+        /// One frame: Time advances by FrameTime; Start for behaviours not yet started (and those their Start makes), Update, due Invoke
         /// calls, coroutines (yield null, WaitForSeconds, WWW, Coroutine), LateUpdate, WaitForEndOfFrame
         /// coroutines, due Destroy calls, then a scene load asked for by SceneManager.LoadScene.
         /// </summary>
@@ -107,15 +107,21 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             sPhase++;
-            MonoBehaviour[] list = sBehaviours.ToArray();
-            foreach (MonoBehaviour b in list)
+            // behaviours made by a Start start in the same frame too, before any Update
+            bool started = true;
+            while (started)
             {
-                if (!b.mDestroyed && !b.mStarted && b.isActiveAndEnabled)
+                started = false;
+                foreach (MonoBehaviour b in sBehaviours.ToArray())
                 {
-                    b.mStarted = true;
-                    Call(b, "Start");
+                    if (!b.mDestroyed && !b.mStarted && b.isActiveAndEnabled)
+                    {
+                        b.mStarted = started = true;
+                        Call(b, "Start");
+                    }
                 }
             }
+            MonoBehaviour[] list = sBehaviours.ToArray();
             foreach (MonoBehaviour b in list)
             {
                 if (!b.mDestroyed && b.mStarted && b.isActiveAndEnabled) Call(b, "Update");
