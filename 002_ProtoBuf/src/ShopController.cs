@@ -4,7 +4,7 @@ public class ShopController : Window
 {
     /// <summary>
     /// The equipment shop is always the first tab; activity tabs follow in the order the activity
-    /// list gives.
+    /// list gives, then the limited-time discounts.
     /// </summary>
     protected override void InitView()
     {
@@ -30,6 +30,7 @@ public class ShopController : Window
 				AddView(xmlActiveConfig.name, xmlActiveConfig.icon, Load("ShopPackageViewOtherPackage"),false,0,false,allActiveList[i].id,0,0,0,new Vector3(80,-40));
             }
         }
+        AddView(XmlModel.GetLanguage("shop_limitedtimetitle"), "menu_xianshi", Load("ShopLimitedTimeDiscountView"));
     }
 
     public ListCollection GetTabList()
