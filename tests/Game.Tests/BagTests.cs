@@ -1,0 +1,65 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The bag and the storage (job 26), as the Player opens them from the city: the items of the item list
+// (5-1), an item used (5-13), the Storage building's window
+[Collection("Engine")]
+public class BagTests : IDisposable
+{
+    private const string BAG = "Index/City/ModulePanel/Bag/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public BagTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    [Fact]
+    public void TheLordsChestIsUsedUpAndGivesSilverExperienceAndAHero()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Bag");
+        Assert.Equal("Items", TestSupport.Text(BAG + "TabView/listContent/item0/mName"));
+        // the items tab holds the chest and the enchant stone; the first is shown
+        Assert.NotNull(TestSupport.WaitFor(BAG + "View/ItemScrollView/ListContent/item1"));
+        Assert.Equal("[0088ff]Lord's chest[-]", TestSupport.Text(BAG + "View/ItemDescView/lbName"));
+
+        TestSupport.Click(BAG + "View/ItemDescView/Grid/btnUse");
+        Assert.Equal("[ffffff]Silver[-]", TestSupport.Text("Index/RewardPopup(Clone)/Grid/ItemNameRender(Clone)/lbName"));
+        TestSupport.Frames(() => GlobalModel.GetUser().level == 5 && GlobalModel.GetInstance().Heros.Count == 1);
+        Assert.Equal(6000, GlobalModel.GetUser().silver);
+        Assert.Equal(1, GlobalModel.GetInstance().Heros.Count);
+        // the chest's row is gone: one row left
+        Func<bool> gone = () => !Engine.Find(BAG + "View/ItemScrollView/ListContent/item1").activeInHierarchy;
+        TestSupport.Frames(gone);
+        Assert.True(gone());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ClaimingWithNoNewItemsShowsTheGamesMessage()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Bag");
+        TestSupport.Click(BAG + "View/ButtonView/btnGet");
+        Assert.Equal("No new items to claim", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+    }
+
+    [Fact]
+    public void TheStorageWindowShowsItsBuilding()
+    {
+        string build = "Index/City/Home/BuildScalePanel/BuildTransform/Storage";
+        TestSupport.Click(build);
+        TestSupport.Click(build + "/BuildMenuPopup(Clone)/CircleList/menu1");
+        Assert.Equal("Storage", TestSupport.Text("Index/City/ModulePanel/Storage/TabView/listContent/item0/mName"));
+        Assert.Equal("1", TestSupport.Text("Index/City/ModulePanel/Storage/BuildDecsView(Clone)/Build/level"));
+    }
+}

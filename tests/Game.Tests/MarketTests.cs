@@ -1,0 +1,63 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The market (job 11), as the Player enters it from the Market building's menu: weapons for silver (7-1,
+// 7-2) and grain traded for silver (7-3, 7-4)
+[Collection("Engine")]
+public class MarketTests : IDisposable
+{
+    private const string MARKET = "Index/City/ModulePanel/Market/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public MarketTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+        string build = "Index/City/Home/BuildScalePanel/BuildTransform/Market";
+        TestSupport.Click(build);
+        TestSupport.Click(build + "/BuildMenuPopup(Clone)/CircleList/menu1");
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    [Fact]
+    public void GrainBoughtForSilverShowsInTheCitysTopBar()
+    {
+        TestSupport.Click(MARKET + "TabView/listContent/item2/mToggle");
+        string buy = MARKET + "MarketTradingView(Clone)/BuyItem/";
+        Assert.Equal("/1000", TestSupport.Text(buy + "Info/LblBuyNum", "/1000"));
+        TestSupport.Click(buy + "BtnAdd");
+        Assert.Equal("100", TestSupport.Text(buy + "Info/LblCostNum"));
+        TestSupport.Click(buy + "BtnBuy");
+        Assert.Equal("Traded!", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        TestSupport.Click(MARKET + "background/btnClose");
+        Assert.Equal("4,900", TestSupport.Text("Index/City/UIPanel/AnchorTopRight/InfoGrid/Gold/Label", "4,900"));
+        Assert.Equal(1100, GlobalModel.GetUser().forage);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AWeaponIsBoughtUnlessItCostsMoreSilverThanThePlayerHas()
+    {
+        TestSupport.Click(MARKET + "TabView/listContent/item1/mToggle");
+        string weapons = MARKET + "MarketWeaponView(Clone)/";
+        Assert.Equal("800", TestSupport.Text(weapons + "Button/LblGoldNum"));
+        TestSupport.Click(weapons + "Button");
+        Assert.Equal("Bought!", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        TestSupport.Frames(() => GlobalModel.GetInstance().GetEquipByTID(403) != null);
+        Assert.Equal(11010101, GlobalModel.GetInstance().GetEquipByTID(403).item_id);
+
+        // the Leather Armour costs 9,000: the silver items' popup shows how much is missing
+        TestSupport.Click(weapons + "ScrollView/ListContent/item1");
+        Assert.Equal("9000", TestSupport.Text(weapons + "Button/LblGoldNum", "9000"));
+        TestSupport.Click(weapons + "Button");
+        Assert.Equal("Silver: [FF0000]4,200[-]/9,000", TestSupport.Text("Index/BigMapResourceUsePopup(Clone)/Desc", "Silver: [FF0000]4,200[-]/9,000"));
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The Pay screen's offers (job 10), as a new player opens them from the city: the running bundle opens the
+// Activity screen with its package (26-33) and the time it has left; a plain gem pack's popup buys
+// through the store stand-in, which answers unpaid
+[Collection("Engine")]
+public class PayOfferTests : IDisposable
+{
+    private const string LIST = "Index/City/ModulePanel/Pay/View/ScrollView/ListContent/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public PayOfferTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+        TestSupport.Click("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Diamond/Add");
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    [Fact]
+    public void TheBundleEndsTwoDaysOnByTheGamesClock()
+    {
+        TestSupport.Click(LIST + "item0/item1/Btn");
+        string package = "Index/City/ModulePanel/Activity/ActivityPackageView(Clone)/ShopPackageViewRunesPackageTemplate(Clone)/";
+        Assert.Matches("^Ends in (48:00:00|47:59:[0-5][0-9])$", TestSupport.Text(package + "LabelTime"));
+        Assert.Equal("20%", TestSupport.Text(package + "Icon/iconNum"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AGemPackShowsItsGemsAndIsNotPaidByTheStore()
+    {
+        TestSupport.Click(LIST + "item1/item1/Btn");
+        // 60 gems, doubled on the first purchase
+        Assert.Equal("#D# 120", TestSupport.Text("Index/RechargeDetailPopup(Clone)/Type1/Desc2/Total"));
+        string log = TestSupport.Captured(console =>
+        {
+            TestSupport.Click("Index/RechargeDetailPopup(Clone)/Button/Confirm");
+            TestSupport.Frames(() => console.ToString().Contains("U3D_payCallBack"));
+        });
+        Assert.Contains("U3D_payCallBack", log);
+        Assert.Equal(100, GlobalModel.GetUser().gold);
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The smithy (job 8), as the Player enters it from the Smithy building's menu after the Lord's chest has
+// made the lord level 5 and brought a general (a piece's details show against a general's level):
+// strengthen (5-7), compose (5-8), enchant (5-9) and passing enchantments on (5-18)
+[Collection("Engine")]
+public class SmithyTests : IDisposable
+{
+    private const string SMITHY = "Index/City/ModulePanel/Smithy/";
+    private const string ENCHANT = SMITHY + "SmithyEnchantView(Clone)/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public SmithyTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Bag");
+        TestSupport.Click("Index/City/ModulePanel/Bag/View/ItemDescView/Grid/btnUse");
+        TestSupport.Frames(() => GlobalModel.GetInstance().Heros.Count == 1);
+        TestSupport.Click("Index/City/ModulePanel/Bag/background/btnClose");
+        string build = "Index/City/Home/BuildScalePanel/BuildTransform/Smithy";
+        TestSupport.Click(build);
+        TestSupport.Click(build + "/BuildMenuPopup(Clone)/CircleList/menu1");
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    private static void Tab(int index)
+    {
+        TestSupport.Click(SMITHY + "TabView/listContent/item" + index + "/mToggle");
+    }
+
+    [Fact]
+    public void AStrengthenedBladeIsEnchantedAndItsEnchantmentsPassToAnotherForGoldNotForTooFewStones()
+    {
+        Tab(2);
+        string strengthen = SMITHY + "SmithyStrengthenView(Clone)/";
+        Assert.Equal("[ffff00]Lv.3[-]", TestSupport.Text(strengthen + "ItemDescView/lbLevel"));
+        Assert.Equal("1500", TestSupport.Text(strengthen + "Bottom/Button/LblSilverNum"));
+        // the list locks the tab while it comes in
+        TestSupport.Frames(() => !Engine.Find(strengthen + "PanelLock").activeSelf);
+        TestSupport.Click(strengthen + "Bottom/Button");
+        Assert.Equal("[ffff00]Lv.4[-]", TestSupport.Text(strengthen + "ItemDescView/lbLevel", "[ffff00]Lv.4[-]"));
+
+        Tab(4);
+        TestSupport.Click(ENCHANT + "BaseView/Button");
+        // enchanted, the blade offers washing and passing on instead
+        TestSupport.Frames(() => Engine.Find(ENCHANT + "BaseView/ButtonWashToNew").activeSelf);
+        Assert.False(Engine.Find(ENCHANT + "BaseView/Button").activeSelf);
+        Assert.Equal(2, GlobalModel.GetInstance().GetEquipByTID(301).property.Length);
+        TestSupport.Click(ENCHANT + "BaseView/ButtonWashToNew");
+        TestSupport.Click(ENCHANT + "WashToNewEquipView/RightEquipInfo/ItemAdd");
+        TestSupport.Click("Index/SmithyWashToNewEquipListPopup(Clone)/ScrollView/ListContent/item0");
+        Assert.Equal("[ff6600]Dragon Edge[-]", TestSupport.Text("Index/SmithyWashToNewItemShowPopup(Clone)/ItemDescView/lbName"));
+        TestSupport.Click("Index/SmithyWashToNewItemShowPopup(Clone)/Others/BtnEquipment");
+
+        // three enchant stones are needed, the bag holds one
+        TestSupport.Click(ENCHANT + "WashToNewEquipView/WashTo2");
+        Assert.Equal("Not enough Enchant stone", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        TestSupport.Click(ENCHANT + "WashToNewEquipView/WashTo");
+        Assert.Equal("Pass the enchantments on for 50 gold?", TestSupport.Text("Index/Alert(Clone)/text"));
+        TestSupport.Click("Index/Alert(Clone)/btnYes");
+        TestSupport.Frames(() => GlobalModel.GetInstance().GetEquipByTID(302).property != null);
+        Assert.Equal(2, GlobalModel.GetInstance().GetEquipByTID(302).property.Length);
+        Assert.Null(GlobalModel.GetInstance().GetEquipByTID(301).property);
+        Assert.True(Engine.Find(ENCHANT + "BaseView").activeSelf);
+    }
+
+    [Fact]
+    public void ThreeIronSwordsComposeIntoASteelSwordWhileOneArmourCannot()
+    {
+        Tab(3);
+        string compose = SMITHY + "SmithyComposeView(Clone)/";
+        Assert.Equal("[00ff00]3/3[-]", TestSupport.Text(compose + "ScrollView/ListContent/item0/LblComposeCount"));
+        Assert.Equal("[ff0000]1/3[-]", TestSupport.Text(compose + "ScrollView/ListContent/item1/LblComposeCount"));
+        Assert.Equal("1000", TestSupport.Text(compose + "Button/Label"));
+        TestSupport.Click(compose + "Button");
+        TestSupport.Frames(() => GlobalModel.GetInstance().GetEquipByTID(501) != null);
+        Assert.Equal(11010102, GlobalModel.GetInstance().GetEquipByTID(501).item_id);
+        Assert.Null(GlobalModel.GetInstance().GetEquipByTID(201));
+        Assert.Equal(3500, GlobalModel.GetUser().silver);
+    }
+}
