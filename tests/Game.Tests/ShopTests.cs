@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The shop (job 9), as the Player opens it from the city's navigation: the item shop (18-3, 18-4), the
+// The shop (job 9), as the Player opens it from the city's navigation: the equipment shop (18-3, 18-4), the
 // running package's tab (26-33) and the limited-time discounts (18-1)
 [Collection("Engine")]
 public class ShopTests : IDisposable
@@ -26,11 +26,11 @@ public class ShopTests : IDisposable
     }
 
     [Fact]
-    public void AChestBoughtWithGoldGoesIntoTheBag()
+    public void ASwordBoughtWithGoldGoesIntoTheBag()
     {
         string goods = SHOP + "ShopEquipmentView(Clone)/ScrollView/ListContent/";
-        Assert.Equal("Lord's chest", TestSupport.Text(goods + "item0/LblName"));
-        // the enchant stone at half price
+        Assert.Equal("Iron Sword", TestSupport.Text(goods + "item0/LblName"));
+        // the Leather Armour at half price
         Assert.Equal("20", TestSupport.Text(goods + "item1/LblGold"));
 
         TestSupport.Click(goods + "item0");
@@ -39,7 +39,7 @@ public class ShopTests : IDisposable
         TestSupport.Click("Index/ShopEquipmentInfoPopup(Clone)/BtnBuy");
         Assert.Equal("Bought!", TestSupport.Text("Index/LabelAlert(Clone)/label"));
         TestSupport.Frames(() => GlobalModel.GetInstance().GetEquipByTID(401) != null);
-        Assert.Equal(12030101, GlobalModel.GetInstance().GetEquipByTID(401).item_id);
+        Assert.Equal(11010101, GlobalModel.GetInstance().GetEquipByTID(401).item_id);
         Assert.Equal(90, GlobalModel.GetUser().gold);
         Assert.Empty(Engine.Exceptions);
     }

@@ -62,7 +62,7 @@ public class SmithyTests : IDisposable
         Assert.Equal("[ff6600]Dragon Edge[-]", TestSupport.Text("Index/SmithyWashToNewItemShowPopup(Clone)/ItemDescView/lbName"));
         TestSupport.Click("Index/SmithyWashToNewItemShowPopup(Clone)/Others/BtnEquipment");
 
-        // three enchant stones are needed, the bag holds one
+        // three enchant stones are needed, the bag holds none
         TestSupport.Click(ENCHANT + "WashToNewEquipView/WashTo2");
         Assert.Equal("Not enough Enchant stone", TestSupport.Text("Index/LabelAlert(Clone)/label"));
         TestSupport.Click(ENCHANT + "WashToNewEquipView/WashTo");
