@@ -124,7 +124,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Time advances by FrameTime; Start for behaviours not yet started (and those made meanwhile), Update, due Invoke
+        /// One frame: Time advances by FrameTime; Start for behaviours not yet started (and those their Start makes), Update, due Invoke
         /// calls, coroutines (yield null, WaitForSeconds, WWW, Coroutine), LateUpdate, WaitForEndOfFrame
         /// coroutines, due Destroy calls, then a scene load asked for by SceneManager.LoadScene.
         /// </summary>
@@ -132,24 +132,21 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             sPhase++;
-            // Behaviours made while others start (a screen building its rows) start in the same frame
-            MonoBehaviour[] list;
-            bool started;
-            do
+            // behaviours made by a Start start in the same frame too, before any Update
+            bool started = true;
+            while (started)
             {
                 started = false;
-                list = sBehaviours.ToArray();
-                foreach (MonoBehaviour b in list)
+                foreach (MonoBehaviour b in sBehaviours.ToArray())
                 {
                     if (!b.mDestroyed && !b.mStarted && b.isActiveAndEnabled)
                     {
-                        b.mStarted = true;
-                        started = true;
+                        b.mStarted = started = true;
                         Call(b, "Start");
                     }
                 }
             }
-            while (started);
+            MonoBehaviour[] list = sBehaviours.ToArray();
             foreach (MonoBehaviour b in list)
             {
                 if (!b.mDestroyed && b.mStarted && b.isActiveAndEnabled) Call(b, "Update");
