@@ -1,0 +1,92 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The legion (job 21): the building Family's window, through the program as the Player runs it
+// against the server stand-in.
+[Collection("Engine")]
+public class FamilyTests : IDisposable
+{
+    private const string BUILD = "Index/City/Home/BuildScalePanel/BuildTransform/Family";
+    private const string WINDOW = "Index/City/ModulePanel/Family/";
+    private const string LIST = WINDOW + "FamilyGroupView(Clone)/";
+    private const string OWN = WINDOW + "FamilyOwnInfoView(Clone)/";
+    private const string CREATE = "Index/FamilyCreateSetPopup(Clone)/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public FamilyTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+        // the building's menu: Enter opens the legion's window
+        TestSupport.Click(BUILD);
+        TestSupport.Click(BUILD + "/BuildMenuPopup(Clone)/CircleList/menu1");
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    // The player creates a legion, named as typed: the window turns to the legion's own page
+    private static void CreateLegion()
+    {
+        TestSupport.Click(LIST + "Btn_set");
+        TestSupport.Type(CREATE + "FamilyName/LongName/Input", "Ann's Legion");
+        TestSupport.Type(CREATE + "FamilyName/ShortName/Input", "AL");
+        TestSupport.Click(CREATE + "Create");
+        Assert.Equal("[AL]Ann's Legion", TestSupport.Text(OWN + "FamilyInfo/FamilyName", "[AL]Ann's Legion"));
+    }
+
+    [Fact]
+    public void APlayerWithNoLegionCreatesOneAndLeavesItForTheListAgain()
+    {
+        Assert.Equal("[IW]Iron Wolves", TestSupport.Text(LIST + "FamilyList/List/item0/Normal/Name"));
+        Assert.Equal("Members: 25/30", TestSupport.Text(LIST + "FamilyList/List/item1/Normal/Member"));
+
+        CreateLegion();
+        Assert.Equal(201, GlobalModel.GetUser().family_id);
+        Assert.Equal(4500, GlobalModel.GetUser().silver);
+        Assert.Equal("Ann Lee", TestSupport.Text(OWN + "FamilyInfo/Leader"));
+
+        // the settings' last button leaves (the leader disbands), once the alert is answered
+        TestSupport.Click(OWN + "FamilyBottomControls/Button7");
+        TestSupport.Click("Index/FamilySettingPopup(Clone)/ButtonGrid/Button6");
+        TestSupport.Click("Index/Alert(Clone)/btnYes");
+        Assert.Equal("[IW]Iron Wolves", TestSupport.Text(LIST + "FamilyList/List/item0/Normal/Name"));
+        Assert.Equal(0, GlobalModel.GetUser().family_id);
+    }
+
+    [Fact]
+    public void ANameOfTwoLettersIsRefused()
+    {
+        TestSupport.Click(LIST + "Btn_set");
+        TestSupport.Type(CREATE + "FamilyName/LongName/Input", "Al");
+        TestSupport.Type(CREATE + "FamilyName/ShortName/Input", "AL");
+        TestSupport.Click(CREATE + "Create");
+        Assert.Equal("The name needs more than two letters.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.Equal(0, GlobalModel.GetUser().family_id);
+    }
+
+    [Fact]
+    public void TheStoreSellsForContributionButNotNone()
+    {
+        CreateLegion();
+        TestSupport.Click(OWN + "FamilyBottomControls/Button5");
+        Assert.Equal("1,000", TestSupport.Text("Index/FamilyStorePopup(Clone)/Lbl_contribute"));
+        TestSupport.Click("Index/FamilyStorePopup(Clone)/Store/Grid/item0");
+        // the contribution pays for three, the player may buy two more
+        Assert.Equal("1/2", TestSupport.Text("Index/FamilyStoreBuyPopup(Clone)/Bottom/Num"));
+        TestSupport.Click("Index/FamilyStoreBuyPopup(Clone)/Bottom/Btn_sub");
+        TestSupport.Click("Index/FamilyStoreBuyPopup(Clone)/Bottom/Btn_OK");
+        Assert.Equal("Choose how many to buy.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        TestSupport.Frames(() => Engine.Find("Index/FamilyStoreBuyPopup(Clone)") == null);
+
+        TestSupport.Click("Index/FamilyStorePopup(Clone)/Store/Grid/item0");
+        TestSupport.Click("Index/FamilyStoreBuyPopup(Clone)/Bottom/Btn_OK");
+        Assert.Equal("700", TestSupport.Text("Index/FamilyStorePopup(Clone)/Lbl_contribute", "700"));
+    }
+}
