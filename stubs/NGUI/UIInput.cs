@@ -18,6 +18,9 @@ public class UIInput : MonoBehaviour
 
     public bool isSelected;
 
+    /// <summary>The label showing the value (the prefab binds its child label; found among the children when not bound).</summary>
+    public UILabel label;
+
     [SerializeField] string mValue = "";
 
     public string value
@@ -29,6 +32,8 @@ public class UIInput : MonoBehaviour
             if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
             if (v == mValue) return;
             mValue = v;
+            if (label == null) label = GetComponentInChildren<UILabel>();
+            if (label != null) label.text = v;
             EventDelegate.Execute(onChange, ref current, this);
         }
     }
