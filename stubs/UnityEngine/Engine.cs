@@ -99,7 +99,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Time advances by FrameTime; Start for behaviours not yet started, Update, due Invoke
+        /// One frame: Time advances by FrameTime; Start for behaviours not yet started (and those their Starts make), Update, due Invoke
         /// calls, coroutines (yield null, WaitForSeconds, WWW, Coroutine), LateUpdate, WaitForEndOfFrame
         /// coroutines, due Destroy calls, then a scene load asked for by SceneManager.LoadScene.
         /// </summary>
@@ -107,15 +107,22 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             sPhase++;
-            MonoBehaviour[] list = sBehaviours.ToArray();
-            foreach (MonoBehaviour b in list)
+            // behaviours made by a Start start in the same frame, before the Updates
+            MonoBehaviour[] list;
+            bool started;
+            do
             {
-                if (!b.mDestroyed && !b.mStarted && b.isActiveAndEnabled)
+                list = sBehaviours.ToArray();
+                started = false;
+                foreach (MonoBehaviour b in list)
                 {
-                    b.mStarted = true;
-                    Call(b, "Start");
+                    if (!b.mDestroyed && !b.mStarted && b.isActiveAndEnabled)
+                    {
+                        b.mStarted = started = true;
+                        Call(b, "Start");
+                    }
                 }
-            }
+            } while (started);
             foreach (MonoBehaviour b in list)
             {
                 if (!b.mDestroyed && b.mStarted && b.isActiveAndEnabled) Call(b, "Update");
