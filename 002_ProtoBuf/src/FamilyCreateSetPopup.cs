@@ -332,8 +332,7 @@ public class FamilyCreateSetPopup : Popup
             GameObject go = AssetManager.LoadAtModule("FamilyCreateSetPopup", "Family");
             GameObject obj = GameObject.Instantiate(go) as GameObject;
             PopupManager.AddPopup(obj, true, true, parent);
-            // Takes the component from the loaded prefab, not from the instantiated copy obj.
-            mInstance = go.GetComponent<FamilyCreateSetPopup>();
+            mInstance = obj.GetComponent<FamilyCreateSetPopup>();
         }
 
         mInstance.mData = data;

@@ -89,4 +89,53 @@ public class FamilyTests : IDisposable
         TestSupport.Click("Index/FamilyStoreBuyPopup(Clone)/Bottom/Btn_OK");
         Assert.Equal("700", TestSupport.Text("Index/FamilyStorePopup(Clone)/Lbl_contribute", "700"));
     }
+
+    [Fact]
+    public void JoiningAListedLegionTakesThePlayerIn()
+    {
+        TestSupport.Click(LIST + "FamilyList/List/item0/Normal/Join");
+        Assert.Equal("My Legion", TestSupport.Text(WINDOW + "TabView/listContent/item0/mName", "My Legion"));
+        Assert.Equal(101, GlobalModel.GetUser().family_id);
+        Assert.Equal(3, GlobalModel.GetUser().family_place);
+    }
+
+    [Fact]
+    public void TheLeaderAcceptsAnApplicant()
+    {
+        CreateLegion();
+        TestSupport.Click(OWN + "FamilyBottomControls/Button7");
+        TestSupport.Click("Index/FamilySettingPopup(Clone)/ButtonGrid/Button1");
+        Assert.Equal("Dan Wu", TestSupport.Text("Index/FamilyApplyListPopup(Clone)/ListApply/List/item0/Name"));
+        Assert.Equal("3/30", TestSupport.Text("Index/FamilyApplyListPopup(Clone)/MemberNum"));
+        TestSupport.Click("Index/FamilyApplyListPopup(Clone)/ListApply/List/item0/Btn_agree");
+        Assert.Equal("4/30", TestSupport.Text("Index/FamilyApplyListPopup(Clone)/MemberNum", "4/30"));
+    }
+
+    [Fact]
+    public void TheDragonIsInspiredAndTheCityWarTakesTheLegionsOrders()
+    {
+        const string ACTIVITIES = WINDOW + "FamilyActivityView(Clone)/ListActivity/List/";
+        CreateLegion();
+        TestSupport.Click(WINDOW + "TabView/listContent/item1/mToggle");
+        // the list takes clicks once the circle's state and the task's (no task: its dot hides) came
+        Assert.Equal("2/5", TestSupport.Text(ACTIVITIES + "item0/State", "2/5"));
+        TestSupport.Frames(() => !Engine.Find(ACTIVITIES + "item4/Point").activeSelf);
+        TestSupport.Click(ACTIVITIES + "item2");
+        string boss = WINDOW + "FamilyBossPopup(Clone)/";
+        Assert.Equal("88000/100000", TestSupport.Text(boss + "Top/BossHpBar/Hp"));
+        TestSupport.Click(boss + "BottomStart/Btn_gold");
+        Assert.Equal("+10%", TestSupport.Text(boss + "BottomStart/Middle/Lbl_attackNum", "+10%"));
+        TestSupport.Click(boss + "Btn_close");
+        TestSupport.Frames(() => Engine.Find(WINDOW + "FamilyBossPopup(Clone)") == null);
+
+        TestSupport.Click(ACTIVITIES + "item3");
+        string war = WINDOW + "FamilyCityPopup(Clone)/";
+        Assert.Equal("Luoyang", TestSupport.Text(war + "Details/CityBack/LblCity"));
+        // the legions' bids (21-2) came: the player's legion has given none yet
+        Assert.Equal("0", TestSupport.Text(war + "Details/Token/Bottom/ListToken/List/item1/Num"));
+        TestSupport.Click(war + "Details/BtnGroup/Btn_declareWar");
+        TestSupport.Click("Index/FamilyCityGiveTokenPopup(Clone)/Btn_add");
+        TestSupport.Click("Index/FamilyCityGiveTokenPopup(Clone)/Btn_give");
+        Assert.Equal("2", TestSupport.Text(war + "Details/Token/Bottom/ListToken/List/item1/Num", "2"));
+    }
 }
