@@ -111,9 +111,11 @@ namespace UnityEngine
             return null;
         }
 
-        // Inside a placeholder the component asked for and not found is made on this object.
+        // Inside a placeholder the component asked for and not found is made on this object; but an object
+        // carries one controller (a behaviour named ...Controller), so asking one for another finds none.
         private Component MakeInPlaceholder(Type type)
         {
+            if (type.Name.EndsWith("Controller") && mComponents.Exists(c => !c.mDestroyed && c is MonoBehaviour && c.GetType().Name.EndsWith("Controller"))) return null;
             return mPlaceholder && Engine.CanMake(type) ? AddComponent(type) : null;
         }
 
