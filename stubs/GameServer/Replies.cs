@@ -16,11 +16,12 @@ namespace GameServer
     /// after the reply, in the same form (a push: a resource the action changed, a reward). HTTP
     /// replies: replies/PATH (e.g. api/appstore/register.php),
     /// the reply text itself. In a value, {key} is the request's field key and {DEST-CMD:key} that field
-    /// of the last request of DEST-CMD; '#' starts a comment line.
+    /// of the last request of DEST-CMD, {time} the server's clock (seconds since 1970) and {time+N} N seconds later; '#' starts a comment line.
     /// </summary>
     public class Replies
     {
         private static readonly Regex FIELD = new Regex(@"\{(?:(\d+-\d+):)?(\w+)\}");
+        private static readonly Regex TIME = new Regex(@"\{time(?:\+(\d+))?\}");
 
         private string mFolder;
         private Assembly mGame = typeof(ASObject).Assembly;
@@ -88,6 +89,7 @@ namespace GameServer
 
         private string Fill(string text, ASObject request)
         {
+            text = TIME.Replace(text, m => (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (m.Groups[1].Success ? long.Parse(m.Groups[1].Value) : 0)).ToString(CultureInfo.InvariantCulture));
             return FIELD.Replace(text, delegate(Match m)
             {
                 ASObject source = request;
