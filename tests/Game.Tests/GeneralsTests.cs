@@ -1,0 +1,94 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The generals (job 6), opened from the city's navigation: the heroes of the server's 2-1 reply, their
+// equipment, pieces, training slots and formation, through the program as the Player runs it.
+[Collection("Engine")]
+public class GeneralsTests : IDisposable
+{
+    private const string G = "Index/City/ModulePanel/Generals/";
+    private const string HEROES = G + "GeneralsEquipmentView(Clone)/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public GeneralsTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Generals");
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    private static void Tab(int index)
+    {
+        TestSupport.Click(G + "TabView/listContent/item" + index + "/mToggle");
+    }
+
+    [Fact]
+    public void TheHeroesWearEquipmentAndTakeASlotOfTheFormation()
+    {
+        Assert.Equal("Marcus", TestSupport.Text(HEROES + "HeadPanel/ScrollView/ListContent/item0/HeroItemRender/Name"));
+        Assert.Equal("Helena", TestSupport.Text(HEROES + "HeadPanel/ScrollView/ListContent/item1/HeroItemRender/Name"));
+
+        // the armour in the bag goes on Marcus (5-11)
+        TestSupport.Click(HEROES + "Middle/Equipment/EquipGroup/EquipArmorItem");
+        TestSupport.Click("Index/GeneralsItemPopup(Clone)/ScrollView/Layout/item0");
+        TestSupport.Click("Index/GeneralsItemShowView(Clone)/Grid/right/BtnEquipment");
+        Assert.Equal("Equipment put on.", TestSupport.Text("Index/LabelAlert(Clone)/label", "Equipment put on."));
+        TestSupport.Click("Index/GeneralsItemPopup(Clone)/Back");
+        Assert.Equal("1", TestSupport.Text(HEROES + "Middle/Equipment/EquipGroup/EquipArmorItem/icon/lbLevel"));
+
+        // an empty slot, then the hero for it (20-1)
+        Tab(3);
+        string formation = G + "GeneralsFormationView(Clone)/";
+        TestSupport.Click(formation + "heroDecs/ZhenFaView/Grid/Pos2");
+        TestSupport.Click(formation + "HeadPanel/ScrollView/ListContent/item0");
+        Assert.Equal("Marcus", TestSupport.Text(formation + "heroDecs/ZhenFaView/Grid/Pos2/GeneralsDesignCardItemRenderer(Clone)/Name"));
+    }
+
+    [Fact]
+    public void EquipmentAboveTheHerosLevelIsRefused()
+    {
+        // the war horse needs level 10
+        TestSupport.Click(HEROES + "Middle/Equipment/EquipGroup/EquipHorseItem");
+        TestSupport.Click("Index/GeneralsItemPopup(Clone)/ScrollView/Layout/item0");
+        TestSupport.Click("Index/GeneralsItemShowView(Clone)/Grid/right/BtnEquipment");
+        Assert.Equal("The hero's level is too low for this equipment.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.False(Engine.Find(HEROES + "Middle/Equipment/EquipGroup/EquipHorseItem/icon").activeSelf);
+    }
+
+    [Fact]
+    public void AHeroWithEnoughPiecesGainsAStarAndOneWithoutIsRefused()
+    {
+        Tab(1);
+        string pieces = G + "GeneralsHeroPieceView(Clone)/";
+        Assert.Equal("25 / 20", TestSupport.Text(pieces + "Middle/ProgressBar/Label"));
+        TestSupport.Click(pieces + "Middle/BtnGroup/UpgradeStar");
+        Assert.Equal("Star Up!", TestSupport.Text("Index/GeneralsNewStarUpSuccessPopup(Clone)/Title"));
+        Assert.NotNull(TestSupport.WaitFor(pieces + "Middle/HeroBodyItemRender/Star/star2"));
+
+        TestSupport.Click(pieces + "HeadPanel/ScrollView/ListContent/item1");
+        TestSupport.Click(pieces + "Middle/BtnGroup/UpgradeStar");
+        Assert.Equal("Not enough pieces.", TestSupport.Text("Index/LabelAlert(Clone)/label", "Not enough pieces."));
+    }
+
+    [Fact]
+    public void ATrainingSlotCostingMoreGoldThanThePlayerHasIsRefused()
+    {
+        Tab(2);
+        string slots = G + "GeneralsTraningView(Clone)/ScrollView/ListContent/";
+        Assert.Equal("Helena", TestSupport.Text(slots + "item1/body/lbName"));
+        // the first slot for sale costs 300 gold; the player has 100
+        TestSupport.Click(slots + "item5/buy/Btn_Buy");
+        Assert.Equal("Unlock this training slot for 300 gold?", TestSupport.Text("Index/Alert(Clone)/text"));
+        TestSupport.Click("Index/Alert(Clone)/btnYes");
+        Assert.Equal("Not enough gold. Recharge now?", TestSupport.Text("Index/Alert(Clone)/text", "Not enough gold. Recharge now?"));
+    }
+}
