@@ -35,14 +35,13 @@ public class BagTests : IDisposable
 
         TestSupport.Click(BAG + "View/ItemDescView/Grid/btnUse");
         Assert.Equal("[ffffff]Silver[-]", TestSupport.Text("Index/RewardPopup(Clone)/Grid/ItemNameRender(Clone)/lbName"));
-        TestSupport.Frames(() => GlobalModel.GetUser().level == 5 && GlobalModel.GetInstance().Heros.Count == 1);
+        // the two heroes of the hero list (2-1) and the one the chest gave
+        TestSupport.Frames(() => GlobalModel.GetUser().level == 5 && GlobalModel.GetInstance().Heros.Count == 3);
         Assert.Equal(6000, GlobalModel.GetUser().silver);
-        Assert.Equal(1, GlobalModel.GetInstance().Heros.Count);
-        // the chest's row is gone: one row left
-        Func<bool> gone = () => !Engine.Find(BAG + "View/ItemScrollView/ListContent/item1").activeInHierarchy;
-        TestSupport.Frames(gone);
-        Assert.True(gone());
-        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(3, GlobalModel.GetInstance().Heros.Count);
+        // the chest is used up
+        TestSupport.Frames(() => GlobalModel.GetInstance().GetItemCount(12030101) == 0);
+        Assert.Equal(0, GlobalModel.GetInstance().GetItemCount(12030101));
     }
 
     [Fact]

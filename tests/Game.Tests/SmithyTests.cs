@@ -43,7 +43,9 @@ public class SmithyTests : IDisposable
     {
         Tab(2);
         string strengthen = SMITHY + "SmithyStrengthenView(Clone)/";
-        Assert.Equal("[ffff00]Lv.3[-]", TestSupport.Text(strengthen + "ItemDescView/lbLevel"));
+        // the list starts with what the heroes wear (Marcus's sword); the blade is next
+        TestSupport.Click(strengthen + "ScrollView/ListContent/item1");
+        Assert.Equal("[ffff00]Lv.3[-]", TestSupport.Text(strengthen + "ItemDescView/lbLevel", "[ffff00]Lv.3[-]"));
         Assert.Equal("1500", TestSupport.Text(strengthen + "Bottom/Button/LblSilverNum"));
         // the list locks the tab while it comes in
         TestSupport.Frames(() => !Engine.Find(strengthen + "PanelLock").activeSelf);

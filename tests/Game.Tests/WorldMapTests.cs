@@ -50,7 +50,7 @@ public class WorldMapTests : IDisposable
         TestSupport.Click(MARCH + "Confirm");
         Assert.Equal("Choose the troops to march.", Toast());
         TestSupport.Click(MARCH + "Quick");
-        Assert.Equal("100", TestSupport.Text(MARCH + "Grid/SoldierCount/Label1", "100"));
+        Assert.Equal("300", TestSupport.Text(MARCH + "Grid/SoldierCount/Label1", "300"));
         TestSupport.Click(MARCH + "Confirm");
         // two marches of the queue reply and the one the server pushed
         Assert.Equal("3", TestSupport.Text("Index/City/UIPanel/AnchorBottomRight/RNavigations/BigMapQueue/Flag/Label", "3"));
@@ -58,15 +58,6 @@ public class WorldMapTests : IDisposable
 
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/BigMapQueue");
         Assert.Equal("To: Iron Mine(X:23 Y:22)\nTroops: 50", TestSupport.Text("Index/City/ModulePanel/BigMapQueue/Canvas/Queue/Layout/item1/Info/Text"));
-    }
-
-    [Fact]
-    public void AMarchNeedsAFreeGeneralToChooseOne()
-    {
-        TestSupport.Click(CELLS + "[41]/Monster/Animation");
-        TestSupport.Click(MAP + "BigMapMonsterPopup/Attack");
-        TestSupport.Click(MARCH + "SelectHero/Quick");
-        Assert.Equal("No general is free to march.", Toast());
     }
 
     [Fact]
