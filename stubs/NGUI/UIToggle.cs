@@ -12,21 +12,21 @@ public class UIToggle : MonoBehaviour
     /// <summary>Toggles sharing a group other than 0: turning one on turns the others off.</summary>
     public int group;
 
-    /// <summary>The state taken at Start unless code has set the value before.</summary>
+    /// <summary>The state until Start, which takes it and tells onChange (a value set before Start sets it).</summary>
     public bool startsActive;
 
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     bool mValue;
-    bool mValueSet;
+    bool mStarted;
 
     public bool value
     {
-        get { return mValue; }
+        get { return mStarted ? mValue : startsActive; }
         set
         {
-            mValueSet = true;
-            if (mValue == value) return;
+            if (!mStarted) startsActive = value;
+            if (!mStarted || mValue == value) return;
             mValue = value;
             if (value && group != 0)
             {
@@ -53,7 +53,9 @@ public class UIToggle : MonoBehaviour
 
     void Start()
     {
-        if (!mValueSet) value = startsActive;
+        mStarted = true;
+        mValue = !startsActive;
+        value = startsActive;
     }
 
     /// <summary>A click flips the state; a toggle of a group that is on stays on.</summary>
