@@ -202,7 +202,8 @@ namespace UnityEngine
 
         // A behaviour added to a placeholder: each of its empty serialized fields (public or [SerializeField])
         // of GameObject or component type gets the placeholder child named after the field (carrying that
-        // component), of another asset type a blank instance. The toolkit's (NGUI's) own behaviours are left as they are.
+        // component), of another asset type a blank instance, an array an empty one. The toolkit's (NGUI's) own
+        // behaviours are left as they are.
         internal static void FillPlaceholderFields(Component c)
         {
             Type type = c.GetType();
@@ -215,8 +216,10 @@ namespace UnityEngine
                     foreach (FieldInfo f in t.GetFields(Methods))
                     {
                         Type ft = f.FieldType;
-                        if (f.IsInitOnly || !typeof(Object).IsAssignableFrom(ft) || !Object.IsNull((Object)f.GetValue(c))) continue;
-                        if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                        if (f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) continue;
+                        // a serialized array is never null: an empty one where the prefab lists none
+                        if (ft.IsArray && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                        if (!typeof(Object).IsAssignableFrom(ft) || !Object.IsNull((Object)f.GetValue(c))) continue;
                         Object value = null;
                         if (ft == typeof(GameObject)) value = c.transform.Find(f.Name).gameObject;
                         else if (ft == typeof(Transform)) value = c.transform.Find(f.Name);
