@@ -1,0 +1,99 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Mail, friends and chat (job 24): the navigations Mail, Friend and Chat, through the program as the
+// Player runs it against the server stand-in.
+[Collection("Engine")]
+public class MailTests : IDisposable
+{
+    private const string MAIL = "Index/City/ModulePanel/Mail/";
+    private const string FRIEND = "Index/City/ModulePanel/Friend/View/";
+    private const string CHAT = "Index/City/ModulePanel/Chat/View/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public MailTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    [Fact]
+    public void AReportIsReadAGiftTakenAFriendAskedAndAChatLineSent()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Mail");
+        Assert.Equal("Server notice", TestSupport.Text(MAIL + "View/simple/ScrollView/ListContent/item1/System/name"));
+        TestSupport.Click(MAIL + "View/tabMenu/TabZhan");
+        TestSupport.Click(MAIL + "View/simple/ScrollView1/ListContent/item0");
+        Assert.Equal("You attacked [Bob Stone] - victory (X:120 Y:85)", TestSupport.Text(MAIL + "MailBigMapDetailPopup(Clone)/ResourceMail/Label"));
+        TestSupport.Click(MAIL + "MailBigMapDetailPopup(Clone)/Title/Close");
+
+        // the welcome mail's gift: the reward shows and the server pushes the gold it comes to
+        TestSupport.Click(MAIL + "View/tabMenu/TabSystem");
+        TestSupport.Click(MAIL + "View/simple/ScrollView/ListContent/item0");
+        TestSupport.Click(MAIL + "MailSystemDetailPopup(Clone)/fujian/get");
+        Assert.Equal("[ffffff]Gems[-]", TestSupport.Text("Index/RewardPopup(Clone)/Grid/ItemNameRender(Clone)/lbName"));
+        TestSupport.Click(MAIL + "View/close");
+        Assert.Equal("150", TestSupport.Text("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Diamond/Label", "150"));
+
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/Friend");
+        Assert.Equal("Dan Reed", TestSupport.Text(FRIEND + "ScrollView/ListContent/item2/normal/heroShow/Name"));
+        TestSupport.Type(FRIEND + "Input", "Gus Hale");
+        TestSupport.Click(FRIEND + "Input/add");
+        Assert.Equal("Friend request sent", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        TestSupport.Click(FRIEND + "close");
+
+        // the chat's recent lines are pushed by the server, and so is the line the player sends
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/Chat");
+        Assert.Equal("[666666]Anyone up for a raid tonight?[-]", TestSupport.Text(CHAT + "ScrollView/List/ChatItemRenderer(Clone)/lbMsg"));
+        TestSupport.Type(CHAT + "ChatInput", "Hello everyone");
+        TestSupport.Click(CHAT + "btnSend");
+        Transform lines = Engine.Find(CHAT + "ScrollView/List").transform;
+        TestSupport.Frames(() => lines.childCount == 3);
+        Assert.Equal("[666666]Hello everyone[-]", lines.GetChild(2).Find("lbMsg").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void AMailWithNoReceiverIsNotSent()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Mail");
+        TestSupport.Click(MAIL + "View/tabMenu/TabWrite");
+        TestSupport.Type(MAIL + "View/write/title", "Iron for grain");
+        TestSupport.Type(MAIL + "View/write/context/Label", "I can send iron.");
+        TestSupport.Click(MAIL + "View/button1");
+        Assert.Equal("Enter the receiver's name", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.Equal("Iron for grain", Engine.Find(MAIL + "View/write/title").GetComponent<UIInput>().value);
+
+        // a friend from the list is the receiver, and the mail goes
+        TestSupport.Click(MAIL + "View/write/addFriend");
+        TestSupport.Click("Index/MailFriendListPopup(Clone)/ScrollView/ListContent/item1/noraml/Label");
+        Assert.Equal("Cora Vale", Engine.Find(MAIL + "View/write/name").GetComponent<UIInput>().value);
+        TestSupport.Click(MAIL + "View/button1");
+        TestSupport.Frames(() => Engine.Find(MAIL + "View/write/title").GetComponent<UIInput>().value == "");
+        Assert.Equal("Title", TestSupport.Text(MAIL + "View/write/title/Label"));
+    }
+
+    [Fact]
+    public void AnEmptyChatLineAndAFriendWithNoNameAreRefused()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/Chat");
+        TestSupport.Text(CHAT + "ScrollView/List/ChatItemRenderer(Clone)/lbMsg");
+        TestSupport.Click(CHAT + "btnSend");
+        Assert.Equal("Type something first", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        TestSupport.Frames(() => Engine.Find("Index/LabelAlert(Clone)") == null);
+        Assert.Equal(2, Engine.Find(CHAT + "ScrollView/List").transform.childCount);
+        TestSupport.Click("Index/City/ModulePanel/Chat/background/btnClose");
+
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/Friend");
+        TestSupport.Click(FRIEND + "Input/add");
+        Assert.Equal("Enter a player's name", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+    }
+}
