@@ -96,4 +96,27 @@ public class MailTests : IDisposable
         TestSupport.Click(FRIEND + "Input/add");
         Assert.Equal("Enter a player's name", TestSupport.Text("Index/LabelAlert(Clone)/label"));
     }
+
+    [Fact]
+    public void MailFromTheBlackListIsHiddenAndAPlayerIsTakenOffIt()
+    {
+        // of the players' three mails, the one from Hal Crane (on the black list, 1-8) is dropped and not counted
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Mail");
+        TestSupport.Click(MAIL + "View/tabMenu/TabFriend");
+        Assert.Equal("Trade", TestSupport.Text(MAIL + "View/simple/ScrollView1/ListContent/item1/Other/name"));
+        Assert.Null(Engine.Find(MAIL + "View/simple/ScrollView1/ListContent/item2"));
+        Assert.Equal("1", TestSupport.Text(MAIL + "View/tabMenu/TabFriend/Flag/Label"));
+        TestSupport.Click(MAIL + "View/close");
+
+        // the settings' black list: Hal Crane is taken off it
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/More");
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/MorePanel/Setting");
+        TestSupport.Click("Index/City/ModulePanel/Setting/TabView/listContent/item3/mToggle");
+        string list = "Index/City/ModulePanel/Setting/BlackMemberView(Clone)/ScrollView/ListContent/";
+        Assert.Equal("Hal Crane", TestSupport.Text(list + "item0/Name"));
+        TestSupport.Click(list + "item0/Remove");
+        Assert.Equal("Removed from the black list", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.Equal("Ivy Pike", TestSupport.Text(list + "item0/Name", "Ivy Pike"));
+        Assert.Single(GlobalModel.GetInstance().BlackMemberList);
+    }
 }
