@@ -19,6 +19,7 @@ public class UIToggle : MonoBehaviour
 
     bool mValue;
     bool mValueSet;
+    bool mStarted;
 
     public bool value
     {
@@ -26,6 +27,12 @@ public class UIToggle : MonoBehaviour
         set
         {
             mValueSet = true;
+            // Before Start the value is only kept: Start applies it and runs onChange once
+            if (!mStarted)
+            {
+                mValue = value;
+                return;
+            }
             if (mValue == value) return;
             mValue = value;
             if (value && group != 0)
@@ -53,7 +60,10 @@ public class UIToggle : MonoBehaviour
 
     void Start()
     {
-        if (!mValueSet) value = startsActive;
+        bool state = mValueSet ? mValue : startsActive;
+        mStarted = true;
+        mValue = !state;
+        value = state;
     }
 
     /// <summary>A click flips the state; a toggle of a group that is on stays on.</summary>

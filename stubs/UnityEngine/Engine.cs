@@ -201,8 +201,9 @@ namespace UnityEngine
         }
 
         // A behaviour added to a placeholder: each of its empty serialized fields (public or [SerializeField])
-        // of GameObject or component type gets the placeholder child named after the field (carrying that
-        // component), of another asset type a blank instance. The toolkit's (NGUI's) own behaviours are left as they are.
+        // of GameObject or component type gets the object named after the field (carrying that component): a
+        // child, else one deeper down (a view file's), else a placeholder child made; of another asset type a
+        // blank instance. The toolkit's (NGUI's) own behaviours are left as they are.
         internal static void FillPlaceholderFields(Component c)
         {
             Type type = c.GetType();
@@ -218,9 +219,9 @@ namespace UnityEngine
                         if (f.IsInitOnly || !typeof(Object).IsAssignableFrom(ft) || !Object.IsNull((Object)f.GetValue(c))) continue;
                         if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
                         Object value = null;
-                        if (ft == typeof(GameObject)) value = c.transform.Find(f.Name).gameObject;
-                        else if (ft == typeof(Transform)) value = c.transform.Find(f.Name);
-                        else if (typeof(Component).IsAssignableFrom(ft)) value = CanMake(ft) ? c.transform.Find(f.Name).gameObject.GetComponent(ft) : null;
+                        if (ft == typeof(GameObject)) value = FieldObject(c.transform, f.Name).gameObject;
+                        else if (ft == typeof(Transform)) value = FieldObject(c.transform, f.Name);
+                        else if (typeof(Component).IsAssignableFrom(ft)) value = CanMake(ft) ? FieldObject(c.transform, f.Name).gameObject.GetComponent(ft) : null;
                         else value = Resources.Blank(ft, f.Name);
                         if (value != null) f.SetValue(c, value);
                     }
@@ -230,6 +231,19 @@ namespace UnityEngine
             {
                 sFilling--;
             }
+        }
+
+        private static Transform FieldObject(Transform t, string name)
+        {
+            return Below(t, name) ?? t.Find(name);
+        }
+
+        // The object of this name under t (a child of that name first), or null (makes nothing)
+        private static Transform Below(Transform t, string name)
+        {
+            Transform found = t.Child(name);
+            for (int i = 0; found == null && i < t.mChildren.Count; i++) found = Below(t.mChildren[i], name);
+            return found;
         }
 
         internal static bool CanMake(Type type)
