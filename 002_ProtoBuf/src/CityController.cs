@@ -368,7 +368,9 @@ public class CityController : Script
 
     private static void RemoveAllEffect(string effect)
     {
-        foreach (XmlBuild xml in ModelManager.GetModel<CityModel>().OpenPoints)
+        // The table, not the city model: the home also closes when a return to the login has
+        // emptied the models, and a city model made then would keep no buildings
+        foreach (XmlBuild xml in XmlModel.GetAll<XmlBuild>())
         {
             UIHomeBuild build = HomeController.GetBuildByName(xml.key);
             if (build != null)

@@ -7,7 +7,7 @@ public static class PlayerScreen
     /// <summary>
     /// The active objects of the scene, one a line, indented two spaces a level:
     /// name, then "text" of a UILabel, [button: label text] (or [button off: ...] when disabled),
-    /// [input: value]. Reading it makes nothing (no placeholder part is made).
+    /// [input: value], [toggle: on] or [toggle: off]. Reading it makes nothing (no placeholder part is made).
     /// </summary>
     public static string Print()
     {
@@ -32,6 +32,10 @@ public static class PlayerScreen
         foreach (UIInput input in go.GetComponents<UIInput>())
         {
             sb.Append(" [input: ").Append(OneLine(input.value)).Append(']');
+        }
+        foreach (UIToggle toggle in go.GetComponents<UIToggle>())
+        {
+            sb.Append(toggle.value ? " [toggle: on]" : " [toggle: off]");
         }
         sb.Append('\n');
         for (int i = 0; i < go.transform.childCount; i++) Print(go.transform.GetChild(i).gameObject, depth + 1, sb);
