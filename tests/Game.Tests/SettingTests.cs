@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The settings (job 27): opened from the city's More panel, kept in PlayerPrefs, and leaving the game
+[Collection("Engine")]
+public class SettingTests : IDisposable
+{
+    private const string SETTING = "Index/City/ModulePanel/Setting/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public SettingTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+    }
+
+    public void Dispose()
+    {
+        Engine.SceneLoader = null;
+        TestSupport.Stop(mServer, mData);
+    }
+
+    [Fact]
+    public void MusicIsKeptABlacklistedPlayerIsRemovedAndLeavingLogsInAgainFromTheLogin()
+    {
+        TestSupport.ToCity(mServer);
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/More");
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/MorePanel/Setting");
+        TestSupport.Click(SETTING + "GameView(Clone)/togMusic");
+        Assert.Equal(0, PlayerPrefs.GetInt("isOpenMusic"));
+
+        TestSupport.Click(SETTING + "TabView/listContent/item3/mToggle");
+        Assert.Equal("Cy Hale", TestSupport.Text(SETTING + "BlackMemberView(Clone)/ScrollView/ListContent/item1/Name"));
+        TestSupport.Click(SETTING + "BlackMemberView(Clone)/ScrollView/ListContent/item0/Remove");
+        Assert.Equal("Removed from the blacklist.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.Equal("Cy Hale", TestSupport.Text(SETTING + "BlackMemberView(Clone)/ScrollView/ListContent/item0/Name"));
+        Assert.False(Engine.Find(SETTING + "BlackMemberView(Clone)/ScrollView/ListContent/item1").activeSelf);
+
+        // a tourist binds the account first, then the same button changes the server: back to the login
+        Engine.SceneLoader = scene => TestSupport.StartObject();
+        TestSupport.Click(SETTING + "TabView/listContent/item0/mToggle");
+        TestSupport.Click(SETTING + "GameView(Clone)/bindAccount/btnBindAccount");
+        Assert.Equal("Change server", TestSupport.Text(SETTING + "GameView(Clone)/bindAccount/btnBindAccount/Label", "Change server"));
+        TestSupport.Click(SETTING + "GameView(Clone)/bindAccount/btnBindAccount");
+        TestSupport.ToCity(mServer);
+        Assert.Equal("Lv.1", TestSupport.Text("Index/City/Home/BuildScalePanel/BuildTransform/Town/Info/lbLevel"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    private static void SetConfig(string key, int id, int open, int type)
+    {
+        XmlSetConfig row = new XmlSetConfig();
+        row.key = key;
+        row.id = id;
+        row.open_state = open;
+        row.type = type;
+        Dictionary<string, object> rows = (Dictionary<string, object>)ModelManager.GetModel<XmlModel>().GetXml("XmlSetConfig") ?? new Dictionary<string, object>();
+        rows[key] = row;
+        ModelManager.GetModel<XmlModel>().AddXml("XmlSetConfig", rows);
+    }
+
+    [Fact]
+    public void AnUnsetSettingTakesItsTableDefaultAndAllNotificationsSetEveryPushRow()
+    {
+        SetConfig("isPushBuild", 6, 0, 1);
+        SetConfig("isPushMarch", 8, 1, 1);
+        SetConfig("isGoldTrainCD", 7, 1, 2);
+
+        Assert.False(SettingConfig.GetSetting("isPushBuild"));
+        Assert.Equal(0, PlayerPrefs.GetInt("isPushBuild", -1));
+        // a key with no row is on, and stays unset
+        Assert.True(SettingConfig.GetSetting("isOpenTeam"));
+        Assert.False(PlayerPrefs.HasKey("isOpenTeam"));
+
+        SettingConfig.isOpenPush = true;
+        Assert.True(SettingConfig.GetSetting("isPushBuild"));
+        SettingConfig.isOpenPush = false;
+        Assert.False(SettingConfig.GetSetting("isPushMarch"));
+        Assert.True(SettingConfig.GetSetting("isGoldTrainCD"));
+    }
+}
