@@ -58,7 +58,8 @@ public class CreateTests : IDisposable
         SocketManager.GetInstance().OnReceive(message);
 
         Assert.Equal("This name is already taken.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        // no character made: the screen stays, its button still takes a name
+        Assert.False(Config.IsCreate);
         Assert.True(TestSupport.WaitFor(CREATE + "BottomPanel/btnConfirm").GetComponent<UIButton>().isEnabled);
-        Assert.Null(Engine.Find("Index/Load"));
     }
 }
