@@ -32,6 +32,15 @@ public class SettingTests : IDisposable
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/MorePanel/Setting");
         TestSupport.Click(SETTING + "GameView(Clone)/togMusic");
         Assert.Equal(0, PlayerPrefs.GetInt("isOpenMusic"));
+        // the language in use is not picked again
+        TestSupport.Click(SETTING + "GameView(Clone)/btnLanguage");
+        Assert.Equal("Deutsch", TestSupport.Text("Index/LanguagePopup(Clone)/ScrollView/ListContent/item1/lbLanguage"));
+        TestSupport.Click("Index/LanguagePopup(Clone)/ScrollView/ListContent/item0");
+        Assert.Equal("In use", TestSupport.Text("Index/Alert(Clone)/text"));
+        TestSupport.Click("Index/Alert(Clone)/btnYes");
+        TestSupport.Click("Index/LanguagePopup(Clone)/Background/btnClose");
+        TestSupport.Frames(() => Engine.Find("Index/LanguagePopup(Clone)") == null);
+        Assert.Null(Engine.Find("Index/LanguagePopup(Clone)"));
 
         TestSupport.Click(SETTING + "TabView/listContent/item3/mToggle");
         Assert.Equal("Cy Hale", TestSupport.Text(SETTING + "BlackMemberView(Clone)/ScrollView/ListContent/item1/Name"));
