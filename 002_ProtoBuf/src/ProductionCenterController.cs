@@ -113,6 +113,8 @@ public class ProductionCenterController : Controller
         UnityHelper.GetLabel(mGoCityWallDestory, "Tips").text = XmlModel.GetLanguage("productionCenter_chengqiangshousun").Replace("\\n", "\n");
         mCityWallDestoryController = mGoCityWallDestory.GetComponent<ProductionCenterCityWallDestoryController>();
         mCityWallDestoryController.eventHandler = eventHandler;
+        // The view times the wall's repair from its durability, and hides when the wall is whole
+        mCityWallDestoryController.InvalidNow();
 
         EventDelegate.Add(UnityHelper.GetButton(mGoCityWallDestory, "ProgressBar/SpeedUp").onClick, OnClickSpeedUp);
 
