@@ -1,0 +1,75 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The council hall (job 12): its business, military, world soldiers and formation tabs, whose
+// researches share one queue, through the program against the server stand-in.
+[Collection("Engine")]
+public class CouncilHallTests : IDisposable
+{
+    private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
+    private const string HALL = "Index/City/ModulePanel/Meeting/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public CouncilHallTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+        TestSupport.Click(BUILDS + "Meeting");
+        TestSupport.Click(BUILDS + "Meeting/BuildMenuPopup(Clone)/CircleList/menu1");
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    [Fact]
+    public void AResearchFillsTheQueueSoAnotherIsRefused()
+    {
+        TestSupport.Click(HALL + "TabView/listContent/item1/mToggle");
+        string list = HALL + "MeetingBusinessView(Clone)/ScrollView/ListContent/";
+        Assert.Equal("Transport", TestSupport.Text(list + "item0/name"));
+        TestSupport.Click(list + "item0");
+        Assert.Equal("Lv.1", TestSupport.Text("Index/ProductionUpgradePopup(Clone)/UpgradeDesc/Level2/Label"));
+        TestSupport.Click("Index/ProductionUpgradePopup(Clone)/UpgradeBtn");
+
+        // the level goes up, the research runs in the queue (600 s less the town's 3% speed), the silver paid
+        Assert.Equal("1", TestSupport.Text(list + "item0/level", "1"));
+        Assert.Equal("Transport Lv.1", TestSupport.Text(HALL + "MeetingQueueBar(Clone)/ProgressBar/Title"));
+        Assert.InRange(MeetingQueueBarController.Time, 570, 583);
+        Assert.Equal("4,500", TestSupport.Text(HALL + "BigMapResourceBar(Clone)/Grid/Gold/Label", "4,500"));
+
+        TestSupport.Click(list + "item1");
+        Assert.Equal("The research queue is busy.", TestSupport.Text("Index/Alert(Clone)/text"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ATechnologyAtItsLastLevelIsNotOffered()
+    {
+        TestSupport.Click(HALL + "TabView/listContent/item2/mToggle");
+        string list = HALL + "MeetingWorldSoldierView(Clone)/ScrollView/ListContent/";
+        Assert.Equal("Supply", TestSupport.Text(list + "item1/name"));
+        TestSupport.Click(list + "item1");
+        Assert.Equal("Already at the highest level.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.Null(Engine.Find("Index/ProductionUpgradePopup(Clone)"));
+    }
+
+    [Fact]
+    public void TheMilitaryAndFormationTabsListTheirTechnologies()
+    {
+        TestSupport.Click(HALL + "TabView/listContent/item3/mToggle");
+        Assert.Equal("War Drills", TestSupport.Text(HALL + "MeetingTecnologyView(Clone)/ScrollView/ListContent/item1/name"));
+        TestSupport.Click(HALL + "TabView/listContent/item4/mToggle");
+        string list = HALL + "MeetingFormationView(Clone)/ScrollView/ListContent/";
+        Assert.Equal("[278527]Learn:[-]", TestSupport.Text(list + "item1/next/next1"));
+        TestSupport.Click(list + "item1");
+        TestSupport.Click("Index/ProductionUpgradePopup(Clone)/UpgradeBtn");
+        Assert.Equal("1", TestSupport.Text(list + "item1/level", "1"));
+        Assert.Empty(Engine.Exceptions);
+    }
+}

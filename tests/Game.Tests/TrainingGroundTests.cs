@@ -1,0 +1,103 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The training ground and the barracks (job 13): conscripting soldiers, the hospital, the levy of
+// the building's menu, and advancing a hero, through the program against the server stand-in.
+[Collection("Engine")]
+public class TrainingGroundTests : IDisposable
+{
+    private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
+    private const string GROUND = "Index/City/ModulePanel/Training/";
+    private const string ADVANCE = "Index/City/ModulePanel/Camp/CampAdvancedView(Clone)/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public TrainingGroundTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    private static void Menu(string build, string item)
+    {
+        TestSupport.Click(BUILDS + build);
+        TestSupport.Click(BUILDS + build + "/BuildMenuPopup(Clone)/CircleList/" + item);
+    }
+
+    [Fact]
+    public void SoldiersTrainInTheQueueAndASecondTrainingWaits()
+    {
+        Menu("Training", "menu1");
+        TestSupport.Click(GROUND + "TabView/listContent/item1/mToggle");
+        string soldiers = GROUND + "TrainingConscriptView(Clone)/mSoldierList/";
+        Assert.Equal("60", TestSupport.Text(soldiers + "item0/soldier0/lbNum"));
+
+        // the grain affords 90 spearmen (10 grain and 1 more each); one fewer is chosen and trained
+        TestSupport.Click(soldiers + "item0/soldier0");
+        Assert.Equal("90/500", TestSupport.Text("Index/TrainingSoldierPopup(Clone)/mLbSlider"));
+        TestSupport.Click("Index/TrainingSoldierPopup(Clone)/mBtnSubSlider");
+        TestSupport.Click("Index/TrainingSoldierPopup(Clone)/mBtnTrain");
+        Assert.Equal("Training started!", TestSupport.Text("Index/TextAlert/Label1"));
+        Assert.Equal("Training Spearman x89", TestSupport.Text(GROUND + "TrainingConscriptView(Clone)/mLbTrainTip"));
+        TestSupport.Frames(() => GlobalModel.GetUser().grain == 100);
+        Assert.Equal(100, GlobalModel.GetUser().grain);
+
+        // the popup closed (it shrinks away first); another soldier's training waits for the queue
+        TestSupport.Frames(() => Engine.Find("Index/TrainingSoldierPopup(Clone)") == null);
+        TestSupport.Click(soldiers + "item0/soldier1");
+        TestSupport.Click("Index/TrainingSoldierPopup(Clone)/mBtnTrain");
+        Assert.Equal("A training is already under way. Speed it up?", TestSupport.Text("Index/Alert(Clone)/text"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheMenusLevyBringsSoldiersAndTheHospitalHeals()
+    {
+        Menu("Training", "menu2");
+        TestSupport.Frames(() => GlobalModel.GetUser().army_num == 150);
+        Assert.Equal(150, GlobalModel.GetUser().army_num);
+
+        Menu("Training", "menu1");
+        TestSupport.Click(GROUND + "TabView/listContent/item2/mToggle");
+        Assert.Equal("[00ff00]Wounded: 20/200[-]", TestSupport.Text(GROUND + "TrainingHospitalView(Clone)/mLbHospitalArmy"));
+        TestSupport.Click(GROUND + "TrainingHospitalView(Clone)/mBtnTreat");
+        Assert.Equal("Healing started!", TestSupport.Text("Index/TextAlert/Label1"));
+        Assert.Equal("Healing the wounded", TestSupport.Text(GROUND + "TrainingHospitalView(Clone)/mLbTreatTip"));
+    }
+
+    [Fact]
+    public void AHeroAdvancesOnceAndThenLacksMedals()
+    {
+        Menu("Camp", "menu1");
+        TestSupport.Click("Index/City/ModulePanel/Camp/TabView/listContent/item2/mToggle");
+        Assert.Equal("Lucan", TestSupport.Text(ADVANCE + "heroDesc/left/Body/lbName"));
+        Assert.Equal("C", TestSupport.Text(ADVANCE + "heroDesc/left/NowQuality"));
+        TestSupport.Click(ADVANCE + "Up");
+        Assert.Equal("B", TestSupport.Text(ADVANCE + "heroDesc/left/NowQuality", "B"));
+        Assert.Equal("Rally", TestSupport.Text("Index/TalentShowPopup(Clone)/View/name"));
+
+        // the medals are spent: the next advance shows where to win more
+        TestSupport.Click(ADVANCE + "Up");
+        Assert.Equal("Not enough medals. Win them here:", TestSupport.Text("Index/CampAdvancedGotoGetMaterailPopup(Clone)/Tips"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AHeroBelowTheLevelOfItsQualityCantAdvance()
+    {
+        Menu("Camp", "menu1");
+        TestSupport.Click("Index/City/ModulePanel/Camp/TabView/listContent/item2/mToggle");
+        TestSupport.Click(ADVANCE + "HeadPanel/ScrollView/ListContent/item1");
+        Assert.Equal("Marcus", TestSupport.Text(ADVANCE + "heroDesc/left/Body/lbName", "Marcus"));
+        TestSupport.Click(ADVANCE + "Up");
+        Assert.Equal("The hero's level is too low.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The city wall (job 28): its defence teams, refuge, state and the allies defending it.
+[Collection("Engine")]
+public class WallTests : IDisposable
+{
+    private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
+    private const string WALL = "Index/City/ModulePanel/Wall/";
+
+    private string mData;
+    private GameServer.Server mServer;
+
+    public WallTests()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+        TestSupport.Click(BUILDS + "Wall");
+        TestSupport.Click(BUILDS + "Wall/BuildMenuPopup(Clone)/CircleList/menu1");
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
+    }
+
+    [Fact]
+    public void ATeamIsSetAndAnAllysTroopsAreSentHome()
+    {
+        TestSupport.Click(WALL + "TabView/listContent/item1/mToggle");
+        // team 1 has its hero and soldiers; teams 2 and 3 are marked empty
+        Assert.Equal("100", TestSupport.Text(WALL + "WallEmView(Clone)/GroupSelectView/AllSoldierLabel/AllSoldierNum"));
+        Assert.True(Engine.Find(WALL + "WallEmView(Clone)/GroupSelectView/Group2/Red").activeSelf);
+        TestSupport.Click(WALL + "WallEmView(Clone)/GroupSelectView/Confirm");
+        Assert.Equal("The defence is set.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+
+        TestSupport.Click(WALL + "TabView/listContent/item4/mToggle");
+        string ally = WALL + "WallFriendDefendView(Clone)/";
+        Assert.Equal("Bob Stone\nLv.12", TestSupport.Text(ally + "mLbNameLevel"));
+        Assert.Equal("Marcus", TestSupport.Text(ally + "mHeroList/item0/HeroItemRender/Name"));
+        TestSupport.Click(ally + "mFriendDefendView/btnReturn");
+        Assert.Equal("The ally's troops went home.", TestSupport.Text("Index/LabelAlert(Clone)/label", "The ally's troops went home."));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheRefugeTakesOnlyChosenSoldiers()
+    {
+        TestSupport.Click(WALL + "TabView/listContent/item2/mToggle");
+        string refuge = WALL + "WallRefugeView(Clone)/";
+        // the refuge is empty (8-15): its room is the wall's
+        Assert.Equal("[00ff00]0/100", TestSupport.Text(refuge + "InfoView/Solider/SoldierNum"));
+        TestSupport.Click(refuge + "InfoView/Confirm");
+        Assert.Equal("No soldiers to defend with.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+
+        TestSupport.Click(refuge + "SoldierSelectView/ScrollView/Grid/WallRefugeSoilderRender/Slider/Reduce");
+        TestSupport.Click(refuge + "InfoView/RefugeTime1");
+        TestSupport.Click(refuge + "InfoView/Confirm");
+        Assert.Equal("In the refuge: 100", TestSupport.Text(refuge + "RefugeView/Bg/RefugeNum"));
+        Assert.Equal("The soldiers are in the refuge.", TestSupport.Text("Index/TextAlert/Label1"));
+    }
+
+    [Fact]
+    public void TheStateShowsAWholeWallAndTheDefendersPreview()
+    {
+        TestSupport.Click(WALL + "TabView/listContent/item3/mToggle");
+        Assert.Equal("1000/1000", TestSupport.Text(WALL + "WallStateView(Clone)/Durability/DurabilityBar/Label"));
+        Assert.Equal("The wall is intact.", TestSupport.Text(WALL + "WallStateView(Clone)/WallDesc/IntactLabel"));
+
+        TestSupport.Click(WALL + "TabView/listContent/item1/mToggle");
+        Assert.Equal("100", TestSupport.Text(WALL + "WallEmView(Clone)/GroupSelectView/AllSoldierLabel/AllSoldierNum"));
+        TestSupport.Click(WALL + "WallEmView(Clone)/GroupSelectView/FastClear");
+        Assert.Equal("Marcus", TestSupport.Text(WALL + "WallFriendDetailPopup/Canvas/Detail/Heroes/Grid/Head1/HeroItemRender/Name"));
+    }
+}
