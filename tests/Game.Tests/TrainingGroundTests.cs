@@ -82,7 +82,7 @@ public class TrainingGroundTests : IDisposable
         Assert.Equal("C", TestSupport.Text(ADVANCE + "heroDesc/left/NowQuality"));
         TestSupport.Click(ADVANCE + "Up");
         Assert.Equal("B", TestSupport.Text(ADVANCE + "heroDesc/left/NowQuality", "B"));
-        Assert.Equal("Rally", TestSupport.Text("Index/TalentShowPopup(Clone)/View/name"));
+        Assert.Equal("Might II", TestSupport.Text("Index/TalentShowPopup(Clone)/View/name"));
 
         // the medals are spent: the next advance shows where to win more
         TestSupport.Click(ADVANCE + "Up");
