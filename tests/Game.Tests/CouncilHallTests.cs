@@ -72,4 +72,22 @@ public class CouncilHallTests : IDisposable
         Assert.Equal("1", TestSupport.Text(list + "item1/level", "1"));
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void GoldFinishesTheResearchInTheQueue()
+    {
+        TestSupport.Click(HALL + "TabView/listContent/item1/mToggle");
+        string list = HALL + "MeetingBusinessView(Clone)/ScrollView/ListContent/";
+        Assert.Equal("Transport", TestSupport.Text(list + "item0/name"));
+        TestSupport.Click(list + "item0");
+        TestSupport.Click("Index/ProductionUpgradePopup(Clone)/UpgradeBtn");
+        // more than five minutes left: the speed-up costs gold, asked first
+        TestSupport.Click(HALL + "MeetingQueueBar(Clone)/ProgressBar/SpeedUp");
+        Assert.Equal("10", TestSupport.Text("Index/FastPopup(Clone)/mLbGemCost"));
+        TestSupport.Click("Index/FastPopup(Clone)/mGemClear/btnGem");
+        TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
+        Assert.Equal("The queue is free: pick one to research.", TestSupport.Text(HALL + "MeetingQueueBar(Clone)/Tips"));
+        Assert.Equal(0, MeetingQueueBarController.Time);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
