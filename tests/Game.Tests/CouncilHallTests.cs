@@ -66,10 +66,11 @@ public class CouncilHallTests : IDisposable
         Assert.Equal("War Drills", TestSupport.Text(HALL + "MeetingTecnologyView(Clone)/ScrollView/ListContent/item1/name"));
         TestSupport.Click(HALL + "TabView/listContent/item4/mToggle");
         string list = HALL + "MeetingFormationView(Clone)/ScrollView/ListContent/";
-        Assert.Equal("[278527]Learn:[-]", TestSupport.Text(list + "item1/next/next1"));
-        TestSupport.Click(list + "item1");
+        Assert.Equal("Wedge", TestSupport.Text(list + "item1/name"));
+        Assert.Equal("[278527]Line 2[-]", TestSupport.Text(list + "item0/next/next2"));
+        TestSupport.Click(list + "item0");
         TestSupport.Click("Index/ProductionUpgradePopup(Clone)/UpgradeBtn");
-        Assert.Equal("1", TestSupport.Text(list + "item1/level", "1"));
+        Assert.Equal("2", TestSupport.Text(list + "item0/level", "2"));
         Assert.Empty(Engine.Exceptions);
     }
 
