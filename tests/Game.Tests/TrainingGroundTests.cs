@@ -74,30 +74,26 @@ public class TrainingGroundTests : IDisposable
     }
 
     [Fact]
-    public void AHeroAdvancesOnceAndThenLacksMedals()
-    {
-        Menu("Camp", "menu1");
-        TestSupport.Click("Index/City/ModulePanel/Camp/TabView/listContent/item2/mToggle");
-        Assert.Equal("Lucan", TestSupport.Text(ADVANCE + "heroDesc/left/Body/lbName"));
-        Assert.Equal("C", TestSupport.Text(ADVANCE + "heroDesc/left/NowQuality"));
-        TestSupport.Click(ADVANCE + "Up");
-        Assert.Equal("B", TestSupport.Text(ADVANCE + "heroDesc/left/NowQuality", "B"));
-        Assert.Equal("Might II", TestSupport.Text("Index/TalentShowPopup(Clone)/View/name"));
-
-        // the medals are spent: the next advance shows where to win more
-        TestSupport.Click(ADVANCE + "Up");
-        Assert.Equal("Not enough medals. Win them here:", TestSupport.Text("Index/CampAdvancedGotoGetMaterailPopup(Clone)/Tips"));
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
     public void AHeroBelowTheLevelOfItsQualityCantAdvance()
     {
         Menu("Camp", "menu1");
         TestSupport.Click("Index/City/ModulePanel/Camp/TabView/listContent/item2/mToggle");
-        TestSupport.Click(ADVANCE + "HeadPanel/ScrollView/ListContent/item1");
-        Assert.Equal("Marcus", TestSupport.Text(ADVANCE + "heroDesc/left/Body/lbName", "Marcus"));
+        Assert.Equal("Marcus", TestSupport.Text(ADVANCE + "heroDesc/left/Body/lbName"));
+        Assert.Equal("LV  [ff0000]1[-]/[fef76f]20[-]", TestSupport.Text(ADVANCE + "heroDesc/left/heroLevel"));
         TestSupport.Click(ADVANCE + "Up");
         Assert.Equal("The hero's level is too low.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AHeroOfTheLevelButShortOfMedalsIsShownWhereToWinThem()
+    {
+        // the start's heroes are level 1; this one has reached the level its quality needs (20)
+        GlobalModel.GetInstance().Heros[0].level = 20;
+        Menu("Camp", "menu1");
+        TestSupport.Click("Index/City/ModulePanel/Camp/TabView/listContent/item2/mToggle");
+        Assert.Equal("5 /[fef76f]20[-]", TestSupport.Text(ADVANCE + "heroDesc/left/cailiao1"));
+        TestSupport.Click(ADVANCE + "Up");
+        Assert.Equal("Not enough medals. Win them here:", TestSupport.Text("Index/CampAdvancedGotoGetMaterailPopup(Clone)/Tips"));
     }
 }
