@@ -659,7 +659,7 @@ public class BattleController : FightController
 			// over one second and trail behind as an afterimage.
 			mOwnerHpBar.value = (float)mOwnerCurHp / mOwnerMaxHp;
 
-			UITweenNumber.Begin(mLbOwnerHp, mOwnerCurHp, 1);
+			UITweenNumber.Begin(mLbOwnerHp, mOwnerCurHp, 1f);
 			UITweenBar.Begin(mOwnerHpClip, (float)mOwnerCurHp / mOwnerMaxHp, 1);
 		}
 		else			// 右侧血量变化
@@ -675,7 +675,7 @@ public class BattleController : FightController
 			}
 			mEnemyHpBar.value = (float)mEnemyCurHp / mEnemyMaxHp;
 			
-			UITweenNumber.Begin(mLbEnemyHp, mEnemyCurHp, 1);
+			UITweenNumber.Begin(mLbEnemyHp, mEnemyCurHp, 1f);
 			UITweenBar.Begin(mEnemyHpClip, (float)mEnemyCurHp / mEnemyMaxHp, 1);
 		}
 	}

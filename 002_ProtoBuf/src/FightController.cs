@@ -5,7 +5,7 @@ using UnityEngine;
 /// Base player for recorded combat steps. Each step calls ExecuteNextCourse when it finishes, so
 /// the steps form a chain that subclasses drive.
 /// </summary>
-public class FightController : Popup
+public class FightController : Controller
 {
     public const float SHAKER_TIME = 0.5f;
     public const float EFFECT_DELAY = 0.5f;

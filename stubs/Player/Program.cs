@@ -53,11 +53,13 @@ public static class Program
     }
 
     // The scene: its one object carries the start behaviour and is the UI's root (UIRoot), which the
-    // game's screens and popups are put under.
+    // game's screens and popups are put under, seen by the UI's camera (UICamera.currentCamera).
     private static void CreateStart()
     {
         GameObject go = new GameObject(sStart.Name);
         go.AddComponent<UIRoot>();
+        go.AddComponent<Camera>();
+        go.AddComponent<UICamera>();
         go.AddComponent(sStart);
     }
 
