@@ -11,7 +11,8 @@ using System.Text.RegularExpressions;
 namespace GameServer
 {
     /// <summary>
-    /// Socket replies: replies/DEST-CMD.txt, lines "class Name" (a reply class of the game) and
+    /// Socket replies: replies/DEST-CMD.txt (or DEST-CMD.VALUE.txt for a request with a string field of that
+    /// value, e.g. 77-1.worldboss.txt for a battle_type), lines "class Name" (a reply class of the game) and
     /// "member.member[index].member = value". A line "push DEST-CMD" starts a message the server sends
     /// after the reply, in the same form (a push: a resource the action changed, a reward). HTTP
     /// replies: replies/PATH (e.g. api/appstore/register.php),
@@ -43,6 +44,14 @@ namespace GameServer
                 mLastRequests[key] = request;
             }
             string path = Path.Combine(mFolder, key + ".txt");
+            // the reply to a request with a field of a given value, where one is kept: DEST-CMD.VALUE.txt
+            if (request != null)
+            {
+                foreach (object field in request.Values)
+                {
+                    if (field is string && File.Exists(Path.Combine(mFolder, key + "." + field + ".txt"))) path = Path.Combine(mFolder, key + "." + field + ".txt");
+                }
+            }
             if (!File.Exists(path)) return null;
 
             object reply = null;
