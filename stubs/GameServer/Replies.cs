@@ -11,8 +11,8 @@ using System.Text.RegularExpressions;
 namespace GameServer
 {
     /// <summary>
-    /// Socket replies: replies/DEST-CMD.txt (or DEST-CMD.VALUE.txt for a request with a string field of that
-    /// value, e.g. 77-1.worldboss.txt for a battle_type), lines "class Name" (a reply class of the game) and
+    /// Socket replies: replies/DEST-CMD.txt (or DEST-CMD.VALUE.txt for a request with a field of that value,
+    /// e.g. 77-1.worldboss.txt for a battle_type), lines "class Name" (a reply class of the game) and
     /// "member.member[index].member = value". A line "push DEST-CMD" starts a message the server sends
     /// after the reply, in the same form (a push: a resource the action changed, a reward). HTTP
     /// replies: replies/PATH (e.g. api/appstore/register.php),
@@ -49,7 +49,8 @@ namespace GameServer
             {
                 foreach (object field in request.Values)
                 {
-                    if (field is string && File.Exists(Path.Combine(mFolder, key + "." + field + ".txt"))) path = Path.Combine(mFolder, key + "." + field + ".txt");
+                    string kept = Path.Combine(mFolder, key + "." + Convert.ToString(field, CultureInfo.InvariantCulture) + ".txt");
+                    if (File.Exists(kept)) path = kept;
                 }
             }
             if (!File.Exists(path)) return null;
