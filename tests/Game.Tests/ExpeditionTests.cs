@@ -28,7 +28,7 @@ public class ExpeditionTests : IDisposable
     }
 
     [Fact]
-    public void AStageWonGetsItsStarAndOpensTheNext()
+    public void AStageWonGetsItsStarAndOpensTheNextWhichIsLost()
     {
         Assert.Equal("4/", TestSupport.Text(MAP + "Box/Animate/Star/CurNum"));
         TestSupport.Click(MAP + "BackGround/builds/build2/Build");
@@ -43,6 +43,11 @@ public class ExpeditionTests : IDisposable
         TestSupport.Frames(() => Engine.Find(MAP + "BackGround/builds/build2/star").activeSelf);
         Assert.True(Engine.Find(MAP + "BackGround/builds/build2/star").activeSelf);
         Assert.Equal(1, ModelManager.GetModel<ExpeditionModel>().mapValue.listVO.npc_info[3].show);
+
+        // the keep is too strong: the battle is lost, and its orders are returned
+        TestSupport.Click(MAP + "BackGround/builds/build3/Build");
+        TestSupport.Click(MAP + "ExpeditionPopup/Btn_fight");
+        Assert.Equal("The orders of this fight are returned.", TestSupport.Text("Index/City/ModulePanel/Battle/BattleLosePopup(Clone)/Lose/lbLose"));
         BattleTests.NothingThrown();
     }
 
