@@ -58,7 +58,7 @@ public class ArenaTests : IDisposable
 
         TestSupport.Click("Index/ArenaShopPopup(Clone)/ScrollView/ListLayoutTiled/item0");
         TestSupport.Click("Index/ArenaShopInfoPopup(Clone)/BtnBuy");
-        Assert.Equal("Bought.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.Equal("Bought!", TestSupport.Text("Index/LabelAlert(Clone)/label"));
         Assert.Equal("50", TestSupport.Text("Index/ArenaShopPopup(Clone)/Botton/LabelPoint", "50"));
         Assert.Equal("Left: 1", TestSupport.Text("Index/ArenaShopPopup(Clone)/ScrollView/ListLayoutTiled/item0/LabelLimitNum"));
     }
@@ -73,7 +73,7 @@ public class ArenaTests : IDisposable
         // the server pushed the gems left: none
         TestSupport.Click(ARENA + "BtnBuyDekaronNum");
         TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
-        Assert.Equal("Not enough gems. Go to the gem shop?", TestSupport.Text("Index/Alert(Clone)/text"));
+        Assert.Equal("Not enough gold. Buy gold now?", TestSupport.Text("Index/Alert(Clone)/text"));
         Assert.Equal("6/10", TestSupport.Text(ARENA + "LblDekaronNum"));
     }
 }

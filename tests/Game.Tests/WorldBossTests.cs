@@ -31,7 +31,7 @@ public class WorldBossTests : IDisposable
     {
         Assert.Equal("Ann Lee", TestSupport.Text(BOSS + "Ranking/ListRank/List/item2/Name"));
         // the button offers the cooldown's reset until it is over, then attacks
-        Assert.Equal("Reset\ncooldown", TestSupport.Text(BOSS + "BottomStart/Btn_attack/Label", "Reset\ncooldown"));
+        Assert.Equal("Cooling\ndown", TestSupport.Text(BOSS + "BottomStart/Btn_attack/Label", "Cooling\ndown"));
         Assert.Equal("Attack", TestSupport.Text(BOSS + "BottomStart/Btn_attack/Label", "Attack"));
         TestSupport.Click(BOSS + "BottomStart/Btn_attack");
 
@@ -46,7 +46,7 @@ public class WorldBossTests : IDisposable
     public void TheCooldownIsNotResetWithoutTheGemsItCosts()
     {
         TestSupport.Click(BOSS + "BottomStart/Btn_attack");
-        Assert.Equal("Reset the cooldown for 150 gems?", TestSupport.Text("Index/GoldAlert(Clone)/text"));
+        Assert.Equal("Revive now for 150 gold?", TestSupport.Text("Index/GoldAlert(Clone)/text"));
         TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
         Assert.Equal("Not enough gold. Recharge now?", TestSupport.Text("Index/Alert(Clone)/text"));
         Assert.Null(Engine.Find("Index/City/ModulePanel/Battle"));
