@@ -52,11 +52,13 @@ public static class TestSupport
         return server;
     }
 
-    // The start object, as the Player (the engine) makes it: the start behaviour on the UI's root
+    // The start object, as the Player (the engine) makes it: the start behaviour on the UI's root, seen by its camera
     public static Index StartObject()
     {
         GameObject go = new GameObject("Index");
         go.AddComponent<UIRoot>();
+        go.AddComponent<Camera>();
+        go.AddComponent<UICamera>();
         return go.AddComponent<Index>();
     }
 
