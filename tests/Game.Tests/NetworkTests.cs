@@ -81,7 +81,7 @@ public class NetworkTests
     [Fact]
     public void HttpPostGetsTheReplyTextOnTheMainThread()
     {
-        GameServer.Server server = new GameServer.Server(0, TestSupport.FreePort(), GameServer.Server.RepliesFolder(), null);
+        GameServer.Server server = TestSupport.NewServer(null);
         server.Start();
         try
         {

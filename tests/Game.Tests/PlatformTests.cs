@@ -5,7 +5,7 @@ using Xunit;
 [Collection("Engine")]
 public class PlatformTests : IDisposable
 {
-    private GameServer.Server mServer = new GameServer.Server(0, TestSupport.FreePort(), GameServer.Server.RepliesFolder(), null);
+    private GameServer.Server mServer = TestSupport.NewServer(null);
 
     public PlatformTests()
     {

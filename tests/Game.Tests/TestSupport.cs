@@ -40,7 +40,7 @@ public static class TestSupport
     {
         data = Path.Combine(Path.GetTempPath(), "slg-start-" + Guid.NewGuid().ToString("N"));
         Copy(DataFolder(), data);
-        GameServer.Server server = new GameServer.Server(0, FreePort(), GameServer.Server.RepliesFolder(), data);
+        GameServer.Server server = NewServer(data);
         server.Start();
         string channel = Path.Combine(data, "channel.xml");
         File.WriteAllText(channel, File.ReadAllText(channel).Replace("port=\"7100\"", "port=\"" + server.Port + "\"")
@@ -69,6 +69,15 @@ public static class TestSupport
         Engine.DataFolder = null;
         Config.IsLogined = false;
         Directory.Delete(data, true);
+    }
+
+    // A server stand-in on free ports, both chosen here: a socket on port 0 could be given the web API's port, just freed
+    public static GameServer.Server NewServer(string data)
+    {
+        int port = FreePort();
+        int http = FreePort();
+        while (http == port) http = FreePort();
+        return new GameServer.Server(port, http, GameServer.Server.RepliesFolder(), data);
     }
 
     public static int FreePort()
