@@ -5,25 +5,10 @@ using Xunit;
 // Activities (job 22): the activity list and its views, the seven-day event, the activity degree,
 // the rebate summons and glory, each from its navigation button
 [Collection("Engine")]
-public class ActivityTests : IDisposable
+public class ActivityTests : CityTest
 {
     private const string NAVIGATIONS = "Index/City/UIPanel/AnchorTopRight/Buttons/Navigations/";
     private const string ACTIVITY = "Index/City/ModulePanel/Activity/";
-
-    private string mData;
-    private GameServer.Server mServer;
-
-    public ActivityTests()
-    {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
-    }
 
     [Fact]
     public void TheActivityListShowsTheServersActivitiesAndALevelGiftIsClaimed()

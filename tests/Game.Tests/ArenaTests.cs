@@ -5,26 +5,15 @@ using Xunit;
 // The arena (job 17), from the Daily screen's Arena row: the opponents, a challenge and its battle, the
 // credit, the shop and the challenges bought with gems, against the server stand-in.
 [Collection("Engine")]
-public class ArenaTests : IDisposable
+public class ArenaTests : CityTest
 {
     private const string ARENA = "Index/City/ModulePanel/Arena/Panel/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public ArenaTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         BattleTests.DailyRow("Arena");
         // the daily credit not claimed yet opens with the arena
         TestSupport.Click("Index/ArenaCreditPopup(Clone)/ButtonClose");
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     [Fact]

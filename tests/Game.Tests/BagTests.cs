@@ -5,24 +5,9 @@ using Xunit;
 // The bag and the storage (job 26), as the Player opens them from the city: the items of the item list
 // (5-1), an item used (5-13), the Storage building's window
 [Collection("Engine")]
-public class BagTests : IDisposable
+public class BagTests : CityTest
 {
     private const string BAG = "Index/City/ModulePanel/Bag/";
-
-    private string mData;
-    private GameServer.Server mServer;
-
-    public BagTests()
-    {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
-    }
 
     [Fact]
     public void TheLordsChestIsUsedUpAndGivesSilverExperienceAndAHero()

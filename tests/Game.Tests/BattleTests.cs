@@ -6,11 +6,8 @@ using Xunit;
 // screens the jobs open (an expedition report; the room and team battles of the treasure map and the
 // legion, through BattleController.ShowRoomReport and ShowTeamReport as those screens call them).
 [Collection("Engine")]
-public class BattleTests : IDisposable
+public class BattleTests : CityTest
 {
-    private string mData;
-    private GameServer.Server mServer;
-
     // The start object as the Player makes it, with the UI's camera, which the battle screens use
     // A row of the Daily screen (navigation Daily) entered: the rows are Arena, UnderPalace, TreasureMap, WorldBoss, Treasury
     public static void DailyRow(string module)
@@ -33,18 +30,6 @@ public class BattleTests : IDisposable
         Func<bool> shows = () => Engine.Find(path) != null && Array.Exists(Engine.Find(path).GetComponentsInChildren<UILabel>(), label => label.text == text);
         TestSupport.Frames(shows);
         return shows();
-    }
-
-    public BattleTests()
-    {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     [Fact]

@@ -5,31 +5,9 @@ using Xunit;
 // The city (job 4): its navigation buttons, the building menus and what they do, through the program
 // as the Player runs it against the server stand-in.
 [Collection("Engine")]
-public class CityTests : IDisposable
+public class CityTests : CityTest
 {
     private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
-
-    private string mData;
-    private GameServer.Server mServer;
-
-    public CityTests()
-    {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
-    }
-
-    // A building's menu item: its menu opens on a click, then the item is clicked
-    private static void Menu(string build, string item)
-    {
-        TestSupport.Click(BUILDS + build);
-        TestSupport.Click(BUILDS + build + "/BuildMenuPopup(Clone)/CircleList/" + item);
-    }
 
     [Fact]
     public void TheNavigationOpensModulesAndAnUpgradeQueuesTheBuildingUntilGoldSpeedsItUp()
@@ -41,7 +19,7 @@ public class CityTests : IDisposable
         Assert.Same(TestSupport.WaitFor("Index/City/ModulePanel/Shop"), ModuleManager.Current);
         ModuleManager.Hide();
 
-        Menu("Town", "menu0");
+        TestSupport.Menu("Town", "menu0");
         Assert.Equal("Lv.2", TestSupport.Text(BUILDS + "Town/Info/lbLevel", "Lv.2"));
         Assert.Equal("00:29:59", TestSupport.Text(BUILDS + "Town/TimeBar/Bar/Label", "00:29:59"));
 
@@ -62,11 +40,11 @@ public class CityTests : IDisposable
         Assert.Equal("Lv.1", TestSupport.Text(BUILDS + "House1/Info/lbLevel", "Lv.1"));
         Assert.False(Engine.Find(BUILDS + "House1/Unlock").activeSelf);
 
-        Menu("House", "menu1");
+        TestSupport.Menu("House", "menu1");
         Assert.Equal("+120", TestSupport.Text("Index/TextAlert/Label1"));
         // the top bar waits for the collection, then shows the silver the server pushed
         Assert.Equal("5,120", TestSupport.Text("Index/City/UIPanel/AnchorTopRight/InfoGrid/Gold/Label", "5,120"));
-        Menu("Farm", "menu1");
+        TestSupport.Menu("Farm", "menu1");
         Assert.Equal(1200, GlobalModel.GetUser().forage);
     }
 
@@ -80,7 +58,7 @@ public class CityTests : IDisposable
         Assert.NotNull(Engine.Find("Index/LabelAlert(Clone)"));
         Assert.Null(Engine.Find(BUILDS + "Alchemy/BuildMenuPopup(Clone)"));
 
-        Menu("Smithy", "menu1");
+        TestSupport.Menu("Smithy", "menu1");
         // the building's tab shows its level once the town's bonuses (10-1) arrived
         Assert.Equal("1", TestSupport.Text("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/Info/NowInfo/level"));
         TestSupport.Click("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/Build/btnUpGrade");

@@ -5,26 +5,15 @@ using Xunit;
 // The council hall (job 12): its business, military, world soldiers and formation tabs, whose
 // researches share one queue, through the program against the server stand-in.
 [Collection("Engine")]
-public class CouncilHallTests : IDisposable
+public class CouncilHallTests : CityTest
 {
     private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
     private const string HALL = "Index/City/ModulePanel/Meeting/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public CouncilHallTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         TestSupport.Click(BUILDS + "Meeting");
         TestSupport.Click(BUILDS + "Meeting/BuildMenuPopup(Clone)/CircleList/menu1");
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     [Fact]

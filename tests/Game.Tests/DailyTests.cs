@@ -5,27 +5,12 @@ using Xunit;
 // The Daily screen and what it leads to: the treasury and the treasure map (job 15), the under palace (job 19),
 // and alchemy (job 16), open once the treasury's rewards raise the lord to level 10
 [Collection("Engine")]
-public class DailyTests : IDisposable
+public class DailyTests : CityTest
 {
     private const string DAILY = "Index/City/ModulePanel/Daily/View/ScrollView/ListContent/";
     private const string VAULT = "Index/TreasuryView(Clone)/UIPanel/";
     private const string FLOOR = "Index/UnderBattlePopup(Clone)/";
     private const string ALCHEMY = "Index/City/ModulePanel/Alchemy/";
-
-    private string mData;
-    private GameServer.Server mServer;
-
-    public DailyTests()
-    {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
-    }
 
     // The Daily screen's row of a module, then its enter button
     private static void Row(string item)

@@ -6,25 +6,14 @@ using Xunit;
 // stages, a stage fought, its fights bought again, the star boxes and the stars of all chapters, and
 // what the stages and chapters refuse.
 [Collection("Engine")]
-public class ExpeditionTests : IDisposable
+public class ExpeditionTests : CityTest
 {
     private const string MAP = "Index/City/Expedition/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public ExpeditionTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         TestSupport.Click("Index/City/UIPanel/AnchorBottomLeft/Expedition");
         Assert.Equal("The Border", TestSupport.Text(MAP + "Bottom/Name"));
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 // The legion (job 21): the building Family's window, through the program as the Player runs it
 // against the server stand-in.
 [Collection("Engine")]
-public class FamilyTests : IDisposable
+public class FamilyTests : CityTest
 {
     private const string BUILD = "Index/City/Home/BuildScalePanel/BuildTransform/Family";
     private const string WINDOW = "Index/City/ModulePanel/Family/";
@@ -13,22 +13,11 @@ public class FamilyTests : IDisposable
     private const string OWN = WINDOW + "FamilyOwnInfoView(Clone)/";
     private const string CREATE = "Index/FamilyCreateSetPopup(Clone)/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public FamilyTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         // the building's menu: Enter opens the legion's window
         TestSupport.Click(BUILD);
         TestSupport.Click(BUILD + "/BuildMenuPopup(Clone)/CircleList/menu1");
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     // The player creates a legion, named as typed: the window turns to the legion's own page

@@ -5,25 +5,14 @@ using Xunit;
 // The generals (job 6), opened from the city's navigation: the heroes of the server's 2-1 reply, their
 // equipment, pieces, training slots and formation, through the program as the Player runs it.
 [Collection("Engine")]
-public class GeneralsTests : IDisposable
+public class GeneralsTests : CityTest
 {
     private const string G = "Index/City/ModulePanel/Generals/";
     private const string HEROES = G + "GeneralsEquipmentView(Clone)/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public GeneralsTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Generals");
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     private static void Tab(int index)

@@ -5,26 +5,11 @@ using Xunit;
 // Mail, friends and chat (job 24): the navigations Mail, Friend and Chat, through the program as the
 // Player runs it against the server stand-in.
 [Collection("Engine")]
-public class MailTests : IDisposable
+public class MailTests : CityTest
 {
     private const string MAIL = "Index/City/ModulePanel/Mail/";
     private const string FRIEND = "Index/City/ModulePanel/Friend/View/";
     private const string CHAT = "Index/City/ModulePanel/Chat/View/";
-
-    private string mData;
-    private GameServer.Server mServer;
-
-    public MailTests()
-    {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
-    }
 
     [Fact]
     public void AReportIsReadAGiftTakenAFriendAskedAndAChatLineSent()

@@ -5,26 +5,15 @@ using Xunit;
 // The market (job 11), as the Player enters it from the Market building's menu: weapons for silver (7-1,
 // 7-2) and grain traded for silver (7-3, 7-4)
 [Collection("Engine")]
-public class MarketTests : IDisposable
+public class MarketTests : CityTest
 {
     private const string MARKET = "Index/City/ModulePanel/Market/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public MarketTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         string build = "Index/City/Home/BuildScalePanel/BuildTransform/Market";
         TestSupport.Click(build);
         TestSupport.Click(build + "/BuildMenuPopup(Clone)/CircleList/menu1");
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     [Fact]

@@ -6,24 +6,13 @@ using Xunit;
 // Activity screen with its package (26-33) and the time it has left; a plain gem pack's popup buys
 // through the store stand-in, which answers unpaid
 [Collection("Engine")]
-public class PayOfferTests : IDisposable
+public class PayOfferTests : CityTest
 {
     private const string LIST = "Index/City/ModulePanel/Pay/View/ScrollView/ListContent/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public PayOfferTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         TestSupport.Click("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Diamond/Add");
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     [Fact]

@@ -5,26 +5,11 @@ using Xunit;
 // Places, the world's cities, mines, the war hall, the farm, force collection and the siege (job 29),
 // through the program as the Player runs it against the server stand-in.
 [Collection("Engine")]
-public class PlacesTests : IDisposable
+public class PlacesTests : CityTest
 {
     private const string NAV = "Index/City/UIPanel/AnchorBottomRight/";
     private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
     private const string GOLD = "Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Diamond/Label";
-
-    private string mData;
-    private GameServer.Server mServer;
-
-    public PlacesTests()
-    {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
-    }
 
     private static void More(string button)
     {

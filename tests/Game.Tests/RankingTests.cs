@@ -4,24 +4,9 @@ using Xunit;
 
 // The ranking (job 25): its boards from the server stand-in, and a player's info from a row
 [Collection("Engine")]
-public class RankingTests : IDisposable
+public class RankingTests : CityTest
 {
     private const string RANKING = "Index/City/ModulePanel/Ranking/Panel/";
-
-    private string mData;
-    private GameServer.Server mServer;
-
-    public RankingTests()
-    {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
-    }
 
     [Fact]
     public void TheBoardsShowTheServersRowsAndAPlayersRowOpensHisInfo()

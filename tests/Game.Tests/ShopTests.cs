@@ -5,24 +5,13 @@ using Xunit;
 // The shop (job 9), as the Player opens it from the city's navigation: the equipment shop (18-3, 18-4), the
 // running package's tab (26-33) and the limited-time discounts (18-1)
 [Collection("Engine")]
-public class ShopTests : IDisposable
+public class ShopTests : CityTest
 {
     private const string SHOP = "Index/City/ModulePanel/Shop/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public ShopTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         TestSupport.Click("Index/City/UIPanel/AnchorTopRight/Buttons/Navigations/Shop");
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     [Fact]

@@ -6,19 +6,13 @@ using Xunit;
 // made the lord level 5 and brought a general (a piece's details show against a general's level):
 // strengthen (5-7), compose (5-8), enchant (5-9) and passing enchantments on (5-18)
 [Collection("Engine")]
-public class SmithyTests : IDisposable
+public class SmithyTests : CityTest
 {
     private const string SMITHY = "Index/City/ModulePanel/Smithy/";
     private const string ENCHANT = SMITHY + "SmithyEnchantView(Clone)/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public SmithyTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Bag");
         TestSupport.Click("Index/City/ModulePanel/Bag/View/ItemDescView/Grid/btnUse");
         TestSupport.Frames(() => GlobalModel.GetInstance().Heros.Count == 1);
@@ -26,11 +20,6 @@ public class SmithyTests : IDisposable
         string build = "Index/City/Home/BuildScalePanel/BuildTransform/Smithy";
         TestSupport.Click(build);
         TestSupport.Click(build + "/BuildMenuPopup(Clone)/CircleList/menu1");
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     private static void Tab(int index)

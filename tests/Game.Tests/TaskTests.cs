@@ -4,25 +4,10 @@ using Xunit;
 
 // Tasks (job 23): the main tasks from the city's task tip, achievements and quests from the More panel
 [Collection("Engine")]
-public class TaskTests : IDisposable
+public class TaskTests : CityTest
 {
     private const string MAIN = "Index/City/ModulePanel/Task/TaskMainView(Clone)/";
     private const string QUEST = "Index/City/ModulePanel/Quest/Panel/";
-
-    private string mData;
-    private GameServer.Server mServer;
-
-    public TaskTests()
-    {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
-    }
 
     private static void More(string button)
     {

@@ -5,27 +5,16 @@ using Xunit;
 // The tavern (job 7), entered from its building's menu: its heroes, a hero summoned from his pieces and a
 // challenger fought, through the program as the Player runs it.
 [Collection("Engine")]
-public class TavernTests : IDisposable
+public class TavernTests : CityTest
 {
     private const string T = "Index/City/ModulePanel/Tavern/";
     private const string CHALLENGE = T + "TavernChallengeView(Clone)/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public TavernTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         string tavern = "Index/City/Home/BuildScalePanel/BuildTransform/Tavern";
         TestSupport.Click(tavern);
         TestSupport.Click(tavern + "/BuildMenuPopup(Clone)/CircleList/menu1");
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     private static void Tab(int index)

@@ -155,6 +155,14 @@ public static class TestSupport
         Engine.Frame();
     }
 
+    // A building's menu item: its menu opens on a click on the building, then the item is clicked
+    public static void Menu(string build, string item)
+    {
+        string path = "Index/City/Home/BuildScalePanel/BuildTransform/" + build;
+        Click(path);
+        Click(path + "/BuildMenuPopup(Clone)/CircleList/" + item);
+    }
+
     public static void Type(string path, string text)
     {
         WaitFor(path).GetComponents<UIInput>()[0].value = text;
@@ -180,5 +188,24 @@ public static class TestSupport
         Type("Index/Create/BottomPanel/Input", "Ann Lee");
         Click("Index/Create/BottomPanel/btnConfirm");
         WaitFor("Index/City/Home/BuildScalePanel/BuildTransform/Town/Info/lbLevel");
+    }
+}
+
+// A test that begins in the city: the server stand-in on its own ports, the start object and a new character
+public abstract class CityTest : IDisposable
+{
+    protected readonly GameServer.Server mServer;
+    private readonly string mData;
+
+    protected CityTest()
+    {
+        mServer = TestSupport.Start(out mData);
+        TestSupport.StartObject();
+        TestSupport.ToCity(mServer);
+    }
+
+    public void Dispose()
+    {
+        TestSupport.Stop(mServer, mData);
     }
 }

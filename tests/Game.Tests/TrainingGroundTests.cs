@@ -5,37 +5,16 @@ using Xunit;
 // The training ground and the barracks (job 13): conscripting soldiers, the hospital, the levy of
 // the building's menu, and advancing a hero, through the program against the server stand-in.
 [Collection("Engine")]
-public class TrainingGroundTests : IDisposable
+public class TrainingGroundTests : CityTest
 {
     private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
     private const string GROUND = "Index/City/ModulePanel/Training/";
     private const string ADVANCE = "Index/City/ModulePanel/Camp/CampAdvancedView(Clone)/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
-    public TrainingGroundTests()
-    {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
-    }
-
-    private static void Menu(string build, string item)
-    {
-        TestSupport.Click(BUILDS + build);
-        TestSupport.Click(BUILDS + build + "/BuildMenuPopup(Clone)/CircleList/" + item);
-    }
-
     [Fact]
     public void SoldiersTrainInTheQueueAndASecondTrainingWaits()
     {
-        Menu("Training", "menu1");
+        TestSupport.Menu("Training", "menu1");
         TestSupport.Click(GROUND + "TabView/listContent/item1/mToggle");
         string soldiers = GROUND + "TrainingConscriptView(Clone)/mSoldierList/";
         Assert.Equal("60", TestSupport.Text(soldiers + "item0/soldier0/lbNum"));
@@ -61,11 +40,11 @@ public class TrainingGroundTests : IDisposable
     [Fact]
     public void TheMenusLevyBringsSoldiersAndTheHospitalHeals()
     {
-        Menu("Training", "menu2");
+        TestSupport.Menu("Training", "menu2");
         TestSupport.Frames(() => GlobalModel.GetUser().army_num == 150);
         Assert.Equal(150, GlobalModel.GetUser().army_num);
 
-        Menu("Training", "menu1");
+        TestSupport.Menu("Training", "menu1");
         TestSupport.Click(GROUND + "TabView/listContent/item2/mToggle");
         Assert.Equal("[00ff00]Wounded: 20/200[-]", TestSupport.Text(GROUND + "TrainingHospitalView(Clone)/mLbHospitalArmy"));
         TestSupport.Click(GROUND + "TrainingHospitalView(Clone)/mBtnTreat");
@@ -76,7 +55,7 @@ public class TrainingGroundTests : IDisposable
     [Fact]
     public void AHeroBelowTheLevelOfItsQualityCantAdvance()
     {
-        Menu("Camp", "menu1");
+        TestSupport.Menu("Camp", "menu1");
         TestSupport.Click("Index/City/ModulePanel/Camp/TabView/listContent/item2/mToggle");
         Assert.Equal("Marcus", TestSupport.Text(ADVANCE + "heroDesc/left/Body/lbName"));
         Assert.Equal("LV  [ff0000]1[-]/[fef76f]20[-]", TestSupport.Text(ADVANCE + "heroDesc/left/heroLevel"));
@@ -90,7 +69,7 @@ public class TrainingGroundTests : IDisposable
     {
         // the start's heroes are level 1; this one has reached the level its quality needs (20)
         GlobalModel.GetInstance().Heros[0].level = 20;
-        Menu("Camp", "menu1");
+        TestSupport.Menu("Camp", "menu1");
         TestSupport.Click("Index/City/ModulePanel/Camp/TabView/listContent/item2/mToggle");
         Assert.Equal("5 /[fef76f]20[-]", TestSupport.Text(ADVANCE + "heroDesc/left/cailiao1"));
         TestSupport.Click(ADVANCE + "Up");

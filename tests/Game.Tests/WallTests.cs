@@ -4,26 +4,15 @@ using Xunit;
 
 // The city wall (job 28): its defence teams, refuge, state and the allies defending it.
 [Collection("Engine")]
-public class WallTests : IDisposable
+public class WallTests : CityTest
 {
     private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
     private const string WALL = "Index/City/ModulePanel/Wall/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public WallTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         TestSupport.Click(BUILDS + "Wall");
         TestSupport.Click(BUILDS + "Wall/BuildMenuPopup(Clone)/CircleList/menu1");
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     [Fact]

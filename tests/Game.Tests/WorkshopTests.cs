@@ -5,26 +5,11 @@ using Xunit;
 // The workshop (job 14, building ProductionCenter) and the process module (More panel): upgrading a
 // workshop, its queue and daily reward, the caps between the levels, the levy and collection.
 [Collection("Engine")]
-public class WorkshopTests : IDisposable
+public class WorkshopTests : CityTest
 {
     private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
     private const string SHOP = "Index/City/ModulePanel/ProductionCenter/";
     private const string CARDS = SHOP + "Center/ScrollView/ListContent/";
-
-    private string mData;
-    private GameServer.Server mServer;
-
-    public WorkshopTests()
-    {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
-    }
 
     private static void Open()
     {

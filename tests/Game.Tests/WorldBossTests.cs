@@ -5,25 +5,14 @@ using Xunit;
 // The world boss (job 20), from the Daily screen's WorldBoss row: the boss and its rank, an attack and
 // its result, the cooldown, the inspiration, the rank and rule popups and the boss's end.
 [Collection("Engine")]
-public class WorldBossTests : IDisposable
+public class WorldBossTests : CityTest
 {
     private const string BOSS = "Index/City/ModulePanel/WorldBoss/";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public WorldBossTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         BattleTests.DailyRow("WorldBoss");
         Assert.Equal("3000/100000", TestSupport.Text(BOSS + "Top/BossHpBar/Hp"));
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     [Fact]

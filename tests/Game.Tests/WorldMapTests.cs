@@ -5,29 +5,18 @@ using Xunit;
 // The world map (job 5): its cells from the map replies, a march on a monster and its queue, the castle's
 // bonuses, marks, through the program as the Player runs it against the server stand-in.
 [Collection("Engine")]
-public class WorldMapTests : IDisposable
+public class WorldMapTests : CityTest
 {
     private const string MAP = "Index/City/BigMap/";
     private const string CELLS = MAP + "BuildScalePanel/BuildTransform/BigMapCellRender";
     private const string MARCH = MAP + "BigMapExpedition/Canvas/";
     private const string ALERT = "Index/LabelAlert(Clone)/label";
 
-    private string mData;
-    private GameServer.Server mServer;
-
     public WorldMapTests()
     {
-        mServer = TestSupport.Start(out mData);
-        TestSupport.StartObject();
-        TestSupport.ToCity(mServer);
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/BigMap");
         // the castle (20,20) is the middle of the 13 x 9 cells around it, the first of which is (14,16)
         Assert.Equal("Ann Lee", TestSupport.Text(CELLS + "[58]/Castle/Name"));
-    }
-
-    public void Dispose()
-    {
-        TestSupport.Stop(mServer, mData);
     }
 
     // The toast's text, then it is waited out
