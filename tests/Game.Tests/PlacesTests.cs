@@ -39,6 +39,8 @@ public class PlacesTests : CityTest
     {
         More("World");
         string world = "Index/City/World/BuildScalePanel/BuildTransform/";
+        // the city's holder, once the world's cities (40-6) arrived
+        Assert.Equal("Iron Moss\nHillfort", TestSupport.Text(world + "Hillfort/Info/lbName", "Iron Moss\nHillfort"));
         TestSupport.Click(world + "Hillfort");
         TestSupport.Click(world + "Hillfort/BuildMenuPopup(Clone)/CircleList/menu2");
         Assert.Equal("[e02800]Iron Hills[-]\n[320000]Iron output +10%[-]", TestSupport.Text("Index/WorldDescPopup(Clone)/lbBuff"));
