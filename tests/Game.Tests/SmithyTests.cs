@@ -4,7 +4,7 @@ using Xunit;
 
 // The smithy (job 8), as the Player enters it from the Smithy building's menu after the Lord's chest has
 // made the lord level 5 and brought a general (a piece's details show against a general's level):
-// strengthen (5-7), compose (5-8), enchant (5-9) and passing enchantments on (5-18)
+// strengthen (5-7), compose (5-8), enchant and wash (5-9, 5-10) and passing enchantments on (5-18)
 [Collection("Engine")]
 public class SmithyTests : CityTest
 {
@@ -47,6 +47,23 @@ public class SmithyTests : CityTest
         TestSupport.Frames(() => Engine.Find(ENCHANT + "BaseView/ButtonWashToNew").activeSelf);
         Assert.False(Engine.Find(ENCHANT + "BaseView/Button").activeSelf);
         Assert.Equal(2, GlobalModel.GetInstance().GetEquipByTID(301).property.Length);
+
+        // a wash of five (5-9) shows what it changed, to keep or give up (5-10)
+        string added = ENCHANT + "WashView/EquipInfoView/AddAttribute/AddDesc/";
+        TestSupport.Click(ENCHANT + "BaseView/ButtonWash");
+        TestSupport.Click(ENCHANT + "WashView/ButtonsView/Button3");
+        Assert.Equal("[00ff00](+4)↑\n[ff0000](-1)↓\n", TestSupport.Text(added + "Desc2"));
+        TestSupport.Click(ENCHANT + "WashView/ButtonsView/Change");
+        UILabel change = Engine.Find(added + "Desc2").GetComponent<UILabel>();
+        TestSupport.Frames(() => change.text == "");
+        Assert.Equal("", change.text);
+        Assert.Equal("[0088FF]+ 14[-]\n[0088FF]+ 1[-]\n[0088FF]+ 1[-]", TestSupport.Text(added + "Desc1"));
+        Assert.True(Engine.Find(ENCHANT + "WashView/ButtonsView/Button2").activeSelf);
+        TestSupport.Click(ENCHANT + "WashView/ButtonsView/Button3");
+        TestSupport.Click(ENCHANT + "WashView/ButtonsView/Back");
+        TestSupport.Click("Index/Alert(Clone)/btnYes");
+        TestSupport.Frames(() => GlobalModel.GetInstance().GetEquipByTID(301).wash_finall[0].value == "10");
+        Assert.Equal("10", GlobalModel.GetInstance().GetEquipByTID(301).wash_finall[0].value);
         TestSupport.Click(ENCHANT + "BaseView/ButtonWashToNew");
         TestSupport.Click(ENCHANT + "WashToNewEquipView/RightEquipInfo/ItemAdd");
         TestSupport.Click("Index/SmithyWashToNewEquipListPopup(Clone)/ScrollView/ListContent/item0");
@@ -78,5 +95,8 @@ public class SmithyTests : CityTest
         Assert.Equal(11010102, GlobalModel.GetInstance().GetEquipByTID(501).item_id);
         Assert.Null(GlobalModel.GetInstance().GetEquipByTID(201));
         Assert.Equal(3500, GlobalModel.GetUser().silver);
+        // the tab unlocks once the compose effect has played
+        Assert.Equal("Steel Sword composed!", TestSupport.Text("Index/LabelAlert(Clone)/label", "Steel Sword composed!"));
+        Assert.False(Engine.Find(compose + "PanelLock").activeSelf);
     }
 }
