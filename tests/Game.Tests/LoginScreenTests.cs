@@ -27,6 +27,8 @@ public class LoginScreenTests : IDisposable
     public void TheSecondServerOfTheListIsPickedEnteredAndKeptAsTheLastLogin()
     {
         Assert.Equal("Local", TestSupport.Text("Index/Login/Bottom/ChannelButton/Label"));
+        // the web API ("http://" + channel host + "/api/...") is on the test server's own port
+        Config.Host = "127.0.0.1:" + mServer.HttpPort;
         TestSupport.Frames(() => Engine.Find("Index/PreNotice") == null);
         TestSupport.Click("Index/Login/Bottom/ChannelButton");
         Assert.Equal("Local", TestSupport.Text(WINDOW + "ScrollView/Layout/item0/label"));
@@ -36,7 +38,6 @@ public class LoginScreenTests : IDisposable
 
         TestSupport.Click(WINDOW + "ScrollView/Layout/item1");
         Assert.Equal("Second", TestSupport.Text("Index/Login/Bottom/ChannelButton/Label", "Second"));
-        // the web API ("http://" + channel host + "/api/...") is on the test server's own port
         Config.Host = "127.0.0.1:" + mServer.HttpPort;
         TestSupport.Frames(() => Engine.Find("Index/PreNotice") == null);
         TestSupport.Click("Index/Login/Bottom/EnterButton");

@@ -31,6 +31,8 @@ public class PayOfferTests : CityTest
         TestSupport.Click(LIST + "item1/item1/Btn");
         // 60 gems, doubled on the first purchase
         Assert.Equal("#D# 120", TestSupport.Text("Index/RechargeDetailPopup(Clone)/Type1/Desc2/Total"));
+        // the store's order is checked at the channel's host ("http://" + host + "/api/..."), here the web API's port
+        ModelManager.GetModel<LoginModel>().ChannelValue.host = Config.Host;
         string log = TestSupport.Captured(console =>
         {
             TestSupport.Click("Index/RechargeDetailPopup(Clone)/Button/Confirm");
