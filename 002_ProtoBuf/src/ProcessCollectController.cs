@@ -88,6 +88,8 @@ public class ProcessCollectController : TabView
         mLblBao = UnityHelper.GetLabel(transform, "bao/Label");
         mLblGold = UnityHelper.GetLabel(transform, "gold/Label");
         SetLabelData();
+        // the levy's cooldown and count come to openViewCallBack ("GetInfo")
+        mGlobalModel.RequestLevyInfo();
         base.Start();
     }
 
