@@ -8,6 +8,8 @@ public class AlchemyController : Window
 	protected override void InitView()
 	{
 		this.mAlchemyModel = ModelManager.GetModel<AlchemyModel>();
+		// Stays open under a rob's battle: its rob popup shows the loot when the battle closes
+		this.mIsCorss = false;
 		base.AddView(XmlModel.GetLanguage("alchemy_Title1"), "menu_yaoji", this.Load("AlchemyView"), false, 0, false, 0, 0, 0, 0, default(Vector3));
 		// The second tab is added with its flag set to true only on the first visit, and only
 		// while M_count is greater than F_count.

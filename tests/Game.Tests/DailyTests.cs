@@ -111,6 +111,20 @@ public class DailyTests : CityTest
     }
 
     [Fact]
+    public void AGuardFoughtByHandFallsAndItsSilverJoinsThePalacesRewards()
+    {
+        Row("item1");
+        TestSupport.Click("Index/UnderBattleReadyPopup(Clone)/UnderBattleDescPopup(Clone)/Explore");
+        TestSupport.Click(FLOOR + "bg/builds/UnderBattleNpcItemRenderer(Clone)");
+        string battle = "Index/City/ModulePanel/Battle/BattleWinPopup(Clone)/";
+        Assert.Equal("250", TestSupport.Text(battle + "Reward/ItemScrollView/ListContent/item0/ItemItemRender/lbNum"));
+        TestSupport.Click(battle + "Buttons/btnConfirm");
+        // the floor's last guard: the palace is cleared, with the guard's silver
+        Assert.Equal("Silver x 750\nCopper Medal x 20\n", TestSupport.Text(FLOOR + "UnderPalaceWinPopup(Clone)/awardShow"));
+        BattleTests.NothingThrown();
+    }
+
+    [Fact]
     public void AResetCostsGoldAndAFloorWithNoLivesLeftIsLost()
     {
         Row("item1");
@@ -143,6 +157,37 @@ public class DailyTests : CityTest
         TestSupport.Click(ALCHEMY + "AlchemySyntheticView(Clone)/Right/Control/Add");
         TestSupport.Click(ALCHEMY + "AlchemySyntheticView(Clone)/Right/Btn_make");
         Assert.Equal("You got Great Potion :", TestSupport.Text("Index/AlchemySyntheticAwardPopup(Clone)/Tip2"));
+    }
+
+    [Fact]
+    public void ALordIsRobbedOfAHerbAndTheLootShowsAfterTheBattle()
+    {
+        PassTheFirstVault();
+        ToAlchemy("item1");
+        // the Great Potion needs more Moon Leaf than is in store: it can be robbed
+        TestSupport.Click(ALCHEMY + "AlchemyMedicineView(Clone)/Left/ListScroll/List/item1");
+        TestSupport.Click(ALCHEMY + "AlchemyMedicineView(Clone)/Right/Btn_rob");
+        Assert.Equal("Bo Chen", TestSupport.Text(ALCHEMY + "AlchemyRobPopup(Clone)/ListRob/List/item0/Name"));
+        TestSupport.Click(ALCHEMY + "AlchemyRobPopup(Clone)/ListRob/List/item0/Btn_rob");
+        TestSupport.Click("Index/City/ModulePanel/Battle/BattleWinPopup(Clone)/Buttons/btnConfirm");
+        Assert.Equal("x2", TestSupport.Text("Index/AlchemyMaterialRewardPopup(Clone)/ScrollView/ListContent/item0/num"));
+        BattleTests.NothingThrown();
+    }
+
+    [Fact]
+    public void AMapDugAloneEndsInItsRoomBattleWithTheTreasure()
+    {
+        Row("item2");
+        string maps = "Index/City/ModulePanel/TreasureMap/";
+        TestSupport.Click(maps + "MapPanel/Map/list/item0");
+        TestSupport.Click(maps + "MapPanel/Bottom/btnOpen");
+        TestSupport.Click(maps + "Team/bottom/btnBattle");
+        TestSupport.Click("Index/Alert(Clone)/btnYes");
+        string win = "Index/City/ModulePanel/RoomBattle/RoomBattleWinPopup(Clone)/";
+        Assert.Equal("30", TestSupport.Text(win + "Reward/ItemScrollView/ListContent/item0/ItemItemRender/lbNum"));
+        TestSupport.Click(win + "Buttons/btnConfirm");
+        TestSupport.Frames(() => Engine.Find("Index/City/ModulePanel/RoomBattle") == null);
+        BattleTests.NothingThrown();
     }
 
     [Fact]

@@ -82,4 +82,17 @@ public class ExpeditionTests : CityTest
         TestSupport.Click("Index/ExpeditionAllStarRevPopup(Clone)/Btn_get");
         Assert.Equal("Not enough gems. Buy gems?", TestSupport.Text("Index/Alert(Clone)/text"));
     }
+
+    [Fact]
+    public void AWonStageIsSweptAndItsLastRowShowsTheHeroesExperience()
+    {
+        TestSupport.Click(MAP + "BackGround/builds/build0/Build");
+        TestSupport.Click(MAP + "ExpeditionPopup/Btn_sweep");
+        TestSupport.Click("Index/ExpeditionSweepPopup(Clone)/Btn_one");
+        string rows = "Index/ExpeditionSweepPopup(Clone)/ListSweep/List/ExpeditionSweepItemRenderer(Clone)";
+        Assert.Equal("Sweep 1", TestSupport.Text(rows + "/Normal/Title"));
+        Assert.Equal("Marcus", TestSupport.Text(rows + "[1]/Heroes/HeroExpItemRender/HeroItemRender/Name"));
+        Assert.Equal("Sweep finished", TestSupport.Text(rows + "[2]/End"));
+        BattleTests.NothingThrown();
+    }
 }

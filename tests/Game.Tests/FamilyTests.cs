@@ -127,4 +127,22 @@ public class FamilyTests : CityTest
         TestSupport.Click("Index/FamilyCityGiveTokenPopup(Clone)/Btn_give");
         Assert.Equal("2", TestSupport.Text(war + "Details/Token/Bottom/ListToken/List/item1/Num", "2"));
     }
+
+    [Fact]
+    public void AnAttackOnTheDragonHurtsItAndTheBattleShowsTheDamage()
+    {
+        const string ACTIVITIES = WINDOW + "FamilyActivityView(Clone)/ListActivity/List/";
+        CreateLegion();
+        TestSupport.Click(WINDOW + "TabView/listContent/item1/mToggle");
+        TestSupport.Frames(() => !Engine.Find(ACTIVITIES + "item4/Point").activeSelf);
+        TestSupport.Click(ACTIVITIES + "item2");
+        TestSupport.Click(WINDOW + "FamilyBossPopup(Clone)/BottomStart/Btn_attack");
+        // the dragon's blood (100-104) tells the damage before the battle opens
+        Assert.Equal("-1500", TestSupport.Text(WINDOW + "FamilyBossPopup(Clone)/ShowPanel/BattleLabel(Clone)/label"));
+        string result = "Index/City/ModulePanel/Battle/BattleWorldBossResult(Clone)/";
+        Assert.Equal("1500", TestSupport.Text(result + "Reward/Number"));
+        TestSupport.Click(result + "Buttons/btnConfirm");
+        TestSupport.Frames(() => Engine.Find("Index/City/ModulePanel/Battle") == null);
+        BattleTests.NothingThrown();
+    }
 }

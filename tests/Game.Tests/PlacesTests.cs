@@ -35,6 +35,30 @@ public class PlacesTests : CityTest
     }
 
     [Fact]
+    public void AFoesManorIsRobbedOfSilverAndAFreeMineTakenInBattle()
+    {
+        TestSupport.Click(NAV + "Navigations/Place");
+        string place = "Index/City/Place/BuildScalePanel/BuildTransform/Place2";
+        // the manor's holder, once the district (40-1) came
+        Assert.Equal("[ffff00]Iron Moss[-]\n[ff6060]Bo Chen[-]", TestSupport.Text(place + "/Info/lbName", "[ffff00]Iron Moss[-]\n[ff6060]Bo Chen[-]"));
+        TestSupport.Click(place);
+        TestSupport.Click(place + "/BuildMenuPopup(Clone)/CircleList/menu3");
+        string win = "Index/City/ModulePanel/Battle/BattleWinPopup(Clone)/";
+        Assert.Equal("300", TestSupport.Text(win + "Reward/ItemScrollView/ListContent/item0/ItemItemRender/lbNum"));
+        TestSupport.Click(win + "Buttons/btnConfirm");
+        Assert.Equal("5,300", TestSupport.Text("Index/City/UIPanel/AnchorTopRight/InfoGrid/Gold/Label", "5,300"));
+        TestSupport.Frames(() => Engine.Find("Index/City/ModulePanel/Battle") == null);
+
+        TestSupport.Click(NAV + "Navigations/Mine");
+        string mines = "Index/City/Mine/BuildScalePanel/BuildTransform/";
+        Assert.Equal("Bo Chen", TestSupport.Text(mines + "Mine2/Info/lbName"));
+        TestSupport.Click(mines + "Mine3");
+        TestSupport.Click("Index/MineDescPopup(Clone)/View/Buttons/btnLeft");
+        Assert.StartsWith("Mine taken!", TestSupport.Text(win + "Reward/lbMineReward"));
+        BattleTests.NothingThrown();
+    }
+
+    [Fact]
     public void ACityShowsItsBonusAndACityWithNoDataIsNotOpen()
     {
         More("World");
