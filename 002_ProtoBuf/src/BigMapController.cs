@@ -3,12 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 public class BigMapController : Controller
 {
-	// A map the city swaps in under it (ModuleManager: "City/BigMap", CurDrag); its Home button leads back.
-	public BigMapController()
-	{
-		isDrag = true;
-	}
-
 	public const int VISIBLE_HCOUNT = 13;												// 可视横向cell数
 	public const int VISIBLE_VCOUNT = 9;												// 可视纵向cell数
 	public const int LOAD_HCOUNT = 20;													// 加载横向cell数

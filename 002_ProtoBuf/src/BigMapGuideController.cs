@@ -7,12 +7,6 @@ using UnityEngine;
 /// </summary>
 public class BigMapGuideController : Controller
 {
-	// A map the city swaps in under it (ModuleManager: "City/BigMapGuide", CurDrag); its Home button leads back.
-	public BigMapGuideController()
-	{
-		isDrag = true;
-	}
-
     private Transform mMap;
     private Transform mBuild;
     private UIPanel mPanel;

@@ -3,12 +3,6 @@ using System;
 
 public class ExpeditionController : Controller
 {
-	// A map the city swaps in under it (ModuleManager: "City/Expedition", CurDrag); its Home button leads back.
-	public ExpeditionController()
-	{
-		isDrag = true;
-	}
-
 	float MapWidth;
 
 	ExpeditionModel mModel;

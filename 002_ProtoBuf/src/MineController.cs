@@ -6,12 +6,6 @@ using UnityEngine;
 /// created from XmlBuild ids in the 11000000 to 12000000 range (exclusive).
 /// </summary>
 public class MineController : Controller {
-	// A map the city swaps in under it (ModuleManager: "City/Mine", CurDrag); its Home button leads back.
-	public MineController()
-	{
-		isDrag = true;
-	}
-
 	private Transform			mBuildTransform;						//地图建筑父节点列表
 	private Dictionary<int, UIMineBuild> 	mBuilds;				//地图建筑
 	private GameObject			mBuildPrefab;							//建筑预设

@@ -7,12 +7,6 @@ using UnityEngine;
 /// history.
 /// </summary>
 public class PlaceController : Controller {
-	// A map the city swaps in under it (ModuleManager: "City/Place", CurDrag); its Home button leads back.
-	public PlaceController()
-	{
-		isDrag = true;
-	}
-
     private Vector3 mTarget = Vector3.zero;
     private Vector2 mPosDelta = Vector2.zero;
 

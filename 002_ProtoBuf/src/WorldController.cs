@@ -7,12 +7,6 @@ using System.Collections.Generic;
 /// </summary>
 public class WorldController : Controller
 {
-	// A map the city swaps in under it (ModuleManager: "City/World", CurDrag); its Home button leads back.
-	public WorldController()
-	{
-		isDrag = true;
-	}
-
     public GameObject[] clouds;
 
     private Transform mBuildTransform;
