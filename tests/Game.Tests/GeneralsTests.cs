@@ -80,4 +80,14 @@ public class GeneralsTests : CityTest
         TestSupport.Click("Index/Alert(Clone)/btnYes");
         Assert.Equal("Not enough gold. Recharge now?", TestSupport.Text("Index/Alert(Clone)/text", "Not enough gold. Recharge now?"));
     }
+
+    [Fact]
+    public void AutoArrangeFieldsTheHeroesAndTheirTotalPowerShows()
+    {
+        Tab(3);
+        string formation = G + "GeneralsFormationView(Clone)/heroDecs/ZhenFaView/";
+        TestSupport.Click(formation + "Grid/Button/Lineup");
+        Assert.Equal("Helena", TestSupport.Text(formation + "Grid/Pos2/GeneralsDesignCardItemRenderer(Clone)/Name"));
+        Assert.Equal("203450", TestSupport.Text(formation + "FormationBox/AllPower", "203450"));
+    }
 }
