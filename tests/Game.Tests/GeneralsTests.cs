@@ -90,4 +90,19 @@ public class GeneralsTests : CityTest
         Assert.Equal("Helena", TestSupport.Text(formation + "Grid/Pos2/GeneralsDesignCardItemRenderer(Clone)/Name"));
         Assert.Equal("203450", TestSupport.Text(formation + "FormationBox/AllPower", "203450"));
     }
+
+    [Fact]
+    public void TheStrengthenPopupOfAHerosRuneShowsItsCostAndNextLevel()
+    {
+        Tab(6);
+        TestSupport.Click(G + "GeneralsRunesView(Clone)/RunesInfo/Runes0");
+        TestSupport.Click("Index/GeneralsRunesPopup(Clone)/RunesEquipInfo/RunesEquip/BtnStrengthen");
+        string popup = "Index/GeneralsRunesStringthenPopup(Clone)/";
+        Assert.Equal("Strengthen Rune", TestSupport.Text(popup + "LabelTitle"));
+        Assert.Equal("500", TestSupport.Text(popup + "Left/Button/LabelGoldNrm"));
+        Assert.Equal("[f6e27d]+ 3%[-]", TestSupport.Text(popup + "Info/LabelAttributeUpLevelNum"));
+        // the server's 24-3 tells a strengthening that failed
+        TestSupport.Click(popup + "Left/Button");
+        Assert.Equal("Strengthening failed.", TestSupport.Text(popup + "Panel/BattleLabel(Clone)/label"));
+    }
 }
