@@ -80,4 +80,29 @@ public class GeneralsTests : CityTest
         TestSupport.Click("Index/Alert(Clone)/btnYes");
         Assert.Equal("Not enough gold. Recharge now?", TestSupport.Text("Index/Alert(Clone)/text", "Not enough gold. Recharge now?"));
     }
+
+    [Fact]
+    public void AutoArrangeFieldsTheHeroesAndTheirTotalPowerShows()
+    {
+        Tab(3);
+        string formation = G + "GeneralsFormationView(Clone)/heroDecs/ZhenFaView/";
+        TestSupport.Click(formation + "Grid/Button/Lineup");
+        Assert.Equal("Helena", TestSupport.Text(formation + "Grid/Pos2/GeneralsDesignCardItemRenderer(Clone)/Name"));
+        Assert.Equal("203450", TestSupport.Text(formation + "FormationBox/AllPower", "203450"));
+    }
+
+    [Fact]
+    public void TheStrengthenPopupOfAHerosRuneShowsItsCostAndNextLevel()
+    {
+        Tab(6);
+        TestSupport.Click(G + "GeneralsRunesView(Clone)/RunesInfo/Runes0");
+        TestSupport.Click("Index/GeneralsRunesPopup(Clone)/RunesEquipInfo/RunesEquip/BtnStrengthen");
+        string popup = "Index/GeneralsRunesStringthenPopup(Clone)/";
+        Assert.Equal("Strengthen Rune", TestSupport.Text(popup + "LabelTitle"));
+        Assert.Equal("500", TestSupport.Text(popup + "Left/Button/LabelGoldNrm"));
+        Assert.Equal("[f6e27d]+ 3%[-]", TestSupport.Text(popup + "Info/LabelAttributeUpLevelNum"));
+        // the server's 24-3 tells a strengthening that failed
+        TestSupport.Click(popup + "Left/Button");
+        Assert.Equal("Strengthening failed.", TestSupport.Text(popup + "Panel/BattleLabel(Clone)/label"));
+    }
 }
