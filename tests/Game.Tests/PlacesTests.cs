@@ -124,10 +124,13 @@ public class PlacesTests : CityTest
     }
 
     [Fact]
-    public void TheSiegesWallFallsToShotsAboveTheBottomOfTheScreen()
+    public void TheExpeditionsSiegeFallsToShotsAboveTheBottomOfTheScreenAndOpensTheNextStage()
     {
-        More("Siege");
-        string siege = "Index/City/ModulePanel/Siege/";
+        string map = "Index/City/Expedition/";
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomLeft/Expedition");
+        TestSupport.Click(map + "BackGround/builds/build4/Build");
+        TestSupport.Click(map + "ExpeditionPopup/Btn_fight");
+        string siege = "Index/Siege/";
         Assert.Equal("30/30", TestSupport.Text(siege + "HP"));
         // a tap in the bottom sixth of the screen fires a shot that does no damage
         Engine.Tap(640, 50);
@@ -139,6 +142,10 @@ public class PlacesTests : CityTest
             Engine.Run(30);
         }
         Assert.Equal("0/30", TestSupport.Text(siege + "HP", "0/30"));
-        Assert.NotNull(TestSupport.WaitFor(siege + "BattleWinPopup(Clone)/Buttons/btnConfirm"));
+        Assert.Equal("500", TestSupport.Text(siege + "BattleWinPopup(Clone)/Reward/ItemScrollView/ListContent/item0/ItemItemRender/lbNum"));
+        // the win (4-4) opens the next stage
+        TestSupport.Click(siege + "BattleWinPopup(Clone)/Buttons/btnConfirm");
+        Assert.NotNull(TestSupport.WaitFor(map + "BackGround/builds/build5/BuildAnimate(Clone)"));
+        BattleTests.NothingThrown();
     }
 }
