@@ -7,11 +7,11 @@ using UnityEngine;
 /// panels are raised above the popups already open. A modal popup gets a screen-sized collider
 /// ("Modal") as its first child, behind its content, so nothing under it can be touched; the
 /// collider is hidden and destroyed with the popup.
-/// hasAction scales the popup in when it opens and out when it closes.
+/// hasAction scales the popup in when it opens; a closed popup goes at once.
 /// </summary>
 public class PopupManager
 {
-    // Seconds of the open and close scale action
+    // Seconds of the open scale action
     private const float ACTION_TIME = 0.25f;
     // Panel depth between one open popup and the next
     private const int DEPTH_STEP = 10;
@@ -75,8 +75,9 @@ public class PopupManager
     }
 
     /// <summary>
-    /// Closes the popup and its modal collider; with hasAction the popup scales out before it is
-    /// destroyed.
+    /// Closes the popup and its modal collider: the popup is destroyed at once, so a closed popup
+    /// answers nothing more (its OnDestroy drops its observers). A caller that scales it out does so
+    /// first, as ModuleManager.Hide does.
     /// </summary>
     public static void RemovePopup(GameObject popup, bool hasAction = false)
     {
@@ -87,15 +88,7 @@ public class PopupManager
 
         RemoveItems(popup);
 
-        if (hasAction && popup.activeInHierarchy)
-        {
-            TweenScale.Begin(popup, ACTION_TIME, Vector3.zero);
-            Object.Destroy(popup, ACTION_TIME);
-        }
-        else
-        {
-            Object.Destroy(popup);
-        }
+        Object.Destroy(popup);
     }
 
     /// <summary>

@@ -89,6 +89,21 @@ public class PlacesTests : CityTest
     }
 
     [Fact]
+    public void AProtectedMinesClosedPopupAsksNothingWhenTheMinesAreRefreshed()
+    {
+        TestSupport.Click(NAV + "Navigations/Mine");
+        string mine = "Index/City/Mine/BuildScalePanel/BuildTransform/Mine1";
+        Assert.Equal("Ann Lee", TestSupport.Text(mine + "/Info/lbName"));
+        TestSupport.Click(mine);
+        TestSupport.Click("Index/MineDescPopup(Clone)/View/Buttons/btnLeft");
+        FarmlandValue[] shown = ModelManager.GetModel<MineModel>().farmList;
+        TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
+        // the protection (42-4) refreshes the mines (42-1)
+        TestSupport.Frames(() => ModelManager.GetModel<MineModel>().farmList != shown);
+        Assert.Null(Engine.Find("Index/Alert(Clone)"));
+    }
+
+    [Fact]
     public void TheWarHallReleasesAPrisonerAndTheFarmShowsItsGrain()
     {
         TestSupport.Click(BUILDS + "WarHall");
