@@ -502,7 +502,7 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
                             if (mValue.reward_record[j].bid == 2 && mLblReward1.text != mValue.reward_record[j].num.ToString())
                             {
                                 PingAnimation(mSpReward1.gameObject);
-                                UITweenNumber.Begin(mLblReward1, mValue.reward_record[j].num, 1, onFinish: null);
+                                UITweenNumber.Begin(mLblReward1, mValue.reward_record[j].num, 1f, onFinish: null);
                                 break;
                             }
                         }
@@ -524,7 +524,7 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
                                 {
                                     mCampModel.MedalData.copper_medal += delt;
                                 }
-                                UITweenNumber.Begin(mLblReward2, mValue.reward_record[j].num, 1, onFinish: null);
+                                UITweenNumber.Begin(mLblReward2, mValue.reward_record[j].num, 1f, onFinish: null);
                                 break;
                             }
                         }
@@ -543,7 +543,7 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
                                 {
                                     mCampModel.MedalData.sliver_medal += delt;
                                 }
-                                UITweenNumber.Begin(mLblReward3, mValue.reward_record[j].num, 1, onFinish: null);
+                                UITweenNumber.Begin(mLblReward3, mValue.reward_record[j].num, 1f, onFinish: null);
                                 break;
                             }
                         }
@@ -562,7 +562,7 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
                                 {
                                     mCampModel.MedalData.gold_medal += delt;
                                 }
-                                UITweenNumber.Begin(mLblReward4, mValue.reward_record[j].num, 1, onFinish: null);
+                                UITweenNumber.Begin(mLblReward4, mValue.reward_record[j].num, 1f, onFinish: null);
                                 break;
                             }
                         }

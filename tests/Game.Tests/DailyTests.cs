@@ -125,6 +125,19 @@ public class DailyTests : CityTest
     }
 
     [Fact]
+    public void TheSilverCounterCountsUpToTheFloorsNewTotal()
+    {
+        Row("item1");
+        TestSupport.Click("Index/UnderBattleReadyPopup(Clone)/UnderBattleDescPopup(Clone)/Explore");
+        TestSupport.Click(FLOOR + "bg/builds/UnderBattleNpcItemRenderer(Clone)");
+        TestSupport.Click("Index/City/ModulePanel/Battle/BattleWinPopup(Clone)/Buttons/btnConfirm");
+        TestSupport.WaitFor(FLOOR + "UnderPalaceWinPopup(Clone)");
+        // the count from 500 takes a second
+        Engine.Run(90);
+        Assert.Equal("750", TestSupport.Text(FLOOR + "AnchorTopLeft/gold/num"));
+    }
+
+    [Fact]
     public void AResetCostsGoldAndAFloorWithNoLivesLeftIsLost()
     {
         Row("item1");
