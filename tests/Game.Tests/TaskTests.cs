@@ -63,4 +63,13 @@ public class TaskTests : CityTest
         TestSupport.Click(QUEST + "TopScrollView/ListContent/item1/Button");
         Assert.Equal("The Desert opens at level 5.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
     }
+
+    [Fact]
+    public void TheQuestsRewardPopupShowsItsRewardsWithoutTheNoRewardsTip()
+    {
+        More("Quest");
+        TestSupport.Click(QUEST + "Bottom/Button1");
+        Assert.Equal("1000", TestSupport.Text("Index/QuestRewardPopup(Clone)/Grid/ItemNameRender(Clone)/ItemItemRender/lbNum"));
+        Assert.False(Engine.Find("Index/QuestRewardPopup(Clone)/lbTips").activeInHierarchy);
+    }
 }
