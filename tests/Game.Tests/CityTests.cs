@@ -90,4 +90,11 @@ public class CityTests : CityTest
         Assert.Equal("+100", TestSupport.Text("Index/City/ModulePanel/Town/TownAdditionView(Clone)/ScrollView/Grid/TownAdditionRender/TownAdditionDetailRender/Value"));
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void TheGrainTheFarmGivesShowsInTheTopBar()
+    {
+        TestSupport.Menu("Farm", "menu1");
+        Assert.Equal("1,200", TestSupport.Text("Index/City/UIPanel/AnchorTopRight/InfoGrid/Grain/Label", "1,200"));
+    }
 }
