@@ -12,7 +12,8 @@ namespace GameServer
 {
     /// <summary>
     /// Socket replies: replies/DEST-CMD.txt (or DEST-CMD.VALUE.txt for a request with a field of that value,
-    /// e.g. 77-1.worldboss.txt for a battle_type), lines "class Name" (a reply class of the game) and
+    /// e.g. 77-1.worldboss.txt for a battle_type; or DEST-CMD.D-C.VALUE.txt once the last request of D-C had
+    /// a field of that value, e.g. 12-14.12-5.101.txt, the player's legion after asking to join 101), lines "class Name" (a reply class of the game) and
     /// "member.member[index].member = value". A line "push DEST-CMD" starts a message the server sends
     /// after the reply, in the same form (a push: a resource the action changed, a reward). HTTP
     /// replies: replies/PATH (e.g. api/appstore/register.php),
@@ -45,6 +46,19 @@ namespace GameServer
                 mLastRequests[key] = request;
             }
             string path = Path.Combine(mFolder, key + ".txt");
+            // the reply after another request (D-C) with a field of a given value, where one is kept: DEST-CMD.D-C.VALUE.txt
+            lock (mLastRequests)
+            {
+                foreach (KeyValuePair<string, ASObject> last in mLastRequests)
+                {
+                    if (last.Value == null) continue;
+                    foreach (object field in last.Value.Values)
+                    {
+                        string kept = Path.Combine(mFolder, key + "." + last.Key + "." + Convert.ToString(field, CultureInfo.InvariantCulture) + ".txt");
+                        if (File.Exists(kept)) path = kept;
+                    }
+                }
+            }
             // the reply to a request with a field of a given value, where one is kept: DEST-CMD.VALUE.txt
             if (request != null)
             {

@@ -145,4 +145,11 @@ public class FamilyTests : CityTest
         TestSupport.Frames(() => Engine.Find("Index/City/ModulePanel/Battle") == null);
         BattleTests.NothingThrown();
     }
+
+    [Fact]
+    public void AJoinedLegionShowsItsNameOnItsOwnPage()
+    {
+        TestSupport.Click(LIST + "FamilyList/List/item0/Normal/Join");
+        Assert.Equal("[IW]Iron Wolves", TestSupport.Text(OWN + "FamilyInfo/FamilyName", "[IW]Iron Wolves"));
+    }
 }
