@@ -30,6 +30,16 @@ public class BagTests : CityTest
     }
 
     [Fact]
+    public void TheUsedUpChestsDescriptionTurnsBackToThePicture()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Bag");
+        TestSupport.Click(BAG + "View/ItemDescView/Grid/btnUse");
+        // the chest's row goes, and the picture shows again in place of its description
+        Assert.NotNull(TestSupport.WaitFor(BAG + "View/Texture"));
+        Assert.False(Engine.Find(BAG + "View/ItemDescView").activeSelf);
+    }
+
+    [Fact]
     public void ClaimingWithNoNewItemsShowsTheGamesMessage()
     {
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Bag");
