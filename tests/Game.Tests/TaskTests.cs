@@ -63,4 +63,19 @@ public class TaskTests : CityTest
         TestSupport.Click(QUEST + "TopScrollView/ListContent/item1/Button");
         Assert.Equal("The Desert opens at level 5.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
     }
+
+    [Fact]
+    public void TheChestTabShowsItsTwoChestsAndTheClaimedOneOpened()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Task");
+        TestSupport.Click("Index/City/ModulePanel/Task/TabView/listContent/item3/mToggle");
+        string list = "Index/City/ModulePanel/Task/TaskChestView(Clone)/mListChest";
+        Assert.Equal("Lv.5", TestSupport.Text(list + "/item1/mLbOpenTip"));
+        Assert.Equal(2, Engine.Find(list).transform.childCount);
+
+        TestSupport.Click(list + "/item0/mChest");
+        UISprite chest = Engine.Find(list + "/item0/mChest").GetComponent<UISprite>();
+        TestSupport.Frames(() => chest.spriteName == "got");
+        Assert.Equal("got", chest.spriteName);
+    }
 }
