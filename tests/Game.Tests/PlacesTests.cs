@@ -141,4 +141,31 @@ public class PlacesTests : CityTest
         Assert.Equal("0/30", TestSupport.Text(siege + "HP", "0/30"));
         Assert.NotNull(TestSupport.WaitFor(siege + "BattleWinPopup(Clone)/Buttons/btnConfirm"));
     }
+
+    [Fact]
+    public void TheOwnManorsMessageIsAskedForAndSaved()
+    {
+        TestSupport.Click(NAV + "Navigations/Place");
+        string place = "Index/City/Place/BuildScalePanel/BuildTransform/Place1";
+        // the own manor, once the district (40-1) came
+        Assert.Equal("[ffffff]Ann Lee[-]", TestSupport.Text(place + "/Info/lbName", "[ffffff]Ann Lee[-]"));
+        TestSupport.Click(place);
+        TestSupport.Click(place + "/BuildMenuPopup(Clone)/CircleList/menu1");
+        TestSupport.Click("Index/InputAlert(Clone)/Confirm");
+        Assert.Equal("Please enter something.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+
+        // the menu closes before it opens again
+        TestSupport.Frames(() => Engine.Find(place + "/BuildMenuPopup(Clone)") == null);
+        TestSupport.Click(place);
+        TestSupport.Click(place + "/BuildMenuPopup(Clone)/CircleList/menu1");
+        TestSupport.Type("Index/InputAlert(Clone)/Input", "Come visit");
+        TestSupport.Click("Index/InputAlert(Clone)/Confirm");
+        Assert.Equal("Message saved.", TestSupport.Text("Index/LabelAlert(Clone)/label", "Message saved."));
+        // the district comes again (40-1) with the manor's message, and the menu closes
+        TestSupport.Frames(() => ModelManager.GetModel<PlaceModel>().placeList[0].place_words == "Come visit"
+            && Engine.Find(place + "/BuildMenuPopup(Clone)") == null);
+        TestSupport.Click(place);
+        TestSupport.Click(place + "/BuildMenuPopup(Clone)/CircleList/menu0");
+        Assert.Equal("Message: Come visit", TestSupport.Text("Index/PlaceDescPopup(Clone)/View/Bottom/Label"));
+    }
 }
