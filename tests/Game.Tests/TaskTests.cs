@@ -72,4 +72,19 @@ public class TaskTests : CityTest
         Assert.Equal("1000", TestSupport.Text("Index/QuestRewardPopup(Clone)/Grid/ItemNameRender(Clone)/ItemItemRender/lbNum"));
         Assert.False(Engine.Find("Index/QuestRewardPopup(Clone)/lbTips").activeInHierarchy);
     }
+
+    [Fact]
+    public void TheChestTabShowsItsTwoChestsAndTheClaimedOneOpened()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Task");
+        TestSupport.Click("Index/City/ModulePanel/Task/TabView/listContent/item3/mToggle");
+        string list = "Index/City/ModulePanel/Task/TaskChestView(Clone)/mListChest";
+        Assert.Equal("Lv.5", TestSupport.Text(list + "/item1/mLbOpenTip"));
+        Assert.Equal(2, Engine.Find(list).transform.childCount);
+
+        TestSupport.Click(list + "/item0/mChest");
+        UISprite chest = Engine.Find(list + "/item0/mChest").GetComponent<UISprite>();
+        TestSupport.Frames(() => chest.spriteName == "got");
+        Assert.Equal("got", chest.spriteName);
+    }
 }
