@@ -13,7 +13,8 @@ namespace GameServer
     /// <summary>
     /// Socket replies: replies/DEST-CMD.txt (or DEST-CMD.VALUE.txt for a request with a field of that value,
     /// e.g. 77-1.worldboss.txt for a battle_type; or DEST-CMD.D-C.VALUE.txt once the last request of D-C had
-    /// a field of that value, e.g. 12-14.12-5.101.txt, the player's legion after asking to join 101), lines "class Name" (a reply class of the game) and
+    /// a field of that value, e.g. 12-14.12-5.101.txt, the player's legion after asking to join 101, unless a request that DEST-CMD.txt
+    /// names came later), lines "class Name" (a reply class of the game) and
     /// "member.member[index].member = value". A line "push DEST-CMD" starts a message the server sends
     /// after the reply, in the same form (a push: a resource the action changed, a reward). HTTP
     /// replies: replies/PATH (e.g. api/appstore/register.php),
@@ -28,6 +29,8 @@ namespace GameServer
         private string mFolder;
         private Assembly mGame = typeof(ASObject).Assembly;
         private Dictionary<string, ASObject> mLastRequests = new Dictionary<string, ASObject>();
+        // the dest-cmds of mLastRequests, the latest last
+        private List<string> mOrder = new List<string>();
 
         public Replies(string folder)
         {
@@ -44,14 +47,21 @@ namespace GameServer
             lock (mLastRequests)
             {
                 mLastRequests[key] = request;
+                mOrder.Remove(key);
+                mOrder.Add(key);
             }
             string path = Path.Combine(mFolder, key + ".txt");
-            // the reply after another request (D-C) with a field of a given value, where one is kept: DEST-CMD.D-C.VALUE.txt
+            // the reply after another request (D-C) with a field of a given value, where one is kept: DEST-CMD.D-C.VALUE.txt,
+            // unless a request that DEST-CMD.txt names ({D-C:key}) came after it
+            MatchCollection named = FIELD.Matches(File.Exists(path) ? File.ReadAllText(path) : string.Empty);
             lock (mLastRequests)
             {
                 foreach (KeyValuePair<string, ASObject> last in mLastRequests)
                 {
                     if (last.Value == null) continue;
+                    bool later = false;
+                    foreach (Match m in named) later |= m.Groups[1].Success && mOrder.IndexOf(m.Groups[1].Value) > mOrder.IndexOf(last.Key);
+                    if (later) continue;
                     foreach (object field in last.Value.Values)
                     {
                         string kept = Path.Combine(mFolder, key + "." + last.Key + "." + Convert.ToString(field, CultureInfo.InvariantCulture) + ".txt");

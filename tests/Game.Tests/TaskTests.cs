@@ -44,6 +44,7 @@ public class TaskTests : CityTest
 
         TestSupport.Click(list + "item0/BtnReceive");
         Assert.Equal("Achievement reward", TestSupport.Text("Index/RewardPopup(Clone)/Background/Label"));
+        Assert.False(Engine.Find("Index/RewardPopup(Clone)/lbTips").activeInHierarchy);
         Assert.Equal("Completed", TestSupport.Text(list + "item0/LblComplete"));
     }
 
