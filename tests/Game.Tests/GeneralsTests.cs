@@ -105,4 +105,23 @@ public class GeneralsTests : CityTest
         TestSupport.Click(popup + "Left/Button");
         Assert.Equal("Strengthening failed.", TestSupport.Text(popup + "Panel/BattleLabel(Clone)/label"));
     }
+
+    [Fact]
+    public void ARuneInTheBagShowsItsStrengthenCostAndSellsForItsPrice()
+    {
+        Tab(6);
+        TestSupport.Click(G + "GeneralsRunesView(Clone)/RunesInfo/Runes0");
+        string runes = "Index/GeneralsRunesPopup(Clone)/";
+        TestSupport.Click(runes + "ScrollView/ListContent/item0");
+        TestSupport.Click(runes + "EquipRunes/BtnStrengthen");
+        string popup = "Index/GeneralsRunesStringthenPopup(Clone)/";
+        Assert.Equal("800", TestSupport.Text(popup + "Left/Button/LabelGoldNrm"));
+        Assert.Equal("[f6e27d]+ 5%[-]", TestSupport.Text(popup + "Info/LabelAttributeUpLevelNum"));
+        TestSupport.Click(popup + "btnClose");
+        // the two-star rune of level 2 sells for its s2_sell (24-4)
+        TestSupport.Click(runes + "EquipRunes/BtnSale");
+        Assert.Equal("Sell this rune for 300Silver?", TestSupport.Text("Index/Alert(Clone)/text"));
+        TestSupport.Click("Index/Alert(Clone)/btnYes");
+        Assert.Equal("1/200", TestSupport.Text(runes + "Panel/LblBagNum", "1/200"));
+    }
 }
