@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // The bag and the storage (job 26), as the Player opens them from the city: the items of the item list
-// (5-1), an item used (5-13), the Storage building's window
+// (5-1), an item used (5-13), the Storage building's window and its detail of each level
 [Collection("Engine")]
 public class BagTests : CityTest
 {
@@ -45,5 +45,19 @@ public class BagTests : CityTest
         TestSupport.Click(build + "/BuildMenuPopup(Clone)/CircleList/menu1");
         Assert.Equal("Storage", TestSupport.Text("Index/City/ModulePanel/Storage/TabView/listContent/item0/mName"));
         Assert.Equal("1", TestSupport.Text("Index/City/ModulePanel/Storage/BuildDecsView(Clone)/Build/level"));
+    }
+
+    [Fact]
+    public void TheStorageDetailListsEachLevelsVaultAndProtectedAmounts()
+    {
+        TestSupport.Menu("Storage", "menu1");
+        string info = "Index/City/ModulePanel/Storage/BuildDecsView(Clone)/Info/NowInfo/";
+        // the next level shows once the building's data is in
+        Assert.Equal("2", TestSupport.Text(info + "level"));
+        TestSupport.Click(info + "Detail");
+        string popup = "Index/BuildDetailPopup(Clone)/";
+        Assert.Equal("Protected", TestSupport.Text(popup + "BuildDescItemRender/Storage/Desc/Protect"));
+        // the two protected amounts of level 2, from xmltwarehouse's protect
+        Assert.Equal("10,000/6,000", TestSupport.Text(popup + "ScrollView/ListContent/item1/Storage/Desc/Protect"));
     }
 }
