@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Tasks (job 23): the main tasks from the city's task tip, achievements and quests from the More panel
+// Tasks (job 23): the main tasks from the city's task tip, the daily missions' refresh, achievements and quests
+// from the More panel
 [Collection("Engine")]
 public class TaskTests : CityTest
 {
@@ -31,6 +32,20 @@ public class TaskTests : CityTest
         Assert.Equal("+500", TestSupport.Text(MAIN + "mListReward/item1/mLblText"));
         TestSupport.Frames(() => GlobalModel.GetUser().silver == 5500);
         Assert.Equal(5500, GlobalModel.GetUser().silver);
+    }
+
+    [Fact]
+    public void TheDailyMissionsAreRefreshedAfterTheAlertShowsTheScrollsHeld()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Task");
+        TestSupport.Click("Index/City/ModulePanel/Task/TabView/listContent/item1/mToggle");
+        string daily = "Index/City/ModulePanel/Task/TaskInteriorView(Clone)/";
+        Assert.Equal("Collect the taxes", TestSupport.Text(daily + "MissionView/Completed/ListContent/item1/mLbDescription"));
+        TestSupport.Click(daily + "RefreshInfo/btnRefresh");
+        Assert.Equal("Refresh scrolls: 0", TestSupport.Text("Index/TaskRefreshAlert(Clone)/lbNum"));
+
+        TestSupport.Click("Index/TaskRefreshAlert(Clone)/btnYes");
+        Assert.Equal("Guard the granary", TestSupport.Text(daily + "MissionView/Completed/ListContent/item1/mLbDescription", "Guard the granary"));
     }
 
     [Fact]
