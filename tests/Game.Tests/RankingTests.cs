@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The ranking (job 25): its boards from the server stand-in, and a player's info from a row
+// The ranking (job 25): its boards from the server stand-in, a player's info from a row, and a legion's profile
 [Collection("Engine")]
 public class RankingTests : CityTest
 {
@@ -25,5 +25,27 @@ public class RankingTests : CityTest
         TestSupport.Click(RANKING + "RankingScrollView/ListContent/item1/Btn");
         Assert.Equal("Lv.12", TestSupport.Text("Index/PlayerInfoPopup(Clone)/LblLv"));
         Assert.Equal("Battles won : 30", TestSupport.Text("Index/PlayerInfoPopup(Clone)/DetailView/ListContent/item1/Desc"));
+    }
+
+    [Fact]
+    public void ALegionsRowOpensItsProfileWhoseNoticeIsTranslated()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/Ranking");
+        // the power board, asked for last, shows once the three boards are in
+        Assert.Equal("Kai Storm", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item0/LblNickName"));
+        TestSupport.Click(RANKING + "ScrollView/ListContent/item2");
+        Assert.Equal("Iron Wolves", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item0/LblFamilyName", "Iron Wolves"));
+        TestSupport.Click(RANKING + "RankingScrollView/ListContent/item0");
+        string notice = "Index/FamilyPublicInformationPopup(Clone)/FamilyPublicInfo/";
+        Assert.Equal("Strong and friendly.", TestSupport.Text(notice + "ScrollView/Label"));
+
+        string log = TestSupport.Captured(_ =>
+        {
+            TestSupport.Click(notice + "Original");
+            Assert.Equal("Original", TestSupport.Text(notice + "Original/Label", "Original"));
+        });
+        // the translation (13-4) comes back, and the notice shows it
+        Assert.DoesNotContain("Exception", log);
+        Assert.Equal("Strong and friendly.", TestSupport.Text(notice + "ScrollView/Label"));
     }
 }
