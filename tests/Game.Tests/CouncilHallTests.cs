@@ -74,25 +74,13 @@ public class CouncilHallTests : CityTest
         // more than five minutes left: the speed-up costs gold, asked first
         TestSupport.Click(HALL + "MeetingQueueBar(Clone)/ProgressBar/SpeedUp");
         Assert.Equal("10", TestSupport.Text("Index/FastPopup(Clone)/mLbGemCost"));
+        // two seconds on, more than five minutes are still left: gold is still offered
+        Engine.Run(120);
+        Assert.True(Engine.Find("Index/FastPopup(Clone)/mGemClear/btnGem").activeInHierarchy);
         TestSupport.Click("Index/FastPopup(Clone)/mGemClear/btnGem");
         TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
         Assert.Equal("The queue is free: pick one to research.", TestSupport.Text(HALL + "MeetingQueueBar(Clone)/Tips"));
         Assert.Equal(0, MeetingQueueBarController.Time);
         Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
-    public void TheGoldOptionStaysWhileTheFreeFinishIsNotYetOpen()
-    {
-        TestSupport.Click(HALL + "TabView/listContent/item1/mToggle");
-        string list = HALL + "MeetingBusinessView(Clone)/ScrollView/ListContent/";
-        Assert.Equal("Transport", TestSupport.Text(list + "item0/name"));
-        TestSupport.Click(list + "item0");
-        TestSupport.Click("Index/ProductionUpgradePopup(Clone)/UpgradeBtn");
-        TestSupport.Click(HALL + "MeetingQueueBar(Clone)/ProgressBar/SpeedUp");
-        Assert.Equal("10", TestSupport.Text("Index/FastPopup(Clone)/mLbGemCost"));
-        // two seconds on, more than five minutes are still left: gold is still offered
-        Engine.Run(120);
-        Assert.True(Engine.Find("Index/FastPopup(Clone)/mGemClear/btnGem").activeInHierarchy);
     }
 }
