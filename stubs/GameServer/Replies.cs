@@ -50,23 +50,26 @@ namespace GameServer
                 mOrder.Remove(key);
                 mOrder.Add(key);
             }
-            string path = Path.Combine(mFolder, key + ".txt");
+            string plain = Path.Combine(mFolder, key + ".txt");
+            string path = plain;
             // the reply after another request (D-C) with a field of a given value, where one is kept: DEST-CMD.D-C.VALUE.txt,
             // unless a request that DEST-CMD.txt names ({D-C:key}) came after it
-            MatchCollection named = FIELD.Matches(File.Exists(path) ? File.ReadAllText(path) : string.Empty);
-            lock (mLastRequests)
+            foreach (string kept in Directory.GetFiles(mFolder, key + ".*-*.*.txt"))
             {
-                foreach (KeyValuePair<string, ASObject> last in mLastRequests)
+                // the name's parts: DEST-CMD, D-C and VALUE
+                string[] parts = Path.GetFileNameWithoutExtension(kept).Split(new char[] { '.' }, 3);
+                ASObject last;
+                lock (mLastRequests)
                 {
-                    if (last.Value == null) continue;
+                    if (!mLastRequests.TryGetValue(parts[1], out last) || last == null) continue;
+                    bool sent = false;
+                    foreach (object field in last.Values) sent |= Convert.ToString(field, CultureInfo.InvariantCulture) == parts[2];
                     bool later = false;
-                    foreach (Match m in named) later |= m.Groups[1].Success && mOrder.IndexOf(m.Groups[1].Value) > mOrder.IndexOf(last.Key);
-                    if (later) continue;
-                    foreach (object field in last.Value.Values)
+                    foreach (Match m in FIELD.Matches(File.Exists(plain) ? File.ReadAllText(plain) : string.Empty))
                     {
-                        string kept = Path.Combine(mFolder, key + "." + last.Key + "." + Convert.ToString(field, CultureInfo.InvariantCulture) + ".txt");
-                        if (File.Exists(kept)) path = kept;
+                        later |= m.Groups[1].Success && mOrder.IndexOf(m.Groups[1].Value) > mOrder.IndexOf(parts[1]);
                     }
+                    if (sent && !later) path = kept;
                 }
             }
             // the reply to a request with a field of a given value, where one is kept: DEST-CMD.VALUE.txt
