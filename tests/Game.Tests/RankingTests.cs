@@ -22,8 +22,11 @@ public class RankingTests : CityTest
         Assert.Equal("Mara Vale", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item0/LblNickName", "Mara Vale"));
         Assert.Equal("12,000", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item0/LblProsperityNum"));
 
-        TestSupport.Click(RANKING + "RankingScrollView/ListContent/item1/Btn");
-        Assert.Equal("Lv.12", TestSupport.Text("Index/PlayerInfoPopup(Clone)/LblLv"));
+        // a row opens the info of its own player, with his heroes
+        TestSupport.Click(RANKING + "RankingScrollView/ListContent/item0/Btn");
+        Assert.Equal("Mara Vale", TestSupport.Text("Index/PlayerInfoPopup(Clone)/LblName", "Mara Vale"));
+        Assert.Equal("Lv.9", TestSupport.Text("Index/PlayerInfoPopup(Clone)/LblLv"));
+        Assert.Equal("Archer", TestSupport.Text("Index/PlayerInfoPopup(Clone)/ScrollView/ListContent/item1/HeroItemRender/Name"));
         Assert.Equal("Battles won : 30", TestSupport.Text("Index/PlayerInfoPopup(Clone)/DetailView/ListContent/item1/Desc"));
     }
 
