@@ -48,6 +48,16 @@ public class BagTests : CityTest
     }
 
     [Fact]
+    public void TheSkillsTabListsTheElixirsAndShowsThePickedOnesDescription()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Bag");
+        TestSupport.Click(BAG + "TabView/listContent/item1/mToggle");
+        TestSupport.Click(BAG + "View/ItemScrollView/ListContent/item1");
+        Assert.Equal("[ffffff]Strength Elixir I[-]", TestSupport.Text(BAG + "View/ItemDescView/lbName", "[ffffff]Strength Elixir I[-]"));
+        Assert.Equal("[220e05]Description: Raises a hero's strength by 5.[-]", TestSupport.Text(BAG + "View/ItemDescView/Desc/ItemDescLabel(Clone)[1]/lbDesc"));
+    }
+
+    [Fact]
     public void TheStorageWindowShowsItsBuilding()
     {
         string build = "Index/City/Home/BuildScalePanel/BuildTransform/Storage";
