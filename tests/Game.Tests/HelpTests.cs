@@ -22,5 +22,9 @@ public class HelpTests : CityTest
         TestSupport.Click(titles + "Title2/Tween/1");
         // the entry's '#' is a line break
         Assert.Equal("Wounded soldiers wait in the hospital.\nHeal them before they are lost.", TestSupport.Text(HELP + "TextScrollView/Label"));
+        // the closed title's entries are hidden and a touch on one does nothing
+        Assert.False(Engine.Find(titles + "Title1/Tween").activeSelf);
+        UICamera.Notify(Engine.Find(titles + "Title1/Tween/1"), "OnClick", null);
+        Assert.Equal("Wounded soldiers wait in the hospital.\nHeal them before they are lost.", TestSupport.Text(HELP + "TextScrollView/Label"));
     }
 }
