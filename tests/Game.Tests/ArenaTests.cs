@@ -23,6 +23,7 @@ public class ArenaTests : CityTest
         Assert.Equal("Bo Chen", TestSupport.Text(ARENA + "ScrollView/ListContent/item1/LabelName"));
         Assert.Equal("120", TestSupport.Text(ARENA + "LblMyRankingNum"));
         TestSupport.Click(ARENA + "ScrollView/ListContent/item1");
+        Assert.Equal("Bo Chen", TestSupport.Text("Index/PlayerInfoPopup(Clone)/LblName", "Bo Chen"));
         Assert.Equal("Iron Wolves", TestSupport.Text("Index/PlayerInfoPopup(Clone)/Icon/LblGuildInfo"));
         TestSupport.Click("Index/PlayerInfoPopup(Clone)/Button");
 
