@@ -92,7 +92,7 @@ public class GeneralsTests : CityTest
     }
 
     [Fact]
-    public void TheStrengthenPopupOfAHerosRuneShowsItsCostAndNextLevel()
+    public void AHerosRuneIsStrengthenedForItsCost()
     {
         Tab(6);
         TestSupport.Click(G + "GeneralsRunesView(Clone)/RunesInfo/Runes0");
@@ -101,9 +101,17 @@ public class GeneralsTests : CityTest
         Assert.Equal("Strengthen Rune", TestSupport.Text(popup + "LabelTitle"));
         Assert.Equal("500", TestSupport.Text(popup + "Left/Button/LabelGoldNrm"));
         Assert.Equal("[f6e27d]+ 3%[-]", TestSupport.Text(popup + "Info/LabelAttributeUpLevelNum"));
-        // the server's 24-3 tells a strengthening that failed
+        // 24-3: the rune rises to level 2 and 3%; its push leaves 4,500 silver
         TestSupport.Click(popup + "Left/Button");
-        Assert.Equal("Strengthening failed.", TestSupport.Text(popup + "Panel/BattleLabel(Clone)/label"));
+        Assert.Equal("Strengthening succeeded.", TestSupport.Text(popup + "Panel/BattleLabel(Clone)/label", "Strengthening succeeded."));
+        Assert.Equal("[f6e27d]+ 3%[-]\n", TestSupport.Text(popup + "Info/LabelRunesAttributeNum"));
+        Assert.Equal("4", TestSupport.Text(popup + "GoldNumBox/Label"));
+        Assert.Equal("[ffffff]Fury Rune+2[-]", TestSupport.Text("Index/GeneralsRunesPopup(Clone)/RunesEquipInfo/RunesEquip/LblRunesName"));
+        // the popup closes once its effect has ended
+        TestSupport.Frames(() => !Engine.Find(popup + "Left/Sprite").activeSelf);
+        TestSupport.Click(popup + "btnClose");
+        TestSupport.Frames(() => Engine.Find("Index/GeneralsRunesStringthenPopup(Clone)") == null);
+        Assert.Null(Engine.Find("Index/GeneralsRunesStringthenPopup(Clone)"));
     }
 
     [Fact]
