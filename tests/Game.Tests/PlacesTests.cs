@@ -83,9 +83,17 @@ public class PlacesTests : CityTest
 
         TestSupport.Click(mines + "Mine1");
         Assert.Equal("#G#  300/h", TestSupport.Text("Index/MineDescPopup(Clone)/View/Descs/Output/lbValue"));
+        string popup = "Index/MineDescPopup(Clone)/View/";
+        Assert.Equal("No", TestSupport.Text(popup + "Descs/State/lbValue"));
         TestSupport.Click("Index/MineDescPopup(Clone)/View/Buttons/btnLeft");
         TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
         Assert.Equal("80", TestSupport.Text(GOLD, "80"));
+        // the mines after the protection (42-1 after 42-4): the own one protected, its time left in green
+        Assert.True(TestSupport.WaitFor(mines + "Mine1/Flag").activeSelf);
+        TestSupport.Click(mines + "Mine1");
+        Assert.Equal("Yes", TestSupport.Text(popup + "Descs/State/lbValue"));
+        Assert.StartsWith("[00ff00]", TestSupport.Text(popup + "Descs/Time/lbValue"));
+        Assert.False(Engine.Find(popup + "Buttons/btnLeft").activeSelf);
     }
 
     [Fact]
