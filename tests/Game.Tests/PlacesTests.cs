@@ -169,6 +169,8 @@ public class PlacesTests : CityTest
         // the win (4-4) opens the next stage
         TestSupport.Click(siege + "BattleWinPopup(Clone)/Buttons/btnConfirm");
         Assert.NotNull(TestSupport.WaitFor(map + "BackGround/builds/build5/BuildAnimate(Clone)"));
+        // and credits its silver (100-101): the 5,000 of 1-2 and the 500
+        Assert.Equal("5,500", TestSupport.Text("Index/City/UIPanel/AnchorTopRight/InfoGrid/Gold/Label", "5,500"));
         BattleTests.NothingThrown();
     }
 
