@@ -80,8 +80,14 @@ public class FamilyTests : CityTest
     }
 
     [Fact]
-    public void JoiningAListedLegionTakesThePlayerIn()
+    public void AListedLegionTakesThePlayerInUnlessItChecksWhoApplies()
     {
+        // the Red Banners check: the request is sent, the row shows it and the player stays out
+        TestSupport.Click(LIST + "FamilyList/List/item1/Normal/Join");
+        Assert.Equal("Applied", TestSupport.Text(LIST + "FamilyList/List/item1/Normal/Join/Label", "Applied"));
+        Assert.Equal("Request sent.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.Equal(0, GlobalModel.GetUser().family_id);
+
         TestSupport.Click(LIST + "FamilyList/List/item0/Normal/Join");
         Assert.Equal("My Legion", TestSupport.Text(WINDOW + "TabView/listContent/item0/mName", "My Legion"));
         Assert.Equal(101, GlobalModel.GetUser().family_id);
