@@ -35,9 +35,12 @@ public class RankingTests : CityTest
         Assert.Equal("Kai Storm", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item0/LblNickName"));
         TestSupport.Click(RANKING + "ScrollView/ListContent/item2");
         Assert.Equal("Iron Wolves", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item0/LblFamilyName", "Iron Wolves"));
-        TestSupport.Click(RANKING + "RankingScrollView/ListContent/item0");
-        string notice = "Index/FamilyPublicInformationPopup(Clone)/FamilyPublicInfo/";
-        Assert.Equal("Strong and friendly.", TestSupport.Text(notice + "ScrollView/Label"));
+        TestSupport.Click(RANKING + "RankingScrollView/ListContent/item1");
+        string profile = "Index/FamilyPublicInformationPopup(Clone)/";
+        Assert.Equal("[RB]Red Banners", TestSupport.Text(profile + "FamilyInfo/Name"));
+        Assert.Equal("Mara Vale", TestSupport.Text(profile + "FamilyInfo/Leader"));
+        string notice = profile + "FamilyPublicInfo/";
+        Assert.Equal("Veterans only, apply with your power.", TestSupport.Text(notice + "ScrollView/Label"));
 
         string log = TestSupport.Captured(_ =>
         {
@@ -46,6 +49,10 @@ public class RankingTests : CityTest
         });
         // the translation (13-4) comes back, and the notice shows it
         Assert.DoesNotContain("Exception", log);
-        Assert.Equal("Strong and friendly.", TestSupport.Text(notice + "ScrollView/Label"));
+        Assert.Equal("Veterans only, apply with your power.", TestSupport.Text(notice + "ScrollView/Label"));
+
+        // its members (12-41) are the Red Banners'
+        TestSupport.Click(profile + "FamilyControls/Button2");
+        Assert.Equal("Mara Vale", TestSupport.Text("Index/FamilyMemberListPopup(Clone)/Group1/Tween/Grid/FamilyMemberItemRenderer(Clone)/Name"));
     }
 }
