@@ -153,6 +153,26 @@ public class FamilyTests : CityTest
     }
 
     [Fact]
+    public void TheEditorsOpenWhenTappedAndTheProfileIsTheLegionsOwn()
+    {
+        CreateLegion();
+        GameObject notice = Engine.Find(OWN + "SetPopup/FamilyInNoticeSetView");
+        GameObject tag = Engine.Find(OWN + "SetPopup/FamilyNameSetView");
+        Assert.False(notice.activeSelf || tag.activeSelf);
+        TestSupport.Click(OWN + "FamilyPublicInfo/ScrollView/InNotice/Icon");
+        TestSupport.Click(OWN + "FamilyInfo/FamilyName");
+        Assert.True(notice.activeSelf && tag.activeSelf);
+
+        TestSupport.Click(OWN + "FamilyCenterControls/Button3");
+        string profile = "Index/FamilyPublicInformationPopup(Clone)/";
+        Assert.Equal("[AL]Ann's Legion", TestSupport.Text(profile + "FamilyInfo/Name", "[AL]Ann's Legion"));
+        Assert.Equal("Ann Lee", TestSupport.Text(profile + "FamilyInfo/Leader"));
+        Assert.False(Engine.Find(profile + "FamilyOutNoticeSetView").activeSelf);
+        TestSupport.Click(profile + "FamilyPublicInfo/Icon");
+        Assert.True(Engine.Find(profile + "FamilyOutNoticeSetView").activeSelf);
+    }
+
+    [Fact]
     public void AJoinedLegionShowsItsNameOnItsOwnPage()
     {
         TestSupport.Click(LIST + "FamilyList/List/item0/Normal/Join");
