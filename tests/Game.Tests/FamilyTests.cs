@@ -80,8 +80,14 @@ public class FamilyTests : CityTest
     }
 
     [Fact]
-    public void JoiningAListedLegionTakesThePlayerIn()
+    public void AListedLegionTakesThePlayerInUnlessItChecksWhoApplies()
     {
+        // the Red Banners check: the request is sent, the row shows it and the player stays out
+        TestSupport.Click(LIST + "FamilyList/List/item1/Normal/Join");
+        Assert.Equal("Applied", TestSupport.Text(LIST + "FamilyList/List/item1/Normal/Join/Label", "Applied"));
+        Assert.Equal("Request sent.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.Equal(0, GlobalModel.GetUser().family_id);
+
         TestSupport.Click(LIST + "FamilyList/List/item0/Normal/Join");
         Assert.Equal("My Legion", TestSupport.Text(WINDOW + "TabView/listContent/item0/mName", "My Legion"));
         Assert.Equal(101, GlobalModel.GetUser().family_id);
@@ -144,6 +150,26 @@ public class FamilyTests : CityTest
         TestSupport.Click(result + "Buttons/btnConfirm");
         TestSupport.Frames(() => Engine.Find("Index/City/ModulePanel/Battle") == null);
         BattleTests.NothingThrown();
+    }
+
+    [Fact]
+    public void TheEditorsOpenWhenTappedAndTheProfileIsTheLegionsOwn()
+    {
+        CreateLegion();
+        GameObject notice = Engine.Find(OWN + "SetPopup/FamilyInNoticeSetView");
+        GameObject tag = Engine.Find(OWN + "SetPopup/FamilyNameSetView");
+        Assert.False(notice.activeSelf || tag.activeSelf);
+        TestSupport.Click(OWN + "FamilyPublicInfo/ScrollView/InNotice/Icon");
+        TestSupport.Click(OWN + "FamilyInfo/FamilyName");
+        Assert.True(notice.activeSelf && tag.activeSelf);
+
+        TestSupport.Click(OWN + "FamilyCenterControls/Button3");
+        string profile = "Index/FamilyPublicInformationPopup(Clone)/";
+        Assert.Equal("[AL]Ann's Legion", TestSupport.Text(profile + "FamilyInfo/Name", "[AL]Ann's Legion"));
+        Assert.Equal("Ann Lee", TestSupport.Text(profile + "FamilyInfo/Leader"));
+        Assert.False(Engine.Find(profile + "FamilyOutNoticeSetView").activeSelf);
+        TestSupport.Click(profile + "FamilyPublicInfo/Icon");
+        Assert.True(Engine.Find(profile + "FamilyOutNoticeSetView").activeSelf);
     }
 
     [Fact]
