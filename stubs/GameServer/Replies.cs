@@ -16,7 +16,8 @@ namespace GameServer
     /// a field of that value, e.g. 12-14.12-5.101.txt, the player's legion after asking to join 101, unless a request that DEST-CMD.txt
     /// names came later), lines "class Name" (a reply class of the game) and
     /// "member.member[index].member = value". A line "push DEST-CMD" starts a message the server sends
-    /// after the reply, in the same form (a push: a resource the action changed, a reward). HTTP
+    /// before the reply, in the same form (a push: a resource the action changed, a reward); "push DEST-CMD later"
+    /// one it sends after the reply (an event that follows the action, e.g. an auto battle's result). HTTP
     /// replies: replies/PATH (e.g. api/appstore/register.php),
     /// the reply text itself. In a value, {key} is the request's field key and {DEST-CMD:key} that field
     /// of the last request of DEST-CMD, {time} the server's clock (seconds since 1970) and {time+N} N seconds later; '#' starts a comment line.
@@ -39,7 +40,7 @@ namespace GameServer
 
         /// <summary>
         /// The reply to a request of dest-cmd, or null when there is no reply file for it; the pushes
-        /// that follow it are added to pushes ("DEST-CMD" and the message).
+        /// it brings are added to pushes ("DEST-CMD" or "DEST-CMD later", and the message).
         /// </summary>
         public object Build(int dest, int cmd, ASObject request, List<KeyValuePair<string, object>> pushes)
         {

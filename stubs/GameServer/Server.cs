@@ -189,16 +189,20 @@ namespace GameServer
                 Log(dest + "-" + cmd + " sn " + sn + ": no reply file");
                 return null;
             }
-            Log(dest + "-" + cmd + " sn " + sn + ": " + value.GetType().Name);
             MemoryStream frames = new MemoryStream();
-            Frame(frames, sn, dest, cmd, no, value);
+            // the pushes first, so the reply's handler finds the resources already changed; those marked
+            // "later" (an event that follows the action) after the reply
+            MemoryStream later = new MemoryStream();
             foreach (KeyValuePair<string, object> push in pushes)
             {
                 // a push answers no request: sn 0
-                string[] key = push.Key.Split('-');
+                string[] key = push.Key.Split('-', ' ');
                 Log("push " + push.Key + ": " + push.Value.GetType().Name);
-                Frame(frames, 0, int.Parse(key[0]), int.Parse(key[1]), 0, push.Value);
+                Frame(push.Key.EndsWith(" later") ? later : frames, 0, int.Parse(key[0]), int.Parse(key[1]), 0, push.Value);
             }
+            Log(dest + "-" + cmd + " sn " + sn + ": " + value.GetType().Name);
+            Frame(frames, sn, dest, cmd, no, value);
+            later.WriteTo(frames);
             return frames.ToArray();
         }
 
