@@ -42,6 +42,7 @@ public class MarketTests : CityTest
         Assert.Equal("Bought!", TestSupport.Text("Index/LabelAlert(Clone)/label"));
         TestSupport.Frames(() => GlobalModel.GetInstance().GetEquipByTID(403) != null);
         Assert.Equal(11010101, GlobalModel.GetInstance().GetEquipByTID(403).item_id);
+        Assert.Equal("4200", TestSupport.Text(weapons + "Bottom/LabelGold", "4200"));
 
         // the Leather Armour costs 9,000: the silver items' popup shows how much is missing
         TestSupport.Click(weapons + "ScrollView/ListContent/item1");

@@ -131,6 +131,8 @@ public class PlacesTests : CityTest
         TestSupport.Click(levy + "ButtonOnce");
         Assert.Equal("Levies today: 1", TestSupport.Text(levy + "LabelCollectionNumber", "Levies today: 1"));
         Assert.Equal("10", TestSupport.Text(levy + "ButtonOnce/LabelNum"));
+        // the gold the server pushed with the reply: 5 spent
+        Assert.Equal("95", TestSupport.Text(levy + "LabelDiamond", "95"));
 
         // ten levies cost 10+15+20+30x7 = 255 gold, more than the player has (asked once the levy's second is over)
         Engine.Run(61);

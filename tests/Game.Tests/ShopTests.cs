@@ -30,6 +30,7 @@ public class ShopTests : CityTest
         TestSupport.Frames(() => GlobalModel.GetInstance().GetEquipByTID(401) != null);
         Assert.Equal(11010101, GlobalModel.GetInstance().GetEquipByTID(401).item_id);
         Assert.Equal(90, GlobalModel.GetUser().gold);
+        Assert.Equal("90", TestSupport.Text(SHOP + "ShopEquipmentView(Clone)/Diamond/Label", "90"));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -80,6 +80,7 @@ public class SmithyTests : CityTest
         Assert.Equal(2, GlobalModel.GetInstance().GetEquipByTID(302).property.Length);
         Assert.Null(GlobalModel.GetInstance().GetEquipByTID(301).property);
         Assert.True(Engine.Find(ENCHANT + "BaseView").activeSelf);
+        Assert.Equal("50", TestSupport.Text(ENCHANT + "BaseView/Bottom/LabelGem", "50"));
     }
 
     [Fact]
