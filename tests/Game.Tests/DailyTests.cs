@@ -87,7 +87,7 @@ public class DailyTests : CityTest
     {
         Row("item2");
         string maps = "Index/City/ModulePanel/TreasureMap/";
-        Assert.Equal("Maps: 2", TestSupport.Text(maps + "MapPanel/Bottom/lbMapNum"));
+        Assert.Equal("Maps: 2", TestSupport.Text(maps + "MapPanel/Bottom/lbMapNum", "Maps: 2"));
         TestSupport.Click(maps + "MapPanel/Map/list/item1");
         TestSupport.Click(maps + "MapPanel/Bottom/btnOpen");
         Assert.Equal("Ann Lee", TestSupport.Text(maps + "Team/MemberPanel/list/item0/lbName"));
