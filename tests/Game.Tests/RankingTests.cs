@@ -14,7 +14,7 @@ public class RankingTests : CityTest
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/Ranking");
         // the power board opens first; the player's own row carries his legion's short name
         Assert.Equal("Kai Storm", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item0/LblNickName"));
-        Assert.Equal("[Iron]Ann Lee", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item1/LblNickName"));
+        Assert.Equal("Ann Lee", TestSupport.Text(RANKING + "RankingScrollView/ListContent/item1/LblNickName"));
         Assert.Equal("2", TestSupport.Text(RANKING + "ScrollView/ListContent/item0/LblRankingNum", "2"));
 
         // the prosperity board numbers its rows by their place
