@@ -115,7 +115,7 @@ public class GeneralsTests : CityTest
     }
 
     [Fact]
-    public void ARuneInTheBagShowsItsStrengthenCostAndSellsForItsPrice()
+    public void ARuneInTheBagIsStrengthenedThenSellsForItsPrice()
     {
         Tab(6);
         TestSupport.Click(G + "GeneralsRunesView(Clone)/RunesInfo/Runes0");
@@ -125,11 +125,21 @@ public class GeneralsTests : CityTest
         string popup = "Index/GeneralsRunesStringthenPopup(Clone)/";
         Assert.Equal("800", TestSupport.Text(popup + "Left/Button/LabelGoldNrm"));
         Assert.Equal("[f6e27d]+ 5%[-]", TestSupport.Text(popup + "Info/LabelAttributeUpLevelNum"));
+        // 24-3.2 twice: the two-star rune of level 2 rises to level 4
+        for (int level = 3; level <= 4; level++)
+        {
+            TestSupport.Click(popup + "Left/Button");
+            string name = "[00ff00]Great Fury Rune+" + level + "[-]";
+            Assert.Equal(name, TestSupport.Text(runes + "EquipRunes/LblRunesName", name));
+            TestSupport.Frames(() => !Engine.Find(popup + "Left/Sprite").activeSelf);
+        }
         TestSupport.Click(popup + "btnClose");
-        // the two-star rune of level 2 sells for its s2_sell (24-4)
+        TestSupport.Frames(() => Engine.Find("Index/GeneralsRunesStringthenPopup(Clone)") == null);
+        // it sells for level 4's s2_sell (24-4), and leaves the bag
         TestSupport.Click(runes + "EquipRunes/BtnSale");
-        Assert.Equal("Sell this rune for 300Silver?", TestSupport.Text("Index/Alert(Clone)/text"));
+        Assert.Equal("Sell this rune for 500Silver?", TestSupport.Text("Index/Alert(Clone)/text"));
         TestSupport.Click("Index/Alert(Clone)/btnYes");
         Assert.Equal("1/200", TestSupport.Text(runes + "Panel/LblBagNum", "1/200"));
+        Assert.False(Engine.Find(runes + "ScrollView/ListContent/item0").activeSelf);
     }
 }
