@@ -8,6 +8,7 @@ using Xunit;
 public class BagTests : CityTest
 {
     private const string BAG = "Index/City/ModulePanel/Bag/";
+    private const string STORAGE = "Index/City/ModulePanel/Storage/BuildDecsView(Clone)/";
 
     [Fact]
     public void TheLordsChestIsUsedUpAndGivesSilverExperienceAndAHero()
@@ -58,13 +59,40 @@ public class BagTests : CityTest
     }
 
     [Fact]
-    public void TheStorageWindowShowsItsBuilding()
+    public void TheStorageWindowShowsItsBuildingAndItsNextLevelOnceUpgraded()
     {
         string build = "Index/City/Home/BuildScalePanel/BuildTransform/Storage";
         TestSupport.Click(build);
         TestSupport.Click(build + "/BuildMenuPopup(Clone)/CircleList/menu1");
         Assert.Equal("Storage", TestSupport.Text("Index/City/ModulePanel/Storage/TabView/listContent/item0/mName"));
-        Assert.Equal("1", TestSupport.Text("Index/City/ModulePanel/Storage/BuildDecsView(Clone)/Build/level"));
+        Assert.Equal("1", TestSupport.Text(STORAGE + "Build/level"));
+        TestSupport.Click("Index/City/ModulePanel/Storage/background/btnClose");
+
+        // its next level asks for the Town Hall at Lv.3: two upgrades, each sped up for gold
+        string town = "Index/City/Home/BuildScalePanel/BuildTransform/Town/";
+        for (int level = 2; level <= 3; level++)
+        {
+            TestSupport.Menu("Town", "menu0");
+            Assert.Equal("Lv." + level, TestSupport.Text(town + "Info/lbLevel", "Lv." + level));
+            TestSupport.Click(town + "TimeBar/btnSub");
+            TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
+            TestSupport.Frames(() => Engine.Find(town + "TimeBar") == null);
+        }
+        TestSupport.Menu("Storage", "menu1");
+        // the window takes the upgrade once the building's data is in
+        Assert.Equal("2", TestSupport.Text(STORAGE + "Info/NowInfo/level"));
+        TestSupport.Click(STORAGE + "Build/btnUpGrade");
+        Assert.Equal("[00ff00]Town Hall Lv.3", TestSupport.Text(STORAGE + "UpgradeCost/Condition/Label", "[00ff00]Town Hall Lv.3"));
+        TestSupport.Click(STORAGE + "UpgradeCost/UpgradeBtn");
+        Assert.Equal("Lv.2", TestSupport.Text(build + "/Info/lbLevel", "Lv.2"));
+        // the window refreshed at Lv.2 (its upgrade preview reads xmltwarehouse's level 4), then closed;
+        // opened again it shows the next level's vault
+        TestSupport.Frames(() => Engine.Find("Index/City/ModulePanel/Storage") == null);
+        Assert.Empty(Engine.Exceptions);
+        TestSupport.Menu("Storage", "menu1");
+        Assert.Equal("2", TestSupport.Text(STORAGE + "Build/level", "2"));
+        Assert.Equal("80,000", TestSupport.Text(STORAGE + "Info/FutureInfo/Effer/TownItemRender(Clone)[1]/num"));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
