@@ -27,6 +27,17 @@ public class SmithyTests : CityTest
         TestSupport.Click(SMITHY + "TabView/listContent/item" + index + "/mToggle");
     }
 
+    // Which of the enchant tab's three views show
+    private static string EnchantViews()
+    {
+        string shown = "";
+        foreach (string view in new[] { "BaseView", "WashView", "WashToNewEquipView" })
+        {
+            if (Engine.Find(ENCHANT + view).activeSelf) shown += (shown == "" ? "" : " ") + view;
+        }
+        return shown;
+    }
+
     [Fact]
     public void AStrengthenedBladeIsEnchantedAndItsEnchantmentsPassToAnotherForGoldNotForTooFewStones()
     {
@@ -43,6 +54,8 @@ public class SmithyTests : CityTest
 
         Tab(4);
         TestSupport.Click(ENCHANT + "BaseView/Button");
+        // the tab shows its base view alone; washing and passing on show from its buttons
+        Assert.Equal("BaseView", EnchantViews());
         // enchanted, the blade offers washing and passing on instead
         TestSupport.Frames(() => Engine.Find(ENCHANT + "BaseView/ButtonWashToNew").activeSelf);
         Assert.False(Engine.Find(ENCHANT + "BaseView/Button").activeSelf);
@@ -51,6 +64,7 @@ public class SmithyTests : CityTest
         // a wash of five (5-9) shows what it changed, to keep or give up (5-10)
         string added = ENCHANT + "WashView/EquipInfoView/AddAttribute/AddDesc/";
         TestSupport.Click(ENCHANT + "BaseView/ButtonWash");
+        Assert.Equal("WashView", EnchantViews());
         TestSupport.Click(ENCHANT + "WashView/ButtonsView/Button3");
         Assert.Equal("[00ff00](+4)↑\n[ff0000](-1)↓\n", TestSupport.Text(added + "Desc2"));
         TestSupport.Click(ENCHANT + "WashView/ButtonsView/Change");
@@ -64,6 +78,13 @@ public class SmithyTests : CityTest
         TestSupport.Click("Index/Alert(Clone)/btnYes");
         TestSupport.Frames(() => GlobalModel.GetInstance().GetEquipByTID(301).wash_finall[0].value == "10");
         Assert.Equal("10", GlobalModel.GetInstance().GetEquipByTID(301).wash_finall[0].value);
+        Assert.Equal("BaseView", EnchantViews());
+        TestSupport.Click(ENCHANT + "BaseView/ButtonWashToNew");
+        Assert.Equal("WashToNewEquipView", EnchantViews());
+        // the new piece's slot shows its add sign, no icon, until a piece is picked
+        Assert.False(Engine.Find(ENCHANT + "WashToNewEquipView/RightEquipInfo/ItemItemRender").activeSelf);
+        TestSupport.Click(ENCHANT + "WashToNewEquipView/Back");
+        Assert.Equal("BaseView", EnchantViews());
         TestSupport.Click(ENCHANT + "BaseView/ButtonWashToNew");
         TestSupport.Click(ENCHANT + "WashToNewEquipView/RightEquipInfo/ItemAdd");
         TestSupport.Click("Index/SmithyWashToNewEquipListPopup(Clone)/ScrollView/ListContent/item0");
@@ -79,7 +100,7 @@ public class SmithyTests : CityTest
         TestSupport.Frames(() => GlobalModel.GetInstance().GetEquipByTID(302).property != null);
         Assert.Equal(2, GlobalModel.GetInstance().GetEquipByTID(302).property.Length);
         Assert.Null(GlobalModel.GetInstance().GetEquipByTID(301).property);
-        Assert.True(Engine.Find(ENCHANT + "BaseView").activeSelf);
+        Assert.Equal("BaseView", EnchantViews());
         Assert.Equal("50", TestSupport.Text(ENCHANT + "BaseView/Bottom/LabelGem", "50"));
     }
 
