@@ -49,7 +49,7 @@ public class CityTests : CityTest
     }
 
     [Fact]
-    public void AnUpgradeIsRefusedWhileTheTownHallIsTooLowAndTheTownWindowUpgradesIt()
+    public void AnUpgradeIsRefusedWhileTheTownHallIsTooLowAndTheTownWindowUpgradesItToItsTopAndTheSmithyAfterIt()
     {
         // a building above the player's level: the toast tells its level, and is read for about two seconds
         TestSupport.Click(BUILDS + "Alchemy");
@@ -74,6 +74,23 @@ public class CityTests : CityTest
         TestSupport.Click("Index/City/ModulePanel/Town/BuildDecsView(Clone)/UpgradeCost/UpgradeBtn");
         Assert.Equal("Lv.2", TestSupport.Text(BUILDS + "Town/Info/lbLevel", "Lv.2"));
         Assert.Equal(1, GlobalModel.GetUser().level);
+
+        // sped up, then to Lv.4, the top of its table, whose window still shows the next level (xmltcastle 5)
+        TestSupport.Click(BUILDS + "Town/TimeBar/btnSub");
+        TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
+        TestSupport.Frames(() => Engine.Find(BUILDS + "Town/TimeBar") == null);
+        TestSupport.UpgradeInWindow("Town", 2, "menu2");
+        TestSupport.Menu("Town", "menu2");
+        string town = "Index/City/ModulePanel/Town/BuildDecsView(Clone)/Info/FutureInfo/";
+        Assert.Equal("150", TestSupport.Text(town + "Effer/TownItemRender(Clone)[0]/num"));
+        ModuleManager.Hide();
+        // the Smithy follows it to Lv.4 (its window at Lv.3 and 4 reads xmltsmithy 4 and 5), no further
+        TestSupport.UpgradeInWindow("Smithy", 3);
+        TestSupport.Menu("Smithy", "menu1");
+        Assert.Equal("5", TestSupport.Text("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/Info/FutureInfo/level"));
+        TestSupport.Click("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/Build/btnUpGrade");
+        Assert.Equal("[ff0000]Town Hall Lv.5", TestSupport.Text(condition, "[ff0000]Town Hall Lv.5"));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

@@ -38,7 +38,7 @@ public class CouncilHallTests : CityTest
     }
 
     [Fact]
-    public void ATechnologyAtItsLastLevelIsNotOffered()
+    public void ATechnologyAtItsLastLevelIsNotOfferedNorTheHallAboveTheTownHall()
     {
         TestSupport.Click(HALL + "TabView/listContent/item2/mToggle");
         string list = HALL + "MeetingWorldSoldierView(Clone)/ScrollView/ListContent/";
@@ -46,6 +46,17 @@ public class CouncilHallTests : CityTest
         TestSupport.Click(list + "item1");
         Assert.Equal("Already at the highest level.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
         Assert.Null(Engine.Find("Index/ProductionUpgradePopup(Clone)"));
+        ModuleManager.Hide();
+
+        // the Town Hall at Lv.4, the top of its table, and the hall after it: its window at Lv.3 and 4
+        // reads xmltmeeting 4 and 5, and asks for a Town Hall of Lv.5 to go on
+        TestSupport.UpgradeInWindow("Town", 3, "menu2");
+        TestSupport.UpgradeInWindow("Meeting", 3);
+        TestSupport.Menu("Meeting", "menu1");
+        Assert.Equal("5", TestSupport.Text(HALL + "BuildDecsView(Clone)/Info/FutureInfo/level"));
+        TestSupport.Click(HALL + "BuildDecsView(Clone)/Build/btnUpGrade");
+        Assert.Equal("[ff0000]Town Hall Lv.5", TestSupport.Text(HALL + "BuildDecsView(Clone)/UpgradeCost/Condition/Label", "[ff0000]Town Hall Lv.5"));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

@@ -17,7 +17,7 @@ public class MarketTests : CityTest
     }
 
     [Fact]
-    public void GrainBoughtForSilverShowsInTheCitysTopBar()
+    public void GrainBoughtForSilverShowsInTheCitysTopBarAndTheMarketTradesMoreUpToTheTownHallsLevel()
     {
         TestSupport.Click(MARKET + "TabView/listContent/item2/mToggle");
         string buy = MARKET + "MarketTradingView(Clone)/BuyItem/";
@@ -29,6 +29,16 @@ public class MarketTests : CityTest
         TestSupport.Click(MARKET + "background/btnClose");
         Assert.Equal("4,900", TestSupport.Text("Index/City/UIPanel/AnchorTopRight/InfoGrid/Gold/Label", "4,900"));
         Assert.Equal(1100, GlobalModel.GetUser().forage);
+
+        // the Town Hall at Lv.4, the top of its table, and the market after it: its window at Lv.3 and 4
+        // reads xmltmarket 4 and 5 (its upgrade asks for no building)
+        TestSupport.UpgradeInWindow("Town", 3, "menu2");
+        TestSupport.UpgradeInWindow("Market", 3);
+        TestSupport.Menu("Market", "menu1");
+        Assert.Equal("8,000", TestSupport.Text(MARKET + "BuildDecsView(Clone)/Info/FutureInfo/Effer/TownItemRender(Clone)[1]/num"));
+        // its trading tab offers level 4's 4,000 less the 100 traded
+        TestSupport.Click(MARKET + "TabView/listContent/item2/mToggle");
+        Assert.Equal("/3900", TestSupport.Text(buy + "Info/LblBuyNum", "/3900"));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -112,7 +112,7 @@ public class PlacesTests : CityTest
     }
 
     [Fact]
-    public void TheWarHallReleasesAPrisonerAndTheFarmShowsItsGrain()
+    public void TheWarHallReleasesAPrisonerAndTheFarmShowsItsGrainUpToTheTownHallsLevel()
     {
         TestSupport.Click(BUILDS + "WarHall");
         TestSupport.Click(BUILDS + "WarHall/BuildMenuPopup(Clone)/CircleList/menu1");
@@ -128,6 +128,21 @@ public class PlacesTests : CityTest
         TestSupport.Click(BUILDS + "Farm/BuildMenuPopup(Clone)/CircleList/menu2");
         Assert.Equal("Farm", TestSupport.Text("Index/City/ModulePanel/Farm/TabView/listContent/item0/mName"));
         Assert.Equal("Grain per hour", TestSupport.Text("Index/City/ModulePanel/Farm/BuildDecsView(Clone)/Info/NowInfo/Effer/TownItemRender(Clone)[1]/typeName"));
+        ModuleManager.Hide();
+
+        // the Town Hall at Lv.4, the top of its table, and both after it: their windows at Lv.3 and 4 read
+        // levels 4 and 5 of xmltwarhall and xmltfarm (the farm's upgrade asks for no building)
+        TestSupport.UpgradeInWindow("Town", 3, "menu2");
+        TestSupport.UpgradeInWindow("WarHall", 3);
+        TestSupport.UpgradeInWindow("Farm", 3, "menu2");
+        TestSupport.Menu("Farm", "menu2");
+        Assert.Equal("5,760/h", TestSupport.Text("Index/City/ModulePanel/Farm/BuildDecsView(Clone)/Info/FutureInfo/Effer/TownItemRender(Clone)[1]/num"));
+        ModuleManager.Hide();
+        TestSupport.Menu("WarHall", "menu1");
+        Assert.Equal("5", TestSupport.Text(hall + "BuildDecsView(Clone)/Info/FutureInfo/Effer/TownItemRender(Clone)[2]/num"));
+        TestSupport.Click(hall + "BuildDecsView(Clone)/Build/btnUpGrade");
+        Assert.Equal("[ff0000]Town Hall Lv.5", TestSupport.Text(hall + "BuildDecsView(Clone)/UpgradeCost/Condition/Label", "[ff0000]Town Hall Lv.5"));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

@@ -163,6 +163,25 @@ public static class TestSupport
         Click(path + "/BuildMenuPopup(Clone)/CircleList/" + item);
     }
 
+    // A building upgraded times from its window (enter: its menu's Enter), each upgrade's queue sped up for gold
+    public static void UpgradeInWindow(string build, int times, string enter = "menu1")
+    {
+        string home = "Index/City/Home/BuildScalePanel/BuildTransform/" + build;
+        string view = "Index/City/ModulePanel/" + build + "/BuildDecsView(Clone)/";
+        for (int i = 0; i < times; i++)
+        {
+            Menu(build, enter);
+            WaitFor(view + "Info/NowInfo/level");
+            Click(view + "Build/btnUpGrade");
+            Click(view + "UpgradeCost/UpgradeBtn");
+            // the window refreshes to the new level, then closes
+            Frames(() => Engine.Find("Index/City/ModulePanel/" + build) == null);
+            Click(home + "/TimeBar/btnSub");
+            Click("Index/GoldAlert(Clone)/btnYes");
+            Frames(() => Engine.Find(home + "/TimeBar") == null);
+        }
+    }
+
     public static void Type(string path, string text)
     {
         WaitFor(path).GetComponents<UIInput>()[0].value = text;

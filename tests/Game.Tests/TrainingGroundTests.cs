@@ -53,7 +53,7 @@ public class TrainingGroundTests : CityTest
     }
 
     [Fact]
-    public void AHeroBelowTheLevelOfItsQualityCantAdvance()
+    public void AHeroBelowTheLevelOfItsQualityCantAdvanceAndTheBuildingsStopAtTheTownHallsLevel()
     {
         TestSupport.Menu("Camp", "menu1");
         TestSupport.Click("Index/City/ModulePanel/Camp/TabView/listContent/item2/mToggle");
@@ -61,6 +61,20 @@ public class TrainingGroundTests : CityTest
         Assert.Equal("LV  [ff0000]1[-]/[fef76f]20[-]", TestSupport.Text(ADVANCE + "heroDesc/left/heroLevel"));
         TestSupport.Click(ADVANCE + "Up");
         Assert.Equal("The hero's level is too low.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        ModuleManager.Hide();
+
+        // the Town Hall at Lv.4, the top of its table, and both after it: their windows at Lv.3 and 4 read
+        // levels 4 and 5 of xmltarena and xmltbarracks
+        TestSupport.UpgradeInWindow("Town", 3, "menu2");
+        foreach (string build in new[] { "Training", "Camp" })
+        {
+            TestSupport.UpgradeInWindow(build, 3);
+            TestSupport.Menu(build, "menu1");
+            string next = "Index/City/ModulePanel/" + build + "/BuildDecsView(Clone)/Info/FutureInfo/";
+            Assert.Equal(build == "Camp" ? "800" : "4,000", TestSupport.Text(next + "Effer/TownItemRender(Clone)[1]/num"));
+            Assert.Equal("5", TestSupport.Text(next + "level"));
+            ModuleManager.Hide();
+        }
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -52,7 +52,7 @@ public class WallTests : CityTest
     }
 
     [Fact]
-    public void TheStateShowsAWholeWallAndTheDefendersPreview()
+    public void TheStateShowsAWholeWallAndTheDefendersPreviewAndTheWallStopsAtTheTownHallsLevel()
     {
         TestSupport.Click(WALL + "TabView/listContent/item3/mToggle");
         Assert.Equal("1000/1000", TestSupport.Text(WALL + "WallStateView(Clone)/Durability/DurabilityBar/Label"));
@@ -62,5 +62,16 @@ public class WallTests : CityTest
         Assert.Equal("100", TestSupport.Text(WALL + "WallEmView(Clone)/GroupSelectView/AllSoldierLabel/AllSoldierNum"));
         TestSupport.Click(WALL + "WallEmView(Clone)/GroupSelectView/FastClear");
         Assert.Equal("Marcus", TestSupport.Text(WALL + "WallFriendDetailPopup/Canvas/Detail/Heroes/Grid/Head1/HeroItemRender/Name"));
+        ModuleManager.Hide();
+
+        // the Town Hall at Lv.4, the top of its table, and the wall after it: its window at Lv.3 and 4
+        // reads xmltwall 4 and 5, and asks for a Town Hall of Lv.5 to go on
+        TestSupport.UpgradeInWindow("Town", 3, "menu2");
+        TestSupport.UpgradeInWindow("Wall", 3);
+        TestSupport.Menu("Wall", "menu1");
+        Assert.Equal("8,000", TestSupport.Text(WALL + "BuildDecsView(Clone)/Info/FutureInfo/Effer/TownItemRender(Clone)[1]/num"));
+        TestSupport.Click(WALL + "BuildDecsView(Clone)/Build/btnUpGrade");
+        Assert.Equal("[ff0000]Town Hall Lv.5", TestSupport.Text(WALL + "BuildDecsView(Clone)/UpgradeCost/Condition/Label", "[ff0000]Town Hall Lv.5"));
+        Assert.Empty(Engine.Exceptions);
     }
 }
