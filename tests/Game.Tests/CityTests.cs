@@ -32,7 +32,7 @@ public class CityTests : CityTest
     }
 
     [Fact]
-    public void ALockedHouseIsBuiltAndTheHousesAndTheFarmAreCollected()
+    public void ALockedHouseIsBuiltTheHousesAndTheFarmAreCollectedAndTheHouseFollowsTheTownHallToLv4()
     {
         Assert.True(Engine.Find(BUILDS + "House1/Unlock").activeSelf);
         TestSupport.Click(BUILDS + "House1/Unlock");
@@ -46,6 +46,23 @@ public class CityTests : CityTest
         Assert.Equal("5,120", TestSupport.Text("Index/City/UIPanel/AnchorTopRight/InfoGrid/Gold/Label", "5,120"));
         TestSupport.Menu("Farm", "menu1");
         Assert.Equal(1200, GlobalModel.GetUser().forage);
+
+        // House1's queue sped up (the Town window refuses while one runs), the Town Hall to Lv.4, then the House
+        // after it from its menu: at Lv.4 its queue bar, power, store and the lord's prosperity read xmltresidence 4
+        SpeedUp("House1");
+        TestSupport.UpgradeInWindow("Town", 3, "menu2");
+        for (int i = 0; i < 3; i++)
+        {
+            TestSupport.Menu("House", "menu0");
+            SpeedUp("House");
+        }
+        Assert.Equal("Lv.4", TestSupport.Text(BUILDS + "House/Info/lbLevel"));
+        Assert.Equal("203,984", TestSupport.Text("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Power/Label", "203,984"));
+        TestSupport.Menu("House", "menu1");
+        Engine.Run(90);
+        TestSupport.Click("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Icon");
+        Assert.Equal("280", TestSupport.Text("Index/City/ModulePanel/Town/TownCastellanView(Clone)/castellanDecs/fangrongNum"));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -106,6 +123,14 @@ public class CityTests : CityTest
         // the first bonus: the troops the player's level adds (bigmap_expedition_config)
         Assert.Equal("+100", TestSupport.Text("Index/City/ModulePanel/Town/TownAdditionView(Clone)/ScrollView/Grid/TownAdditionRender/TownAdditionDetailRender/Value"));
         Assert.Empty(Engine.Exceptions);
+    }
+
+    // A building's queue sped up for gold, until its bar is gone
+    private static void SpeedUp(string build)
+    {
+        TestSupport.Click(BUILDS + build + "/TimeBar/btnSub");
+        TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
+        TestSupport.Frames(() => Engine.Find(BUILDS + build + "/TimeBar") == null);
     }
 
     [Fact]
