@@ -74,9 +74,7 @@ public class BagTests : CityTest
         {
             TestSupport.Menu("Town", "menu0");
             Assert.Equal("Lv." + level, TestSupport.Text(town + "Info/lbLevel", "Lv." + level));
-            TestSupport.Click(town + "TimeBar/btnSub");
-            TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
-            TestSupport.Frames(() => Engine.Find(town + "TimeBar") == null);
+            TestSupport.SpeedUp("Town");
         }
         TestSupport.Menu("Storage", "menu1");
         // the window takes the upgrade once the building's data is in

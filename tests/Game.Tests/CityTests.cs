@@ -49,12 +49,12 @@ public class CityTests : CityTest
 
         // House1's queue sped up (the Town window refuses while one runs), the Town Hall to Lv.4, then the House
         // after it from its menu: at Lv.4 its queue bar, power, store and the lord's prosperity read xmltresidence 4
-        SpeedUp("House1");
+        TestSupport.SpeedUp("House1");
         TestSupport.UpgradeInWindow("Town", 3, "menu2");
         for (int i = 0; i < 3; i++)
         {
             TestSupport.Menu("House", "menu0");
-            SpeedUp("House");
+            TestSupport.SpeedUp("House");
         }
         Assert.Equal("Lv.4", TestSupport.Text(BUILDS + "House/Info/lbLevel"));
         Assert.Equal("203,984", TestSupport.Text("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Power/Label", "203,984"));
@@ -93,9 +93,7 @@ public class CityTests : CityTest
         Assert.Equal(1, GlobalModel.GetUser().level);
 
         // sped up, then to Lv.4, the top of its table, whose window still shows the next level (xmltcastle 5)
-        TestSupport.Click(BUILDS + "Town/TimeBar/btnSub");
-        TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
-        TestSupport.Frames(() => Engine.Find(BUILDS + "Town/TimeBar") == null);
+        TestSupport.SpeedUp("Town");
         TestSupport.UpgradeInWindow("Town", 2, "menu2");
         TestSupport.Menu("Town", "menu2");
         string town = "Index/City/ModulePanel/Town/BuildDecsView(Clone)/Info/FutureInfo/";
@@ -123,14 +121,6 @@ public class CityTests : CityTest
         // the first bonus: the troops the player's level adds (bigmap_expedition_config)
         Assert.Equal("+100", TestSupport.Text("Index/City/ModulePanel/Town/TownAdditionView(Clone)/ScrollView/Grid/TownAdditionRender/TownAdditionDetailRender/Value"));
         Assert.Empty(Engine.Exceptions);
-    }
-
-    // A building's queue sped up for gold, until its bar is gone
-    private static void SpeedUp(string build)
-    {
-        TestSupport.Click(BUILDS + build + "/TimeBar/btnSub");
-        TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
-        TestSupport.Frames(() => Engine.Find(BUILDS + build + "/TimeBar") == null);
     }
 
     [Fact]

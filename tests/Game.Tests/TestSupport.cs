@@ -166,7 +166,6 @@ public static class TestSupport
     // A building upgraded times from its window (enter: its menu's Enter), each upgrade's queue sped up for gold
     public static void UpgradeInWindow(string build, int times, string enter = "menu1")
     {
-        string home = "Index/City/Home/BuildScalePanel/BuildTransform/" + build;
         string view = "Index/City/ModulePanel/" + build + "/BuildDecsView(Clone)/";
         for (int i = 0; i < times; i++)
         {
@@ -176,10 +175,17 @@ public static class TestSupport
             Click(view + "UpgradeCost/UpgradeBtn");
             // the window refreshes to the new level, then closes
             Frames(() => Engine.Find("Index/City/ModulePanel/" + build) == null);
-            Click(home + "/TimeBar/btnSub");
-            Click("Index/GoldAlert(Clone)/btnYes");
-            Frames(() => Engine.Find(home + "/TimeBar") == null);
+            SpeedUp(build);
         }
+    }
+
+    // A building's queue sped up for gold, until its bar is gone
+    public static void SpeedUp(string build)
+    {
+        string home = "Index/City/Home/BuildScalePanel/BuildTransform/" + build;
+        Click(home + "/TimeBar/btnSub");
+        Click("Index/GoldAlert(Clone)/btnYes");
+        Frames(() => Engine.Find(home + "/TimeBar") == null);
     }
 
     public static void Type(string path, string text)
