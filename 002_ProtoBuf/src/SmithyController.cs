@@ -76,7 +76,7 @@ public class SmithyController : Window
         }
 
         //关闭时判断是否选了洗练装备
-        if (mCurView != null && mCurView.name == "TabView3")
+        if (mCurView != null && mCurView.name == "TabView4")
         {
             SmithyEnchantController control = mCurView.GetComponent<SmithyEnchantController>();
             // A non-null wash_add means a reroll result exists that hasn't been kept; closing

@@ -229,7 +229,8 @@ public class Window : Controller
 
     /// <summary>
     /// Selects the tab: the last tab's view is hidden (or destroyed) and this tab's view shown,
-    /// made from its prefab the first time. Afterwards mLastTab is this tab and mCurView its view.
+    /// made from its prefab the first time and named "TabView" + the tab's index. Afterwards
+    /// mLastTab is this tab and mCurView its view.
     /// </summary>
     protected virtual void ChangeSelect(TabData data)
     {
@@ -272,6 +273,7 @@ public class Window : Controller
             if (mViewPrefabs.TryGetValue(data.index, out prefab) && prefab != null)
             {
                 view = Instantiate(prefab) as GameObject;
+                view.name = "TabView" + data.index;
                 view.transform.parent = transform;
                 view.transform.localPosition = data.position;
                 view.transform.localScale = data.scale;

@@ -18,7 +18,7 @@ public class ActivityTests : CityTest
         Assert.Equal("Level Gifts", TestSupport.Text(ACTIVITY + "ScrollView/ListContent/item1/Title/Label"));
 
         TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item1");
-        string gifts = ACTIVITY + "ActivityLvPackageView(Clone)/ScrollView/ListContent/";
+        string gifts = ACTIVITY + "TabView1/ScrollView/ListContent/";
         Assert.Equal("Level 1 gift", TestSupport.Text(gifts + "item0/lbTitle"));
         Assert.Equal("(1/5)", TestSupport.Text(gifts + "item1/lbProgress"));
         TestSupport.Click(gifts + "item0/btnGet");
@@ -28,8 +28,8 @@ public class ActivityTests : CityTest
 
         // the login rewards' first day is claimed by a touch on its item
         TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item2");
-        TestSupport.Click(ACTIVITY + "ActivityLoginRewardView(Clone)/ScrollView/ListContent/LoginRewardItemRender(Clone)/ItemItemRender");
-        Assert.Equal("All rewards so far are claimed.", TestSupport.Text(ACTIVITY + "ActivityLoginRewardView(Clone)/TipsRight"));
+        TestSupport.Click(ACTIVITY + "TabView2/ScrollView/ListContent/LoginRewardItemRender(Clone)/ItemItemRender");
+        Assert.Equal("All rewards so far are claimed.", TestSupport.Text(ACTIVITY + "TabView2/TipsRight"));
     }
 
     [Fact]
@@ -37,11 +37,11 @@ public class ActivityTests : CityTest
     {
         TestSupport.Click(NAVIGATIONS + "Activity");
         TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item5");
-        Assert.Equal("Days logged in: 1", TestSupport.Text(ACTIVITY + "ActivitySevenView(Clone)/Top/Day/Label"));
-        TestSupport.Click(ACTIVITY + "ActivitySevenView(Clone)/Bottom/Btn_get");
+        Assert.Equal("Days logged in: 1", TestSupport.Text(ACTIVITY + "TabView5/Top/Day/Label"));
+        TestSupport.Click(ACTIVITY + "TabView5/Bottom/Btn_get");
         TestSupport.Click("Index/RewardPopup(Clone)");
         Assert.Equal("20", TestSupport.Text("Index/AtySevenRewardPopup(Clone)/RewardView/ListContent/item0/lbNum"));
-        Assert.False(Engine.Find(ACTIVITY + "ActivitySevenView(Clone)/Bottom/Btn_get").GetComponent<UIButton>().isEnabled);
+        Assert.False(Engine.Find(ACTIVITY + "TabView5/Bottom/Btn_get").GetComponent<UIButton>().isEnabled);
     }
 
     [Fact]
@@ -49,8 +49,8 @@ public class ActivityTests : CityTest
     {
         TestSupport.Click(NAVIGATIONS + "Activity");
         TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item3");
-        Assert.Equal("Reward: 5 orders", TestSupport.Text(ACTIVITY + "ActivityEatChickenView(Clone)/textView/lbTip3"));
-        TestSupport.Click(ACTIVITY + "ActivityEatChickenView(Clone)/Btn");
+        Assert.Equal("Reward: 5 orders", TestSupport.Text(ACTIVITY + "TabView3/textView/lbTip3"));
+        TestSupport.Click(ACTIVITY + "TabView3/Btn");
         Assert.Equal("Your orders are full.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
     }
 

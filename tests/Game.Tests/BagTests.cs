@@ -8,7 +8,7 @@ using Xunit;
 public class BagTests : CityTest
 {
     private const string BAG = "Index/City/ModulePanel/Bag/";
-    private const string STORAGE = "Index/City/ModulePanel/Storage/BuildDecsView(Clone)/";
+    private const string STORAGE = "Index/City/ModulePanel/Storage/TabView0/";
 
     [Fact]
     public void TheLordsChestIsUsedUpAndGivesSilverExperienceAndAHero()
@@ -97,7 +97,7 @@ public class BagTests : CityTest
     public void TheStorageDetailListsEachLevelsVaultAndProtectedAmounts()
     {
         TestSupport.Menu("Storage", "menu1");
-        string info = "Index/City/ModulePanel/Storage/BuildDecsView(Clone)/Info/NowInfo/";
+        string info = "Index/City/ModulePanel/Storage/TabView0/Info/NowInfo/";
         // the next level shows once the building's data is in
         Assert.Equal("2", TestSupport.Text(info + "level"));
         TestSupport.Click(info + "Detail");

@@ -61,7 +61,7 @@ public class CityTests : CityTest
         TestSupport.Menu("House", "menu1");
         Engine.Run(90);
         TestSupport.Click("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Icon");
-        Assert.Equal("280", TestSupport.Text("Index/City/ModulePanel/Town/TownCastellanView(Clone)/castellanDecs/fangrongNum"));
+        Assert.Equal("280", TestSupport.Text("Index/City/ModulePanel/Town/TabView1/castellanDecs/fangrongNum"));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -77,18 +77,18 @@ public class CityTests : CityTest
 
         TestSupport.Menu("Smithy", "menu1");
         // the building's tab shows its level once the town's bonuses (10-1) arrived
-        Assert.Equal("1", TestSupport.Text("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/Info/NowInfo/level"));
-        TestSupport.Click("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/Build/btnUpGrade");
-        string condition = "Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/UpgradeCost/Condition/Label";
+        Assert.Equal("1", TestSupport.Text("Index/City/ModulePanel/Smithy/TabView0/Info/NowInfo/level"));
+        TestSupport.Click("Index/City/ModulePanel/Smithy/TabView0/Build/btnUpGrade");
+        string condition = "Index/City/ModulePanel/Smithy/TabView0/UpgradeCost/Condition/Label";
         Assert.Equal("[ff0000]Town Hall Lv.2", TestSupport.Text(condition, "[ff0000]Town Hall Lv.2"));
-        TestSupport.Click("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/UpgradeCost/UpgradeBtn");
+        TestSupport.Click("Index/City/ModulePanel/Smithy/TabView0/UpgradeCost/UpgradeBtn");
         Assert.Equal("Town Hall level too low.", TestSupport.Text("Index/Alert(Clone)/text"));
 
         // its Go button opens the Town Hall's window, whose upgrade sends the request
         TestSupport.Click("Index/Alert(Clone)/btnYes");
-        Assert.Equal("1", TestSupport.Text("Index/City/ModulePanel/Town/BuildDecsView(Clone)/Info/NowInfo/level"));
-        TestSupport.Click("Index/City/ModulePanel/Town/BuildDecsView(Clone)/Build/btnUpGrade");
-        TestSupport.Click("Index/City/ModulePanel/Town/BuildDecsView(Clone)/UpgradeCost/UpgradeBtn");
+        Assert.Equal("1", TestSupport.Text("Index/City/ModulePanel/Town/TabView0/Info/NowInfo/level"));
+        TestSupport.Click("Index/City/ModulePanel/Town/TabView0/Build/btnUpGrade");
+        TestSupport.Click("Index/City/ModulePanel/Town/TabView0/UpgradeCost/UpgradeBtn");
         Assert.Equal("Lv.2", TestSupport.Text(BUILDS + "Town/Info/lbLevel", "Lv.2"));
         Assert.Equal(1, GlobalModel.GetUser().level);
 
@@ -96,14 +96,14 @@ public class CityTests : CityTest
         TestSupport.SpeedUp("Town");
         TestSupport.UpgradeInWindow("Town", 2, "menu2");
         TestSupport.Menu("Town", "menu2");
-        string town = "Index/City/ModulePanel/Town/BuildDecsView(Clone)/Info/FutureInfo/";
+        string town = "Index/City/ModulePanel/Town/TabView0/Info/FutureInfo/";
         Assert.Equal("150", TestSupport.Text(town + "Effer/TownItemRender(Clone)[0]/num"));
         ModuleManager.Hide();
         // the Smithy follows it to Lv.4 (its window at Lv.3 and 4 reads xmltsmithy 4 and 5), no further
         TestSupport.UpgradeInWindow("Smithy", 3);
         TestSupport.Menu("Smithy", "menu1");
-        Assert.Equal("5", TestSupport.Text("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/Info/FutureInfo/level"));
-        TestSupport.Click("Index/City/ModulePanel/Smithy/BuildDecsView(Clone)/Build/btnUpGrade");
+        Assert.Equal("5", TestSupport.Text("Index/City/ModulePanel/Smithy/TabView0/Info/FutureInfo/level"));
+        TestSupport.Click("Index/City/ModulePanel/Smithy/TabView0/Build/btnUpGrade");
         Assert.Equal("[ff0000]Town Hall Lv.5", TestSupport.Text(condition, "[ff0000]Town Hall Lv.5"));
         Assert.Empty(Engine.Exceptions);
     }
@@ -112,14 +112,14 @@ public class CityTests : CityTest
     public void ThePlayersIconShowsTheLordAndTheTownsBonuses()
     {
         TestSupport.Click("Index/City/UIPanel/AnchorTopLeft/UserInfoControl/UserPanel/Icon");
-        string lord = "Index/City/ModulePanel/Town/TownCastellanView(Clone)/";
+        string lord = "Index/City/ModulePanel/Town/TabView1/";
         Assert.Equal("Ann Lee", TestSupport.Text(lord + "castellanDecs/chengzhu"));
         Assert.Equal("Commoner", TestSupport.Text(lord + "jobDecs/job"));
         Assert.Equal("2", TestSupport.Text(lord + "castellanDecs/rankNum"));
 
         TestSupport.Click("Index/City/ModulePanel/Town/TabView/listContent/item2/mToggle");
         // the first bonus: the troops the player's level adds (bigmap_expedition_config)
-        Assert.Equal("+100", TestSupport.Text("Index/City/ModulePanel/Town/TownAdditionView(Clone)/ScrollView/Grid/TownAdditionRender/TownAdditionDetailRender/Value"));
+        Assert.Equal("+100", TestSupport.Text("Index/City/ModulePanel/Town/TabView2/ScrollView/Grid/TownAdditionRender/TownAdditionDetailRender/Value"));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -20,7 +20,7 @@ public class CouncilHallTests : CityTest
     public void AResearchFillsTheQueueSoAnotherIsRefused()
     {
         TestSupport.Click(HALL + "TabView/listContent/item1/mToggle");
-        string list = HALL + "MeetingBusinessView(Clone)/ScrollView/ListContent/";
+        string list = HALL + "TabView1/ScrollView/ListContent/";
         Assert.Equal("Transport", TestSupport.Text(list + "item0/name"));
         TestSupport.Click(list + "item0");
         Assert.Equal("Lv.1", TestSupport.Text("Index/ProductionUpgradePopup(Clone)/UpgradeDesc/Level2/Label"));
@@ -41,7 +41,7 @@ public class CouncilHallTests : CityTest
     public void ATechnologyAtItsLastLevelIsNotOfferedNorTheHallAboveTheTownHall()
     {
         TestSupport.Click(HALL + "TabView/listContent/item2/mToggle");
-        string list = HALL + "MeetingWorldSoldierView(Clone)/ScrollView/ListContent/";
+        string list = HALL + "TabView2/ScrollView/ListContent/";
         Assert.Equal("Supply", TestSupport.Text(list + "item1/name"));
         TestSupport.Click(list + "item1");
         Assert.Equal("Already at the highest level.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
@@ -53,9 +53,9 @@ public class CouncilHallTests : CityTest
         TestSupport.UpgradeInWindow("Town", 3, "menu2");
         TestSupport.UpgradeInWindow("Meeting", 3);
         TestSupport.Menu("Meeting", "menu1");
-        Assert.Equal("5", TestSupport.Text(HALL + "BuildDecsView(Clone)/Info/FutureInfo/level"));
-        TestSupport.Click(HALL + "BuildDecsView(Clone)/Build/btnUpGrade");
-        Assert.Equal("[ff0000]Town Hall Lv.5", TestSupport.Text(HALL + "BuildDecsView(Clone)/UpgradeCost/Condition/Label", "[ff0000]Town Hall Lv.5"));
+        Assert.Equal("5", TestSupport.Text(HALL + "TabView0/Info/FutureInfo/level"));
+        TestSupport.Click(HALL + "TabView0/Build/btnUpGrade");
+        Assert.Equal("[ff0000]Town Hall Lv.5", TestSupport.Text(HALL + "TabView0/UpgradeCost/Condition/Label", "[ff0000]Town Hall Lv.5"));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -63,9 +63,9 @@ public class CouncilHallTests : CityTest
     public void TheMilitaryAndFormationTabsListTheirTechnologies()
     {
         TestSupport.Click(HALL + "TabView/listContent/item3/mToggle");
-        Assert.Equal("War Drills", TestSupport.Text(HALL + "MeetingTecnologyView(Clone)/ScrollView/ListContent/item1/name"));
+        Assert.Equal("War Drills", TestSupport.Text(HALL + "TabView3/ScrollView/ListContent/item1/name"));
         TestSupport.Click(HALL + "TabView/listContent/item4/mToggle");
-        string list = HALL + "MeetingFormationView(Clone)/ScrollView/ListContent/";
+        string list = HALL + "TabView4/ScrollView/ListContent/";
         Assert.Equal("Wedge", TestSupport.Text(list + "item1/name"));
         Assert.Equal("[278527]Line 2[-]", TestSupport.Text(list + "item0/next/next2"));
         TestSupport.Click(list + "item0");
@@ -78,7 +78,7 @@ public class CouncilHallTests : CityTest
     public void GoldFinishesTheResearchInTheQueue()
     {
         TestSupport.Click(HALL + "TabView/listContent/item1/mToggle");
-        string list = HALL + "MeetingBusinessView(Clone)/ScrollView/ListContent/";
+        string list = HALL + "TabView1/ScrollView/ListContent/";
         Assert.Equal("Transport", TestSupport.Text(list + "item0/name"));
         TestSupport.Click(list + "item0");
         TestSupport.Click("Index/ProductionUpgradePopup(Clone)/UpgradeBtn");

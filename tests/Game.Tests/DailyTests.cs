@@ -157,18 +157,18 @@ public class DailyTests : CityTest
     {
         PassTheFirstVault();
         ToAlchemy("item0");
-        TestSupport.Click(ALCHEMY + "AlchemyView(Clone)/ListTalchemy/List/item1/Normal/Btn_get");
+        TestSupport.Click(ALCHEMY + "TabView0/ListTalchemy/List/item1/Normal/Btn_get");
         Assert.Equal("x4", TestSupport.Text("Index/AlchemyMaterialRewardPopup(Clone)/ScrollView/ListContent/item0/num"));
 
         TestSupport.Click(ALCHEMY + "TabView/listContent/item1/mToggle");
         // the recipes show once the herbs in store (27-5) arrived
-        Assert.Equal("Potion of Strength", TestSupport.Text(ALCHEMY + "AlchemyMedicineView(Clone)/Right/Name"));
-        TestSupport.Click(ALCHEMY + "AlchemyMedicineView(Clone)/Right/Btn_make");
-        Assert.Equal("8", TestSupport.Text(ALCHEMY + "AlchemyMedicineView(Clone)/Left/ListScroll/List/item0/Num", "8"));
+        Assert.Equal("Potion of Strength", TestSupport.Text(ALCHEMY + "TabView1/Right/Name"));
+        TestSupport.Click(ALCHEMY + "TabView1/Right/Btn_make");
+        Assert.Equal("8", TestSupport.Text(ALCHEMY + "TabView1/Left/ListScroll/List/item0/Num", "8"));
 
         TestSupport.Click(ALCHEMY + "TabView/listContent/item2/mToggle");
-        TestSupport.Click(ALCHEMY + "AlchemySyntheticView(Clone)/Right/Control/Add");
-        TestSupport.Click(ALCHEMY + "AlchemySyntheticView(Clone)/Right/Btn_make");
+        TestSupport.Click(ALCHEMY + "TabView2/Right/Control/Add");
+        TestSupport.Click(ALCHEMY + "TabView2/Right/Btn_make");
         Assert.Equal("You got Great Potion :", TestSupport.Text("Index/AlchemySyntheticAwardPopup(Clone)/Tip2"));
     }
 
@@ -178,8 +178,8 @@ public class DailyTests : CityTest
         PassTheFirstVault();
         ToAlchemy("item1");
         // the Great Potion needs more Moon Leaf than is in store: it can be robbed
-        TestSupport.Click(ALCHEMY + "AlchemyMedicineView(Clone)/Left/ListScroll/List/item1");
-        TestSupport.Click(ALCHEMY + "AlchemyMedicineView(Clone)/Right/Btn_rob");
+        TestSupport.Click(ALCHEMY + "TabView1/Left/ListScroll/List/item1");
+        TestSupport.Click(ALCHEMY + "TabView1/Right/Btn_rob");
         Assert.Equal("Bo Chen", TestSupport.Text(ALCHEMY + "AlchemyRobPopup(Clone)/ListRob/List/item0/Name"));
         TestSupport.Click(ALCHEMY + "AlchemyRobPopup(Clone)/ListRob/List/item0/Btn_rob");
         TestSupport.Click("Index/City/ModulePanel/Battle/BattleWinPopup(Clone)/Buttons/btnConfirm");
@@ -208,7 +208,7 @@ public class DailyTests : CityTest
     {
         PassTheFirstVault();
         ToAlchemy("item0");
-        TestSupport.Click(ALCHEMY + "AlchemyView(Clone)/ListTalchemy/List/item2");
+        TestSupport.Click(ALCHEMY + "TabView0/ListTalchemy/List/item2");
         TestSupport.Click("Index/AlchemyViewPopup(Clone)/ListMaterial/List/item1/Btn");
         Assert.Equal("Not enough silver.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
     }

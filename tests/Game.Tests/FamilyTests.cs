@@ -9,8 +9,8 @@ public class FamilyTests : CityTest
 {
     private const string BUILD = "Index/City/Home/BuildScalePanel/BuildTransform/Family";
     private const string WINDOW = "Index/City/ModulePanel/Family/";
-    private const string LIST = WINDOW + "FamilyGroupView(Clone)/";
-    private const string OWN = WINDOW + "FamilyOwnInfoView(Clone)/";
+    private const string LIST = WINDOW + "TabView0/";
+    private const string OWN = WINDOW + "TabView0/";
     private const string CREATE = "Index/FamilyCreateSetPopup(Clone)/";
 
     public FamilyTests()
@@ -109,7 +109,7 @@ public class FamilyTests : CityTest
     [Fact]
     public void TheDragonIsInspiredAndTheCityWarTakesTheLegionsOrders()
     {
-        const string ACTIVITIES = WINDOW + "FamilyActivityView(Clone)/ListActivity/List/";
+        const string ACTIVITIES = WINDOW + "TabView1/ListActivity/List/";
         CreateLegion();
         TestSupport.Click(WINDOW + "TabView/listContent/item1/mToggle");
         // the list takes clicks once the circle's state and the task's (no task: its dot hides) came
@@ -137,7 +137,7 @@ public class FamilyTests : CityTest
     [Fact]
     public void AnAttackOnTheDragonHurtsItAndTheBattleShowsTheDamage()
     {
-        const string ACTIVITIES = WINDOW + "FamilyActivityView(Clone)/ListActivity/List/";
+        const string ACTIVITIES = WINDOW + "TabView1/ListActivity/List/";
         CreateLegion();
         TestSupport.Click(WINDOW + "TabView/listContent/item1/mToggle");
         TestSupport.Frames(() => !Engine.Find(ACTIVITIES + "item4/Point").activeSelf);

@@ -8,7 +8,7 @@ using Xunit;
 public class GeneralsTests : CityTest
 {
     private const string G = "Index/City/ModulePanel/Generals/";
-    private const string HEROES = G + "GeneralsEquipmentView(Clone)/";
+    private const string HEROES = G + "TabView0/";
 
     public GeneralsTests()
     {
@@ -36,7 +36,7 @@ public class GeneralsTests : CityTest
 
         // an empty slot, then the hero for it (20-1)
         Tab(3);
-        string formation = G + "GeneralsFormationView(Clone)/";
+        string formation = G + "TabView3/";
         TestSupport.Click(formation + "heroDecs/ZhenFaView/Grid/Pos2");
         TestSupport.Click(formation + "HeadPanel/ScrollView/ListContent/item0");
         Assert.Equal("Marcus", TestSupport.Text(formation + "heroDecs/ZhenFaView/Grid/Pos2/GeneralsDesignCardItemRenderer(Clone)/Name"));
@@ -57,7 +57,7 @@ public class GeneralsTests : CityTest
     public void AHeroWithEnoughPiecesGainsAStarAndOneWithoutIsRefused()
     {
         Tab(1);
-        string pieces = G + "GeneralsHeroPieceView(Clone)/";
+        string pieces = G + "TabView1/";
         Assert.Equal("25 / 20", TestSupport.Text(pieces + "Middle/ProgressBar/Label"));
         TestSupport.Click(pieces + "Middle/BtnGroup/UpgradeStar");
         Assert.Equal("Star Up!", TestSupport.Text("Index/GeneralsNewStarUpSuccessPopup(Clone)/Title"));
@@ -72,7 +72,7 @@ public class GeneralsTests : CityTest
     public void ATrainingSlotCostingMoreGoldThanThePlayerHasIsRefused()
     {
         Tab(2);
-        string slots = G + "GeneralsTraningView(Clone)/ScrollView/ListContent/";
+        string slots = G + "TabView2/ScrollView/ListContent/";
         Assert.Equal("Helena", TestSupport.Text(slots + "item1/body/lbName"));
         // the first slot for sale costs 300 gold; the player has 100
         TestSupport.Click(slots + "item5/buy/Btn_Buy");
@@ -85,7 +85,7 @@ public class GeneralsTests : CityTest
     public void AutoArrangeFieldsTheHeroesAndTheirTotalPowerShows()
     {
         Tab(3);
-        string formation = G + "GeneralsFormationView(Clone)/heroDecs/ZhenFaView/";
+        string formation = G + "TabView3/heroDecs/ZhenFaView/";
         TestSupport.Click(formation + "Grid/Button/Lineup");
         Assert.Equal("Helena", TestSupport.Text(formation + "Grid/Pos2/GeneralsDesignCardItemRenderer(Clone)/Name"));
         Assert.Equal("203450", TestSupport.Text(formation + "FormationBox/AllPower", "203450"));
@@ -95,7 +95,7 @@ public class GeneralsTests : CityTest
     public void AHerosRuneIsStrengthenedForItsCost()
     {
         Tab(6);
-        TestSupport.Click(G + "GeneralsRunesView(Clone)/RunesInfo/Runes0");
+        TestSupport.Click(G + "TabView6/RunesInfo/Runes0");
         TestSupport.Click("Index/GeneralsRunesPopup(Clone)/RunesEquipInfo/RunesEquip/BtnStrengthen");
         string popup = "Index/GeneralsRunesStringthenPopup(Clone)/";
         Assert.Equal("Strengthen Rune", TestSupport.Text(popup + "LabelTitle"));
@@ -118,7 +118,7 @@ public class GeneralsTests : CityTest
     public void ARuneInTheBagIsStrengthenedThenSellsForItsPrice()
     {
         Tab(6);
-        TestSupport.Click(G + "GeneralsRunesView(Clone)/RunesInfo/Runes0");
+        TestSupport.Click(G + "TabView6/RunesInfo/Runes0");
         string runes = "Index/GeneralsRunesPopup(Clone)/";
         TestSupport.Click(runes + "ScrollView/ListContent/item0");
         TestSupport.Click(runes + "EquipRunes/BtnStrengthen");

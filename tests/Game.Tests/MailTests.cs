@@ -97,7 +97,7 @@ public class MailTests : CityTest
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/More");
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/MorePanel/Setting");
         TestSupport.Click("Index/City/ModulePanel/Setting/TabView/listContent/item3/mToggle");
-        string list = "Index/City/ModulePanel/Setting/BlackMemberView(Clone)/ScrollView/ListContent/";
+        string list = "Index/City/ModulePanel/Setting/TabView3/ScrollView/ListContent/";
         Assert.Equal("Hal Crane", TestSupport.Text(list + "item0/Name"));
         TestSupport.Click(list + "item0/Remove");
         Assert.Equal("Removed from the black list", TestSupport.Text("Index/LabelAlert(Clone)/label"));

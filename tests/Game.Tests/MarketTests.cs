@@ -20,7 +20,7 @@ public class MarketTests : CityTest
     public void GrainBoughtForSilverShowsInTheCitysTopBarAndTheMarketTradesMoreUpToTheTownHallsLevel()
     {
         TestSupport.Click(MARKET + "TabView/listContent/item2/mToggle");
-        string buy = MARKET + "MarketTradingView(Clone)/BuyItem/";
+        string buy = MARKET + "TabView2/BuyItem/";
         Assert.Equal("/1000", TestSupport.Text(buy + "Info/LblBuyNum", "/1000"));
         TestSupport.Click(buy + "BtnAdd");
         Assert.Equal("100", TestSupport.Text(buy + "Info/LblCostNum"));
@@ -35,7 +35,7 @@ public class MarketTests : CityTest
         TestSupport.UpgradeInWindow("Town", 3, "menu2");
         TestSupport.UpgradeInWindow("Market", 3);
         TestSupport.Menu("Market", "menu1");
-        Assert.Equal("8,000", TestSupport.Text(MARKET + "BuildDecsView(Clone)/Info/FutureInfo/Effer/TownItemRender(Clone)[1]/num"));
+        Assert.Equal("8,000", TestSupport.Text(MARKET + "TabView0/Info/FutureInfo/Effer/TownItemRender(Clone)[1]/num"));
         // its trading tab offers level 4's 4,000 less the 100 traded
         TestSupport.Click(MARKET + "TabView/listContent/item2/mToggle");
         Assert.Equal("/3900", TestSupport.Text(buy + "Info/LblBuyNum", "/3900"));
@@ -46,7 +46,7 @@ public class MarketTests : CityTest
     public void AWeaponIsBoughtUnlessItCostsMoreSilverThanThePlayerHas()
     {
         TestSupport.Click(MARKET + "TabView/listContent/item1/mToggle");
-        string weapons = MARKET + "MarketWeaponView(Clone)/";
+        string weapons = MARKET + "TabView1/";
         Assert.Equal("800", TestSupport.Text(weapons + "Button/LblGoldNum"));
         TestSupport.Click(weapons + "Button");
         Assert.Equal("Bought!", TestSupport.Text("Index/LabelAlert(Clone)/label"));

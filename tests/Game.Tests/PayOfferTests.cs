@@ -19,7 +19,7 @@ public class PayOfferTests : CityTest
     public void TheBundleEndsTwoDaysOnByTheGamesClock()
     {
         TestSupport.Click(LIST + "item0/item1/Btn");
-        string package = "Index/City/ModulePanel/Activity/ActivityPackageView(Clone)/ShopPackageViewRunesPackageTemplate(Clone)/";
+        string package = "Index/City/ModulePanel/Activity/TabView0/ShopPackageViewRunesPackageTemplate(Clone)/";
         Assert.Matches("^Ends in (48:00:00|47:59:[0-5][0-9])$", TestSupport.Text(package + "LabelTime"));
         Assert.Equal("20%", TestSupport.Text(package + "Icon/iconNum"));
         Assert.Empty(Engine.Exceptions);

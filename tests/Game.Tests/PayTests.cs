@@ -37,17 +37,17 @@ public class PayTests : IDisposable
         Assert.Equal("Rune pack", TestSupport.Text("Index/City/ModulePanel/Pay/View/ScrollView/ListContent/item0/item1/Btn/LblItemInfo"));
         Assert.Equal("A pouch of gems", TestSupport.Text("Index/City/ModulePanel/Pay/View/ScrollView/ListContent/item1/item1/Btn/LblItemInfo"));
         TestSupport.Click("Index/City/ModulePanel/Pay/View/ScrollView/ListContent/item0/item1/Btn");
-        Assert.Equal("Purchases left: 1", TestSupport.Text("Index/City/ModulePanel/Activity/ActivityPackageView(Clone)/GameObject/LabelBuyNum"));
+        Assert.Equal("Purchases left: 1", TestSupport.Text("Index/City/ModulePanel/Activity/TabView0/GameObject/LabelBuyNum"));
 
         string log = TestSupport.Captured(console =>
         {
-            TestSupport.Click("Index/City/ModulePanel/Activity/ActivityPackageView(Clone)/GameObject/Button");
+            TestSupport.Click("Index/City/ModulePanel/Activity/TabView0/GameObject/Button");
             Assert.Contains("mParamPid:bundle10", TestSupport.Text("Index/LabelAlert(Clone)/label"));
             TestSupport.Frames(() => console.ToString().Contains("U3D_payCallBack"));
         });
 
         Assert.Contains("U3D_payCallBack 充值回调异常！", log);
         Assert.Equal(100, GlobalModel.GetUser().gold);
-        Assert.Equal("Purchases left: 1", TestSupport.Text("Index/City/ModulePanel/Activity/ActivityPackageView(Clone)/GameObject/LabelBuyNum"));
+        Assert.Equal("Purchases left: 1", TestSupport.Text("Index/City/ModulePanel/Activity/TabView0/GameObject/LabelBuyNum"));
     }
 }

@@ -118,16 +118,16 @@ public class PlacesTests : CityTest
         TestSupport.Click(BUILDS + "WarHall/BuildMenuPopup(Clone)/CircleList/menu1");
         string hall = "Index/City/ModulePanel/WarHall/";
         TestSupport.Click(hall + "TabView/listContent/item1/mToggle");
-        Assert.Equal("Cells: [00ff00]2/2[-]", TestSupport.Text(hall + "WarHallPrisonView(Clone)/mLbPrisonLimit"));
-        TestSupport.Click(hall + "WarHallPrisonView(Clone)/mHeroList/item0");
+        Assert.Equal("Cells: [00ff00]2/2[-]", TestSupport.Text(hall + "TabView1/mLbPrisonLimit"));
+        TestSupport.Click(hall + "TabView1/mHeroList/item0");
         TestSupport.Click("Index/PrisonHeroPopup(Clone)/btnRelease");
-        Assert.Equal("Cells: [ff0000]1[-]/2", TestSupport.Text(hall + "WarHallPrisonView(Clone)/mLbPrisonLimit", "Cells: [ff0000]1[-]/2"));
+        Assert.Equal("Cells: [ff0000]1[-]/2", TestSupport.Text(hall + "TabView1/mLbPrisonLimit", "Cells: [ff0000]1[-]/2"));
         ModuleManager.Hide();
 
         TestSupport.Click(BUILDS + "Farm");
         TestSupport.Click(BUILDS + "Farm/BuildMenuPopup(Clone)/CircleList/menu2");
         Assert.Equal("Farm", TestSupport.Text("Index/City/ModulePanel/Farm/TabView/listContent/item0/mName"));
-        Assert.Equal("Grain per hour", TestSupport.Text("Index/City/ModulePanel/Farm/BuildDecsView(Clone)/Info/NowInfo/Effer/TownItemRender(Clone)[1]/typeName"));
+        Assert.Equal("Grain per hour", TestSupport.Text("Index/City/ModulePanel/Farm/TabView0/Info/NowInfo/Effer/TownItemRender(Clone)[1]/typeName"));
         ModuleManager.Hide();
 
         // the Town Hall at Lv.4, the top of its table, and both after it: their windows at Lv.3 and 4 read
@@ -136,12 +136,12 @@ public class PlacesTests : CityTest
         TestSupport.UpgradeInWindow("WarHall", 3);
         TestSupport.UpgradeInWindow("Farm", 3, "menu2");
         TestSupport.Menu("Farm", "menu2");
-        Assert.Equal("5,760/h", TestSupport.Text("Index/City/ModulePanel/Farm/BuildDecsView(Clone)/Info/FutureInfo/Effer/TownItemRender(Clone)[1]/num"));
+        Assert.Equal("5,760/h", TestSupport.Text("Index/City/ModulePanel/Farm/TabView0/Info/FutureInfo/Effer/TownItemRender(Clone)[1]/num"));
         ModuleManager.Hide();
         TestSupport.Menu("WarHall", "menu1");
-        Assert.Equal("5", TestSupport.Text(hall + "BuildDecsView(Clone)/Info/FutureInfo/Effer/TownItemRender(Clone)[2]/num"));
-        TestSupport.Click(hall + "BuildDecsView(Clone)/Build/btnUpGrade");
-        Assert.Equal("[ff0000]Town Hall Lv.5", TestSupport.Text(hall + "BuildDecsView(Clone)/UpgradeCost/Condition/Label", "[ff0000]Town Hall Lv.5"));
+        Assert.Equal("5", TestSupport.Text(hall + "TabView0/Info/FutureInfo/Effer/TownItemRender(Clone)[2]/num"));
+        TestSupport.Click(hall + "TabView0/Build/btnUpGrade");
+        Assert.Equal("[ff0000]Town Hall Lv.5", TestSupport.Text(hall + "TabView0/UpgradeCost/Condition/Label", "[ff0000]Town Hall Lv.5"));
         Assert.Empty(Engine.Exceptions);
     }
 

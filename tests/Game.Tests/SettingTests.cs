@@ -30,10 +30,10 @@ public class SettingTests : IDisposable
         TestSupport.ToCity(mServer);
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/More");
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/MorePanel/Setting");
-        TestSupport.Click(SETTING + "GameView(Clone)/togMusic");
+        TestSupport.Click(SETTING + "TabView0/togMusic");
         Assert.Equal(0, PlayerPrefs.GetInt("isOpenMusic"));
         // the language in use is not picked again
-        TestSupport.Click(SETTING + "GameView(Clone)/btnLanguage");
+        TestSupport.Click(SETTING + "TabView0/btnLanguage");
         Assert.Equal("Deutsch", TestSupport.Text("Index/LanguagePopup(Clone)/ScrollView/ListContent/item1/lbLanguage"));
         TestSupport.Click("Index/LanguagePopup(Clone)/ScrollView/ListContent/item0");
         Assert.Equal("In use", TestSupport.Text("Index/Alert(Clone)/text"));
@@ -43,18 +43,18 @@ public class SettingTests : IDisposable
         Assert.Null(Engine.Find("Index/LanguagePopup(Clone)"));
 
         TestSupport.Click(SETTING + "TabView/listContent/item3/mToggle");
-        Assert.Equal("Ivy Pike", TestSupport.Text(SETTING + "BlackMemberView(Clone)/ScrollView/ListContent/item1/Name"));
-        TestSupport.Click(SETTING + "BlackMemberView(Clone)/ScrollView/ListContent/item0/Remove");
+        Assert.Equal("Ivy Pike", TestSupport.Text(SETTING + "TabView3/ScrollView/ListContent/item1/Name"));
+        TestSupport.Click(SETTING + "TabView3/ScrollView/ListContent/item0/Remove");
         Assert.Equal("Removed from the black list", TestSupport.Text("Index/LabelAlert(Clone)/label"));
-        Assert.Equal("Ivy Pike", TestSupport.Text(SETTING + "BlackMemberView(Clone)/ScrollView/ListContent/item0/Name"));
-        Assert.False(Engine.Find(SETTING + "BlackMemberView(Clone)/ScrollView/ListContent/item1").activeSelf);
+        Assert.Equal("Ivy Pike", TestSupport.Text(SETTING + "TabView3/ScrollView/ListContent/item0/Name"));
+        Assert.False(Engine.Find(SETTING + "TabView3/ScrollView/ListContent/item1").activeSelf);
 
         // a tourist binds the account first, then the same button changes the server: back to the login
         Engine.SceneLoader = scene => TestSupport.StartObject();
         TestSupport.Click(SETTING + "TabView/listContent/item0/mToggle");
-        TestSupport.Click(SETTING + "GameView(Clone)/bindAccount/btnBindAccount");
-        Assert.Equal("Change server", TestSupport.Text(SETTING + "GameView(Clone)/bindAccount/btnBindAccount/Label", "Change server"));
-        TestSupport.Click(SETTING + "GameView(Clone)/bindAccount/btnBindAccount");
+        TestSupport.Click(SETTING + "TabView0/bindAccount/btnBindAccount");
+        Assert.Equal("Change server", TestSupport.Text(SETTING + "TabView0/bindAccount/btnBindAccount/Label", "Change server"));
+        TestSupport.Click(SETTING + "TabView0/bindAccount/btnBindAccount");
         TestSupport.ToCity(mServer);
         Assert.Equal("Lv.1", TestSupport.Text("Index/City/Home/BuildScalePanel/BuildTransform/Town/Info/lbLevel"));
         Assert.Empty(Engine.Exceptions);

@@ -17,7 +17,7 @@ public class ShopTests : CityTest
     [Fact]
     public void ASwordBoughtWithGoldGoesIntoTheBag()
     {
-        string goods = SHOP + "ShopEquipmentView(Clone)/ScrollView/ListContent/";
+        string goods = SHOP + "TabView0/ScrollView/ListContent/";
         Assert.Equal("Iron Sword", TestSupport.Text(goods + "item0/LblName"));
         // the Leather Armour at half price
         Assert.Equal("20", TestSupport.Text(goods + "item1/LblGold"));
@@ -30,7 +30,7 @@ public class ShopTests : CityTest
         TestSupport.Frames(() => GlobalModel.GetInstance().GetEquipByTID(401) != null);
         Assert.Equal(11010101, GlobalModel.GetInstance().GetEquipByTID(401).item_id);
         Assert.Equal(90, GlobalModel.GetUser().gold);
-        Assert.Equal("90", TestSupport.Text(SHOP + "ShopEquipmentView(Clone)/Diamond/Label", "90"));
+        Assert.Equal("90", TestSupport.Text(SHOP + "TabView0/Diamond/Label", "90"));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -38,7 +38,7 @@ public class ShopTests : CityTest
     public void ADiscountAboveThePlayersGoldAsksToRecharge()
     {
         TestSupport.Click(SHOP + "TabView/listContent/item2/mToggle");
-        string offers = SHOP + "ShopLimitedTimeDiscountView(Clone)/ScrollView/ListContent/";
+        string offers = SHOP + "TabView2/ScrollView/ListContent/";
         Assert.Equal("80", TestSupport.Text(offers + "item0/LabelLimitedGold"));
         TestSupport.Click(offers + "item1");
         Assert.Equal("250", TestSupport.Text("Index/ShopLimitedTimeInfoPopup(Clone)/Button/Label"));
@@ -52,9 +52,9 @@ public class ShopTests : CityTest
     {
         Assert.Equal("Rune Pack", TestSupport.Text(SHOP + "TabView/listContent/item1/mName"));
         TestSupport.Click(SHOP + "TabView/listContent/item1/mToggle");
-        string time = TestSupport.Text(SHOP + "ShopPackageView(Clone)/ShopPackageViewRunesPackageTemplate(Clone)/LabelTime");
+        string time = TestSupport.Text(SHOP + "TabView1/ShopPackageViewRunesPackageTemplate(Clone)/LabelTime");
         // two days of the server's clock, counted down by the game's clock (TimeHelper)
         Assert.Matches("^Ends in (48:00:00|47:59:[0-5][0-9])$", time);
-        Assert.Equal("Purchases left: 1", TestSupport.Text(SHOP + "ShopPackageView(Clone)/GameObject/LabelBuyNum"));
+        Assert.Equal("Purchases left: 1", TestSupport.Text(SHOP + "TabView1/GameObject/LabelBuyNum"));
     }
 }

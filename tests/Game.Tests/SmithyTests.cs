@@ -9,7 +9,7 @@ using Xunit;
 public class SmithyTests : CityTest
 {
     private const string SMITHY = "Index/City/ModulePanel/Smithy/";
-    private const string ENCHANT = SMITHY + "SmithyEnchantView(Clone)/";
+    private const string ENCHANT = SMITHY + "TabView4/";
 
     public SmithyTests()
     {
@@ -42,7 +42,7 @@ public class SmithyTests : CityTest
     public void AStrengthenedBladeIsEnchantedAndItsEnchantmentsPassToAnotherForGoldNotForTooFewStones()
     {
         Tab(2);
-        string strengthen = SMITHY + "SmithyStrengthenView(Clone)/";
+        string strengthen = SMITHY + "TabView2/";
         // the list starts with what the heroes wear (Marcus's sword); the blade is next
         TestSupport.Click(strengthen + "ScrollView/ListContent/item1");
         Assert.Equal("[ffff00]Lv.3[-]", TestSupport.Text(strengthen + "ItemDescView/lbLevel", "[ffff00]Lv.3[-]"));
@@ -74,6 +74,16 @@ public class SmithyTests : CityTest
         Assert.Equal("[0088FF]+ 14[-]\n[0088FF]+ 1[-]\n[0088FF]+ 1[-]", TestSupport.Text(added + "Desc1"));
         Assert.True(Engine.Find(ENCHANT + "WashView/ButtonsView/Button2").activeSelf);
         TestSupport.Click(ENCHANT + "WashView/ButtonsView/Button3");
+        // leaving the tab or closing the window with a result not kept asks first; Cancel stays
+        Tab(3);
+        Assert.Equal("Give up the washed attributes?", TestSupport.Text("Index/Alert(Clone)/text"));
+        TestSupport.Click("Index/Alert(Clone)/btnNo");
+        Assert.Equal("WashView", EnchantViews());
+        Assert.Null(Engine.Find(SMITHY + "TabView3"));
+        TestSupport.Click(SMITHY + "background/btnClose");
+        Assert.Equal("Give up the washed attributes?", TestSupport.Text("Index/Alert(Clone)/text"));
+        TestSupport.Click("Index/Alert(Clone)/btnNo");
+        Assert.True(Engine.Find(SMITHY + "TabView4").activeInHierarchy);
         TestSupport.Click(ENCHANT + "WashView/ButtonsView/Back");
         TestSupport.Click("Index/Alert(Clone)/btnYes");
         TestSupport.Frames(() => GlobalModel.GetInstance().GetEquipByTID(301).wash_finall[0].value == "10");
@@ -108,7 +118,7 @@ public class SmithyTests : CityTest
     public void ThreeIronSwordsComposeIntoASteelSwordWhileOneArmourCannot()
     {
         Tab(3);
-        string compose = SMITHY + "SmithyComposeView(Clone)/";
+        string compose = SMITHY + "TabView3/";
         Assert.Equal("[00ff00]3/3[-]", TestSupport.Text(compose + "ScrollView/ListContent/item0/LblComposeCount"));
         Assert.Equal("[ff0000]1/3[-]", TestSupport.Text(compose + "ScrollView/ListContent/item1/LblComposeCount"));
         Assert.Equal("1000", TestSupport.Text(compose + "Button/Label"));

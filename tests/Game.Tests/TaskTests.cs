@@ -7,7 +7,7 @@ using Xunit;
 [Collection("Engine")]
 public class TaskTests : CityTest
 {
-    private const string MAIN = "Index/City/ModulePanel/Task/TaskMainView(Clone)/";
+    private const string MAIN = "Index/City/ModulePanel/Task/TabView0/";
     private const string QUEST = "Index/City/ModulePanel/Quest/Panel/";
 
     private static void More(string button)
@@ -39,7 +39,7 @@ public class TaskTests : CityTest
     {
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Task");
         TestSupport.Click("Index/City/ModulePanel/Task/TabView/listContent/item1/mToggle");
-        string daily = "Index/City/ModulePanel/Task/TaskInteriorView(Clone)/";
+        string daily = "Index/City/ModulePanel/Task/TabView1/";
         Assert.Equal("Collect the taxes", TestSupport.Text(daily + "MissionView/Completed/ListContent/item1/mLbDescription"));
         TestSupport.Click(daily + "RefreshInfo/btnRefresh");
         Assert.Equal("Refresh scrolls: 0", TestSupport.Text("Index/TaskRefreshAlert(Clone)/lbNum"));
@@ -94,7 +94,7 @@ public class TaskTests : CityTest
     {
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Task");
         TestSupport.Click("Index/City/ModulePanel/Task/TabView/listContent/item3/mToggle");
-        string list = "Index/City/ModulePanel/Task/TaskChestView(Clone)/mListChest";
+        string list = "Index/City/ModulePanel/Task/TabView3/mListChest";
         Assert.Equal("Lv.5", TestSupport.Text(list + "/item1/mLbOpenTip"));
         Assert.Equal(2, Engine.Find(list).transform.childCount);
 

@@ -8,7 +8,7 @@ using Xunit;
 public class TavernTests : CityTest
 {
     private const string T = "Index/City/ModulePanel/Tavern/";
-    private const string CHALLENGE = T + "TavernChallengeView(Clone)/";
+    private const string CHALLENGE = T + "TabView2/";
 
     public TavernTests()
     {
@@ -25,11 +25,11 @@ public class TavernTests : CityTest
     [Fact]
     public void AHeroIsSummonedFromHisPiecesAndAChallengerIsBeaten()
     {
-        Assert.Equal("Marcus", TestSupport.Text(T + "TavernHeroView(Clone)/ScrollView/ListContent/item0/HeroItemRender/Name"));
+        Assert.Equal("Marcus", TestSupport.Text(T + "TabView0/ScrollView/ListContent/item0/HeroItemRender/Name"));
 
         // Bran's 30 pieces recruit him (2-11)
         Tab(1);
-        string summon = T + "TavernSummonView(Clone)/";
+        string summon = T + "TabView1/";
         Assert.Equal("Bran", TestSupport.Text(summon + "EquipmentPanel/ScrollView/ListContent/item0/Body/lbName"));
         TestSupport.Click(summon + "EquipmentPanel/ScrollView/ListContent/item0");
         TestSupport.Click(summon + "up");

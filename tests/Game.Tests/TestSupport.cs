@@ -166,7 +166,7 @@ public static class TestSupport
     // A building upgraded times from its window (enter: its menu's Enter), each upgrade's queue sped up for gold
     public static void UpgradeInWindow(string build, int times, string enter = "menu1")
     {
-        string view = "Index/City/ModulePanel/" + build + "/BuildDecsView(Clone)/";
+        string view = "Index/City/ModulePanel/" + build + "/TabView0/";
         for (int i = 0; i < times; i++)
         {
             Menu(build, enter);

@@ -9,14 +9,14 @@ public class TrainingGroundTests : CityTest
 {
     private const string BUILDS = "Index/City/Home/BuildScalePanel/BuildTransform/";
     private const string GROUND = "Index/City/ModulePanel/Training/";
-    private const string ADVANCE = "Index/City/ModulePanel/Camp/CampAdvancedView(Clone)/";
+    private const string ADVANCE = "Index/City/ModulePanel/Camp/TabView2/";
 
     [Fact]
     public void SoldiersTrainInTheQueueAndASecondTrainingWaits()
     {
         TestSupport.Menu("Training", "menu1");
         TestSupport.Click(GROUND + "TabView/listContent/item1/mToggle");
-        string soldiers = GROUND + "TrainingConscriptView(Clone)/mSoldierList/";
+        string soldiers = GROUND + "TabView1/mSoldierList/";
         Assert.Equal("60", TestSupport.Text(soldiers + "item0/soldier0/lbNum"));
 
         // the grain affords 90 spearmen (10 grain and 1 more each); one fewer is chosen and trained
@@ -25,7 +25,7 @@ public class TrainingGroundTests : CityTest
         TestSupport.Click("Index/TrainingSoldierPopup(Clone)/mBtnSubSlider");
         TestSupport.Click("Index/TrainingSoldierPopup(Clone)/mBtnTrain");
         Assert.Equal("Training started!", TestSupport.Text("Index/TextAlert/Label1"));
-        Assert.Equal("Training Spearman x89", TestSupport.Text(GROUND + "TrainingConscriptView(Clone)/mLbTrainTip"));
+        Assert.Equal("Training Spearman x89", TestSupport.Text(GROUND + "TabView1/mLbTrainTip"));
         TestSupport.Frames(() => GlobalModel.GetUser().grain == 100);
         Assert.Equal(100, GlobalModel.GetUser().grain);
 
@@ -46,10 +46,10 @@ public class TrainingGroundTests : CityTest
 
         TestSupport.Menu("Training", "menu1");
         TestSupport.Click(GROUND + "TabView/listContent/item2/mToggle");
-        Assert.Equal("[00ff00]Wounded: 20/200[-]", TestSupport.Text(GROUND + "TrainingHospitalView(Clone)/mLbHospitalArmy"));
-        TestSupport.Click(GROUND + "TrainingHospitalView(Clone)/mBtnTreat");
+        Assert.Equal("[00ff00]Wounded: 20/200[-]", TestSupport.Text(GROUND + "TabView2/mLbHospitalArmy"));
+        TestSupport.Click(GROUND + "TabView2/mBtnTreat");
         Assert.Equal("Healing started!", TestSupport.Text("Index/TextAlert/Label1"));
-        Assert.Equal("Healing the wounded", TestSupport.Text(GROUND + "TrainingHospitalView(Clone)/mLbTreatTip"));
+        Assert.Equal("Healing the wounded", TestSupport.Text(GROUND + "TabView2/mLbTreatTip"));
     }
 
     [Fact]
@@ -70,7 +70,7 @@ public class TrainingGroundTests : CityTest
         {
             TestSupport.UpgradeInWindow(build, 3);
             TestSupport.Menu(build, "menu1");
-            string next = "Index/City/ModulePanel/" + build + "/BuildDecsView(Clone)/Info/FutureInfo/";
+            string next = "Index/City/ModulePanel/" + build + "/TabView0/Info/FutureInfo/";
             Assert.Equal(build == "Camp" ? "800" : "4,000", TestSupport.Text(next + "Effer/TownItemRender(Clone)[1]/num"));
             Assert.Equal("5", TestSupport.Text(next + "level"));
             ModuleManager.Hide();

@@ -20,13 +20,13 @@ public class WallTests : CityTest
     {
         TestSupport.Click(WALL + "TabView/listContent/item1/mToggle");
         // team 1 has its hero and soldiers; teams 2 and 3 are marked empty
-        Assert.Equal("100", TestSupport.Text(WALL + "WallEmView(Clone)/GroupSelectView/AllSoldierLabel/AllSoldierNum"));
-        Assert.True(Engine.Find(WALL + "WallEmView(Clone)/GroupSelectView/Group2/Red").activeSelf);
-        TestSupport.Click(WALL + "WallEmView(Clone)/GroupSelectView/Confirm");
+        Assert.Equal("100", TestSupport.Text(WALL + "TabView1/GroupSelectView/AllSoldierLabel/AllSoldierNum"));
+        Assert.True(Engine.Find(WALL + "TabView1/GroupSelectView/Group2/Red").activeSelf);
+        TestSupport.Click(WALL + "TabView1/GroupSelectView/Confirm");
         Assert.Equal("The defence is set.", TestSupport.Text("Index/LabelAlert(Clone)/label"));
 
         TestSupport.Click(WALL + "TabView/listContent/item4/mToggle");
-        string ally = WALL + "WallFriendDefendView(Clone)/";
+        string ally = WALL + "TabView4/";
         Assert.Equal("Bob Stone\nLv.12", TestSupport.Text(ally + "mLbNameLevel"));
         Assert.Equal("Marcus", TestSupport.Text(ally + "mHeroList/item0/HeroItemRender/Name"));
         TestSupport.Click(ally + "mFriendDefendView/btnReturn");
@@ -38,7 +38,7 @@ public class WallTests : CityTest
     public void TheRefugeTakesOnlyChosenSoldiers()
     {
         TestSupport.Click(WALL + "TabView/listContent/item2/mToggle");
-        string refuge = WALL + "WallRefugeView(Clone)/";
+        string refuge = WALL + "TabView2/";
         // the refuge is empty (8-15): its room is the wall's
         Assert.Equal("[00ff00]0/100", TestSupport.Text(refuge + "InfoView/Solider/SoldierNum"));
         TestSupport.Click(refuge + "InfoView/Confirm");
@@ -55,12 +55,12 @@ public class WallTests : CityTest
     public void TheStateShowsAWholeWallAndTheDefendersPreviewAndTheWallStopsAtTheTownHallsLevel()
     {
         TestSupport.Click(WALL + "TabView/listContent/item3/mToggle");
-        Assert.Equal("1000/1000", TestSupport.Text(WALL + "WallStateView(Clone)/Durability/DurabilityBar/Label"));
-        Assert.Equal("The wall is intact.", TestSupport.Text(WALL + "WallStateView(Clone)/WallDesc/IntactLabel"));
+        Assert.Equal("1000/1000", TestSupport.Text(WALL + "TabView3/Durability/DurabilityBar/Label"));
+        Assert.Equal("The wall is intact.", TestSupport.Text(WALL + "TabView3/WallDesc/IntactLabel"));
 
         TestSupport.Click(WALL + "TabView/listContent/item1/mToggle");
-        Assert.Equal("100", TestSupport.Text(WALL + "WallEmView(Clone)/GroupSelectView/AllSoldierLabel/AllSoldierNum"));
-        TestSupport.Click(WALL + "WallEmView(Clone)/GroupSelectView/FastClear");
+        Assert.Equal("100", TestSupport.Text(WALL + "TabView1/GroupSelectView/AllSoldierLabel/AllSoldierNum"));
+        TestSupport.Click(WALL + "TabView1/GroupSelectView/FastClear");
         Assert.Equal("Marcus", TestSupport.Text(WALL + "WallFriendDetailPopup/Canvas/Detail/Heroes/Grid/Head1/HeroItemRender/Name"));
         ModuleManager.Hide();
 
@@ -69,9 +69,9 @@ public class WallTests : CityTest
         TestSupport.UpgradeInWindow("Town", 3, "menu2");
         TestSupport.UpgradeInWindow("Wall", 3);
         TestSupport.Menu("Wall", "menu1");
-        Assert.Equal("8,000", TestSupport.Text(WALL + "BuildDecsView(Clone)/Info/FutureInfo/Effer/TownItemRender(Clone)[1]/num"));
-        TestSupport.Click(WALL + "BuildDecsView(Clone)/Build/btnUpGrade");
-        Assert.Equal("[ff0000]Town Hall Lv.5", TestSupport.Text(WALL + "BuildDecsView(Clone)/UpgradeCost/Condition/Label", "[ff0000]Town Hall Lv.5"));
+        Assert.Equal("8,000", TestSupport.Text(WALL + "TabView0/Info/FutureInfo/Effer/TownItemRender(Clone)[1]/num"));
+        TestSupport.Click(WALL + "TabView0/Build/btnUpGrade");
+        Assert.Equal("[ff0000]Town Hall Lv.5", TestSupport.Text(WALL + "TabView0/UpgradeCost/Condition/Label", "[ff0000]Town Hall Lv.5"));
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -68,7 +68,7 @@ public class WorkshopTests : CityTest
     {
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/More");
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/MorePanel/Process");
-        string collect = "Index/City/ModulePanel/Process/ProcessCollectResourceView(Clone)/All/";
+        string collect = "Index/City/ModulePanel/Process/TabView0/All/";
         TestSupport.Click(collect + "zhao");
         Assert.Equal("The levy brought new soldiers!", TestSupport.Text("Index/LabelAlert(Clone)/label"));
         Assert.Equal("[ffffff]7/8[-]", TestSupport.Text(collect + "zhao/leave"));
@@ -76,7 +76,7 @@ public class WorkshopTests : CityTest
         Assert.Equal("The next levy isn't ready yet.", TestSupport.Text("Index/LabelAlert(Clone)/label", "The next levy isn't ready yet."));
 
         TestSupport.Click("Index/City/ModulePanel/Process/TabView/listContent/item2/mToggle");
-        Assert.Equal("[ffffff]2/3[-]", TestSupport.Text("Index/City/ModulePanel/Process/ProcessFreeActionsView(Clone)/BuildScrollView/ListContent/item1/Level/num"));
+        Assert.Equal("[ffffff]2/3[-]", TestSupport.Text("Index/City/ModulePanel/Process/TabView2/BuildScrollView/ListContent/item1/Level/num"));
         Assert.Empty(Engine.Exceptions);
     }
 }
