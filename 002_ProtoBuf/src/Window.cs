@@ -198,6 +198,13 @@ public class Window : Controller
         if (type == "Select")
         {
             ChangeSelect(data as TabData);
+            // A tab the window didn't select (it asks first, or was refused) shows unselected
+            TabData tab = data as TabData;
+            if (tab != null && tab != mLastTab)
+            {
+                tab.isSelect = false;
+                mTabCollection.UpdateItem(tab);
+            }
         }
     }
 

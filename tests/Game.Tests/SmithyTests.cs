@@ -74,12 +74,14 @@ public class SmithyTests : CityTest
         Assert.Equal("[0088FF]+ 14[-]\n[0088FF]+ 1[-]\n[0088FF]+ 1[-]", TestSupport.Text(added + "Desc1"));
         Assert.True(Engine.Find(ENCHANT + "WashView/ButtonsView/Button2").activeSelf);
         TestSupport.Click(ENCHANT + "WashView/ButtonsView/Button3");
+        Assert.Equal("[00ff00](+4)↑\n[ff0000](-1)↓\n", TestSupport.Text(added + "Desc2", "[00ff00](+4)↑\n[ff0000](-1)↓\n"));
         // leaving the tab or closing the window with a result not kept asks first; Cancel stays
         Tab(3);
         Assert.Equal("Give up the washed attributes?", TestSupport.Text("Index/Alert(Clone)/text"));
         TestSupport.Click("Index/Alert(Clone)/btnNo");
         Assert.Equal("WashView", EnchantViews());
         Assert.Null(Engine.Find(SMITHY + "TabView3"));
+        Assert.False(Engine.Find(SMITHY + "TabView/listContent/item3/mToggle").GetComponent<UIToggle>().value);
         TestSupport.Click(SMITHY + "background/btnClose");
         Assert.Equal("Give up the washed attributes?", TestSupport.Text("Index/Alert(Clone)/text"));
         TestSupport.Click("Index/Alert(Clone)/btnNo");
