@@ -197,9 +197,9 @@ public class Window : Controller
     {
         if (type == "Select")
         {
-            ChangeSelect(data as TabData);
-            // A tab the window didn't select (it asks first, or was refused) shows unselected
             TabData tab = data as TabData;
+            ChangeSelect(tab);
+            // A tab the window didn't select (it asks first, or was refused) shows unselected
             if (tab != null && tab != mLastTab)
             {
                 tab.isSelect = false;
