@@ -140,7 +140,8 @@ namespace SLGLibrary
         void OnClickChange()
         {
             AudioManager.PlayButtonSound();
-            Close();
+            warStatus = warStatus == 0 ? 1 : 0;
+            ChangeWar();
         }
 
         void OnClickClose()
