@@ -106,8 +106,8 @@ namespace SLGLibrary
 		private void UpdateAchievementItem(object data) {
 			XmlAchievement mAchievement = XmlModel.Get ("XmlAchievement", mReceiveItem.aid) as XmlAchievement;
 			List<CommonRewardValue> mList = new List<CommonRewardValue> ();
-			// One CommonRewardValue instance is reused, so both list entries point at the same
-			// object and show the last drop parsed.
+			// Each drop gets its own CommonRewardValue instance, so every list entry keeps its
+			// own drop.
 			CommonRewardValue value = new CommonRewardValue ();
 			string[] strs = mAchievement.drop.Split ('|');
 			// Only the first two drops are read. Each drop is split on '_', with the id at index 1
@@ -115,6 +115,7 @@ namespace SLGLibrary
 			for (int i = 0; i < 2; i++) {
 				if (i < strs.Length) {
 					string[] s = strs [i].Split ('_');
+					value = new CommonRewardValue ();
 					value.bid = int.Parse (s [1]);
 					value.num = int.Parse (s [2]);
 					mList.Add (value);
