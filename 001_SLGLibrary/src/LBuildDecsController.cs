@@ -123,15 +123,17 @@ namespace SLGLibrary{
 		
 		private void RefreshShowDesc(object data = null){
 			if(mBuildData!=null){
-				// Removes the effect rows from the last refresh before new Data is assigned. Both
-				// lists are destroyed by the index range of the current-level list.
+				// Removes the effect rows from the last refresh before new Data is assigned. Each
+				// list is destroyed over its own index range.
 				var array = UnityHelper.GetObject(mNowInfo.gameObject,"Effer").gameObject.GetComponentsInChildren<TownItemRender>(true);
 				var array2 = UnityHelper.GetObject(mFutureInfo.gameObject,"Effer").gameObject.GetComponentsInChildren<TownItemRender>(true);
 				if(array.Length>0){
 					for (int i = 0; i < array.Length; i++) {
 						UnityEngine.Object.Destroy(array[i].gameObject);
-						UnityEngine.Object.Destroy(array2[i].gameObject);
 					}
+				}
+				for (int i = 0; i < array2.Length; i++) {
+					UnityEngine.Object.Destroy(array2[i].gameObject);
 				}
 				// The cooldown view is hidden first. It comes back only if coldlist has an entry
 				// whose qid equals this building's bid.
