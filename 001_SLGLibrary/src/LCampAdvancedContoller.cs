@@ -508,6 +508,10 @@ namespace SLGLibrary
 		/// only sees requests that meet every requirement.
 		/// </summary>
 		private void ClickAdanced(){
+			if (mCurHeroData == null){
+				LabelAlert.Show(XmlModel.GetLanguage("camp_null"));
+				return;
+			}
 			if (mCurHeroData.hero.quality_id < 5){
 				XmlHero xml = XmlModel.Get("XmlHero", mCurHeroData.hero.hero_id) as XmlHero;
 				XmlProgressive xmlPro = XmlModel.Get("XmlProgressive", mCurHeroData.hero.quality_id) as XmlProgressive;
