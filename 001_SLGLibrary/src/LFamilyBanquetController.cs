@@ -219,9 +219,9 @@ namespace SLGLibrary
 						
 						if (mData.Info.Sign_array[i].User_id == mData.Info.Activate_id)
 						{
-							// Text is appended to the current label, so each update with the
-							// opener among the sign-ins adds the opener's name again.
-							mLblOpenBy1.text += "[fdf5b8]" + mData.Info.Sign_array[i].Nickname;
+							// The label is rebuilt from its base text, then the opener's name is
+							// appended once.
+							mLblOpenBy1.text = XmlModel.GetLanguage ("family_banquetOpenBy") + "[fdf5b8]" + mData.Info.Sign_array[i].Nickname;
 							mLblOpenBy1.text += "[-]";
 						}
 
