@@ -276,6 +276,7 @@ namespace SLGLibrary
 
 				// With no attacking guild, the label says so. If token holders exist, the first
 				// entry is shown in the separate Zige emblem and the label text is replaced.
+				mFamilyEmZige.gameObject.SetActive (false);
 				if(tokenValue.AkList.Family_name=="")
 				{
 					mFamilyEmAtk.SetData("", tokenValue.AkList.Family_name);
