@@ -130,11 +130,16 @@ namespace SLGLibrary
         /// <param name="data"></param>
         private void OnAddFamilyList(object data)
         {
-            // Both an empty and a non-array payload count as "no clans": the join button hides and
-            // the tips label shows.
+            // Unless it answers a "more" request, both an empty and a non-array payload count as
+            // "no clans": the join button hides and the tips label shows.
             AllPerFamilyValue[] list = data as AllPerFamilyValue[];
             if (list == null || list.Length == 0)
             {
+                if (isMore)
+                {
+                    isMore = false;
+                    return;
+                }
                 mBtnJoin.gameObject.SetActive(false);
                 mLblTips.gameObject.SetActive(true);
                 return;

@@ -176,9 +176,15 @@ public class FamilyGroupController : Script {
     private void OnAddFamilyList(object data)
     {
         AllPerFamilyValue[] _values = data as AllPerFamilyValue[];
-        // An empty reply only shows the "no alliance" tip and leaves the current rows as they are.
+        // An empty reply only shows the "no alliance" tip and leaves the current rows as they are;
+        // an empty answer to a "more" request only ends that request, as the rows stay listed.
         if (_values == null || _values.Length == 0)
         {
+            if (isMore)
+            {
+                isMore = false;
+                return;
+            }
             mLblTips.gameObject.SetActive(true);
             return;
         }
