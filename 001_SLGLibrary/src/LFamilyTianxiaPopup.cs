@@ -198,6 +198,7 @@ namespace SLGLibrary
 		/// </summary>
 		protected override void OnDestroy()
 		{
+			UpdateManager.GetInstance().RemoveTimerHandler(UpdateEndTimer);
 			if(mModel != null)
 			{
 				mModel.RemoveObserver("openTianxiaAgainst", OpenTianxiaAgainstWin);

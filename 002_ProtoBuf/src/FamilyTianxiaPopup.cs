@@ -228,6 +228,7 @@ public class FamilyTianxiaPopup : UIAutoCommitBehaviour
 
     protected void OnDestroy()
     {
+        UpdateManager.GetInstance().RemoveTimerHandler(new VoidEventHandler(this.UpdateEndTimer));
         if (this.mModel != null)
         {
             this.mModel.RemoveObserver("openTianxiaAgainst", new NotificationObserver(this.OpenTianxiaAgainstWin));
