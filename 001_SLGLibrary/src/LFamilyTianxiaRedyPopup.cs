@@ -187,9 +187,10 @@ namespace SLGLibrary
                 if (mRenders.Count >= 30)
                 {
                     script = mRenders[0];
-                    // Setting the parent again moves the recycled renderer to the last sibling, so
-                    // the layout puts it at the bottom.
+                    // The recycled renderer is moved to the last sibling, so the layout puts it at
+                    // the bottom.
                     script.transform.parent = mLayout.transform;
+                    script.transform.SetAsLastSibling();
                     mRenders.RemoveAt(0);
                 }
                 else

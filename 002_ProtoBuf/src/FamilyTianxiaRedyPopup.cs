@@ -247,12 +247,13 @@ public class FamilyTianxiaRedyPopup : UIAutoCommitBehaviour
         if (val.channelId == 2)
         {
             UIFamilyTianxiaChatMessageRenderer render;
-            // Recycling moves the oldest renderer to the end of the list; reparenting to the same
-            // layout keeps it under the layout node.
+            // Recycling moves the oldest renderer to the end of the list and to the last sibling,
+            // so the layout puts it at the bottom.
             if (mRenders.Count >= 30)
             {
                 render = mRenders[0];
                 render.transform.parent = mLayout.transform;
+                render.transform.SetAsLastSibling();
                 mRenders.RemoveAt(0);
             }
             else

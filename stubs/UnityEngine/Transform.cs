@@ -118,6 +118,11 @@ namespace UnityEngine
             list.Insert(index, this);
         }
 
+        public void SetAsLastSibling()
+        {
+            SetSiblingIndex(int.MaxValue);
+        }
+
         public Vector3 localPosition
         {
             get { return mLocalPosition; }
