@@ -184,7 +184,7 @@ namespace SLGLibrary
 			switch(nowListIndex)
 			{
 			case 0:
-				for(int i = 0; i < mMain.mData.Report_qualifiers.Length; i++)
+				for(int i = 0; mMain.mData.Report_qualifiers != null && i < mMain.mData.Report_qualifiers.Length; i++)
 				{
 					BattleTeamReportListData value = new BattleTeamReportListData();
 					// Indexes are 1-based display numbers in array order.
@@ -195,7 +195,7 @@ namespace SLGLibrary
 				}
 				break;
 			case 1:
-				for(int i = 0; i < mMain.mData.Report_sixteen.Length; i++)
+				for(int i = 0; mMain.mData.Report_sixteen != null && i < mMain.mData.Report_sixteen.Length; i++)
 				{
 					BattleTeamReportListData value = new BattleTeamReportListData();
 					value.index = i+1;
@@ -205,7 +205,7 @@ namespace SLGLibrary
 				}
 				break;
 			case 2:
-				for(int i = 0; i < mMain.mData.Report_eight.Length; i++)
+				for(int i = 0; mMain.mData.Report_eight != null && i < mMain.mData.Report_eight.Length; i++)
 				{
 					BattleTeamReportListData value = new BattleTeamReportListData();
 					value.index = i+1;
@@ -215,7 +215,7 @@ namespace SLGLibrary
 				}
 				break;
 			case 3:
-				for(int i = 0; i < mMain.mData.Report_four.Length; i++)
+				for(int i = 0; mMain.mData.Report_four != null && i < mMain.mData.Report_four.Length; i++)
 				{
 					BattleTeamReportListData value = new BattleTeamReportListData();
 					value.index = i+1;
