@@ -437,7 +437,7 @@ namespace SLGLibrary
                 // removes read mail without attachments, and 1 removes every listed battle mail.
                 // Its starting value of 2 matches neither branch.
                 isDeleteAllBattleMail = 0;
-                this.mModel.ResquetDeleteHasRead(this.mTabSystem.value ? 0 : 2, 0);
+                this.mModel.ResquetDeleteHasRead(this.mTabSystem.value ? 0 : (this.mTabFriend.value ? 1 : 2), 0);
             }
             else if (this.mTabWrite.value)
             {

@@ -503,7 +503,7 @@ public class MailController : Controller
 
     /// <summary>
     /// Button2 deletes read mail on the mail tabs and clears the draft on the write tab. The first
-    /// argument to ResquetDeleteHasRead is 0 for system, 1 for battle and 2 for friend, and the
+    /// argument to ResquetDeleteHasRead is 0 for system, 1 for friend and 2 for battle, and the
     /// second argument 0 means read mail only.
     /// </summary>
     private void ClickTwoButton()
@@ -543,11 +543,11 @@ public class MailController : Controller
             }
             else if (this.mTabBattle.value)
             {
-                mModel.ResquetDeleteHasRead(1, 0);
+                mModel.ResquetDeleteHasRead(2, 0);
             }
             else if (mTabFriend)
             {
-                mModel.ResquetDeleteHasRead(2, 0);
+                mModel.ResquetDeleteHasRead(1, 0);
             }
         }
         else if (this.mTabWrite.value)
@@ -644,11 +644,11 @@ public class MailController : Controller
             }
             else if (this.mTabBattle.value)
             {
-                mModel.ResquetDeleteHasRead(1, 1);
+                mModel.ResquetDeleteHasRead(2, 1);
             }
             else if (mTabFriend)
             {
-                mModel.ResquetDeleteHasRead(2, 1);
+                mModel.ResquetDeleteHasRead(1, 1);
             }
         }
         else if (this.mTabWrite.value)
