@@ -101,7 +101,7 @@ namespace SLGLibrary
             this.mSprArrowDown = UnityHelper.GetSprite(this.transform, "EquipmentInfo/Down");
             // Sums label heights to get the scrollable content height, which is used to decide
             // when each arrow shows.
-            for (int i = 0; i < mParent.parent.childCount; i++) {
+            for (int i = 0; i < mParent.childCount; i++) {
                 this.mViewInfoHight += mParent.GetChild(i).GetComponent<UILabel>().localSize.y;
             }
             this.mSprArrowDown.gameObject.SetActive(mViewInfoTopNum + mViewInfoHight != mParent.parent.localPosition.y);

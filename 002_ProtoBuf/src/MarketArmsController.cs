@@ -84,9 +84,8 @@ public class MarketArmsController : Controller
 	private void initArrow(){
 		mSprArrowUp=UnityHelper.GetSprite(base.transform,"EquipmentInfo/Up");
 		mSprArrowDown=UnityHelper.GetSprite(base.transform,"EquipmentInfo/Down");
-		// Counts the children of mParent's parent but reads children of mParent by index, so the
-		// two counts must match or GetChild throws.
-		for (int i = 0; i < mParent.parent.childCount; i++) 
+		// Counts and reads the children of mParent.
+		for (int i = 0; i < mParent.childCount; i++) 
 		{
 			// Heights of the info labels are summed to find how far the scroll panel can travel.
 			mViewInfoHight += mParent.GetChild(i).GetComponent<UILabel>().localSize.y;
