@@ -144,6 +144,7 @@ namespace SLGLibrary
             // Counts the purchase against the quota locally and shrinks the buy cap by the same
             // amount, without re-reading granary space.
             this.mModel.trade = this.mModel.trade + mBuyNum;
+            this.mTrade = this.mTrade + mBuyNum;
             this.mBuyMaxNum -= mBuyNum;
 
             this.mBuyNum = 0;
@@ -159,15 +160,17 @@ namespace SLGLibrary
         {
             this.mSaleSlider.value = 0;
             this.mSaleNum = 0;
-            // After a sale the cap is plain forage, without the vault limit that UpdataSaleMaxNum
+            // After a sale the cap is recomputed with the vault limit that UpdataSaleMaxNum
             // applies.
-            this.mSaleMaxNum = GlobalModel.GetUser().forage;
+            this.UpdataSaleMaxNum();
             this.UpdateLblSale();
 
-            // Quota left for the market level (building 22000009), capped by silver; granary space
-            // is not re-checked here.
+            // Quota left for the market level (building 22000009), capped by silver and by free
+            // granary space.
             int Trading = (XmlModel.Get("XmlMarket", mCityModel.GetBuildDataById(22000009).clv) as XmlMarket).trading - this.mTrade;
             this.mBuyMaxNum = GlobalModel.GetUser().silver < Trading ? GlobalModel.GetUser().silver : Trading;
+            int granray = (XmlModel.Get("XmlWarehouse", mCityModel.GetBuildDataById(22000003).clv) as XmlWarehouse).granary - GlobalModel.GetUser().forage;
+            this.mBuyMaxNum = this.mBuyMaxNum < granray ? this.mBuyMaxNum : granray;
             this.mBuySlider.value = (float)mBuyNum / (float)mBuyMaxNum;
             this.UpdateLblBuy();
         }
