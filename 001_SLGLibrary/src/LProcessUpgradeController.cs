@@ -72,6 +72,10 @@ namespace SLGLibrary
 
         void ClickAddTeam()
         {
+            if (mValue == null)
+            {
+                return;
+            }
             if (mValue.maxteam < 4)
             {
                 // A third slot costs 500 gold and later ones cost 2000. Once two or more timers

@@ -136,6 +136,10 @@ public class ProcessUpgradeController : TabView
     /// </summary>
     private void ClickAddTeam()
     {
+        if (mValue == null)
+        {
+            return;
+        }
         if (mValue.maxteam < mCityModel.maxTimeCount)
         {
             // The confirmation dialog appears only when nowTimeCount is between 1 and maxTimeCount
