@@ -145,6 +145,11 @@ namespace SLGLibrary
             this.mListContent.ItemRenderer = AssetManager.LoadAtModule("RankingFamilyItemRender", "Ranking");
             mRankingCollection = new ListCollection();
 
+            if (mListRankFamily == null)
+            {
+                return;
+            }
+
             for (int i = 0; i < mListRankFamily.Length; i++)
             {
                 // The rank shown is the list position, starting at 1, so the server order is the
@@ -184,6 +189,12 @@ namespace SLGLibrary
         {
             this.mListContent.ItemRenderer = AssetManager.LoadAtModule("RankingUserPowerItemRender", "Ranking");
             mRankingCollection = new ListCollection();
+
+            if (mListRankUserPower == null)
+            {
+                mListContent.DataProvider = mRankingCollection;
+                return;
+            }
 
             for (int i = 0; i < mListRankUserPower.Length; i++)
             {
