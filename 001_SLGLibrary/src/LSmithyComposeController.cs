@@ -489,6 +489,7 @@ namespace SLGLibrary
                 // An empty grouping clears the list and shows the "nothing to merge" label
                 // instead.
                 mListContent.DataProvider = null;
+                mBtnCompose.isEnabled = false;
                 mLblShowNotEquipCompose.gameObject.SetActive(true);
             }
         }
