@@ -136,6 +136,10 @@ namespace SLGLibrary
 		private void OnBtnEnchant()
 		{
 			AudioManager.PlayButtonSound();
+			if (mSelectItemValue == null)
+			{
+				return;
+			}
 			//1.钻石不足处理
 			if (int.Parse(mLblEnchantCost.text) > mGlobalModel.User.gold)
 			{
