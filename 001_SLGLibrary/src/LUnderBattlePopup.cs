@@ -723,7 +723,7 @@ namespace SLGLibrary {
 			if (mValue != null) {
 				mData.mausoleum_id = mValue.mausoleum_id;
 				if (mBattleModel != null && mBattleModel.battleResult != null) {
-					if(mBattleModel.battleResult.rewardinfo!=null&&mBattleModel.battleResult.rewardinfo.Length>0)
+					if(mValue.reward_record!=null&&mBattleModel.battleResult.rewardinfo!=null&&mBattleModel.battleResult.rewardinfo.Length>0)
 					{
 						// Adds this battle's rewards into the totals for matching ids before
 						// showing them. Ids missing from reward_record are not added.

@@ -907,7 +907,7 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
         if (mValue != null)
         {
             data.mausoleum_id = mValue.mausoleum_id;
-            if (mBattleModel != null && mBattleModel.battleResult != null && mBattleModel.battleResult.rewardinfo != null && mBattleModel.battleResult.rewardinfo.Length > 0)
+            if (mBattleModel != null && mBattleModel.battleResult != null && mValue.reward_record != null && mBattleModel.battleResult.rewardinfo != null && mBattleModel.battleResult.rewardinfo.Length > 0)
             {
                 // Battle rewards are added into reward_record by matching bid. The totals shown in
                 // the win popup therefore include the last fight. This changes mValue in place.
