@@ -112,7 +112,7 @@ namespace SLGLibrary
             // disrate is parsed as a float divisor of gold and the quotient is rounded up. For
             // example, gold 90 with disrate "0.8" gives 112.5, shown as 113. A disrate of "0"
             // gives infinity, and CeilToInt of that does not yield a usable price.
-            mEquipCost = Mathf.CeilToInt(mEquipValue.gold / float.Parse(mEquipValue.disrate));
+            mEquipCost = Mathf.CeilToInt(mEquipValue.gold / float.Parse(mEquipValue.disrate, System.Globalization.CultureInfo.InvariantCulture));
             mLblUnitPriceNum.text = mEquipCost.ToString();
             mItemEquip.Data = "7," + showequip.item_id + ",1";
             mLblEquipInfo.text = showequip.description;

@@ -93,7 +93,7 @@ public class ShopEquipmentInfoPopup : UIAutoCommitBehaviour
         XmlEquip equipInfo = XmlModel.Get("XmlEquip", mEquipValue.item_id) as XmlEquip;
         mLblName.text = equipInfo.item_name;
         mLblLimitLvNum.text = "Lv." + equipInfo.limit_lv.ToString();
-        mEquipCost = Mathf.CeilToInt(mEquipValue.gold * float.Parse(mEquipValue.disrate));
+        mEquipCost = Mathf.CeilToInt(mEquipValue.gold * float.Parse(mEquipValue.disrate, System.Globalization.CultureInfo.InvariantCulture));
         mLblUnitPriceNum.text = mEquipCost.ToString();
         mItemEquip.Data = "7," + equipInfo.item_id + ",1";
         mLblEquipInfo.text = equipInfo.description;

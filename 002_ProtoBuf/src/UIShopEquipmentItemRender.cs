@@ -35,7 +35,7 @@ public class UIShopEquipmentItemRender : UIItemRenderer
             mLblName.text = xml.item_name;
             mLblInfo.text = xml.description;
             // The shown price is gold × disrate, rounded up: 100 gold at "0.85" shows 85.
-            mLblGoldNum.text = Mathf.CeilToInt(mValue.gold * float.Parse(mValue.disrate)).ToString();
+            mLblGoldNum.text = Mathf.CeilToInt(mValue.gold * float.Parse(mValue.disrate, System.Globalization.CultureInfo.InvariantCulture)).ToString();
             mSprBg.spriteName = mValue.isSelect ? "panel7" : "panel6";
         }
     }
