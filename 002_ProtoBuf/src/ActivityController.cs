@@ -226,8 +226,8 @@ public class ActivityController : Window
            }
            if (mModel.OpenType > 0)
            {
-                // The index advances only for ids found in the config, mirroring which activities
-                // AddActView skips, so it lines up with tab indices.
+                // The index advances only for active ids found in the config, mirroring which
+                // activities get a tab, so it lines up with tab indices.
                 int index = 0;
                 foreach (AllActivityListValue a in mModel.mResultAllActivityListValue.listValue)
                 {
@@ -238,11 +238,16 @@ public class ActivityController : Window
                         // back to the first tab.
                         mModel.OpenType = 0;
                     }
-                    if (mDicAtyCon.ContainsKey(a.id))
+                    if (a.active != 0 && mDicAtyCon.ContainsKey(a.id))
                     {
                         index++;
                     }
                 } 
+                // No activity matched the requested one, so the first tab is opened.
+                if (mModel.OpenType > 0)
+                {
+                    RefreshView(0);
+                }
            }
            else
            {
