@@ -90,6 +90,7 @@ public class ActivityModel : Model
         mSocketManager.RegisterProtocol((int)PluginType.Activity, (int)ActivityType.GET_EAT_CHICKEN, typeof(PresultActiveOrderValue));
         mSocketManager.RegisterProtocol((int)PluginType.Activity, (int)ActivityType.UP_RANKING, typeof(PresultActiveDescValue));
         mSocketManager.RegisterProtocol((int)PluginType.Activity, (int)ActivityType.INIT_UPGENERAL, typeof(ResultUpGeneralListValue));
+        mSocketManager.RegisterProtocol((int)PluginType.Activity, (int)ActivityType.GET_UPGENERAL, typeof(ResultUpGeneralListValue));
 
         //活动领取表
         mSocketManager.RegisterProtocol((int)PluginType.Activity, (int)ActivityType.INIT_ACCPERDAYPAY, typeof(ResultPayAccListValue));
