@@ -33,6 +33,7 @@ public class ActivityPerDayPayView : ActivityCommonView
         }
 
         UpdateManager.GetInstance().RemoveDelayCall(Counter);
+        UpdateManager.GetInstance().RemoveDelayCall(SetCounter);
     }
     void OpenAccPayCallBack(object data)
     {
@@ -85,6 +86,7 @@ public class ActivityPerDayPayView : ActivityCommonView
         mCountTime.SetTime(TimeValue.HOUR - time.Hour - 1, TimeValue.MINUTE - time.Minute - 1, TimeValue.SECOND - time.Second - 1);
         mLbRefresh.text = string.Format(XmlModel.GetLanguage("activity_refresh_time"), mCountTime);
         UpdateManager.GetInstance().RemoveDelayCall(Counter);
+        UpdateManager.GetInstance().RemoveDelayCall(SetCounter);
         if (!mCountTime.IsEqualZero())
         {
             UpdateManager.GetInstance().DelayCall(Counter, 1f);
@@ -92,9 +94,9 @@ public class ActivityPerDayPayView : ActivityCommonView
         }
         else
         {
-            // If the result is exactly zero, it is computed again at once; this recursion keeps
-            // going until the server clock moves past the zero point.
-            SetCounter();
+            // If the result is exactly zero, it is computed again one second later, once the
+            // server clock has moved past the zero point.
+            UpdateManager.GetInstance().DelayCall(SetCounter, 1f);
         }
     }
     /// <summary>
