@@ -198,10 +198,9 @@ public class AlchemyMedicineViewController : Script
 						amdata.isSelected = false;
 					}
 				}else {
-					// With no prior selection, only config index 0 is auto-selected. If that
-					// recipe is filtered out by level, nothing is selected and ChangeSelected runs
-					// with itemData still null.
-					if(i == 0) {
+					// With no prior selection, the first recipe that passes the level filter is
+					// auto-selected.
+					if(itemData == null) {
 						amdata.isSelected = true;
 						itemData = amdata;
 					}else {
@@ -308,7 +307,7 @@ public class AlchemyMedicineViewController : Script
 	{
 		AudioManager.PlayButtonSound();
 		if(SettingConfig.isGoldAlchemyPotion){
-			GoldAlert.Show(SettingConfig.isGoldWorldBossBuyAttack,XmlModel.GetLanguage("alchemy_medicineSPCost"), XmlModel.GetLanguage("com_tips"), 
+			GoldAlert.Show(SettingConfig.isGoldAlchemyPotion,XmlModel.GetLanguage("alchemy_medicineSPCost"), XmlModel.GetLanguage("com_tips"), 
 			3, null, 
 			delegate(int args)
 			{
