@@ -154,7 +154,7 @@ public class AlchemySyntheticViewController : Script
 		
 		// Stock has changed after combining, so the batch range is rebuilt from the new ingredient
 		// count.
-		mSlider.numberOfSteps = mGlobalModel.GetItemsCountByID(itemData.xml.required_item) / 4 + 1;
+		mSlider.numberOfSteps = mGlobalModel.GetItemsCountByID(itemData.xml.required_item) / itemData.xml.quantity + 1;
 		
 		mSlider.value = 0;
 	}
@@ -253,9 +253,9 @@ public class AlchemySyntheticViewController : Script
 		tempData.maxCount = 1;
 		mList.DataProvider.Add(tempData);
 		
-		// Each step stands for 4 held ingredients. Holding 9 gives 9/4+1 = 3 steps (0–2 batches).
-		// Holding fewer than 4 gives 1 step, so the label reads "0/0" and Make stays disabled.
-		mSlider.numberOfSteps = mGlobalModel.GetItemsCountByID(itemData.xml.required_item) / 4 + 1;
+		// Each step stands for one batch of the recipe's quantity. With quantity 4, holding 9 gives 9/4+1 = 3 steps (0–2 batches).
+		// Holding less than one batch gives 1 step, so the label reads "0/0" and Make stays disabled.
+		mSlider.numberOfSteps = mGlobalModel.GetItemsCountByID(itemData.xml.required_item) / itemData.xml.quantity + 1;
 		
 		// Resetting to 0 means a leftover batch count from the previous recipe can never exceed
 		// the new stock.
