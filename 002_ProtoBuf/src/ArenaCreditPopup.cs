@@ -101,6 +101,7 @@ public class ArenaCreditPopup : Popup
     /// </summary>
     private void OnDestroy()
     {
+        UpdateManager.GetInstance().RemoveTimerHandler(UpdateTime);
         if (mModel != null)
         {
             mModel.RemoveObserver("open_arean_point_view", UpdateData);
@@ -115,7 +116,7 @@ public class ArenaCreditPopup : Popup
         // shown is one second less.
         this.mTime = value.mtime;
         this.UpdateTime();
-        // Each call adds another one-second timer, and only Close and reaching zero remove it.
+        // Each call adds another one-second timer; Close, OnDestroy and reaching zero remove it.
         UpdateManager.GetInstance().AddTimerHandler(UpdateTime, 1, -1);
         this.mLblLastTimeRankingNum.text = "" + value.count;
         this.mLblLastTimeRanking.text = XmlModel.GetLanguage("arena_credit_last_time_ranking");
