@@ -453,6 +453,7 @@ public class AssetManager
             UnloadBundle(item, false);
         }
         BundleMap.Clear();
+        Array.Clear(Queue, 0, Queue.Length);
 
         UnloadUnsed();
     }
