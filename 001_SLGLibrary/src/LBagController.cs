@@ -956,7 +956,10 @@ namespace SLGLibrary
 				{
 					last.num = item.num;
 					mLastCollection.UpdateItem(last);
-					RefreshItemDesc(last);
+					if (last == mLastItem)
+					{
+						RefreshItemDesc(last);
+					}
 				}
 				else
 				{

@@ -1051,7 +1051,10 @@ public class BagController : Window
                 if (GetSelectType() == xml.bag_type)
                 {
                     mLastCollection.UpdateItem(oriItem);
-                    RefreshItemDesc(oriItem);
+                    if (oriItem == mLastItem)
+                    {
+                        RefreshItemDesc(oriItem);
+                    }
                 }
             }
             else

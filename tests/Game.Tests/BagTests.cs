@@ -41,6 +41,18 @@ public class BagTests : CityTest
     }
 
     [Fact]
+    public void ABagTicketSpentOnSlotsLeavesThePickedChestDescribed()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Bag");
+        Assert.Equal("[0088ff]Lord's chest[-]", TestSupport.Text(BAG + "View/ItemDescView/lbName"));
+        TestSupport.Click(BAG + "View/ButtonView/btnAdd");
+        TestSupport.Click("Index/Alert(Clone)/btnYes");
+        // the server pushes the one ticket left (5-4); the chest stays the item described and used
+        TestSupport.Frames(() => GlobalModel.GetInstance().GetItemCount(12030202) == 1);
+        Assert.Equal("[0088ff]Lord's chest[-]", TestSupport.Text(BAG + "View/ItemDescView/lbName"));
+    }
+
+    [Fact]
     public void ClaimingWithNoNewItemsShowsTheGamesMessage()
     {
         TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Bag");
