@@ -239,7 +239,7 @@ public class BattleModel : Model
         if (response != null)
         {
             BattleFightValue result = response["data"] as BattleFightValue;
-            if (ActionResult.Check(result.actionResult))
+            if (ActionResult.Check(result.actionResult) && result.battleInfo != null)
             {
                 ParseBattleData(result);
                 if (result.fight_result != null)
