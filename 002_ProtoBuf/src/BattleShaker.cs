@@ -67,8 +67,12 @@ public class BattleShaker : MonoBehaviour
     /// <param name="duration">晃动时间。</param>
     public void Shake(float duration, Type type = Type.Horizontal)
     {
-        mPosition = transform.localPosition;
+        if (!enabled)
+        {
+            mPosition = transform.localPosition;
+        }
         StartShake(type);
+        UpdateManager.GetInstance().RemoveDelayCall(EndShake);
         UpdateManager.GetInstance().DelayCall(EndShake, duration);
     }
     /// <summary>
