@@ -102,6 +102,7 @@ public class BigMapBuffDetailPopup : UIScriptBehaviour {
 		if(type == "Use")
 		{
 			mModel.DoBuyBuff(mSave.value.id);
+			mSave = null;
 		}
 		else if(type == "Buy")
 		{
