@@ -464,6 +464,7 @@ public class BigMapController : Controller
 				{
 					GameObject go = NGUITools.AddChild(mBuildTransform.gameObject, mLinePrefab);
 					lineRender = go.GetComponent<UIBigMapLineRender>();
+					lineRender.flag = true;
 				}
 				lineRender.onTrigger = OnLineTrigger;
 				lineRender.Data = lines[i];
@@ -483,7 +484,7 @@ public class BigMapController : Controller
 				BigMapLineListValue v1 = lineRender.Data as BigMapLineListValue;
 				if (v1.reduceTime != lines[i].reduceTime)
 				{
-					lineRender.Data = v1;
+					lineRender.Data = lines[i];
 				}
 				lineRender.flag = true;
 			}
