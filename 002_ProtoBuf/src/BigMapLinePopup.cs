@@ -49,9 +49,9 @@ public class BigMapLinePopup : UIScriptBehaviour {
 	
 	private void UpdateTime() {
 		BigMapLineListValue data = mData as BigMapLineListValue;
-		// Elapsed time plus the time removed by speed-ups and recall. With stime 1000, etime 1600,
+		// Elapsed time plus the time removed by speed-ups. With stime 1000, etime 1600,
 		// now 1200 and reduceTime 100, this is 300 of 600, leaving 300.
-		int remainTime = (int)TimeHelper.ticks - data.stime + data.reduceTime + data.callbackTime;
+		int remainTime = (int)TimeHelper.ticks - data.stime + data.reduceTime;
 		int totalTime = data.etime - data.stime;
 		int time = Mathf.Max(0, totalTime - remainTime);
 		bool me = data.userid == GlobalModel.GetUser().id;

@@ -91,12 +91,11 @@ public class UIBigMapLineRender : UIScriptBehaviour
 		center.y -= 100 / 2.0f;
 		transform.localPosition = center;
 		
-		// Reduced time shortens the trip and callback time moves it forward. If totalTime is zero,
-		// moveSpeed divides by zero.
+		// Reduced time shortens the trip. If totalTime is zero, moveSpeed divides by zero.
 		totalTime = v.etime - v.stime - v.reduceTime;
 		moveSpeed = distance / totalTime;
 		// Time already elapsed, so a march joined partway through starts at the right point.
-		moveTime = TimeHelper.ticks - v.stime + v.callbackTime;
+		moveTime = TimeHelper.ticks - v.stime;
 		
 		mLines.transform.localEulerAngles = euler;
 		mLines.SetActive(true);
