@@ -38,13 +38,13 @@ public class BigMapMonsterDescriptionPopup : UIScriptBehaviour
 	
 	private void UpdateTime()
 	{
+		// Once past zero the countdown restarts from the new day's end on the next tick.
+		if (mLessTime < 0) {
+			RefreshTime();
+			return;
+		}
 		mTime.text = XmlModel.GetLanguage("bigmap_monster_time") + TimeHelper.GetString((int)mLessTime);
 		mLessTime--;
-		// At zero the countdown restarts from the new day's end; a value already below zero never
-		// equals zero and keeps falling.
-		if (mLessTime == 0) {
-			RefreshTime();
-		}
 	}
 	
 	#region UI Events
