@@ -241,6 +241,8 @@ public class BigMapPalaceDetailPopup : UIScriptBehaviour
 			return;
 		}
 		
+		BigMapInfoListValue infoValue = mData as BigMapInfoListValue;
+		infoValue.wangchengInfo = value;
 		Commit(value);
 	}
 
