@@ -114,6 +114,7 @@ public class BigMapResourcePopup : UIScriptBehaviour
 			// Reset on every CommitData so a reused popup does not keep the cycling mode from a
 			// previous tile.
 			mProgressType = 0;
+			enabled = false;
 			
 			UserValue user = GlobalModel.GetUser ();
 			if (info.resourcesInfo.userId == 0)
