@@ -238,10 +238,10 @@ public class BigMapResourceUseBatchPopup : Popup
             BigMapResourcesValue resourcesValue = this.mData;
             this.mDesc.text = resourcesValue.xmlEquip.description;
             
+            this.mItemCount = 1;
             foreach(var itemData in resourcesValue.items)
 			{
-				// mItemCount starts at 1 and is never reset, so it is the item total plus 1 on the
-				// first call and grows on each later one.
+				// mItemCount restarts at 1 on each call, so it is the item total plus 1.
 				this.mItemCount += itemData.num;
 			}
 			
