@@ -105,11 +105,10 @@ public class BigMapResourceUsePopup : Popup
             for (int i = 0; i < bigMapResourcesValue.items.Count; i++)
             {
                 count += bigMapResourcesValue.items[i].num;
-                // mUseItemId ends up as the last stack's item id, and UpdateData refreshes only
-                // that row.
+                // mUseItemId ends up as the last used stack's item id, and UpdateData refreshes
+                // only that row.
                 mUseItemId = bigMapResourcesValue.items[i].item_id;
-                // The loop never stops after the remainder stack, so any later stack is sent with
-                // a zero or negative count.
+                // The loop stops after the remainder stack, so no later stack is sent.
                 if (useNum > count)
                 {
                     mProductionCenterModel.DoProductBuyItemUsed(bigMapResourcesValue.items[i].item_id, bigMapResourcesValue.items[i].num,0, 5);
@@ -117,6 +116,7 @@ public class BigMapResourceUsePopup : Popup
                 else
                 {
                     mProductionCenterModel.DoProductBuyItemUsed(bigMapResourcesValue.items[i].item_id, useNum - (count - bigMapResourcesValue.items[i].num),0, 5);
+                    break;
                 }
 
             }
