@@ -135,7 +135,7 @@ public class BigMapScoutPopup : UIScriptBehaviour
 
 		var info = mData as BigMapInfoListValue;
 		string targetName = (info.belong_type == BigMapBelongType.User) ?
-			info.userInfo.nickname : info.resourcesInfo.nickname;
+			info.userInfo.nickname : (info.resourcesInfo != null ? info.resourcesInfo.nickname : string.Empty);
 		BigMapHelper.ShowChat (targetName, info.x, info.y);
 		
 		OnClickClose ();
