@@ -222,7 +222,7 @@ public class BigMapWonderDetailPopup : UIScriptBehaviour
 
         // akUserId 0 means no rally is under way for this landmark, so a new one can be launched;
         // otherwise the clan screen is opened instead.
-        if (value.akUserId == 0)
+        if (value == null || value.akUserId == 0)
         {
             GameObject prefab = AssetManager.LoadAtModule("BigMapPalaceLaunchMassExpedition", "BigMap");
             // Added to the parent so the dialog survives this popup being destroyed just below.
@@ -248,6 +248,7 @@ public class BigMapWonderDetailPopup : UIScriptBehaviour
         // Pushes for other landmarks are ignored; only the one this popup shows is redrawn.
         if (info != null && value.cityType == GetWonderID(info.belong_type) + 1)
         {
+            info.wangchengInfo = value;
             Commit(value, GetWonderID(info.belong_type));
         }
     }
