@@ -390,6 +390,10 @@ public class BuildDecsUpgradeController : Controller
 			}
             mGoCoolTime.SetActive(isHaveCoolTime);
             mGoCondition.SetActive(isHaveCoolTime == false);
+            if (!isHaveCoolTime)
+            {
+                mCoolTime = 0;
+            }
 			// Costs are reset first, so a resource missing from this level's lvup_required shows 0
 			// and not the value from the previous refresh.
 			ClearCost();
