@@ -207,6 +207,11 @@ public class CampEvolveController : Controller
         AudioManager.PlaySound("get_army");
         ResultConscribeValue result = data as ResultConscribeValue;
 
+        if (mCurValue == null)
+        {
+            return;
+        }
+
         if (mCurValue.hero.status == 0)
         {
             LabelAlert.Show( XmlModel.GetLanguage("tavern_summonSucs"), null, 1.5f, 888);
