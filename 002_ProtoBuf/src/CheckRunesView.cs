@@ -77,6 +77,8 @@ public class CheckRunesView : Script
         mNoRunes.gameObject.SetActive(mRunesSpr == null || mRunesSpr.Length < 1);
         UnityHelper.GetLabel(transform, "HeroInfo/LblTitle").text = XmlModel.GetLanguage("generalsHeroPopu_runes_hero_info_title");
 
+        mRunesSpr = mRunesSpr ?? new StoneFuInfoVOListValue[0];
+
         // 设置属性
         if (mRunesSpr != null)
         {
