@@ -547,6 +547,14 @@ public class CityModel : Model
                 NotifyAnObserver("ChangeHead");
             }
         }
+        else if (lastNiceName != string.Empty)
+        {
+            lastNiceName = string.Empty;
+        }
+        else
+        {
+            lastHeadId = 0;
+        }
     }
     #endregion
 
