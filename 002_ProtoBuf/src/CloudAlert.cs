@@ -45,7 +45,7 @@ public class CloudAlert : MonoBehaviour
                 onOpened();
             }
 
-            Close();
+            Close(this.onClosed);
         }, true);
 
         if (isAuto)
