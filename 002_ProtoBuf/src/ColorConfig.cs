@@ -136,13 +136,13 @@ public class ColorConfig {
         // Values above 1 are treated as degrees, e.g. 180 becomes 0.5; an h of exactly 1 stays as
         // is and is not read as 1 degree.
         if (h > 1) { h /= 360; }
-        if (s == 0) { r = l; g = l; b = l; }
+        if (s == 0) { r = l; g = l; b = l; return new Color((float)r, (float)g, (float)b); }
         else {
             if (l < 0.5) { temp2 = l * (1 + s); }
             if (l >= 0.5) { temp2 = l + s - l * s; }
         }
-        // With s == 0, temp2 stays 0 so temp1 = 2l, and the branches below overwrite the grey
-        // values set above.
+        // With s == 0 the grey values are returned above, so the branches below only run for
+        // non-zero saturation.
         temp1 = 2 * l - temp2;
         // Uses 0.33 rather than 1/3 as the channel offset, so hues are shifted slightly from the
         // exact HSL formula.
@@ -158,21 +158,20 @@ public class ColorConfig {
         if (tempb > 1) { tempb--; }
         if (6 * tempr < 1) { r = temp1 + (temp2 - temp1) * 6 * tempr; }
         else if (2 * tempr < 1) { r = temp2; }
-        else if (3 * tempr < 2) { r = temp1 + (temp2 - temp1) * (0 - tempr) * 6; }
+        else if (3 * tempr < 2) { r = temp1 + (temp2 - temp1) * (2.0 / 3 - tempr) * 6; }
         else { r = temp1; }
         
         if (6 * tempg < 1) { g = temp1 + (temp2 - temp1) * 6 * tempg; }
         else if (2 * tempg < 1) { g = temp2; }
-        else if (3 * tempg < 2) { g = temp1 + (temp2 - temp1) * (0 - tempg) * 6; }
+        else if (3 * tempg < 2) { g = temp1 + (temp2 - temp1) * (2.0 / 3 - tempg) * 6; }
         else { g = temp1; }
         
         if (6 * tempb < 1) { b = temp1 + (temp2 - temp1) * 6 * tempb; }
         else if (2 * tempb < 1) { b = temp2; }
-        else if (3 * tempb < 2) { b = temp1 + (temp2 - temp1) * (0 - tempb) * 6; }
+        else if (3 * tempb < 2) { b = temp1 + (temp2 - temp1) * (2.0 / 3 - tempb) * 6; }
        	else { b = temp1; }
        	
-        // Multiplies by 255 although Unity Color expects channels in 0 to 1, so the components
-        // come out far above 1.
-        return new Color((float)r * 255f,(float)g * 255f,(float)b * 255f);
+        // Unity Color expects channels in 0 to 1, so the components are passed unscaled.
+        return new Color((float)r,(float)g,(float)b);
     }
 }
