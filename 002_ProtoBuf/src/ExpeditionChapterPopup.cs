@@ -44,7 +44,7 @@ public class ExpeditionChapterPopup : UIAutoCommitBehaviour
 		if(mCenter.centeredObject != null)
 		{
 			ExpeditionChapterData data = mCenter.centeredObject.GetComponent<UIExpeditionMapNameItemRenderer>().Data as ExpeditionChapterData;
-			eventHandler.Invoke(data.xml);
+			if(eventHandler != null) eventHandler.Invoke(data.xml);
 		}
 		
 		Hide();
