@@ -171,7 +171,7 @@ public class ExpeditionModel : Model
 		ASObject param = new ASObject();
 		param["map_id"] = nowMapID;
 		param["npc_id"] = nowNpcValue.npc_id;
-		param["type_army"] = 1;
+		param["type_army"] = Difficulty;
 		param["win"] = 1;
 		mSocketManager.PushMessage (4,4,param);
 	}
