@@ -85,22 +85,22 @@ public class FamilyApplyListPopup : UIAutoCommitBehaviour {
 		if(type == "agree"){
 			// Set to 1, not incremented, so each refresh shows at most one pending acceptance.
 			mModel.agreeNum = 1;
-			eventHandler( "oneAgree", Data );
+			if(eventHandler != null) eventHandler( "oneAgree", Data );
 		}else if(type == "refuse"){
-			eventHandler( "oneRefuse", Data );
+			if(eventHandler != null) eventHandler( "oneRefuse", Data );
 		}
 	}
 	
 	void OnClickAllAgree()
 	{	
 		AudioManager.PlayButtonSound();
-		eventHandler( "allAgree", null );
+		if(eventHandler != null) eventHandler( "allAgree", null );
 	}
 	
 	void OnClickAllRefuse()
 	{	
 		AudioManager.PlayButtonSound();
-		eventHandler( "allRefuse", null );
+		if(eventHandler != null) eventHandler( "allRefuse", null );
 	}
 	
 	private void Open(Transform parent = null)
@@ -122,7 +122,7 @@ public class FamilyApplyListPopup : UIAutoCommitBehaviour {
 	
 	/// <summary>
 	/// Reuses the open popup if there is one, and replaces its data and handler each call. The
-	/// handler defaults to null, yet clicks call it without a check.
+	/// handler defaults to null, and clicks skip it when it is null.
 	/// </summary>
 	public static void Show(FamilyApplyListValue val, TypeEventHandler handler = null, Transform parent = null)
     {
