@@ -202,9 +202,8 @@ public class FamilyBanquetController : UIAutoCommitBehaviour
 
                     if (mData.Info.Sign_array[i].User_id == mData.Info.Activate_id)
                     {
-                        // Appends the opener's name to the label text, so each extra reply that
-                        // lists the opener adds the name again to the same label.
-                        mLblOpenBy1.text += "[fdf5b8]" + mData.Info.Sign_array[i].Nickname + "[-]";
+                        // Sets the label to the base text followed by the opener's name.
+                        mLblOpenBy1.text = XmlModel.GetLanguage("family_banquetOpenBy") + "[fdf5b8]" + mData.Info.Sign_array[i].Nickname + "[-]";
                     }
 
                     // "had" marks that the current user has already joined; the join button is
