@@ -52,13 +52,13 @@ public class FamilyCityAwardPopup : UIAutoCommitBehaviour
     }
 
     /// <summary>
-    /// Rows are appended without clearing, so each refresh with data adds the list again after the
-    /// earlier rows.
+    /// Each refresh with data replaces the earlier rows with the current list.
     /// </summary>
     protected override void CommitData()
     {
         if (mData!=null)
         {
+            mList.DataProvider = new ListCollection();
             if (mData.listVO != null && mData.listVO.Length > 0)
             {
                 for (int i = 0; i < mData.listVO.Length; i++)
