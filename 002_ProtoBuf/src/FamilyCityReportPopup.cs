@@ -129,7 +129,8 @@ public class FamilyCityReportPopup : UIAutoCommitBehaviour {
 	
 	private void OnClickChange() {
 		AudioManager.PlayButtonSound();
-		Close();
+		warStatus = warStatus == 0 ? 1 : 0;
+		ChangeWar();
 	}
 	
 	private void OnClickClose() {

@@ -135,6 +135,20 @@ public class FamilyTests : CityTest
     }
 
     [Fact]
+    public void TheCityWarsReportTurnsToTheOtherFront()
+    {
+        CreateLegion();
+        TestSupport.Click(WINDOW + "TabView/listContent/item1/mToggle");
+        TestSupport.Frames(() => !Engine.Find(WINDOW + "TabView1/ListActivity/List/item4/Point").activeSelf);
+        TestSupport.Click(WINDOW + "TabView1/ListActivity/List/item3");
+        string report = WINDOW + "FamilyCityPopup(Clone)/FamilyCityReportPopup(Clone)/";
+        TestSupport.Click(WINDOW + "FamilyCityPopup(Clone)/Details/BtnGroup/Btn_report");
+        Assert.Equal("The main front", TestSupport.Text(report + "Title/Label"));
+        TestSupport.Click(report + "Btn_change");
+        Assert.Equal("The granary", TestSupport.Text(report + "Title/Label", "The granary"));
+    }
+
+    [Fact]
     public void AnAttackOnTheDragonHurtsItAndTheBattleShowsTheDamage()
     {
         const string ACTIVITIES = WINDOW + "TabView1/ListActivity/List/";
