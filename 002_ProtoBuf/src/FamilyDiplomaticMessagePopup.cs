@@ -329,11 +329,16 @@ public class FamilyDiplomaticMessagePopup : Popup
             }
 
             #region 新添加一条留言，使用本地计算的长度来计数，避免与服务器最大留言数冲突
-            // The new message takes Count + 1 and flips the background of the last item, keeping
-            // the colors alternating.
-            if (mInstance.mListCollection.Count > 1)
+            // The new message takes an index below every shown one (never -1), so it sorts last, and
+            // flips the background of the last item, keeping the colors alternating.
+            if (mInstance.mListCollection.Count > 0)
             {
-                msg.index = mInstance.mListCollection.Count + 1;
+                int lowest = 0;
+                foreach (AllFamilyBoardValue item in mInstance.mListCollection)
+                {
+                    lowest = Math.Min(lowest, item.index);
+                }
+                msg.index = lowest - 1 == -1 ? -2 : lowest - 1;
                 msg.isShowBg = !(mInstance.mListCollection[mInstance.mListCollection.Count - 1] as AllFamilyBoardValue).isShowBg;
                 mInstance.mIsAfterMore = false;
                 mInstance.mListCollection.Add(msg);
@@ -344,14 +349,6 @@ public class FamilyDiplomaticMessagePopup : Popup
                 {
                     mInstance.OnFinishSetData();
                 }
-            }
-            else if (mInstance.mListCollection.Count == 1)
-            {
-                AllFamilyBoardValue temp = mInstance.mListCollection[0] as AllFamilyBoardValue;
-                msg.index = temp.index + 1;
-                mInstance.mIsAfterMore = false;
-                msg.isShowBg = Math.Abs(Convert.ToDouble(msg.index)) % 2 == 0;
-                mInstance.mListCollection.Add(msg);
             }
             else
             {
@@ -382,9 +379,9 @@ public class FamilyDiplomaticMessagePopup : Popup
                 ListCollection tempListCollection = new ListCollection(mInstance.mListCollection);
 
                 // Continues numbering from the first item's index, which is the highest after
-                // sorting; an empty list throws here.
-                AllFamilyBoardValue temp = mInstance.mListCollection[0] as AllFamilyBoardValue;
-                int index = temp.index;
+                // sorting; an empty list starts from 0.
+                AllFamilyBoardValue temp = mInstance.mListCollection.Count > 0 ? mInstance.mListCollection[0] as AllFamilyBoardValue : null;
+                int index = temp != null ? temp.index : -1;
                 int more = 0;
                 for (int i = 0, count = tempData.Length; i < count; i++)
                 {

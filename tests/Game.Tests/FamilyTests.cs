@@ -149,6 +149,20 @@ public class FamilyTests : CityTest
     }
 
     [Fact]
+    public void ANewMessageOnTheBoardStaysLastWhenOlderOnesLoad()
+    {
+        const string BOARD = "Index/FamilyDiplomaticMessagePopup(Clone)/";
+        CreateLegion();
+        TestSupport.Click(OWN + "FamilyCenterControls/Button1");
+        TestSupport.Type(BOARD + "Bottom/Input", "Hello all");
+        TestSupport.Click(BOARD + "Bottom/Send");
+        Assert.Equal("Hello all", TestSupport.Text(BOARD + "ScrollView/ListContent/item2/Message"));
+        // the refresh loads the next page (12-38 again), above the new message
+        TestSupport.Click(BOARD + "ScrollView/Refresh");
+        Assert.Equal("Hello all", TestSupport.Text(BOARD + "ScrollView/ListContent/item4/Message"));
+    }
+
+    [Fact]
     public void AnAttackOnTheDragonHurtsItAndTheBattleShowsTheDamage()
     {
         const string ACTIVITIES = WINDOW + "TabView1/ListActivity/List/";
