@@ -343,12 +343,12 @@ public class FamilyMemberListPopup : Popup
     }
 
     /// <summary>
-    /// If the promote/demote panel is open, it and the impeach panel are both reset so the normal
+    /// If the promote/demote panel or the impeach panel is open, both are reset so the normal
     /// button grid shows again next time.
     /// </summary>
     void OnCloseMemberSet(GameObject go)
     {
-        if (mGoUpAndDown.activeSelf)
+        if (mGoUpAndDown.activeSelf || mGoKickLeader.activeSelf)
         {
             mGoUpAndDown.SetActive(false);
             mGoKickLeader.SetActive(false);
