@@ -728,6 +728,10 @@ public class FamilyModel : Model
         ActionResult result = response["data"] as ActionResult;
         if (ActionResult.Check(result, false))
         {
+            if (nowFamilyValue.familyValue == null)
+            {
+                return;
+            }
             nowFamilyValue.familyValue.Have_apply = string.Empty;
             NotifyAnObserver("changeSelectedFamilyState");
         }
@@ -819,16 +823,16 @@ public class FamilyModel : Model
         mSocketManager.PushMessage(12, 14, null);
     }
     /// <summary>
-    /// selfFamilyValue is replaced before the result check, so a failed reply still becomes the
-    /// cached family data. User name and badge are only copied on success.
+    /// selfFamilyValue is replaced only after the result check passes, so a failed reply leaves the
+    /// cached family data as it was. User name and badge are only copied on success.
     /// </summary>
     private void GetAllMemberCallBack(ASObject response, ASObject request)
     {
         FamilyListValue result = response["data"] as FamilyListValue;
-        selfFamilyValue = result as FamilyListValue;
 
         if (ActionResult.Check(result.actionResult))
         {
+            selfFamilyValue = result as FamilyListValue;
             ConnectAlert.Hide();
             GlobalModel.GetUser().family_name = result.familyVO.Name;
             GlobalModel.GetUser().huid = result.familyVO.Huid;
