@@ -331,7 +331,7 @@ public class FamilyPublicInformationPopup : Popup
 		}
 		else
 		{
-			this.mLblOriginal.text = XmlModel.GetLanguage("family_yuanwen");
+			this.mLblOriginal.text = XmlModel.GetLanguage("family_fanyi");
 			this.mLblMainPublicInfo.text = this.mData.out_desc;
 		}
 	}

@@ -163,6 +163,18 @@ public class FamilyTests : CityTest
     }
 
     [Fact]
+    public void TheProfilesNoticeTurnsBackToTheOriginalAndIsTranslatedAgain()
+    {
+        CreateLegion();
+        TestSupport.Click(OWN + "FamilyCenterControls/Button3");
+        string original = "Index/FamilyPublicInformationPopup(Clone)/FamilyPublicInfo/Original";
+        TestSupport.Click(original);
+        Assert.Equal("Original", TestSupport.Text(original + "/Label", "Original"));
+        TestSupport.Click(original);
+        Assert.Equal("Translate", TestSupport.Text(original + "/Label", "Translate"));
+    }
+
+    [Fact]
     public void AnAttackOnTheDragonHurtsItAndTheBattleShowsTheDamage()
     {
         const string ACTIVITIES = WINDOW + "TabView1/ListActivity/List/";
