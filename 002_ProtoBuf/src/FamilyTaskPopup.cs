@@ -443,13 +443,18 @@ public class FamilyTaskPopup : UIAutoCommitBehaviour
                 mLblPos.text = XmlModel.GetLanguage("family_post" + mData.Info.Family_place);
                 // award_content holds comma-separated "type|amount" pairs. Only the first two are
                 // shown, and the amount must parse as an int. When there is only one pair, the
-                // second label keeps its previous text.
+                // second label is cleared.
                 string[] temp = xml.award_content.Split(',');
                 mLblTaskAward1.text = "#" + temp[0].Split('|')[0] + "# " + int.Parse(temp[0].Split('|')[1]).ToString("N0");
                 mLblTaskAward1.GetComponent<UIAddSpriteAtLabel>().Refresh();
                 if (temp.Length > 1)
                 {
                     mLblTaskAward2.text = "#" + temp[1].Split('|')[0] + "# " + int.Parse(temp[1].Split('|')[1]).ToString("N0");
+                    mLblTaskAward2.GetComponent<UIAddSpriteAtLabel>().Refresh();
+                }
+                else
+                {
+                    mLblTaskAward2.text = string.Empty;
                     mLblTaskAward2.GetComponent<UIAddSpriteAtLabel>().Refresh();
                 }
                 mGoNull.SetActive(false);
