@@ -133,15 +133,18 @@ namespace SLGLibrary
 			TechValue techValue = data as TechValue;
 			// The old level must be read before it is overwritten below. The renderer gets true
 			// only when the level actually rose.
-			if (this.mModel.nowTechData.techValue.lv < techValue.lv)
+			// FindItem returns null when no rendered item has this tid; there is none to update.
+			UIFamilyTechItemRenderer item = this.FindItem(techValue.tid);
+			if (item != null)
 			{
-				// FindItem returns null when no rendered item has this tid, and that would throw
-				// here.
-				this.FindItem(techValue.tid).ChangePro(techValue, true);
-			}
-			else
-			{
-				this.FindItem(techValue.tid).ChangePro(techValue, false);
+				if (this.mModel.nowTechData.techValue.lv < techValue.lv)
+				{
+					item.ChangePro(techValue, true);
+				}
+				else
+				{
+					item.ChangePro(techValue, false);
+				}
 			}
 			this.mModel.nowTechData.techValue = techValue;
 		}

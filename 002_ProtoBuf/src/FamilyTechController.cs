@@ -130,11 +130,14 @@ public class FamilyTechController : Script {
 	private void OnTechLevelUp(object data) {
 		TechValue techValue = data as TechValue;
 		// FindItem returns null when no rendered item has this tid.
-		if (this.mModel.nowTechData.techValue.lv < techValue.lv) {
-			this.FindItem(techValue.tid).ChangePro(techValue, true);
-		}
-		else {
-			this.FindItem(techValue.tid).ChangePro(techValue, false);
+		UIFamilyTechItemRenderer item = this.FindItem(techValue.tid);
+		if (item != null) {
+			if (this.mModel.nowTechData.techValue.lv < techValue.lv) {
+				item.ChangePro(techValue, true);
+			}
+			else {
+				item.ChangePro(techValue, false);
+			}
 		}
 		this.mModel.nowTechData.techValue = techValue;
 	}
