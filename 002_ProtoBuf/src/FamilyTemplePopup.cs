@@ -104,6 +104,8 @@ public class FamilyTemplePopup : UIAutoCommitBehaviour
 		mModel.AddObserver("refreshTempleBox",RefreshBox);
 		mModel.AddObserver("showTempleBoxAward",ShowAward);
 		mModel.AddObserver("openTemple",OnOpenTemple);
+		mModel.AddObserver("openTempleRank",OpenTempleRank);
+		mModel.AddObserver("showTempleFamilyRank",OpenTempleFamilyRank);
 
 		mBtnClose = UnityHelper.GetButton (transform,"Btn_close");
 		EventDelegate.Add(mBtnClose.onClick, Close);
@@ -726,6 +728,7 @@ public class FamilyTemplePopup : UIAutoCommitBehaviour
 			mModel.RemoveObserver("refreshTempleBox",RefreshBox);
 			mModel.RemoveObserver("showTempleBoxAward",ShowAward);
 			mModel.RemoveObserver("openTemple",OnOpenTemple);
+			mModel.RemoveObserver("openTempleRank",OpenTempleRank);
 			mModel.RemoveObserver("showTempleFamilyRank",OpenTempleFamilyRank);
 			// Closing the popup resets the model's war flag along with removing the observers.
 			mModel.isWaring = false;
