@@ -170,8 +170,14 @@ public class UIFamilyTianxiaAgainstVSMoveItemRenderer : UIItemRenderer {
 			}else{
 				mSprRightIcon3.spriteName = mSprRightIcon2.spriteName = mSprRightIcon1.spriteName = string.Empty;				
 			}
-			// Crest colours are never reset to white here, so a recycled row that once showed a
-			// loser keeps grey icons on that side.
+			// Crest colours are reset to white here, so a recycled row never keeps grey icons
+			// from a previous match.
+			mSprLeftIcon1.color = ColorConfig.White;
+			mSprLeftIcon2.color = ColorConfig.White;
+			mSprLeftIcon3.color = ColorConfig.White;
+			mSprRightIcon1.color = ColorConfig.White;
+			mSprRightIcon2.color = ColorConfig.White;
+			mSprRightIcon3.color = ColorConfig.White;
 			if(item.value.Win_side == 1){
 				mSprLeftWin.gameObject.SetActive( true );
 				mSprRightWin.gameObject.SetActive( false );
