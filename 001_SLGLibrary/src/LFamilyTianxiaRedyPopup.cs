@@ -263,9 +263,9 @@ namespace SLGLibrary
 
         protected void CommitData()
         {
+            UpdateManager.GetInstance().RemoveTimerHandler(UpdateEndTimer);
             if (mMain.mData != null)
             {
-                UpdateManager.GetInstance().RemoveTimerHandler(UpdateEndTimer);
                 if (mMain.mData.Countdown > 0)
                 {
                     UpdateManager.GetInstance().AddTimerHandler(UpdateEndTimer, 1f);
@@ -369,6 +369,7 @@ namespace SLGLibrary
 
         protected override void OnDestroy()
         {
+            UpdateManager.GetInstance().RemoveTimerHandler(UpdateEndTimer);
             if (mChatModel != null)
             {
                 mChatModel.RemoveObserver("RecvSucceed", OnRecvSucceed);

@@ -332,11 +332,11 @@ public class FamilyTianxiaRedyPopup : UIAutoCommitBehaviour
     //数据绑定
     protected override void CommitData()
     {
+        // The timer is removed before being re-added so repeated commits never stack handlers,
+        // which would tick more than once a second.
+        UpdateManager.GetInstance().RemoveTimerHandler(UpdateEndTimer);
         if (mData != null)
         {
-            // The timer is removed before being re-added so repeated commits never stack handlers,
-            // which would tick more than once a second.
-            UpdateManager.GetInstance().RemoveTimerHandler(UpdateEndTimer);
             if (mData.Countdown > 0)
             {
                 UpdateManager.GetInstance().AddTimerHandler(UpdateEndTimer, 1, -1);
@@ -483,6 +483,7 @@ public class FamilyTianxiaRedyPopup : UIAutoCommitBehaviour
 
     protected new void OnDestroy()
     {
+        UpdateManager.GetInstance().RemoveTimerHandler(UpdateEndTimer);
         if (mChatModel != null)
         {
             mChatModel.RemoveObserver("RecvSucceed", OnRecvSucceed);
