@@ -177,6 +177,8 @@ public class FamilyTianxiaVSPopup : UIAutoCommitBehaviour
             }
 
             //查询最大显示位置
+            maxNum = 0;
+            minNum = 0;
             for (int i = 0; i < ListTag.Count; i++)
             {
                 if (ListTag[i] == 1)
@@ -200,8 +202,8 @@ public class FamilyTianxiaVSPopup : UIAutoCommitBehaviour
     }
 
     /// <summary>
-    /// Rebuilds the list for the current round with 1-based row numbers; the round's array must be
-    /// non-null.
+    /// Rebuilds the list for the current round with 1-based row numbers; a round with no array
+    /// shows an empty list.
     /// </summary>
     private void ChangeList()
     {
@@ -209,7 +211,7 @@ public class FamilyTianxiaVSPopup : UIAutoCommitBehaviour
         switch (nowListIndex)
         {
             case 0:
-                for (int i = 0; i < mData.Report_qualifiers.Length; i++)
+                for (int i = 0; mData.Report_qualifiers != null && i < mData.Report_qualifiers.Length; i++)
                 {
                     BattleTeamReportListData temp = new BattleTeamReportListData();
                     temp.index = i + 1;
@@ -218,7 +220,7 @@ public class FamilyTianxiaVSPopup : UIAutoCommitBehaviour
                 }
                 break;
             case 1:
-                for (int i = 0; i < mData.Report_sixteen.Length; i++)
+                for (int i = 0; mData.Report_sixteen != null && i < mData.Report_sixteen.Length; i++)
                 {
                     BattleTeamReportListData temp = new BattleTeamReportListData();
                     temp.index = i + 1;
@@ -227,7 +229,7 @@ public class FamilyTianxiaVSPopup : UIAutoCommitBehaviour
                 }
                 break;
             case 2:
-                for (int i = 0; i < mData.Report_eight.Length; i++)
+                for (int i = 0; mData.Report_eight != null && i < mData.Report_eight.Length; i++)
                 {
                     BattleTeamReportListData temp = new BattleTeamReportListData();
                     temp.index = i + 1;
@@ -236,7 +238,7 @@ public class FamilyTianxiaVSPopup : UIAutoCommitBehaviour
                 }
                 break;
             case 3:
-                for (int i = 0; i < mData.Report_four.Length; i++)
+                for (int i = 0; mData.Report_four != null && i < mData.Report_four.Length; i++)
                 {
                     BattleTeamReportListData temp = new BattleTeamReportListData();
                     temp.index = i + 1;
