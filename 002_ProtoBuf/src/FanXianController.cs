@@ -41,7 +41,7 @@ public class FanXianController : Window
         HideTab();
 	    mModel = ModelManager.GetModel<FanXianModel>();
         mModel.AddObserver("GetViewInfo", GetViewInfo);
-        mModel.AddObserver("GetForceSummon", SummonOneCallBack);
+        mModel.AddObserver("GetForceSummon", ForceSummonCallBack);
         mModel.AddObserver("GetOneSummon", SummonOneCallBack);
         mModel.AddObserver("GetMushSummon", GetViewInfoCallBack);
         mModel.AddObserver("GetSettingView", OpenSettingView);
@@ -102,7 +102,7 @@ public class FanXianController : Window
         if (mModel != null)
         {
             mModel.RemoveObserver("GetViewInfo", GetViewInfo);
-            mModel.RemoveObserver("GetForceSummon", SummonOneCallBack);
+            mModel.RemoveObserver("GetForceSummon", ForceSummonCallBack);
             mModel.RemoveObserver("GetOneSummon", SummonOneCallBack);
             mModel.RemoveObserver("GetMushSummon", GetViewInfoCallBack);
             mModel.RemoveObserver("GetSettingView", OpenSettingView);
@@ -227,6 +227,20 @@ public class FanXianController : Window
         mModel.ResquestOpenView();
     }
 
+    /// <summary>
+    /// A forced summon reply uses up the free forced summon, so the local flag and the label go
+    /// back to the paid price.
+    /// </summary>
+    private void ForceSummonCallBack(object data)
+    {
+        SummonOneCallBack(data);
+        if (mGlobalModel.User.smagic == 1)
+        {
+            mGlobalModel.User.smagic = 0;
+            mLblForce.text = "250";
+        }
+    }
+
     private void OpenSettingView(object data)
     {
         FanXianSettingPopup.Show(data as GenuineEnergyObtainedValue);
@@ -250,14 +264,6 @@ public class FanXianController : Window
 
         mLblGold.text = GlobalModel.GetUser().silver.ToString();
         mLblLiang.text = GlobalModel.GetUser().gold.ToString();
-
-        // The free forced summon is used up by this reply, so the local flag and the label go back
-        // to the paid price.
-        if (mGlobalModel.User.smagic == 1)
-        {
-            mGlobalModel.User.smagic = 0;
-            mLblForce.text = "250";
-        }
     }
 
     /// <summary>
