@@ -85,13 +85,15 @@ public class FightShowPopup : FightController
 
         foreach (string id in mOwnerIds)
         {
-            // int.Parse throws on an empty id, so an empty slot in the team string fails here,
-            // even though CreateArmy would skip it.
+            // int.Parse throws on an empty id, so an empty slot is skipped here, as CreateArmy
+            // skips it.
+            if (id == string.Empty) continue;
             CollectNeedLoadPrefab(int.Parse(id));
         }
 
         foreach (string id in mEnemyIds)
         {
+            if (id == string.Empty) continue;
             CollectNeedLoadPrefab(int.Parse(id));
         }
 
