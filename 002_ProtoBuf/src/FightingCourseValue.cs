@@ -50,16 +50,20 @@ public class FightingCourseValue {
 		v.operSkillLittle = this.operSkillLittle;
 		v.operTalentLittle = this.operTalentLittle;
 		v.action = this.action;
-		// Throws if operKillerUpdate is null, and protobuf-net leaves an empty repeated field as
-		// null; the same applies to targetKillerUpdate below.
-		v.operKillerUpdate = new FightKillValue[this.operKillerUpdate.Length];
-		for(int i=0;i<v.operKillerUpdate.Length;i++){
-			// Each element is cloned, so a null element would throw here.
-			v.operKillerUpdate[i]=this.operKillerUpdate[i].Clone();
+		// protobuf-net leaves an empty repeated field as null, so operKillerUpdate is copied only
+		// when present; the same applies to targetKillerUpdate below.
+		if(this.operKillerUpdate != null){
+			v.operKillerUpdate = new FightKillValue[this.operKillerUpdate.Length];
+			for(int i=0;i<v.operKillerUpdate.Length;i++){
+				// Each element is cloned, so a null element would throw here.
+				v.operKillerUpdate[i]=this.operKillerUpdate[i].Clone();
+			}
 		}
-		v.targetKillerUpdate = new FightKillValue[this.targetKillerUpdate.Length];
-		for(int i=0;i<v.targetKillerUpdate.Length;i++){
-			v.targetKillerUpdate[i]=this.targetKillerUpdate[i].Clone();
+		if(this.targetKillerUpdate != null){
+			v.targetKillerUpdate = new FightKillValue[this.targetKillerUpdate.Length];
+			for(int i=0;i<v.targetKillerUpdate.Length;i++){
+				v.targetKillerUpdate[i]=this.targetKillerUpdate[i].Clone();
+			}
 		}
 		return v;
 	}
