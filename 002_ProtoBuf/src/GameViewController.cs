@@ -127,9 +127,9 @@ public class GameViewController : Script {
 			bool isBind = Config.IsTourist;
 			mInput.value = Config.UserAccount;
 			mLbChangeServer.text = isBind? XmlModel.GetLanguage("set_bindaccount") : XmlModel.GetLanguage("set_changeserver");
-			// Each "Sdk_Binding" event adds one more click handler, so repeated events stack up
-			// actions on the button.
-			EventDelegate.Add(mBtnBind.onClick, delegate() {
+			// Each "Sdk_Binding" event replaces the click handler, so only the latest state
+			// drives the button.
+			EventDelegate.Set(mBtnBind.onClick, delegate() {
 				AudioManager.PlayButtonSound();
 				if(isBind){
 					OnReturnAccount();

@@ -34,6 +34,14 @@ public class EventDelegate
         return ed;
     }
 
+    /// <summary>The callback becomes the list's only delegate.</summary>
+    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
+    {
+        if (list == null) return null;
+        list.Clear();
+        return Add(list, callback);
+    }
+
     public static bool Remove(List<EventDelegate> list, Callback callback)
     {
         if (list == null) return false;
