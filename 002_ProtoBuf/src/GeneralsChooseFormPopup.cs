@@ -77,7 +77,7 @@ public class GeneralsChooseFormPopup : Popup
 	{
 		// Clears the flag on the shared list item, because formationListData outlives this popup
 		// and would otherwise keep the highlight.
-		mCurValue.isSelecte = false;
+		if (mCurValue != null) mCurValue.isSelecte = false;
 		PopupManager.RemovePopup(gameObject);
 	}
 	
@@ -89,7 +89,7 @@ public class GeneralsChooseFormPopup : Popup
 	private void OnClickChoose()
 	{
 		// Choosing the formation already in use closes the popup without calling the handler.
-		if(mCurValue.formation.id != mGlobalModel.currentFormId)
+		if(mCurValue != null && mCurValue.formation.id != mGlobalModel.currentFormId)
 		{
 			if(eventHandler != null)
 			{
