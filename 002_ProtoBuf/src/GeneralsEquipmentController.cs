@@ -843,13 +843,14 @@ public class GeneralsEquipmentController : Script
                         }
                         if (value.oldItems != null)
                         {
-                            for (int k = 0; k < mGlobalModel.HeroValue[j].hasPut.Count; k++)
+                            for (int k = mGlobalModel.HeroValue[j].hasPut.Count - 1; k >= 0; k--)
                             {
                                 for (int t = 0; t < value.oldItems.Length; t++)
                                 {
                                     if (mGlobalModel.HeroValue[j].hasPut[k].item_id == value.oldItems[t].item_id)
                                     {
-                                        mGlobalModel.HeroValue[j].hasPut.Remove(mGlobalModel.HeroValue[j].hasPut[k]);
+                                        mGlobalModel.HeroValue[j].hasPut.RemoveAt(k);
+                                        break;
                                     }
                                 }
                             }
