@@ -184,7 +184,7 @@ public class GeneralsEqulityPopup : Popup
 				XmlSkill xmlSkill1 = XmlModel.Get<XmlSkill>(int.Parse(s[1]));
 				FightShowPopup.Show((mGlobalModel.selectHero!=null?(mGlobalModel.selectHero as GeneralsItemValue):(mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.skill_lv, xmlSkill1);
 			}
-		}else {
+		}else if (mCurValue.item_id > 0) {
 			XmlEquip xmlEquip1 = XmlModel.Get<XmlEquip>(mCurValue.item_id);
 			string[] s = xmlEquip1.contains_content.Split('_');
 			if (s[0] == "6") {
