@@ -367,7 +367,9 @@ public class GeneralsGridController : Script
             // When an empty slot was tapped first (nullPosition set), picking a hero places it
             // there straight away instead of lighting slots; this assumes selectHero is set
             // whenever HasSelectHero fires in that state.
-            mModel.DoChangePosition(mGlobalModel.selectHero.hero.hero_id, nullPosition, 1, mGlobalModel.currentFormId);
+            int targetPosition = nullPosition;
+            nullPosition = 0;
+            mModel.DoChangePosition(mGlobalModel.selectHero.hero.hero_id, targetPosition, 1, mGlobalModel.currentFormId);
         }
     }
 
