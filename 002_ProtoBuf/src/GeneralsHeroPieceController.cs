@@ -416,10 +416,11 @@ public class GeneralsHeroPieceController : Controller
     private void GetHeroNewStarLevelUp(System.Object data)
     {
         ResultConscribeValue vo = data as ResultConscribeValue;
-        // Empty results leave the overlay up; only the effect's finish handler or the failure
-        // callback hides it.
+        // Empty results hide the overlay at once and skip the effect; otherwise the effect's
+        // finish handler hides it.
         if (vo.heroList == null)
         {
+            mSprOverlay.gameObject.SetActive(false);
             return;
         }
 
