@@ -63,6 +63,8 @@ public class GeneralsJuShiGridController : Script
     private void OnChangePosition(object data)
     {
         ASObject vo = data as ASObject;
+        lastPos = (int)vo["pos"];
+        lastNum = lastPos <= 0 || mListData[lastPos - 1] == null || (mListData[lastPos - 1] as GeneralsJunShiData).num == null ? 0 : int.Parse((mListData[lastPos - 1] as GeneralsJunShiData).num);
         // Assigning to a slot and clearing one use the same request; slot 0 removes the hero.
         mGeneralsModel.RequestCounsellor((int)vo["hero_id"], (int)vo["pos"]);
     }
@@ -73,6 +75,7 @@ public class GeneralsJuShiGridController : Script
     private void OnDeletePosition(object data)
     {
         ASObject vo = data as ASObject;
+        lastPos = 0;
         mGeneralsModel.RequestCounsellor((int)vo["hero_id"], 0);
     }
 
@@ -90,8 +93,12 @@ public class GeneralsJuShiGridController : Script
             }
         }
         UpdateCell(mList);
+        if (lastPos <= 0)
+        {
+            return;
+        }
         
-        // Needs lastPos set by a prior slot tap; while it is 0 the index is -1. A negative
+        // lastPos is set by a slot tap or a drag; while it is 0 no gain is shown. A negative
         // difference is shown without a plus sign.
         int addCapcacity = (mListData[lastPos - 1] == null || (mListData[lastPos - 1] as GeneralsJunShiData).num == null ? 0 : int.Parse((mListData[lastPos - 1] as GeneralsJunShiData).num)) - lastNum;
 
