@@ -491,6 +491,10 @@ public class GeneralsModel : Model{
 
 			
 		}else{
+			if(junData.Count>0)
+			{
+				junData.Dequeue();
+			}
 			LabelAlert.Show(ActionResult.PrintMsg(val.msg),null,1.5f,ViewLayer.DIALOG_LAYER);
 
 		}
