@@ -109,8 +109,8 @@ public class CheckRunesView : Script
         mHeroAttribute[2] = heroAttribute.magicAttact_basis;
         mHeroAttribute[3] = heroAttribute.magicDefend_basis;
         mHeroAttribute[4] = heroAttribute.hpMax;
-        mHeroAttribute[5] = heroAttribute.dodge_basis;
-        mHeroAttribute[6] = heroAttribute.hit_basis;
+        mHeroAttribute[5] = heroAttribute.hit_basis;
+        mHeroAttribute[6] = heroAttribute.dodge_basis;
         mHeroAttribute[7] = heroAttribute.crit_basis;
         mHeroAttribute[8] = heroAttribute.counterattack_basis;
         // Row 9 has a fixed base of 200 and is displayed as a percentage.

@@ -418,10 +418,10 @@ public class GeneralsRunesController : Controller {
 		mHeroAttribute[3] = Mathf.FloorToInt(SLGMath.Phy_def(SLGMath.Total(xml.intelligence,hero.quality_id,hero.intelligence_added,hero.star,hero.new_star),SLGMath.Total(xml.commander,hero.quality_id,hero.commander_added,hero.star,hero.new_star),hero.level));
 		//计算 5. 生命上限 S5= MATH.FLOOR(Hero_hp( Total(武将统率, 武将突破等级, 武将附加统率, 武将星级, ), 武将等级), 1)
 		mHeroAttribute[4] = Mathf.FloorToInt(SLGMath.Hero_hp(SLGMath.Total(xml.commander,hero.quality_id,hero.commander_added,hero.star,hero.new_star),hero.level));
-		//计算 6. 闪避 S6 = MATH.FLOOR(Hero_suxing(武将闪避, 武将突破等级, 武将星级, ), 1)
-		mHeroAttribute[5] = Mathf.FloorToInt(SLGMath.Hero_suxing(xml.miss,hero.quality_id,hero.star,hero.new_star));
-		//计算 7. 命中 S7 = MATH.FLOOR(Hero_suxing(武将命中, 武将突破等级, 武将星级, ), 1)
-		mHeroAttribute[6] = Mathf.FloorToInt(SLGMath.Hero_suxing(xml.hit,hero.quality_id,hero.star,hero.new_star));
+		//计算 6. 命中 S6 = MATH.FLOOR(Hero_suxing(武将命中, 武将突破等级, 武将星级, ), 1)
+		mHeroAttribute[5] = Mathf.FloorToInt(SLGMath.Hero_suxing(xml.hit,hero.quality_id,hero.star,hero.new_star));
+		//计算 7. 闪避 S7 = MATH.FLOOR(Hero_suxing(武将闪避, 武将突破等级, 武将星级, ), 1)
+		mHeroAttribute[6] = Mathf.FloorToInt(SLGMath.Hero_suxing(xml.miss,hero.quality_id,hero.star,hero.new_star));
 		//计算 8. 暴击 S8 = MATH.FLOOR(Hero_suxing(武将暴击, 武将突破等级, 武将星级, ), 1)
 		mHeroAttribute[7] = Mathf.FloorToInt(SLGMath.Hero_suxing(xml.crit,hero.quality_id,hero.star,hero.new_star));
 		//计算 9. 反击 S9 = MATH.FLOOR(Hero_suxing(武将反击, 武将突破等级, 武将星级, ), 1)
