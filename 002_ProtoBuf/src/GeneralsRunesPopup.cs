@@ -697,6 +697,7 @@ public class GeneralsRunesPopup : UIAutoCommitBehaviour {
 		// only after that.
 		mModel.mListAllRunes.Add (mRunesEquip [mNum]);
 		mModel.mListAllEquipRunes.Remove (mRunesEquip [mNum]);
+		mGlobalModel.UpdateFuWenEquipByTid (mRunesEquip [mNum].id, 0);
 		mRunesEquip [mNum].heroid = 0;
 		mRunesEquip [mNum] = null;
 		// Icons and the hero's equipped list are rebuilt before the suit panel reads them.
