@@ -372,11 +372,10 @@ namespace SLGLibrary
             // last reroll and Data[1] is how many were used on that day. If that time falls on
             // today, the label shows 5 minus the count, floored at 0; e.g. Data[1]=3 shows 2. On
             // any other day the label shows a full 5.
-            mCurrentNum.text += TimeHelper.GetServerTime(Data[0]).Day == TimeHelper.GetServerTime().Day ? (Data[1] >= 5 ? 0 : (5 - Data[1])) : 5;
+            mCurrentNum.text += TimeHelper.GetServerTime(Data[0]).Date == TimeHelper.GetServerTime().Date ? (Data[1] >= 5 ? 0 : (5 - Data[1])) : 5;
             // This repeats the label's calculation, so the stored count always matches the text on
-            // screen. Only the day of the month is compared, so a reroll made on the same day
-            // number in another month also counts as today.
-            mModel.chongXiuTalentTimes = TimeHelper.GetServerTime(Data[0]).Day == TimeHelper.GetServerTime().Day ? (Data[1] >= 5 ? 0 : (5 - Data[1])) : 5;
+            // screen.
+            mModel.chongXiuTalentTimes = TimeHelper.GetServerTime(Data[0]).Date == TimeHelper.GetServerTime().Date ? (Data[1] >= 5 ? 0 : (5 - Data[1])) : 5;
         }
 
         /// <summary>
@@ -392,7 +391,6 @@ namespace SLGLibrary
             if ((mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.talent_refresh_count != 5)
             {
                 (mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.talent_refresh_count += 1;
-                SetLabelText(mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero);
             }
             // There are four slots, so more than four talent ids would overflow this array. Slots
             // with no id stay null, and setGridTalentData shows them as empty.
@@ -419,9 +417,10 @@ namespace SLGLibrary
             }
             (mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.talent_id_arr = talent;
             setGridTalentData(arry);
+            SetLabelText(mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero);
             mCurrentNum.text = XmlModel.GetLanguage("generalsHeroPopu_today") + " ";
-            mCurrentNum.text += TimeHelper.GetServerTime(talentarry[0]).Day == TimeHelper.GetServerTime().Day ? (talentarry[1] >= 5 ? 0 : (5 - talentarry[1])) : 5;
-            mModel.chongXiuTalentTimes = TimeHelper.GetServerTime(talentarry[0]).Day == TimeHelper.GetServerTime().Day ? (talentarry[1] >= 5 ? 0 : (5 - talentarry[1])) : 5;
+            mCurrentNum.text += TimeHelper.GetServerTime(talentarry[0]).Date == TimeHelper.GetServerTime().Date ? (talentarry[1] >= 5 ? 0 : (5 - talentarry[1])) : 5;
+            mModel.chongXiuTalentTimes = TimeHelper.GetServerTime(talentarry[0]).Date == TimeHelper.GetServerTime().Date ? (talentarry[1] >= 5 ? 0 : (5 - talentarry[1])) : 5;
         }
 
         /// <summary>

@@ -259,10 +259,10 @@ public class GeneralsSkillController : Script
         // the count resets to 5. Otherwise 5 minus the used count is shown, never below 0. For
         // example, 3 used today gives 2, and 7 gives 0.
         mCurrentNum.text = XmlModel.GetLanguage("generalsHeroPopu_today") + " "
-            + (TimeHelper.GetServerTime(talantResultDatas[0]).Day != TimeHelper.GetServerTime().Day
+            + (TimeHelper.GetServerTime(talantResultDatas[0]).Date != TimeHelper.GetServerTime().Date
                 ? 5
                 : (talantResultDatas[1] < 5 ? 5 - talantResultDatas[1] : 0));
-        mModel.chongXiuTalentTimes = TimeHelper.GetServerTime(talantResultDatas[0]).Day != TimeHelper.GetServerTime().Day
+        mModel.chongXiuTalentTimes = TimeHelper.GetServerTime(talantResultDatas[0]).Date != TimeHelper.GetServerTime().Date
             ? 5
             : (talantResultDatas[1] < 5 ? 5 - talantResultDatas[1] : 0);
     }
@@ -277,7 +277,6 @@ public class GeneralsSkillController : Script
         if ((mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero).hero.talent_refresh_count != 5)
         {
             (mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero).hero.talent_refresh_count += 1;
-            SetLabelText(mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero);
         }
         // sp keeps unfilled slots null, and setGridTalentData shows those slots as empty talents.
         string[] sp = new string[4];
@@ -300,14 +299,15 @@ public class GeneralsSkillController : Script
         }
         (mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero).hero.talent_id_arr = dataString;
         setGridTalentData(sp);
+        SetLabelText(mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero);
         //更新重修次数
         mCurrentNum.text = XmlModel.GetLanguage("generalsHeroPopu_today") + " "
-            + (TimeHelper.GetServerTime(talantResultDatas[0]).Day != TimeHelper.GetServerTime().Day
+            + (TimeHelper.GetServerTime(talantResultDatas[0]).Date != TimeHelper.GetServerTime().Date
                 ? 5
                 : (talantResultDatas[1] < 5 ? 5 - talantResultDatas[1] : 0));
         // This is the same remaining-count rule as OnOpenViewCallBack. The label and
         // chongXiuTalentTimes must stay equal, so change both together.
-        mModel.chongXiuTalentTimes = TimeHelper.GetServerTime(talantResultDatas[0]).Day != TimeHelper.GetServerTime().Day
+        mModel.chongXiuTalentTimes = TimeHelper.GetServerTime(talantResultDatas[0]).Date != TimeHelper.GetServerTime().Date
             ? 5
             : (talantResultDatas[1] < 5 ? 5 - talantResultDatas[1] : 0);
     }
