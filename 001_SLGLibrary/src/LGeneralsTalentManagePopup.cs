@@ -392,6 +392,7 @@ namespace SLGLibrary
 							headData.isNull = false;
 						}
 						mHeadSkills[n].Data = headData;
+						skillDate[n] = headData;
 						if ((mHeadSkills[n].Data as GeneralsTalentHeadData).spriteName == null || (mHeadSkills[n].Data as GeneralsTalentHeadData).isLock)
 						{
 							mBtnLocks[n].isEnabled = false;

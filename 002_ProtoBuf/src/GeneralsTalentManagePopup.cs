@@ -351,6 +351,7 @@ public class GeneralsTalentManagePopup : UIAutoCommitBehaviour
 				// Lock buttons follow their slots: a lock button is disabled when its slot is
 				// empty or already locked.
 				mHeadSkills [i].Data = data;
+				skillDate [i] = data;
 				if ((mHeadSkills [i].Data as GeneralsTalentHeadData).spriteName == null || (mHeadSkills [i].Data as GeneralsTalentHeadData).isLock) {
 					mBtnLocks [i].isEnabled = false;
 				} else {
