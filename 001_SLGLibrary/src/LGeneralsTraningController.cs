@@ -491,8 +491,8 @@ namespace SLGLibrary
                 mCityModel.RemoveObserver("UpGradeBuild", TraningUPCallBack);
             }
 
-            // The up-star effect timer uses an anonymous delegate and is not removed here.
             UpdateManager.GetInstance().RemoveTimerHandler(UpdateEffect);
+            UpdateManager.GetInstance().RemoveTimerHandler(HideUpEffect);
         }
 
         #region 弹出好将详情页
@@ -541,7 +541,12 @@ namespace SLGLibrary
             ShowLabel(XmlModel.GetLanguage("town_shengji"), ColorConfig.Green);
             mSprUpEffect.gameObject.SetActive(true);
             mSprUpEffect.isPlay = true;
-            UpdateManager.GetInstance().AddTimerHandler(() => { mSprUpEffect.gameObject.SetActive(false); }, 1.5f, 1);
+            UpdateManager.GetInstance().AddTimerHandler(HideUpEffect, 1.5f, 1);
+        }
+
+        private void HideUpEffect()
+        {
+            mSprUpEffect.gameObject.SetActive(false);
         }
 
         private void UpdateHeroExpData(object data)

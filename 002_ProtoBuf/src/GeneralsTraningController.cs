@@ -585,6 +585,7 @@ public class GeneralsTraningController : Script
             mCityModel.RemoveObserver("UpGradeBuild", TraningUPCallBack);
 
         UpdateManager.GetInstance().RemoveTimerHandler(UpdateEffect);
+        UpdateManager.GetInstance().RemoveTimerHandler(HideUpEffect);
     }
 
     void OpenHeroDetail(object data)
@@ -635,10 +636,12 @@ public class GeneralsTraningController : Script
         ShowLabel(XmlModel.GetLanguage("town_shengji"), ColorConfig.Green);
         mSprUpEffect.gameObject.SetActive(true);
         mSprUpEffect.isPlay = true;
-        UpdateManager.GetInstance().AddTimerHandler(() =>
-        {
-            mSprUpEffect.gameObject.SetActive(false);
-        }, 1.5f, 1);
+        UpdateManager.GetInstance().AddTimerHandler(HideUpEffect, 1.5f, 1);
+    }
+
+    private void HideUpEffect()
+    {
+        mSprUpEffect.gameObject.SetActive(false);
     }
 
     void UpdateHeroExpData(object data)
