@@ -64,6 +64,7 @@ public class GeneralsTraningItemRenderer : UIItemRenderer
                         // Pooled renderers can be reused with new data, so a countdown left from
                         // earlier data has to be stopped here.
                         UpdateManager.GetInstance().RemoveTimerHandler(UpdataCountDownTime);
+                        mTime = 0;
                     mEXP = SLGMath.TranningExp(mCityModel.campLevel,SLGMath.StartPre(mTraningValue.value.level));
                     mSpLabelBg.gameObject.SetActive(false);
                     mLblTime.text =  "#E#  "+mEXP;
@@ -130,6 +131,7 @@ public class GeneralsTraningItemRenderer : UIItemRenderer
             // A time of -2 marks a finished run. Any mTime of 0 or less lets the train button open
             // the choose view again.
             mTime = -2;
+            UpdateManager.GetInstance().RemoveTimerHandler(UpdataCountDownTime);
             mEXP = SLGMath.TranningExp(mCityModel.campLevel,SLGMath.StartPre(mTraningValue.value.level));
             mSpLabelBg.gameObject.SetActive(false);
             mLblTime.text =  "#E#  "+mEXP;
@@ -250,5 +252,6 @@ public class GeneralsTraningItemRenderer : UIItemRenderer
     void OnDestroy()
     {
         mModel.RemoveObserver ("DeleteColdTime", DeleteColdPosBack);
+        UpdateManager.GetInstance().RemoveTimerHandler(UpdataCountDownTime);
     }
 }
