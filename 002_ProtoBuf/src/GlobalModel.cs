@@ -1638,7 +1638,7 @@ public class GlobalModel : Model
 			for (int i = 0; i < temp.Length; i++) {
 				string[] str = temp[i].Split('_');
 				if (str[0] == tech_id.ToString()) {
-					val = (int)(float.Parse(xml.Armyskill_values[i]) * xml.Armyskill_star_values(value.new_star));	
+					val += (int)(float.Parse(xml.Armyskill_values[i]) * xml.Armyskill_star_values(value.new_star));	
 				}
 			}
 		}
@@ -2221,9 +2221,9 @@ public class GlobalModel : Model
 			this.isUnderHong = true;
 			NotifyAnObserver("HasHongDian", temp);
 		}
-		if(temp.win == 1 || temp.win == 2){
+		if(temp.win == 2 || temp.win == 3){
 			NotifyAnObserver("AutoBattleSuc", temp);
-		}else{
+		}else if(temp.win == 0){
 			NotifyAnObserver("AutoBattleLose", temp);
 		}
 		// Medals from the push are applied locally only outside the battle view.
@@ -2812,7 +2812,7 @@ public class GlobalModel : Model
 	public float[] GetAddEquipData (int heroId)
 	{
 		// 百分比。
-		float[] equipValues = new float[10];
+		float[] equipValues = new float[12];
 		for (int i=0; i<Items.Count; ++i) {
 			if (Items[i].hero_id == heroId) {
 				XmlStrengthen equipLvValue = XmlModel.Get<XmlStrengthen>(Items[i].item_id);
@@ -3931,7 +3931,7 @@ public class GlobalModel : Model
 
 		// This marks heroes found in a busy slot as training. isFull becomes true when a fielded,
 		// non-training hero is below the player level.
-		foreach(TraningValue tValue in AllTraingData)
+		foreach(TraningValue tValue in AllTraingData ?? new TraningValue[0])
 		{
 			if (mHeroCollection != null)
 			{
