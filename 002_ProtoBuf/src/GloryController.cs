@@ -114,14 +114,19 @@ public class GloryController : Window
     private EnterAthleticsValue mArenaRankingValue;
     /// <summary>
     /// The player with order_num 1 goes to the separate leader view and every other player gets a
-    /// row in the arena grid. Rows are appended, never cleared, so a second reply adds to the
-    /// existing rows.
+    /// row in the arena grid. Rows from an earlier reply are removed before the new rows are added.
     /// </summary>
     private void OpenArenaRanking (object data)
     {
         mArenaRankingValue = data as EnterAthleticsValue;
 
         mListCollection = new ListCollection();
+
+        for (int j = 0; j < mArenaRankingItems.Count; j++)
+        {
+            NGUITools.Destroy(mArenaRankingItems[j].gameObject);
+        }
+        mArenaRankingItems.Clear();
 
         for (int i = 0; i < mArenaRankingValue.defianter.Length; i++)
         {
@@ -163,14 +168,22 @@ public class GloryController : Window
 
         mListCollection = new ListCollection();
 
+        for (int j = 0; j < mNumberOneRankingItems.Count; j++)
+        {
+            NGUITools.Destroy(mNumberOneRankingItems[j].gameObject);
+        }
+        mNumberOneRankingItems.Clear();
+
         if (mNumberOneRanking.list_vo == null)
         {
             DateTime now = TimeHelper.GetServerTime();
-            // Matches are at 20:00 on Wednesday and Saturday. On any other day, or at 20:00 or
-            // later, the date moves forward only one day. For example, Monday 10:00 gives Tuesday
-            // 20:00, not Wednesday.
-            if ((now.DayOfWeek != DayOfWeek.Wednesday && now.DayOfWeek != DayOfWeek.Saturday)
-               || (now.Hour >= 20))
+            // Matches are at 20:00 on Wednesday and Saturday. At 20:00 or later the date moves
+            // forward a day, then on to the next Wednesday or Saturday.
+            if (now.Hour >= 20)
+            {
+                now = now.AddDays(1);
+            }
+            while (now.DayOfWeek != DayOfWeek.Wednesday && now.DayOfWeek != DayOfWeek.Saturday)
             {
                 now = now.AddDays(1);
             }

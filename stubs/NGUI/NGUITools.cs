@@ -31,6 +31,14 @@ public static class NGUITools
         child.layer = parent.layer;
     }
 
+    /// <summary>Takes the object out of its parent at once and destroys it with the frame.</summary>
+    public static void Destroy(Object obj)
+    {
+        GameObject go = obj as GameObject;
+        if (go != null) go.transform.parent = null;
+        Object.Destroy(obj);
+    }
+
     /// <summary>A new child sprite showing the named sprite of the atlas.</summary>
     public static UISprite AddSprite(GameObject go, UIAtlas atlas, string spriteName)
     {
