@@ -607,9 +607,9 @@ public class ItemDescView : Popup
             {
                 eventHandler.Invoke("TurnDownItem", mData);
             }
-            else if (mType == 6)
+            else if (mType == 6 || mType == 7)
             {
-                // Type 6 closes here only when a handler is set.
+                // Types 6 and 7 close here only when a handler is set.
                 PopupManager.RemovePopup(gameObject);
             }
         }
