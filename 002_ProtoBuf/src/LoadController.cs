@@ -469,6 +469,12 @@ public class LoadController : Controller
         if (!string.IsNullOrEmpty(www.error))
         {
             Logger.Log("加载失败<" + www.url + ">:" + www.error);
+            www.Dispose();
+            Alert Atl = Alert.Show("Loading config failure!", string.Empty, 1, null, delegate
+            {
+                StartCoroutine(LoadRemoteXml(isLanguage));
+            });
+            Atl.LabelYes = "OK";
         }
         else
         {
