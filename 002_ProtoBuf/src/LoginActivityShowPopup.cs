@@ -301,12 +301,17 @@ public class LoginActivityShowPopup : Window
 					this.mModel.OpenType = 0;
 				}
 				// Only events with a config row count toward the tab index, matching how
-				// AddActView skips unknown ids. Inactive events with a config row are still
-				// counted here, even though they got no tab.
-				if (this.mDicAtyCon.ContainsKey(allActivityListValue2.id))
+				// AddActView skips unknown ids. Inactive events are not counted either, since
+				// they got no tab.
+				if (allActivityListValue2.active != 0 && this.mDicAtyCon.ContainsKey(allActivityListValue2.id))
 				{
 					num++;
 				}
+			}
+			// No event matched the requested one, so the first tab opens.
+			if (this.mModel.OpenType > 0)
+			{
+				this.RefreshView(0);
 			}
 		}
 		else
