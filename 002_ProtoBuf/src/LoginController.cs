@@ -190,8 +190,14 @@ public class LoginController : Controller
         Logger.Log("Load Channel XML:" + path);
         float delayTime = Mathf.Min(mRecount, 2) * 5f;
         UIDelayCall delayCall = UIDelayCall.Begin(gameObject,delayTime,new EventDelegate.Callback(LoadTimeout));
-        mLoader = new WWW(path);
-        yield return mLoader;
+        WWW loader = new WWW(path);
+        mLoader = loader;
+        yield return loader;
+        if (mLoader != loader)
+        {
+            Destroy(delayCall);
+            yield break;
+        }
         if (mLoader.error == null)
         {
             this.mModel.ParseChannelXml(mLoader.text);
