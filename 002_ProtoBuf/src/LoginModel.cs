@@ -240,18 +240,18 @@ public class LoginModel : Model
             
             ShopModel shopModel = ModelManager.GetModel<ShopModel>();
 
-            if (runespag_id != string.Empty && int.Parse(runespag_id) > 0)
+            if (!string.IsNullOrEmpty(runespag_id) && int.Parse(runespag_id) > 0)
             {
                 LabelAlert.Show(XmlModel.GetLanguage("shop_pay_goumaifuwenchenggong"), null, 1.5f, 888);
             }
-            else if (active_id != string.Empty && int.Parse(active_id) > 0)
+            else if (!string.IsNullOrEmpty(active_id) && int.Parse(active_id) > 0)
             {
                 LabelAlert.Show(XmlModel.GetLanguage("shop_pay_goumailibaochenggong"), null, 1.5f, 888);
                 ActivityModel actModel = ModelManager.GetModel<ActivityModel>();
                 actModel.NotifyAnObserver("BuySpecialActivitySuccess", null);
             }
 
-            if (shopModel.listPresultPackageListValue != null && int.Parse(active_id)>0)
+            if (shopModel.listPresultPackageListValue != null && !string.IsNullOrEmpty(active_id) && int.Parse(active_id)>0)
             {
                 for (int i = 0; i < shopModel.listPresultPackageListValue.Count; i++)
                 {
