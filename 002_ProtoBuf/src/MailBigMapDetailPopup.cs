@@ -326,11 +326,9 @@ public class MailBigMapDetailPopup: Popup
 			XmlBigMapLetter xml = XmlModel.Get<XmlBigMapLetter>(mData.emailValue.tid);
 			if (xml != null)
 			{
-				// Sharing needs real user ids on both sides. The dkinfo array is indexed here
-				// without a null check of its own, so a report with attacker info is expected to
-				// carry defender info too.
+				// Sharing needs real user ids on both sides, so both info arrays have to be present.
 				if(!mIsCheckOthers && battle.akinfo != null && 
-				   battle.akinfo[0].userinfo != null && battle.akinfo[0].userinfo.userid != 0 &&
+				   battle.akinfo[0].userinfo != null && battle.akinfo[0].userinfo.userid != 0 && battle.dkinfo != null &&
 				   battle.dkinfo[0].userinfo != null && battle.dkinfo[0].userinfo.userid != 0)
 				{
 					mBtnShare.gameObject.SetActive(true);
@@ -617,7 +615,7 @@ public class MailBigMapDetailPopup: Popup
 							{
 								if (xml.id == 36010002)
 								{
-									mLblDesc.text = string.Format(xml.content, "[" + battle.dkinfo[0].userinfo.nickname + "]", "[" + battle.akinfo[0].userinfo.nickname + "]") + XmlModel.GetLanguage("mail_fangshoushibai");
+									mLblDesc.text = string.Format(xml.content2, "[" + battle.dkinfo[0].userinfo.nickname + "]", "[" + battle.akinfo[0].userinfo.nickname + "]") + XmlModel.GetLanguage("mail_fangshoushibai");
 								}
 								else if (xml.id == 36010025 && battle.dkinfo != null)
 								{
@@ -625,12 +623,12 @@ public class MailBigMapDetailPopup: Popup
 								}
 								else
 								{
-									mLblDesc.text = string.Format(xml.content, "[" + battle.dkinfo[0].userinfo.nickname + "]", "[" + battle.akinfo[0].userinfo.nickname + "]") + XmlModel.GetLanguage("mail_zhandoushibai");
+									mLblDesc.text = string.Format(xml.content2, "[" + battle.dkinfo[0].userinfo.nickname + "]", "[" + battle.akinfo[0].userinfo.nickname + "]") + XmlModel.GetLanguage("mail_zhandoushibai");
 								}
 							}
 							else
 							{
-								mLblDesc.text = string.Format(xml.content, XmlModel.GetLanguage("mail_weizhimubiao")) +  XmlModel.GetLanguage("mail_zhandoushengli");
+								mLblDesc.text = string.Format(xml.content, XmlModel.GetLanguage("mail_weizhimubiao")) +  XmlModel.GetLanguage("mail_zhandoushibai");
 							}
 							
 						}
@@ -653,7 +651,7 @@ public class MailBigMapDetailPopup: Popup
 							}
 							else
 							{
-								mLblDesc.text = string.Format(xml.content, XmlModel.GetLanguage("mail_weizhimubiao")) +  XmlModel.GetLanguage("mail_zhandoushengli") + GetPosition(battle.x, battle.y);
+								mLblDesc.text = string.Format(xml.content, XmlModel.GetLanguage("mail_weizhimubiao")) +  XmlModel.GetLanguage("mail_zhandoushibai") + GetPosition(battle.x, battle.y);
 							}
 						}
 					}
@@ -664,6 +662,11 @@ public class MailBigMapDetailPopup: Popup
 				}
 			}
 
+			if (xml == null)
+			{
+				return;
+			}
+
 			// These letter types never show the resource grid.
 			if (xml.letter_type == 1003 || xml.letter_type == 1004 || xml.letter_type == 1015)
 			{
@@ -672,9 +675,8 @@ public class MailBigMapDetailPopup: Popup
 
 			if (xml.letter_type == 1015)
 			{
-				// mListReward is cleared and refilled further down, so this count comes from the
-				// previous SetData call, or is zero on the first call.
-				mLblTips.gameObject.SetActive(mListReward.Count > 0);
+				// mListReward is cleared and refilled further down, so the tip is shown or hidden
+				// after that.
 				mLblTips.text = XmlModel.GetLanguage("mail_meiyoujiangli");
 			}
 
@@ -692,7 +694,7 @@ public class MailBigMapDetailPopup: Popup
 			// it.
 			if (xml.id == 36010004 || xml.id == 36010022)
 			{
-				if (battle.akinfo[0].savenum > 0)
+				if (battle.akinfo != null && battle.akinfo[0].savenum > 0)
 				{
 					mReputation.text = string.Format(XmlModel.GetLanguage("mail_jiuhuoshuliuang"), SetOtherBattleData(battle.type, battle.id), battle.akinfo[0].savenum);
 				}
@@ -713,13 +715,12 @@ public class MailBigMapDetailPopup: Popup
 
 			if (!mIsKingBattle)
 			{
-				if (battle.resinfo != string.Empty)
+				if (!string.IsNullOrEmpty(battle.resinfo))
 				{
 					// resinfo is a '|'-separated list of "bid:id:num" triples, such as
 					// "2:0:1500|27:0:300". Each triple has to hold three integers, because
-					// int.Parse throws on a missing part or a non-numeric part. An empty string
-					// skips the whole block, but a null value is not equal to string.Empty, so
-					// null still reaches Split.
+					// int.Parse throws on a missing part or a non-numeric part. An empty or null
+					// string skips the whole block.
 					string[] resource = battle.resinfo.Split('|');
 					foreach (string info in resource)
 					{
@@ -772,6 +773,11 @@ public class MailBigMapDetailPopup: Popup
 					mReputation.text += GetCatchHero(battle.winSide, mData.emailValue.battle_content);
 					mItemContent.DataProvider = mListReward;
 				}
+			}
+
+			if (xml.letter_type == 1015)
+			{
+				mLblTips.gameObject.SetActive(mListReward.Count == 0);
 			}
 
 		}
