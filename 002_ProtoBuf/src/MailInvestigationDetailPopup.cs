@@ -62,8 +62,8 @@ public class MailInvestigationDetailPopup : Popup {
 
         // 防守战报
         mDefenseItem = UnityHelper.Get<UIMailInvestigationDetailItemRenderer>(mGoBattleBrief, "Defense");
-        // SetData runs in Start, so data given before Start is shown there; later Show calls go
-        // through InvalidNow.
+        // SetData runs in Start, so data given before Start is shown there; later Show calls run
+        // it directly.
         SetData();
 
         mDefenseItem.InvalidNow();
@@ -78,18 +78,18 @@ public class MailInvestigationDetailPopup : Popup {
 		if(mData != null) {
 			var xmlmail = XmlModel.Get<XmlBigMapLetter>(mData.emailValue.tid);
 			MapEmailValue value = new MapEmailValue();
-			// Without battle_content an empty MapEmailValue is used, and dkinfo[0] is read from
-			// it.
+			// Without battle_content an empty MapEmailValue is used, and dkinfo[0] is not read
+			// from it.
 			if(mData.emailValue.battle_content != null) {
 				value = mData.emailValue.battle_content;
 			}
-            if(xmlmail != null)
+            if(xmlmail != null && mData.emailValue.battle_content != null)
             {
                 mLblDesc.text = string.Format(xmlmail.content, "[" + value.dkinfo[0].userinfo.nickname + "]")+ XmlModel.GetLanguage("mail_chegngong")+GetPosition( value.dkinfo[0].userinfo.x , value.dkinfo[0].userinfo.y);
             }
             // resinfo holds "bid:id:num" entries joined by '|'. bid 2 fills label 0 and bids 27 to
             // 30 fill labels 1 to 4, e.g. "28:0:500" sets label 2 to green 500.
-            if (value.resinfo != string.Empty){
+            if (!string.IsNullOrEmpty(value.resinfo)){
                 string[] values = value.resinfo.Split('|');
                 foreach (var s in values){
                     string[] reward = s.Split(':');
@@ -106,7 +106,7 @@ public class MailInvestigationDetailPopup : Popup {
                     }
                 }
             }
-            mLblTitle.text = xmlmail.title;
+            if(xmlmail != null) mLblTitle.text = xmlmail.title;
 			mDefenseItem.Data = value;
 		}
 	}
@@ -139,6 +139,10 @@ public class MailInvestigationDetailPopup : Popup {
 		}
 		mInstance.mData = data;
         mInstance.InvalidNow();
+        if(mInstance.mDefenseItem != null) {
+            mInstance.SetData();
+            mInstance.mDefenseItem.InvalidNow();
+        }
         mInstance.eventHandler = handler;
 	}
 
