@@ -80,9 +80,9 @@ public class MailKingBigMapBattleDetailPopup : Popup {
             if (mData.akinfo.Length > index) {
                 GameObject item = NGUITools.AddChild(mScrollView.gameObject, mPrefab);
                 if (index == 1) {
-                    item.transform.localPosition = new Vector3(0, mAttackInfo.transform.localPosition.y);
+                    item.transform.localPosition = new Vector3(0, mAttackInfo.transform.localPosition.y + UnityHelper.GetSprite(transform, "ScrollView/AkInfo").height + 5);
                 } else {
-                    item.transform.localPosition = new Vector3(0, mGoAkInfos[index - 2].transform.localPosition.y);
+                    item.transform.localPosition = new Vector3(0, mGoAkInfos[index - 2].transform.localPosition.y + mGoAkInfos[index - 2].GetComponent<UISprite>().height + 5);
                 }
                 mGoAkInfos.Add(item);
                 UIMailKingBigMapBattleDetailItemRenderer itemRender = item.GetComponent<UIMailKingBigMapBattleDetailItemRenderer>();
