@@ -540,7 +540,7 @@ public class MailSystemDetailPopup : Popup
                     }
                     // When there are fewer arguments than the letter's max placeholder count, a
                     // fixed text is shown instead of calling string.Format, which would throw.
-                    if (xmlLtter.max > contentEnd.Length)
+                    if (xmlLtter == null || xmlLtter.max > contentEnd.Length)
                     {
                         mLblDesc.text = XmlModel.GetLanguage("arena_miss");
                     }
@@ -564,7 +564,7 @@ public class MailSystemDetailPopup : Popup
                 {
                     // A mail with no content can use the template only when the template expects
                     // no arguments.
-                    if (xmlLtter.max != 0)
+                    if (xmlLtter == null || xmlLtter.max != 0)
                     {
                         mLblDesc.text = XmlModel.GetLanguage("arena_miss");
                     }
