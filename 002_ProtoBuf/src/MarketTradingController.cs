@@ -139,6 +139,7 @@ public class MarketTradingController : Controller
 	{
 		// Purchases count against the trade limit, so the model's cached total is raised here.
 		mModel.trade += mBuyNum;
+		mTrade += mBuyNum;
 		//购买剩余的限制数
         mBuyMaxNum = mBuyMaxNum - mBuyNum;
 		//归0
@@ -158,12 +159,13 @@ public class MarketTradingController : Controller
 		mSaleSlider.value = 0f;
 		mSaleNum = 0;
 		//出售资源的剩余总数
-		mSaleMaxNum = GlobalModel.GetUser().forage;
+		UpdataSaleMaxNum();
 		UpdateLblSale();
-		// Buy limit here is the remaining trade quota capped by silver, without the granary cap
-		// used in UpdataBuyMaxNum.
+		// Buy limit here is the remaining trade quota capped by silver and by granary room.
 		int num = (((XmlModel.Get("XmlMarket", mCityModel.GetBuildDataById(22000009).clv)) as  XmlMarket).trading - mTrade);
         mBuyMaxNum = GlobalModel.GetUser().silver >= num ? num : GlobalModel.GetUser().silver; 
+		int room = (XmlModel.Get("XmlWarehouse", mCityModel.GetBuildDataById(22000003).clv + 1) as XmlWarehouse).granary - GlobalModel.GetUser().forage;
+		mBuyMaxNum = mBuyMaxNum >= room ? room : mBuyMaxNum;
 		mBuySlider.value = mBuyMaxNum != 0 ? (float)mBuyNum/(float)mBuyMaxNum : 0f;
 		UpdateLblBuy();
 	}

@@ -43,6 +43,24 @@ public class MarketTests : CityTest
     }
 
     [Fact]
+    public void ASaleAfterABuyLeavesTheBuyCapAtTheQuotaLeft()
+    {
+        TestSupport.Click(MARKET + "TabView/listContent/item2/mToggle");
+        string trade = MARKET + "TabView2/";
+        Assert.Equal("/1000", TestSupport.Text(trade + "BuyItem/Info/LblBuyNum", "/1000"));
+        TestSupport.Click(trade + "BuyItem/BtnAdd");
+        TestSupport.Click(trade + "BuyItem/BtnBuy");
+        Assert.Equal("/900", TestSupport.Text(trade + "BuyItem/Info/LblBuyNum", "/900"));
+
+        // a tenth of the grain sold: the buy cap is still the 1,000 of the day less the 100 bought
+        TestSupport.Click(trade + "SaleItem/BtnAdd");
+        Assert.Equal("110", TestSupport.Text(trade + "SaleItem/Info/LblResourcesNum"));
+        TestSupport.Click(trade + "SaleItem/BtnBuy");
+        Assert.Equal("0", TestSupport.Text(trade + "SaleItem/Info/LblResourcesNum", "0"));
+        Assert.Equal("/900", TestSupport.Text(trade + "BuyItem/Info/LblBuyNum"));
+    }
+
+    [Fact]
     public void AWeaponIsBoughtUnlessItCostsMoreSilverThanThePlayerHas()
     {
         TestSupport.Click(MARKET + "TabView/listContent/item1/mToggle");
