@@ -67,7 +67,7 @@ public class MeetingBusinessController : Script
                     // upgrade_limit is colon-separated; index 2 is the required level of building
                     // openBuildID, so it needs at least three fields.
                     string[] conditions = cur.upgrade_limit.Split(':');
-                    data.isFlag = mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(conditions[2]) && mCurValue.busValue.cur_level < mMaxLevel;
+                    data.isFlag = mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(conditions[2]) && data.busValue.cur_level < mMaxLevel;
                     mListCollection.UpdateItem(data);
                 }
             }
