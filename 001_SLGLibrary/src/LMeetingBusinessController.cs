@@ -197,12 +197,12 @@ namespace SLGLibrary
 
                 string Nowkey = v.busValue.business_id + "_" + v.busValue.cur_level;
                 XmlConstruction xmlCon = XmlModel.Get("XmlConstruction", Nowkey) as XmlConstruction;
-                // Unlike updateLabelData, this assumes every business at its current level has a
-                // config row.
-                string[] c = xmlCon.upgrade_limit.Split(':');
+                // As in updateLabelData, a business with no config row for its current level gets
+                // no marker.
+                string[] c = xmlCon != null ? xmlCon.upgrade_limit.Split(':') : null;
                 // isFlag is only set here, never cleared, because each refresh creates a new
                 // BusinessViewData with default values.
-                if ((mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(c[2])) && v.busValue.cur_level < 26)
+                if (c != null && (mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(c[2])) && v.busValue.cur_level < 26)
                 {
                     v.isFlag = true;
                 }

@@ -219,9 +219,8 @@ namespace SLGLibrary
 
                 string Nowkey = v.formValue.form_id + "_" + v.formValue.level;
                 XmlUpdateFormation xmlCon = XmlModel.Get("XmlUpdateFormation", Nowkey) as XmlUpdateFormation;
-                // Every formation at its current level, including level 0, is assumed to have a
-                // config row.
-                if ((mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= xmlCon.upgrade_limit) && v.formValue.level < 25)
+                // A formation with no config row for its current level gets no marker.
+                if (xmlCon != null && (mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= xmlCon.upgrade_limit) && v.formValue.level < 25)
                 {
                     v.isFlag = true;
                 }

@@ -222,11 +222,11 @@ namespace SLGLibrary
                 string key = item.militaryValue.tech_id + "_" + item.militaryValue.cur_level;
 
                 XmlTechnology xmlTech = XmlModel.Get("XmlTechnology", key) as XmlTechnology;
-                // Unlike updateLabelData, there is no null check here, so every tech must have a
-                // table row for its current level.
-                string[] str = xmlTech.upgrade_limit.Split(':');
+                // As in updateLabelData, a tech with no table row for its current level gets no
+                // marker.
+                string[] str = xmlTech != null ? xmlTech.upgrade_limit.Split(':') : null;
 
-                if (mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(str[2]) && item.militaryValue.cur_level < 41)
+                if (str != null && mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(str[2]) && item.militaryValue.cur_level < 41)
                 {
                     item.isFlag = true;
                 }

@@ -195,7 +195,7 @@ public class MeetingBusinessController : Script
         string temp = mCurValue.busValue.business_id + "_" + mCurValue.busValue.cur_level;
         XmlConstruction xml = XmlModel.Get<XmlConstruction>(temp); // 获取升级后的实体类
         // 如果有升级礼包
-        if (xml.lvup_gift != string.Empty)
+        if (xml != null && xml.lvup_gift != string.Empty)
         {
             // 初始化图片
             List<Vector3> listVector = new List<Vector3>();
@@ -209,7 +209,7 @@ public class MeetingBusinessController : Script
         string last = mCurValue.busValue.business_id + "_" + (mCurValue.busValue.cur_level - 1);
         XmlConstruction xmlLevel = XmlModel.Get<XmlConstruction>(last); // 获取升级前的实体类
         // 为了在下方界面更新其提高数据
-        if (xmlLevel != null && (xml.prosperity_value - xmlLevel.prosperity_value) > 0)
+        if (xmlLevel != null && xml != null && (xml.prosperity_value - xmlLevel.prosperity_value) > 0)
         {
             TextAlert.Show(XmlModel.GetLanguage("city_gradeup") + "\n" + XmlModel.GetLanguage("city_frdzengjia") + (xml.prosperity_value - xmlLevel.prosperity_value), Color.green, 45);
         }
@@ -224,14 +224,14 @@ public class MeetingBusinessController : Script
             {
                 if (mModel.BusinessData[i].business_id == mCurValue.busValue.business_id)
                 {
-                    if (xml != null)
+                    if (xml != null && xmlLevel != null)
                     {
                         mGloablModel.FormCold.tid = mCurValue.busValue.business_id;
                         mGloablModel.FormCold.btype = 3;
                         mGloablModel.FormCold.stype = 1;
                         // Cooldown is the old level's time divided by the strength factor, plus a
                         // fixed extra: e.g. 600 s with strength 500 gives 600/1.5 = 400, plus the
-                        // extra, rounded up. xmlLevel is null at level 1.
+                        // extra, rounded up. With no old level's row the cooldown is skipped.
                         mGloablModel.FormCold.ctime = Mathf.CeilToInt((xmlLevel.time_required / (1 + mNowProductionItem.stength / 1000f)) + int.Parse(XmlModel.GetLanguage("city_add_cd")));
                         mGloablModel.FormCold.lv = mCurValue.busValue.cur_level;
                         mGloablModel.FormCold.quick = 1;

@@ -176,9 +176,8 @@ public class MeetingFormationController : Script
         mCurValue.formValue.level++;
         string key = mCurValue.formValue.form_id + "_" + mCurValue.formValue.level;
         XmlUpdateFormation mXml = XmlModel.Get<XmlUpdateFormation>(key);
-        // mXml is used here without a null check, so a row must exist for every level the server
-        // can reach.
-        if (mXml.lvup_gift != string.Empty)
+        // A new level with no table row shows no gift animation.
+        if (mXml != null && mXml.lvup_gift != string.Empty)
         {
             System.Collections.Generic.List<Vector3> _SetArrival = new System.Collections.Generic.List<Vector3>();
             System.Collections.Generic.List<CommonRewardValue> _SetAnimation = new System.Collections.Generic.List<CommonRewardValue>();
@@ -190,7 +189,7 @@ public class MeetingFormationController : Script
         }
         string oldKey = mCurValue.formValue.form_id + "_" + (mCurValue.formValue.level - 1);
         XmlUpdateFormation old = XmlModel.Get<XmlUpdateFormation>(oldKey);
-        if (old != null)
+        if (old != null && mXml != null)
         {
             if ((mXml.prosperity_value - old.prosperity_value) > 0)
             {
@@ -210,7 +209,7 @@ public class MeetingFormationController : Script
             {
                 if (mGlobalModel.mFormImg[i].form_id == mCurValue.formValue.form_id)
                 {
-                    if (mXml != null)
+                    if (mXml != null && old != null)
                     {
                         mGlobalModel.FormCold.tid = mCurValue.formValue.form_id;
                         mGlobalModel.FormCold.stype = 3;

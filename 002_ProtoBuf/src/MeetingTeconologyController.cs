@@ -154,9 +154,8 @@ public class MeetingTeconologyController : Script
 		mCurValue.militaryValue.cur_level++;
 		string id = mCurValue.militaryValue.tech_id + "_" + mCurValue.militaryValue.cur_level;
 		XmlTechnology tXmlTechnology = XmlModel.Get<XmlTechnology> (id);
-		// This throws if the new level has no table row, even though tXmlTechnology is
-		// null-checked further down.
-		if (tXmlTechnology.lvup_gift != string.Empty) {
+		// A new level with no table row shows no gift animation.
+		if (tXmlTechnology != null && tXmlTechnology.lvup_gift != string.Empty) {
 			List<Vector3> postion = new List<Vector3> ();
 			List<CommonRewardValue> reward = new List<CommonRewardValue> ();
 			CommonRewardValue cv = new CommonRewardValue ();
@@ -167,7 +166,7 @@ public class MeetingTeconologyController : Script
 		}
 		string preId = mCurValue.militaryValue.tech_id + "_" + (mCurValue.militaryValue.cur_level - 1);
 		XmlTechnology preXmlTechnology = XmlModel.Get<XmlTechnology> (preId);
-		if(null != preXmlTechnology){
+		if(null != preXmlTechnology && null != tXmlTechnology){
 			// The prosperity gain is the difference between the new and the previous row, e.g. 120
 			// - 100 shows +20.
 			if(tXmlTechnology.prosperity_value - preXmlTechnology.prosperity_value > 0){
@@ -183,7 +182,7 @@ public class MeetingTeconologyController : Script
 			updateLabelData (mCurValue);
 			for (int i = 0; i < mModel.MilitaryData.Length; i++) {
 				if (mModel.MilitaryData [i].tech_id == mCurValue.militaryValue.tech_id) {
-					if (tXmlTechnology != null) {
+					if (tXmlTechnology != null && preXmlTechnology != null) {
 						mGlobalModel.FormCold.tid = mCurValue.militaryValue.tech_id;
 						mGlobalModel.FormCold.btype = 3;
 						mGlobalModel.FormCold.stype = 2;
@@ -249,9 +248,11 @@ public class MeetingTeconologyController : Script
 			}
 			string id = tMilitaryViewData.militaryValue.tech_id + "_" + tMilitaryViewData.militaryValue.cur_level;
 			XmlTechnology tXmlTechnology = XmlModel.Get<XmlTechnology> (id);
-			// Unlike OnEnable, a missing table row is not checked for here and throws.
-			string[] limits = tXmlTechnology.upgrade_limit.Split (new char[]{':'});
-			tMilitaryViewData.isFlag = mCityModel.GetBuildDataById (mCityModel.openBuildID).clv >= int.Parse (limits [2]) && tMilitaryViewData.militaryValue.cur_level < mMaxLevel;
+			// As in OnEnable, an item with no table row keeps its marker unset.
+			if (tXmlTechnology != null) {
+				string[] limits = tXmlTechnology.upgrade_limit.Split (new char[]{':'});
+				tMilitaryViewData.isFlag = mCityModel.GetBuildDataById (mCityModel.openBuildID).clv >= int.Parse (limits [2]) && tMilitaryViewData.militaryValue.cur_level < mMaxLevel;
+			}
 
 			mListCollection.Add (tMilitaryViewData);
 		}
