@@ -143,8 +143,8 @@ public class MeetingWorldSoldlierController : Script {
 		mCurValue.pWorldSoldierValue.cur_level++;
 		string id = mCurValue.pWorldSoldierValue.tech_id + "_" + mCurValue.pWorldSoldierValue.cur_level;
 		XmlWorldSoldier tXmlWorldSoldier = XmlModel.Get<XmlWorldSoldier> (id);
-		// The new level's row must exist; a null row throws before any later check.
-		if (tXmlWorldSoldier.lvup_gift != string.Empty) {
+		// The gift animation and the prosperity text are shown only when the new level's row exists.
+		if (tXmlWorldSoldier != null && tXmlWorldSoldier.lvup_gift != string.Empty) {
 			List<Vector3> postion = new List<Vector3> ();
 			List<CommonRewardValue> reward = new List<CommonRewardValue> ();
 			CommonRewardValue cv = new CommonRewardValue ();
@@ -156,7 +156,7 @@ public class MeetingWorldSoldlierController : Script {
 
 		string preId = mCurValue.pWorldSoldierValue.tech_id + "_" + (mCurValue.pWorldSoldierValue.cur_level - 1);
 		XmlWorldSoldier preTXmlWorldSoldier = XmlModel.Get<XmlWorldSoldier> (preId);
-		if(null != preTXmlWorldSoldier){
+		if(null != preTXmlWorldSoldier && null != tXmlWorldSoldier){
 			if(tXmlWorldSoldier.prosperity_value - preTXmlWorldSoldier.prosperity_value > 0){
 				TextAlert.Show(XmlModel.GetLanguage("city_gradeup") + "\n" + XmlModel.GetLanguage("city_frdzengjia") + (tXmlWorldSoldier.prosperity_value - preTXmlWorldSoldier.prosperity_value), Color.green, 45, null);
 			}
@@ -170,12 +170,12 @@ public class MeetingWorldSoldlierController : Script {
 			updateLabelData (mCurValue);
 			for (int i = 0; i < mModel.PworldSoldierData.Length; i++) {
 				if (mModel.PworldSoldierData [i].tech_id == mCurValue.pWorldSoldierValue.tech_id) {
-					if (tXmlWorldSoldier != null) {
+					if (tXmlWorldSoldier != null && preTXmlWorldSoldier != null) {
 						mGlobalModel.FormCold.tid = mCurValue.pWorldSoldierValue.tech_id;
 						mGlobalModel.FormCold.btype = 3;
 						mGlobalModel.FormCold.stype = 4;
 						// Same cooldown rule as the technology screen, with stype 4; a missing
-						// previous-level row throws here.
+						// previous-level row skips the cooldown.
 						mGlobalModel.FormCold.ctime = Mathf.CeilToInt (preTXmlWorldSoldier.time_required / (1 + mNowProductionItem.stength / 1000.0f));
 						mGlobalModel.FormCold.lv = mCurValue.pWorldSoldierValue.cur_level;
 						mGlobalModel.FormCold.quick = 1;
