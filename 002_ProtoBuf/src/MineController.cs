@@ -229,13 +229,12 @@ public class MineController : Controller {
 				{
 					if(place.output_type == "G")
 					{
-						// Hourly rate uses integer division. For example, quantity 600 with
-						// seize_time 7200 gives 600/2 = 300/h. A seize_time under 3600 makes the
-						// divisor 0 and throws.
-						goldOutput += place.output_quantity / (place.seize_time / 3600);
+						// Hourly rate is quantity scaled to one hour of seize_time. For example,
+						// quantity 600 with seize_time 7200 gives 600*3600/7200 = 300/h.
+						goldOutput += (int)((long)place.output_quantity * 3600 / place.seize_time);
 					}else
 					{
-						wheatOutput += place.output_quantity / (place.seize_time / 3600);
+						wheatOutput += (int)((long)place.output_quantity * 3600 / place.seize_time);
 					}
 				}
 			}
