@@ -55,8 +55,8 @@ public class MineDescPopup : Popup {
 		{
 			return;
 		}
-		// Same integer hourly rate as on the map. seize_time below 3600 divides by zero.
-		descs[0].SetData("[404040]" + XmlModel.GetLanguage("place_output") + "[-]", "#" + mPlaceXml.output_type + "#  " + mPlaceXml.output_quantity / (mPlaceXml.seize_time / 3600) + "/h");
+		// Integer hourly rate, scaled from the seize time in seconds.
+		descs[0].SetData("[404040]" + XmlModel.GetLanguage("place_output") + "[-]", "#" + mPlaceXml.output_type + "#  " + mPlaceXml.output_quantity * 3600 / mPlaceXml.seize_time + "/h");
 
 		// A positive end_time means the plot is occupied, so owner rows and a live countdown are
 		// shown. Otherwise only the seize duration is listed.
@@ -158,8 +158,8 @@ public class MineDescPopup : Popup {
 	private void Fight()
 	{
 		string about = XmlModel.GetLanguage("place_zhanlingcg") + "\n" + 
-			XmlModel.GetLanguage("place_output") + "#" + mPlaceXml.output_type + "#  " + mPlaceXml.output_quantity / (mPlaceXml.seize_time / 3600) + "/h\n" + 
-				XmlModel.GetLanguage("place_zhanlingcd") + descs[1].value;
+			XmlModel.GetLanguage("place_output") + "#" + mPlaceXml.output_type + "#  " + mPlaceXml.output_quantity * 3600 / mPlaceXml.seize_time + "/h\n" + 
+				XmlModel.GetLanguage("place_zhanlingcd") + TimeHelper.GetString(mPlaceXml.seize_time);
 		ModelManager.GetModel<BattleModel>().RequestBattleFight(
 			"farmlangbattle",
 			new object[] {	mData.place_id,

@@ -97,6 +97,21 @@ public class PlacesTests : CityTest
     }
 
     [Fact]
+    public void AMineHeldForHalfAnHourShowsItsOutputPerHour()
+    {
+        TestSupport.Click(NAV + "Navigations/Mine");
+        string change = "Index/City/Mine/UIPanel/Change/";
+        TestSupport.Click(change + "Next");
+        Assert.Equal("Riverside\n2/5", TestSupport.Text(change + "Info", "Riverside\n2/5"));
+        TestSupport.Click(change + "Next");
+        Assert.Equal("Riverside\n3/5", TestSupport.Text(change + "Info", "Riverside\n3/5"));
+        // area 3's mines (20003) give 400 grain for 30 minutes held
+        TestSupport.Click("Index/City/Mine/BuildScalePanel/BuildTransform/Mine3");
+        Assert.Equal("#W#  800/h", TestSupport.Text("Index/MineDescPopup(Clone)/View/Descs/Output/lbValue"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void AProtectedMinesClosedPopupAsksNothingWhenTheMinesAreRefreshed()
     {
         TestSupport.Click(NAV + "Navigations/Mine");
