@@ -175,8 +175,9 @@ public abstract class Model : IModel
 
         if (mOnceObservers.ContainsKey(name))
         {
-            mOnceObservers[name](data);
+            NotificationObserver once = mOnceObservers[name];
             mOnceObservers.Remove(name);
+            once(data);
         }
     }
 
