@@ -74,7 +74,7 @@ namespace Network
 		{
 			mSocket = new ALRITRA.Plugins.SocketAdapter();
 			mSocket.OnInitialized = OnInitialized;
-			mSocket.OnInitializeFailed = OnInitialized;
+			mSocket.OnInitializeFailed = OnInitializFailed;
 			mSocket.OnConnected = OnConnected;
 			mSocket.OnConnectFailed = OnConnectFailed;
 			mSocket.OnSent = OnSent;
@@ -368,6 +368,7 @@ namespace Network
 					if (mConnectWaitTime > MAX_CONNECT_WAIT_TIME)
 					{
                         mListener.OnLog("连接超时!!");
+						mStatus = ENetStatus.ConnectFailed;
 						mListener.OnConnectFailed(-2);
 					}
 				}
