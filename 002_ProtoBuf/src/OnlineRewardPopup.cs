@@ -112,9 +112,13 @@ public class OnlineRewardPopup : Popup
 					// space before each item after the first.
 					if (this.mTime <= 0)
 					{
+						if (i == 0)
+						{
+							this.mLblRewardText.text = string.Empty;
+						}
 						// For bid 7 the item is looked up by the reward's id; otherwise the bid is
 						// used.
-						this.mLblRewardText.text = ((onlineRewardItemValue.reward.bid != 7) ? this.SetAwardText(onlineRewardItemValue.reward.bid, onlineRewardItemValue.reward.num) : this.SetAwardText(onlineRewardItemValue.reward.id, onlineRewardItemValue.reward.num));
+						this.mLblRewardText.text += ((onlineRewardItemValue.reward.bid != 7) ? this.SetAwardText(onlineRewardItemValue.reward.bid, onlineRewardItemValue.reward.num) : this.SetAwardText(onlineRewardItemValue.reward.id, onlineRewardItemValue.reward.num));
 					}
 				}
 			}
