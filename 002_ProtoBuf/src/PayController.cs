@@ -159,7 +159,7 @@ public class PayController : Window
                         mEquipmentCollection.Add(id);
                     }
 
-                    this.mListContent.DataProvider = mEquipmentCollection;
+                    UpdateData();
                     // Only the first monthly-card entry with a positive value rebuilds the list.
                     break;
                 }
@@ -192,8 +192,10 @@ public class PayController : Window
                         // int.Parse throws if a package price is not numeric.
                         if ((list[i] as XmlRecharge).cid == int.Parse(mActivityListValue[j].listvo.price) && mActivityListValue[j].listvo.limt_buy - mActivityListValue[j].listvo.buyNum > 0)
                         {
-                            item.activityValue = mActivityListValue[j].listvo;
-                            mListItems.Add(item);
+                            RechargeItemValue bundleItem = new RechargeItemValue();
+                            bundleItem.xml = item.xml;
+                            bundleItem.activityValue = mActivityListValue[j].listvo;
+                            mListItems.Add(bundleItem);
                         }
                     }
                 }
@@ -402,7 +404,7 @@ public class PayController : Window
                             {
                                 // Equality only: a buyNum above the limit leaves the entry in the
                                 // list.
-                                if (mListItems[j].activityValue.buyNum == mListItems[j].activityValue.limt_buy)
+                                if (mActivityListValue[i].listvo.buyNum == mActivityListValue[i].listvo.limt_buy)
                                 {
                                     mEquipmentCollection.Remove(mListItems[j]);
                                     break;
