@@ -94,10 +94,14 @@ public class PlaceModel : Model
 	}
 
 	/// <summary>
-	/// Returns null when no entry matches; mWorldList has to be loaded before this is called.
+	/// Returns null when no entry matches or mWorldList has not been loaded yet.
 	/// </summary>
 	public WorldCityValue GetPlaceDataById(int id)
 	{
+		if (mWorldList == null)
+		{
+			return null;
+		}
 		foreach (WorldCityValue data in mWorldList)
 		{
 			if (data.place_id == id)
