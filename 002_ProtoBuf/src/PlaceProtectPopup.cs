@@ -69,6 +69,8 @@ public class PlaceProtectPopup : UIAutoCommitBehaviour
 	void OnConfirm()
 	{
 		AudioManager.PlayButtonSound();
+		if (mLastType < 1)
+			return;
 		// The gold check runs on the client before asking. If the player is short, the pay prompt
 		// is shown and no request is made.
 		if (GlobalModel.GetUser().gold >= int.Parse(mTimeList[mLastType - 1].cost_gold.Split('_')[1]))
