@@ -38,6 +38,7 @@ public class PlatformManager
 		if(Config.Target == PlatformTarget.LordenixGoogle)
 		{
 			string[] array = parameter.Split (',');
+			if (array.Length >= 3)
 			LabelAlert.Show("pay_param->\n" 
 			                +"mParamPid:" + array [0] + "\n"
 			                +"mRuneId:" + array [1] + "\n"
