@@ -20,6 +20,7 @@ public class ProductionCenterCityWallDestoryController : Controller
 	
 	private int mTime;
 	private int mMaxTime;
+	private int mPendingBuyItemId;
 	
 	
 	public TypeEventHandler eventHandler;
@@ -132,6 +133,9 @@ public class ProductionCenterCityWallDestoryController : Controller
 	{
 		ASObject obj = data as ASObject;
 		
+		if(mPendingBuyItemId == 0 || (int)obj["item_id"] != mPendingBuyItemId)
+			return;
+		mPendingBuyItemId = 0;
 		mWallModel.ResquetSpeedWallRepair((int)obj["item_id"],(int)obj["num"],1);
 		
 	}
@@ -148,6 +152,7 @@ public class ProductionCenterCityWallDestoryController : Controller
         // spends it.
         if(fastClearInfo.buyFlag == 1)
         {
+            mPendingBuyItemId = fastClearInfo.itemID;
             mBagModel.RequestBuyItem(fastClearInfo.itemID,fastClearInfo.number,2);
             return;
         }

@@ -45,6 +45,7 @@ public class ProductionCenterController : Controller
 
     private int mQuick;
     private int mTid;
+    private int mPendingBuyItemId;
     private List<XmlAllianceTechnology> mXmlsAllianceTechnology;
 
     private TownAllTechSpeedValue[] mTrueProductionCenterValue;
@@ -176,7 +177,10 @@ public class ProductionCenterController : Controller
         // With buyFlag 1 the item is bought first. OnBuyItemSucceed then sends the speed-up with
         // the purchased item.
         if (tmpdata.buyFlag == 1)
+        {
+            mPendingBuyItemId = tmpdata.itemID;
             mBagModel.RequestBuyItem(tmpdata.itemID, tmpdata.number, 2);
+        }
         else
             mModel.DoProductSpeedTime(tmpdata.itemID, tmpdata.number, tmpdata.buyFlag, 0);
     }
@@ -244,6 +248,10 @@ public class ProductionCenterController : Controller
         if (mCityWallDestoryController.gameObject.activeSelf)
             return;
         ASObject info = data as ASObject;
+        // Only the item bought for this screen's speed-up is spent on it.
+        if (mPendingBuyItemId == 0 || (int)info["item_id"] != mPendingBuyItemId)
+            return;
+        mPendingBuyItemId = 0;
         // buy is 0 because the item has already been bought by the time this runs.
         mModel.DoProductSpeedTime((int)info["item_id"], (int)info["num"], 0, 0);
     }
