@@ -721,6 +721,10 @@ public class TechnoloValueComparer : IComparer<ProductItemValue>
         {
             compareValue = -1;
         }
+        else if ((valueB.xmlNow is XmlProductionCenter) && valueB != null && (valueA.xmlNow is XmlCenter) && valueA.xmlNow != null && (valueB.xmlNow as XmlProductionCenter).id < 19000204)
+        {
+            compareValue = 1;
+        }
 
         if (compareValue == 0)
         {
