@@ -139,8 +139,8 @@ public class ProductionUpgradePopup : Popup
                 XmlProductionCenter xmlNowData = mData.xmlNow as XmlProductionCenter;
                 XmlProductionCenter xmlNextData = mData.xmlNext as XmlProductionCenter;
 
-                // Only mLblExp2 is set in this branch and the center branch; mLblExp1 keeps
-                // whatever an earlier refresh left in it.
+                // Both exp labels show the current level's exp, as in the other branches.
+                mLblExp1.text = xmlNowData.exp.ToString("N0");
                 mLblExp2.text = xmlNowData.exp.ToString("N0");
 
                 mLblPower1.text = xmlNowData.power_num.ToString("N0");
@@ -202,6 +202,7 @@ public class ProductionUpgradePopup : Popup
                 XmlCenter xmlNowData = mData.xmlNow as XmlCenter;
                 XmlCenter xmlNextData = mData.xmlNext as XmlCenter;
 
+                mLblExp1.text = xmlNowData.exp.ToString("N0");
                 mLblExp2.text = xmlNowData.exp.ToString("N0");
 
                 mLblPower1.text = xmlNowData.power_num.ToString("N0");
