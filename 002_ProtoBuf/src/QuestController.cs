@@ -799,8 +799,8 @@ public class QuestController : Window {
             mLblFreeQuestNum.text = string.Format(XmlModel.GetLanguage("quest_free_num").Replace("\\n", "\n"), mFreeNum, mMaxNum);
             mLblBtnQuestCostNum1.text = XmlModel.GetLanguage("quest_free");
             mSprBtnQuestCostIcon1.gameObject.SetActive(false);
-            // A new repeating handler is added at refill without the current one being removed.
-            UpdateManager.GetInstance().AddTimerHandler(UpdataFreeTime, 1f, -1);
+            // The countdown handler is removed once the free tries refill.
+            UpdateManager.GetInstance().RemoveTimerHandler(UpdataFreeTime);
         }
 
     }
