@@ -147,6 +147,7 @@ namespace SLGLibrary
 
             if (mListRankFamily == null)
             {
+                mListContent.DataProvider = mRankingCollection;
                 return;
             }
 
@@ -171,6 +172,7 @@ namespace SLGLibrary
 
             if (mListBattleProsperity == null)
             {
+                mListContent.DataProvider = mRankingCollection;
                 return;
             }
 
@@ -244,6 +246,7 @@ namespace SLGLibrary
             mOptionItemValue.isLight = false;
             mOptionListContent.DataProvider.UpdateItem(mOptionItemValue);
             mOptionItemValue = item;
+            item.isLight = true;
             mOptionListContent.DataProvider.UpdateItem(item);
         }
     }

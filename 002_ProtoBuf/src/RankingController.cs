@@ -127,8 +127,9 @@ public class RankingController : Window
     {
         mListContent.ItemRenderer = AssetManager.LoadAtModule("RankingFamilyItemRender", "Ranking");
 		mRankingCollection = new ListCollection();
-		// With no family data the renderer still changes but the old DataProvider stays in place.
+		// With no family data the renderer still changes and the list is emptied.
 		if (mListRankFamily == null) {
+			mListContent.DataProvider = mRankingCollection;
 			return;
 		}
 		for (int i = 0; i < mListRankFamily.Length; i++) {
@@ -150,6 +151,7 @@ public class RankingController : Window
         mListContent.ItemRenderer = AssetManager.LoadAtModule("RankingProsperityItemRender", "Ranking");
 		mRankingCollection = new ListCollection();
 		if (mListBattleProsperity == null) {
+			mListContent.DataProvider = mRankingCollection;
 			return;
 		}
 		for (int i = 0; i < mListBattleProsperity.Length; i++) {
@@ -166,6 +168,7 @@ public class RankingController : Window
 		mListContent.ItemRenderer = AssetManager.LoadAtModule("RankingUserPowerItemRender", "Ranking");
 		mRankingCollection = new ListCollection();
 		if (mListRankUserPower == null) {
+			mListContent.DataProvider = mRankingCollection;
 			return;
 		}
 		for (int i = 0; i < mListRankUserPower.Length; i++) {
@@ -209,6 +212,7 @@ public class RankingController : Window
 		mOptionItemValue.isLight = false;
 		mOptionListContent.DataProvider.UpdateItem(mOptionItemValue);
 		mOptionItemValue = optionItemValue;
+		optionItemValue.isLight = true;
 		mOptionListContent.DataProvider.UpdateItem(optionItemValue);
     }
 }
