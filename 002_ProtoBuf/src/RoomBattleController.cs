@@ -188,11 +188,11 @@ public class RoomBattleController : BattleController
         // nothing, which keeps rounds from being played twice.
         if (mThread == 0)
         {
-            mThread++;
             // After a skip or a finished playback mOneFinish is true, so resuming only clears the
             // pause flag and does not play further rounds.
             if (!mOneFinish)
             {
+                mThread++;
                 ExecuteOneTeamCourse();
             }
         }
@@ -362,7 +362,7 @@ public class RoomBattleController : BattleController
                 // and 14.
                 for (int i = beKillerTeam.data.pos + 3; i <= 15; i += 3)
                 {
-                    UIBattleTeam team = GetTeamByPos(i, false);
+                    UIBattleTeam team = GetTeamByPos(i, beKillerTeam.isOwn);
                     if (team != null)
                     {
                         team.MoveTo(-1, 0.5f);
@@ -377,7 +377,7 @@ public class RoomBattleController : BattleController
             {
                 for (int i = killerTeam.data.pos + 3; i <= 15; i += 3)
                 {
-                    UIBattleTeam team = GetTeamByPos(i, true);
+                    UIBattleTeam team = GetTeamByPos(i, killerTeam.isOwn);
                     if (team != null)
                     {
                         team.MoveTo(-1, 0.5f);
