@@ -81,9 +81,31 @@ public class SellItemPopup : MonoBehaviour
         if (eventHandler != null)
         {
             string firstStr = string.Empty;
-            // The category comes from mType, not from the toggles, so a value of 0 still gives a
-            // non-empty first part.
-            firstStr = AddValue(firstStr,mType);
+            // The category comes from the checked category toggles; in one-click mode, or with
+            // none checked, it comes from mType, so a value of 0 still gives a non-empty first part.
+            if (!mIsOnlyOne)
+            {
+                if (mEquip.value)
+                {
+                    firstStr = AddValue(firstStr,1);
+                }
+                if (mSkill.value)
+                {
+                    firstStr = AddValue(firstStr,2);
+                }
+                if (mItem.value)
+                {
+                    firstStr = AddValue(firstStr,3);
+                }
+                if (mYaoJi.value)
+                {
+                    firstStr = AddValue(firstStr,4);
+                }
+            }
+            if (firstStr == string.Empty)
+            {
+                firstStr = AddValue(firstStr,mType);
+            }
             
             string secStr = string.Empty;
             // Toggles A to D map to grades 4 down to 1; for example A and C checked gives "4,2".
@@ -125,6 +147,7 @@ public class SellItemPopup : MonoBehaviour
         }
         set
         {
+            mType = value;
             // Values of 0 or less leave the toggles as they are; a positive value selects exactly
             // one category toggle.
             if (value > 0)
@@ -166,5 +189,6 @@ public class SellItemPopup : MonoBehaviour
         popup.mIsOnlyOne = isOnlyOne;
         PopupManager.AddPopup(go,true,false,parent);
         popup.Initialize();
+        popup.type = type;
     }
 }
