@@ -59,6 +59,10 @@ public class SevenDayModel : Model
     void OpenSevenDayViewCallback(ASObject response, ASObject request)
     {
         PresultSevenDayListValue result = response["data"] as PresultSevenDayListValue;
+        if (!ActionResult.Check(result.actionResult, false, true) || result.listvo == null)
+        {
+            return;
+        }
         // The latest task list is kept so a successful claim can update red points without asking
         // the server.
         mRewardListCache = result.listvo.info;
@@ -127,7 +131,7 @@ public class SevenDayModel : Model
             // Repeated day entries are merged, and duplicate pages are ignored.
             if (mRedValueCache.ContainsKey(dayValue.day))
             {
-                foreach (int page in dayValue.red)
+                foreach (int page in dayValue.red ?? new int[0])
                 {
                     if (!mRedValueCache[dayValue.day].ContainsKey(page))
                     {
@@ -138,7 +142,7 @@ public class SevenDayModel : Model
             else
             {
                 Dictionary<int, bool> pageDic = new Dictionary<int, bool>();
-                foreach (int page in dayValue.red)
+                foreach (int page in dayValue.red ?? new int[0])
                 {
                     pageDic.Add(page, true);
                 }

@@ -73,6 +73,18 @@ public class ActivityTests : CityTest
     }
 
     [Fact]
+    public void ASevenDayDayWithNothingToClaimShowsNoRedPoint()
+    {
+        // the red points' reply lists day 2 with no pages
+        TestSupport.Click(NAVIGATIONS + "SevenDay");
+        string days = "Index/City/ModulePanel/SevenDay/dayButton/listContent/";
+        TestSupport.WaitFor(days + "item1/redpoint");
+        Assert.True(Engine.Find(days + "item0/redpoint").GetComponent<UISprite>().enabled);
+        Assert.False(Engine.Find(days + "item1/redpoint").GetComponent<UISprite>().enabled);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void AnActivityTierIsClaimedOnceAndRefusedWithItsMessageAfter()
     {
         TestSupport.Click(NAVIGATIONS + "AtvDegree");
