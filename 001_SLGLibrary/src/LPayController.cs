@@ -98,9 +98,13 @@ namespace SLGLibrary
         {
             LblGoldNum.text = GlobalModel.GetUser().gold.ToString();
 
-            // Only an "mcard" entry with a positive value rebuilds the list. A null data makes
-            // list null, and Length then throws.
+            // Only an "mcard" entry with a positive value rebuilds the list. A data that is not a
+            // PushResourceValue array is ignored.
             PushResourceValue[] list = data as PushResourceValue[];
+            if (list == null)
+            {
+                return;
+            }
             for (int i = 0; i < list.Length; i++)
             {
                 if (list[i].type.Equals("mcard") && list[i].value > 0)

@@ -111,8 +111,12 @@ namespace SLGLibrary
         {
             LblGoldNum.text = GlobalModel.GetUser().gold.ToString();
             PushResourceValue[] values = data as PushResourceValue[];
-            // Throws when data is null, including the default argument; callers must pass a
-            // PushResourceValue array.
+            // A data that is not a PushResourceValue array, including the default argument, is
+            // ignored.
+            if (values == null)
+            {
+                return;
+            }
             for (int i = 0; i < values.Length; i++)
             {
                 // Only a positive "mcard" resource push rebuilds the list, and only once per push.

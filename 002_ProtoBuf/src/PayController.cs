@@ -130,8 +130,12 @@ public class PayController : Window
         LblDiamondNum.text = GlobalModel.GetUser().gold.ToString();
         LblGoldNum.text = GlobalModel.GetUser().silver.ToString();
 
-        // A null data value throws on resource.Length.
+        // A push that is not a PushResourceValue array is ignored.
         PushResourceValue[] resource = data as PushResourceValue[];
+        if (resource == null)
+        {
+            return;
+        }
         for (int i = 0; i < resource.Length; i++)
         {
             if (resource[i].type.Equals("mcard"))

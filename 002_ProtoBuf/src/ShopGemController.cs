@@ -94,6 +94,10 @@ public class ShopGemController : Controller
         // Only a resource push whose payload is a PushResourceValue array is handled; the first
         // "mcard" entry with a positive value rebuilds the rows once and stops.
         PushResourceValue[] v = data as PushResourceValue[];
+        if (v == null)
+        {
+            return;
+        }
         for (int i = 0; i < v.Length; i++)
         {
             if (v[i].type.Equals("mcard") && v[i].value > 0)
