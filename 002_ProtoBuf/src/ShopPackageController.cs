@@ -149,6 +149,10 @@ public class ShopPackageController : Controller
     /// </summary>
     private void OnButton()
     {
+        if (mData == null)
+        {
+            return;
+        }
         if (mData.listvo.limt_buy-mData.listvo.buyNum <= 0)
         {
             LabelAlert.Show(XmlModel.GetLanguage("activity_chaoguogoumaicishu"), null, 1.5f,888);
