@@ -250,7 +250,16 @@ public class ShopPackageViewHeroPackageMod01Controller : TabView
             {   //第二次
                 //找到那个已经购买的PID
                 bool isNextPID = false;
+                List<SpecialActivityValue> sortedAward = new List<SpecialActivityValue>();
                 foreach (SpecialActivityValue item in vo.award)
+                {
+                    sortedAward.Add(item);
+                }
+                sortedAward.Sort((SpecialActivityValue left, SpecialActivityValue right) =>
+                {
+                    return left.payid.CompareTo(right.payid);
+                });
+                foreach (SpecialActivityValue item in sortedAward)
                 {
                     if (isNextPID == true)
                     {
