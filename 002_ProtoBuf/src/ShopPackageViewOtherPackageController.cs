@@ -121,7 +121,6 @@ public class ShopPackageViewOtherPackageController : TabView
             // gives 501.67, shown as 502.
             float mPercent = packageValue.GetAllGemNum * 1.0f / xmlRecharge.gem*100;
             if (mPercent > (int)mPercent) mPercent = (int)mPercent + 1;
-			mPercent = 6780f;
             mLbAllGem.text = string.Format("{0}%", mPercent);
             mLbGemNum.gameObject.SetActive(true);
             mLbGemNum.text = xmlRecharge.gem.ToString();
