@@ -262,9 +262,8 @@ public class SmityWashToNewEquipViewController : UIAutoCommitBehaviour
         }
         else
         {
-            // Always allocates 4 slots. If the left item has fewer entries, the remaining slots
-            // stay null.
-            itemValue.wash_finall = new WashTempValue[4];
+            // One slot per entry of the left item, so no slot stays null.
+            itemValue.wash_finall = new WashTempValue[mSelectedItem.wash_finall.Length];
             for (int i = 0; i < mSelectedItem.wash_finall.Length; i++)
             {
                 WashTempValue wash_finall = new WashTempValue();
@@ -284,9 +283,8 @@ public class SmityWashToNewEquipViewController : UIAutoCommitBehaviour
                     // limit_lv 20 caps it at 100.
                     if (itemValue.wash_add[i].value != null && itemValue.wash_add[i].value != "" && float.Parse(itemValue.wash_add[i].value) > itemValue.intensifyLv * temp.limit_lv)
                     {
-                        // The cap here uses the left item's level, while the comparison above uses
-                        // the target's level.
-                        itemValue.wash_add[i].value = (mSelectedItem.intensifyLv * temp.limit_lv).ToString();
+                        // The cap here uses the target's level, as the comparison above does.
+                        itemValue.wash_add[i].value = (itemValue.intensifyLv * temp.limit_lv).ToString();
                     }
                 }
                 else
@@ -294,7 +292,7 @@ public class SmityWashToNewEquipViewController : UIAutoCommitBehaviour
                     // Later slots are capped at intensifyLv × 10, so level 5 caps them at 50.
                     if (itemValue.wash_add[i].value != null && itemValue.wash_add[i].value != "" && float.Parse(itemValue.wash_add[i].value) > itemValue.intensifyLv * 10)
                     {
-                        itemValue.wash_add[i].value = (mSelectedItem.intensifyLv * 10).ToString();
+                        itemValue.wash_add[i].value = (itemValue.intensifyLv * 10).ToString();
                     }
                 }
 
