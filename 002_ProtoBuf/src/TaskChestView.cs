@@ -167,7 +167,7 @@ public class TaskChestView : TabView
                 for (int i = 0; i < mListChest.childrenCount; i++)
                 {
                     UITaskChestItemRenderer temp = UnityHelper.Get<UITaskChestItemRenderer>(mListChest, "item" + i);
-                    mDicChest.Add(i, temp);
+                    mDicChest[i] = temp;
                 }
             }
             else
