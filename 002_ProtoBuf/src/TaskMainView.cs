@@ -123,6 +123,10 @@ public class TaskMainView : TabView
         {
             // mLastOpenXml is the task whose rewards are shown, so the jump follows the last task
             // the player opened.
+            if (mLastOpenXml == null)
+            {
+                return;
+            }
             XmlMissionInterface xmlMissionInterface = XmlModel.Get<XmlMissionInterface>(mLastOpenXml.jump);
 
             SOpenLevel sLevel = xmlMissionInterface.OpenLevel;
@@ -283,8 +287,8 @@ public class TaskMainView : TabView
         //计算定位位置
         bool isHaveRecom = (null != mXmlRecommend);
         bool isHaveCom = (0 != mListCompleted.DataProvider.Count);
-        // Stack position for the open-task groups. With no recommendation but some completed
-        // tasks, no branch matches, so the previous mLastNoComPos is kept.
+        // Stack position for the open-task groups. With any completed tasks, the groups start
+        // below the completed bar.
         if (!isHaveRecom && !isHaveCom)
         {
             mLastNoComPos = mSprRecomBg.transform.localPosition;
@@ -293,7 +297,7 @@ public class TaskMainView : TabView
         {
             mLastNoComPos = mSprRecomBg.transform.localPosition - new Vector3(0, mSprRecomBg.height + OFFSET);
         }
-        else if (isHaveRecom && isHaveCom)
+        else if (isHaveCom)
         {
             mLastNoComPos = mSprCompleted.transform.localPosition - new Vector3(0, mSprCompleted.height + OFFSET);
         }
