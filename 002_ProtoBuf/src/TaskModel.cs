@@ -324,8 +324,7 @@ public class TaskModel : Model
     public void OpenInteriorTaskView(ETaskType type = ETaskType.Interior)
     {
         ASObject request = new ASObject();
-        // Replies do not carry the type, so callbacks use the type of the most recent request;
-        // overlapping requests for different types can store data under the wrong type.
+        // Replies do not carry the type, so callbacks read it back from the matching request.
         mCurTaskType = type;
         request[TYPE] = (int)type;
         mSocketManager.PushMessage(DEST, CMD_OPEN_INTERIOR_FAMILY, request);
@@ -337,9 +336,10 @@ public class TaskModel : Model
         if (ActionResult.Check(data.actionResult, false, true))
         {
             // Assumes a successful reply always carries data.
-            mDicTaskDataCahe[mCurTaskType] = data.data;
-            SetTaskCountTime(mCurTaskType, data.data.count_time);
-            NotifyAnObserver(TaskEventType.OPEN_TYPE(mCurTaskType), data.data);
+            ETaskType type = (ETaskType)Convert.ToInt32(request[TYPE]);
+            mDicTaskDataCahe[type] = data.data;
+            SetTaskCountTime(type, data.data.count_time);
+            NotifyAnObserver(TaskEventType.OPEN_TYPE(type), data.data);
         }
     }
     #endregion
@@ -381,9 +381,10 @@ public class TaskModel : Model
         ResultNeiZhengListValue data = response["data"] as ResultNeiZhengListValue;
         if (ActionResult.Check(data.actionResult, false, true))
         {
-            mDicTaskDataCahe[mCurTaskType] = data.data;
-            SetTaskCountTime(mCurTaskType, data.data.count_time);
-            NotifyAnObserver(TaskEventType.GET_REWARD_TYPE(mCurTaskType), data.data);
+            ETaskType type = (ETaskType)Convert.ToInt32(request[TYPE]);
+            mDicTaskDataCahe[type] = data.data;
+            SetTaskCountTime(type, data.data.count_time);
+            NotifyAnObserver(TaskEventType.GET_REWARD_TYPE(type), data.data);
         }
     }
     #endregion
