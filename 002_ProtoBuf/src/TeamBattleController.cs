@@ -589,7 +589,7 @@ public class TeamBattleController : BattleController
                 // forward one slot. Example: a death at position 5 moves 8, 11 and 14.
                 for (int i = beKillerTeam.data.pos + 3; i <= 15; i += 3)
                 {
-                    UIBattleTeam s = GetTeamByPos(i, false);
+                    UIBattleTeam s = GetTeamByPos(i, beKillerTeam.isOwn);
                     if (s != null)
                     {
                         s.MoveTo(-1, 0.5F);
@@ -604,7 +604,7 @@ public class TeamBattleController : BattleController
             {
                 for (int i = killerTeam.data.pos + 3; i <= 15; i += 3)
                 {
-                    UIBattleTeam s = GetTeamByPos(i);
+                    UIBattleTeam s = GetTeamByPos(i, killerTeam.isOwn);
                     if (s != null)
                     {
                         s.MoveTo(-1, 0.5F);
