@@ -184,6 +184,7 @@ public class TeamPopup : Popup
 
 		// Talents run before buffs and both append to the same label, so talent names come first,
 		// then one buff per line.
+		mLbBuff.text = string.Empty;
 		SetTalent(mTeam.data.talentId);
 		
 		SetBuff(mTeam.buffBout);
