@@ -326,7 +326,7 @@ public class TrainingConscriptController : MonoBehaviour
 
     private void OnFastClearCD(object obj)
     {
-        if (!isOpenFastPopup)
+        if (!isOpenFastPopup || !gameObject.activeInHierarchy)
         {
             return;
         }

@@ -505,7 +505,7 @@ public class TrainingHospitalController : MonoBehaviour
 
     private void OnFastClearCD(object obj)
     {
-        if (!isOpenFastPopup)
+        if (!isOpenFastPopup || !gameObject.activeInHierarchy)
         {
             return;
         }

@@ -53,6 +53,37 @@ public class TrainingGroundTests : CityTest
     }
 
     [Fact]
+    public void AHealingSpedUpForGoldLeavesTheTrainingAlone()
+    {
+        TestSupport.Menu("Training", "menu1");
+        TestSupport.Click(GROUND + "TabView/listContent/item1/mToggle");
+        TestSupport.Click(GROUND + "TabView1/mSoldierList/item0/soldier0");
+        TestSupport.Click("Index/TrainingSoldierPopup(Clone)/mBtnTrain");
+        TestSupport.Frames(() => Engine.Find("Index/TrainingSoldierPopup(Clone)") == null);
+        TestSupport.Click(GROUND + "TabView/listContent/item2/mToggle");
+        TestSupport.Text(GROUND + "TabView2/mLbHospitalArmy", "[00ff00]Wounded: 20/200[-]");
+        TestSupport.Click(GROUND + "TabView2/mBtnTreat");
+        Assert.Equal("Healing the wounded", TestSupport.Text(GROUND + "TabView2/mLbTreatTip"));
+
+        // each speed-up for gold sends one request (8-10), for its own queue only
+        string log = TestSupport.Captured(_ =>
+        {
+            SpeedUp(GROUND + "TabView2/mTreated/btnFast");
+            TestSupport.Click(GROUND + "TabView/listContent/item1/mToggle");
+            SpeedUp(GROUND + "TabView1/mBtnFast");
+        });
+        Assert.Equal(2, log.Split("] 8-10 ").Length - 1);
+    }
+
+    private static void SpeedUp(string button)
+    {
+        TestSupport.Click(button);
+        TestSupport.Click("Index/FastPopup(Clone)/mGemClear/btnGem");
+        TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
+        TestSupport.Frames(() => Engine.Find("Index/FastPopup(Clone)") == null);
+    }
+
+    [Fact]
     public void AHeroBelowTheLevelOfItsQualityCantAdvanceAndTheBuildingsStopAtTheTownHallsLevel()
     {
         TestSupport.Menu("Camp", "menu1");
