@@ -347,10 +347,15 @@ public class TrainingSoldierPopup : Popup
         {
             curNeedNum += 1;
         }
-        bool result = userResourceNum >= (isReset ? ((int)(costResourceNum * TecBuffNum) + 1) : curNeedNum);
+        int oneNeedNum = (int)(costResourceNum * TecBuffNum);
+        if (oneNeedNum != 0)
+        {
+            oneNeedNum += 1;
+        }
+        bool result = userResourceNum >= (isReset ? oneNeedNum : curNeedNum);
 
         mDicCost[type].button.gameObject.SetActive(!result);
-        mDicCost[type].needRes = isReset ? ((int)(costResourceNum * TecBuffNum) + 1) : curNeedNum;
+        mDicCost[type].needRes = isReset ? oneNeedNum : curNeedNum;
         mDicCost[type].label.text = FormatString("arena_format", userResourceNum, mDicCost[type].needRes);
         mDicCost[type].label.color = (result ? ColorConfig.White : ColorConfig.Red);
 
