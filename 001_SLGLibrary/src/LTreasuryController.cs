@@ -96,7 +96,7 @@ namespace SLGLibrary
         private List<XmlTreasury> mTreasurys;
         private Dictionary<int, TREASURY_COST> mDicEnterCost;
         private int MAX_COST_TIME;
-        private int MIN_FREE_TIME = int.MaxValue;
+        private int MIN_FREE_TIME = -1;
         TreasuryModel mModel;
 
         private bool mIsFirstOpen = true;
@@ -170,13 +170,12 @@ namespace SLGLibrary
                 {
                     MAX_COST_TIME = ce.cost_time;
                 }
-
-                // MIN_FREE_TIME is the lowest run count whose cost is 0. If no row is free it
-                // stays int.MaxValue, and JudgeEnter then treats every run as free.
-                if (ce.GetPowerCost().num == 0 && ce.cost_time < MIN_FREE_TIME)
-                {
-                    MIN_FREE_TIME = ce.cost_time;
-                }
+            }
+            // MIN_FREE_TIME is the highest run count of the free rows from 0 on; -1 when run 0 is
+            // not free.
+            while (mDicEnterCost.ContainsKey(MIN_FREE_TIME + 1) && mDicEnterCost[MIN_FREE_TIME + 1].num == 0)
+            {
+                MIN_FREE_TIME++;
             }
 
             RefreshFreeTime();

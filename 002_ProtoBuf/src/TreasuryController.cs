@@ -28,10 +28,9 @@ public class TreasuryController : Window
 
     private Dictionary<int, TREASURY_COST> mDicEnterCost;
     /// <summary>
-    /// Lowest cost_time whose cost is zero. It starts at int.MaxValue so that any free tier lowers
-    /// it.
+    /// Highest cost_time of the run of free tiers starting at zero; -1 when tier zero is not free.
     /// </summary>
-    private int MIN_FREE_TIME = int.MaxValue;
+    private int MIN_FREE_TIME = -1;
     /// <summary>
     /// Highest cost_time in the cost table; entry counts above it show no cost.
     /// </summary>
@@ -98,8 +97,8 @@ public class TreasuryController : Window
             // Dictionary.Add throws if two cost rows share a cost_time.
             mDicEnterCost.Add(cost.cost_time, cost.GetPowerCost());
             if (cost.cost_time > MAX_COST_TIME) { MAX_COST_TIME = cost.cost_time; }
-            if (cost.GetPowerCost().num == 0 && cost.cost_time < MIN_FREE_TIME) { MIN_FREE_TIME = cost.cost_time; }
         }
+        while (mDicEnterCost.ContainsKey(MIN_FREE_TIME + 1) && mDicEnterCost[MIN_FREE_TIME + 1].num == 0) { MIN_FREE_TIME++; }
 
         RefreshFreeTime();
         OnChangeSelect(0);
