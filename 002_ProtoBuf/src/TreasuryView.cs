@@ -723,9 +723,15 @@ public class TreasuryView : Controller
 
         if (isMove)
         {
-            // GetCell returns null for a coordinate with no cell; the battle check below reads
-            // cell.data before the null test further down.
+            // GetCell returns null for a coordinate with no cell; such a coordinate cannot be
+            // entered: the move lock is released and the player stands still.
             UITreasuryCell cell = GetCell(tempX, tempY);
+            if (cell == null)
+            {
+                mModel.canMove = true;
+                mPlayerAnim.PlayStandAction(UIActionAnimation.Dire.NULL);
+                return;
+            }
 
             bool isBattleType = false;
             for (int i = 0; i < BATTLE_TYPE.Length; ++i)

@@ -71,6 +71,21 @@ public class DailyTests : CityTest
     }
 
     [Fact]
+    public void AStepOffTheVaultsCellsIsRefusedAndTheNextStepIsTaken()
+    {
+        Row("item4");
+        TestSupport.Click("Index/City/ModulePanel/Treasury/View/btnEnter");
+        TestSupport.Click(VAULT + "ControlPanel/btnRight");
+        TestSupport.WaitFor("Index/RewardPopup(Clone)");
+        TestSupport.Frames(() => Engine.Find("Index/RewardPopup(Clone)") == null);
+        // the map (22-3) has no cell at 2_0: that step is refused, the one down to 1_1 is taken
+        TestSupport.Click(VAULT + "ControlPanel/btnRight");
+        TestSupport.Click(VAULT + "ControlPanel/btnDown");
+        Assert.Equal("5", TestSupport.Text("Index/RewardPopup(Clone)/Grid/ItemNameRender(Clone)/ItemItemRender/lbNum"));
+        Assert.Empty(Engine.Exceptions.FindAll(e => e.StackTrace.Contains("Treasur")));
+    }
+
+    [Fact]
     public void ASecondVaultCostsMoreGoldThanTheLordHas()
     {
         Row("item4");
