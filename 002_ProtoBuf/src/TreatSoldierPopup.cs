@@ -251,8 +251,8 @@ public class TreatSoldierPopup: Popup {
 		// Instant cost covers the remaining time plus the resource shortfall. Time is rounded up
 		// by adding one second: 10 soldiers at 2.5 s gives 26 s. Zero soldiers or zero time costs
 		// no time.
-		mImmidiateCost = mGemCalculater.CalculateCostAll(0 != treatNum && 0f != mSoldierData.xml.time ? (int)(treatNum * mSoldierData.xml.time) + 1 : 0)
-			+ mCoinCalculater.CalculateCostAll(treatNum * mSoldierData.xml.PerTreatCoin);
+		mImmidiateCost = mGemCalculater.CalculateCostAll(0 != mSliderNum && 0f != mSoldierData.xml.time ? (int)(mSliderNum * mSoldierData.xml.time) + 1 : 0)
+			+ mCoinCalculater.CalculateCostAll(mSliderNum * mSoldierData.xml.PerTreatCoin);
 		mLbInmidiate.text = mImmidiateCost.ToString();
 	
 		// Only when a treatment is running is the countdown reset from the soldiers still in
