@@ -79,7 +79,7 @@ public class UIActivityNorCityButton : MonoBehaviour
         // Existing timers are reset in place and missing ones appended, so the list grows to the
         // server count but never shrinks.
         Origin_List_Num = et.Length;
-        for(int i = 0 ; i<mListCountTime.Count;i++)
+        for(int i = 0 ; i<Mathf.Min(mListCountTime.Count, Origin_List_Num);i++)
         {
             // 3 extra seconds are added to each countdown, e.g. 60 becomes 63.
             mListCountTime[i].SetTime(et[i].count_time + 3);
