@@ -42,6 +42,8 @@ public class UIArenaRewardItemRender : UIItemRenderer
 
             // get == 0 disables the button; open_reward == 1 also disables it and switches the
             // label to the rewarded text.
+            mBtn.isEnabled = true;
+            mLblBtn.text = XmlModel.GetLanguage("arena_reward_item_btn_lbl");
             if (mValue.get == 0)
             {
                 mBtn.isEnabled = false;
