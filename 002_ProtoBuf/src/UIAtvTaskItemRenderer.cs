@@ -64,10 +64,14 @@ public class UIAtvTaskItemRenderer : UIItemRenderer
         if (taskValue.finish == 0)
         {
             //未完成（可完成或者未达成开放条件）
+            mLbProgress.gameObject.SetActive(true);
+            mBtnJumb.gameObject.SetActive(true);
+            mLbBtnFinish.gameObject.SetActive(false);
             mLbProgress.text = taskValue.process + " / " + taskValue.xmlAtv.description_times;
             // Assumes description_times is above zero; with zero the value becomes NaN or
             // infinity.
             mProgressBar.value = (float)taskValue.process / (float)taskValue.xmlAtv.description_times;
+            mBtnJumb.isEnabled = true;
             if (taskValue.xmlJump == null)
             {
                 // Without a jump target the button stays visible but disabled.
@@ -76,8 +80,8 @@ public class UIAtvTaskItemRenderer : UIItemRenderer
         }
         else
         {
-            // These objects are only hidden here, never re-shown in this method, so a reused row
-            // keeps them hidden after its data changes.
+            // These objects are hidden here and shown again in the in-progress branch when a
+            // reused row's data changes.
             mLbProgress.gameObject.SetActive(false);
             mBtnJumb.gameObject.SetActive(false);
             mLbBtnFinish.gameObject.SetActive(true);
