@@ -126,7 +126,7 @@ public class UIBigMapCellRender : UIItemRenderer
 
         mPalaceFamily = UnityHelper.Get<UIFamilyEM>(mPalace, "FamilyEM");
 
-        mPeaceCircle = UnityHelper.GetSprite(mWar, "Circle");
+        mPeaceCircle = UnityHelper.GetSprite(mPeace, "Circle");
 
         // All clickable sprites share one handler, which decides the click kind from whichever
         // overlay is active rather than from the sprite that was hit.
