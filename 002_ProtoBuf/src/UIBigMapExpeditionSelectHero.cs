@@ -73,6 +73,7 @@ public class UIBigMapExpeditionSelectHero : UIScriptBehaviour
 		
 		// SetSelectHeroes may already have filled the list before Start ran; in that case the
 		// heads and totals are drawn from it here.
+		mMaxHeroCount = BigMapHelper.MaxExpeditionHeroCount;
 		if (mSelectHeroes == null)
 		{
 			mSelectHeroes = new List<BigMapHeroValue>();
