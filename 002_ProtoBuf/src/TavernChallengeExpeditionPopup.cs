@@ -124,7 +124,9 @@ public class TavernChallengeExpeditionPopup : UIScriptBehaviour {
 
     private void Initialize ()
     {
-        mListRender = new List<UIBigMapExpeditionRender>();
+        if (mListRender == null) {
+            mListRender = new List<UIBigMapExpeditionRender>();
+        }
         mListSelectHeroes = new List<BigMapHeroValue>();
 
         UIGrid gridContent = UnityHelper.Get<UIGrid>(transform, "Canvas/ScrollView/Grid");
@@ -148,6 +150,7 @@ public class TavernChallengeExpeditionPopup : UIScriptBehaviour {
         }
 
         for (int i = 0; i < mListRender.Count; i++) {
+            mListRender[i].Value = 0;
             mListRender[i].gameObject.SetActive(i < soldierDatas.Count);
             if (i < soldierDatas.Count) {
                 mListRender[i].Data = soldierDatas[i];

@@ -273,7 +273,9 @@ public class UIBigMapExpedition : UIScriptBehaviour {
     /// 初始化士兵列表
     /// </summary>
     private void Initialize() {
-        mListRender = new List<UIBigMapExpeditionRender>();
+        if (mListRender == null) {
+            mListRender = new List<UIBigMapExpeditionRender>();
+        }
         mListSelectHeroes = new List<BigMapHeroValue>();
 
         UIGrid grid             = UnityHelper.Get<UIGrid>(transform, "Canvas/ScrollView/Grid");
@@ -301,6 +303,7 @@ public class UIBigMapExpedition : UIScriptBehaviour {
         }
 
         for (int i = 0; i < mListRender.Count; ++i) {
+            mListRender[i].Value = 0;
             mListRender[i].gameObject.SetActive(i < listSoldier.Count);
 
             if (i < listSoldier.Count) {

@@ -166,9 +166,12 @@ public class UIBigMapPalaceJoinMassExpedition : UIScriptBehaviour
 
     private void Initialize()
     {
-        // The list is recreated on every call, so the growth loop below always starts from zero.
-        // Each reply adds another set of render objects to the grid.
-        mListRender = new List<UIBigMapExpeditionRender>();
+        // The list is created once and kept, so the growth loop below only adds missing rows.
+        // Later replies reuse the existing render objects in the grid, each reset to none picked.
+        if (mListRender == null)
+        {
+            mListRender = new List<UIBigMapExpeditionRender>();
+        }
         UIGrid grid = UnityHelper.Get<UIGrid>(transform, "Canvas/ScrollView/Grid");
         GameObject render = AssetManager.LoadAtModule("BigMapExpeditionRender", "BigMap");
 
@@ -194,6 +197,7 @@ public class UIBigMapPalaceJoinMassExpedition : UIScriptBehaviour
 
         for (int i = 0; i < mListRender.Count; i++)
         {
+            mListRender[i].Value = 0;
             mListRender[i].gameObject.SetActive(i < list.Count);
             if (i < list.Count)
             {

@@ -151,7 +151,10 @@ public class UIBigMapPalaceLaunchMassExpedition : UIScriptBehaviour
 
     private void Initialize()
     {
-        mListRender = new List<UIBigMapExpeditionRender>();
+        if (mListRender == null)
+        {
+            mListRender = new List<UIBigMapExpeditionRender>();
+        }
         mListSelectHeroes = new List<BigMapHeroValue>();
         UIGrid grid = UnityHelper.Get<UIGrid>(transform, "Canvas/ScrollView/Grid");
         GameObject prefab = AssetManager.LoadAtModule("BigMapExpeditionRender", "BigMap");
@@ -177,6 +180,7 @@ public class UIBigMapPalaceLaunchMassExpedition : UIScriptBehaviour
 
         for (int i = 0; i < mListRender.Count; ++i)
         {
+            mListRender[i].Value = 0;
             mListRender[i].gameObject.SetActive(i < listSolider.Count);
             if (i < listSolider.Count)
             {
