@@ -194,6 +194,13 @@ public class UIBigMapQueueRender : UIItemRenderer
                 mProgressSprite.height = 26;
                 // These types get a full, static bar with a fixed label. Update stays disabled for
                 // them, so the bar has no timer.
+                UITweenBar bar = mProgressBar.GetComponent<UITweenBar>();
+
+                if (bar != null)
+                {
+                    bar.enabled = false;
+                }
+
                 mProgressBar.value = 1f;
                 mProgressType = 0;
                 mProgressLabel.alpha = 1f;
