@@ -99,7 +99,7 @@ public class UIBigMapResourceUseItemRenderer : UIItemRenderer
         // Shows the selected step out of the total; with 6 steps and value 0.4 the label reads
         // "2/5".
         mSliderValue.text = Mathf.Ceil((mSlider.value * (mSlider.numberOfSteps - 1))) + "/" + (mSlider.numberOfSteps - 1);
-        mBtnUse.isEnabled = (mSlider.value > 0);
+        mBtnUse.isEnabled = true;
 
     }
     void OnClickAdd() {
