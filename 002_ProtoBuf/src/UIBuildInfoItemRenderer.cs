@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -11,6 +12,7 @@ public class UIBuildInfoItemRenderer : UIItemRenderer
     /// </summary>
     protected GameObject mDescPrefab;       //描述项预制体
     private GameObject mItems;              //物品
+    private readonly List<GameObject> mRows = new List<GameObject>();
     private UILabel mLblLevel;
     private UILabel mLblNeedTimeTitle;      //时间标题
     private UILabel mLblNeedTime;           //时间
@@ -71,6 +73,9 @@ public class UIBuildInfoItemRenderer : UIItemRenderer
         if (mData == null)
             return;
         BuildInfoData info = (BuildInfoData) mData;
+        foreach (GameObject row in mRows)
+            Destroy(row);
+        mRows.Clear();
         // Levels above Config.MaxLevel skip every table lookup and only hide the base time label.
         if (info.level <= Config.MaxLevel)
         {
@@ -347,10 +352,9 @@ public class UIBuildInfoItemRenderer : UIItemRenderer
                     }
                     else if (info.isNext)
                     {
-                        // The Meeting case reads its gift from the arena table, not from the
-                        // meeting table.
-                        XmlArena arenaOld = XmlModel.Get<XmlArena>(info.level - 1);
-                        AddItem(XmlModel.Get<XmlEquip>(16).item_name, arenaOld.lvup_gift, "EXP", 2);
+                        // The Meeting case reads its gift from the meeting table.
+                        XmlMeeting meetingOld = XmlModel.Get<XmlMeeting>(info.level - 1);
+                        AddItem(XmlModel.Get<XmlEquip>(16).item_name, meetingOld.lvup_gift, "EXP", 2);
                     }
 
                     #endregion
@@ -519,9 +523,10 @@ public class UIBuildInfoItemRenderer : UIItemRenderer
     /// </summary>
     protected void AddItem(string type, string num, string name, int index, string spriteLabel = "")
     {
-        // The clone is parented under mItems, and nothing here removes older clones. Repeated
-        // commits therefore stack new rows over the old ones at the same slots.
+        // The clone is parented under mItems and recorded, so CommitData removes it before the
+        // next commit adds new rows.
         GameObject go = Instantiate(mDescPrefab) as GameObject;
+        mRows.Add(go);
         go.transform.parent = mItems.transform;
         go.transform.localScale = Vector3.one;
         // The index is 1-based, so index 1 sits at y = -32 and each step moves down 52 units.
