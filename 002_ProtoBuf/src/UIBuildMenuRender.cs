@@ -48,6 +48,7 @@ public class UIBuildMenuRender : UIItemRenderer
         // with a fixed sprite.
         string icon = "small_menu" + info.id;
         string name = info.name;
+        mTime = 0;
         switch (info.id)
         {
             case "1":
@@ -82,19 +83,18 @@ public class UIBuildMenuRender : UIItemRenderer
                     if (localValue.is_friend == 1)
                     {
                         icon = "small_menu20";
-                        // This writes info.name, but `name` was copied before the switch, so the
-                        // label shows the old name until the next commit.
-                        info.name = XmlModel.GetLanguage("place_fightf");
+                        // This writes info.name and also the local `name` that the label shows.
+                        name = info.name = XmlModel.GetLanguage("place_fightf");
                     }
                     else
                     {
-                        info.name = XmlModel.GetLanguage("place_attack");
+                        name = info.name = XmlModel.GetLanguage("place_attack");
                     }
                 }
                 break;
             case "14":
-                // mTime is set only when data is present. Otherwise it keeps its count from an
-                // earlier commit of this renderer.
+                // mTime is set only when data is present. Otherwise it stays at zero, as reset
+                // before the switch.
                 if (info.data != null)
                     mTime = (info.data as PlaceValue).cold_time;
                 break;
