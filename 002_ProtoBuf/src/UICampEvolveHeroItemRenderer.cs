@@ -74,7 +74,7 @@ public class UICampEvolveHeroItemRenderer : UIItemRenderer
             if (data.hero.status == 1)
             {
                 mLblTip.gameObject.SetActive(false);
-                mSpPriceBg.gameObject.SetActive(true);
+                mSpPriceBg.gameObject.SetActive(data.hero.star != xmlHero.star_max);
                 string[] starUpInfo = xmlHero.starup_cost.Split('|');
                 string[] priceInfo1 = starUpInfo[0].Split('_');
                 string[] priceInfo2 = starUpInfo[1].Split('_');
