@@ -49,6 +49,7 @@ public class UICircleContent : MonoBehaviour
             mInvalidRenderer = false;
             ClearChildren();
             CreateChildren();
+            mInvalidData = true;
         }
 
         if (mInvalidData)
