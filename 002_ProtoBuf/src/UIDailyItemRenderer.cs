@@ -341,6 +341,10 @@ public class UIDailyItemRenderer : UIItemRenderer
     /// </summary>
     void ClickEnter()
     {
+        if (mUnderPalaceModel.AllPalaceMap.Count == 0)
+        {
+            return;
+        }
         if (mUnderPalaceModel.AllPalaceMap[0].is_broken == 1)                                               // 挑战模式(正常挑战和自动挑战)
         {
             eventHandler("Click", mData);
