@@ -37,6 +37,8 @@ public class UIExpeditionFormationItemRenderer : UIItemRenderer
     private void OnClickItem( GameObject go )
     {
 
+        if (!(mData is FormationHeadData))
+            return;
         if ((mData as FormationHeadData).id > 0)
         {
             eventHandler("clickItem",mData);

@@ -95,4 +95,17 @@ public class ExpeditionTests : CityTest
         Assert.Equal("Sweep finished", TestSupport.Text(rows + "[2]/End"));
         BattleTests.NothingThrown();
     }
+
+    [Fact]
+    public void AStagesFormationShowsTheEnemyWhosePlacesATapLeavesAlone()
+    {
+        TestSupport.Click(MAP + "BackGround/builds/build2/Build");
+        TestSupport.Click(MAP + "ExpeditionPopup/Top/Formation");
+        string enemy = MAP + "ExpeditionFormationPopup(Clone)/Right/";
+        Assert.Equal("300", TestSupport.Text(enemy + "Lbl_power"));
+        // an enemy's place, then an empty one
+        TestSupport.Click(enemy + "Formationgroup/FormationItem2");
+        TestSupport.Click(enemy + "Formationgroup/FormationItem1");
+        BattleTests.NothingThrown();
+    }
 }
