@@ -216,9 +216,6 @@ public class UIExpeditionItemRenderer : UIItemRenderer
 				{
 					mList.gameObject.SetActive(false);
 					SetAddition(npc.buff_client,Color.green);
-					// Returns early, skipping the collider radius and hero icon steps below for
-					// this refresh.
-					return;
 				}else
 				{
 					mList.gameObject.SetActive(true);
