@@ -70,8 +70,13 @@ public class UIExpeditionSweepItemRenderer : UIActualSizeItemRenderer
 
                 GameObject itemGo = AssetManager.LoadAtControls("HeroExpItemRender") as GameObject;
 
-                // Adds hero children without clearing the old ones, so assigning data twice
-                // duplicates them.
+                // Removes the old hero children before adding the new ones.
+                for (int i = goHeroes.transform.childCount - 1; i >= 0; i--)
+                {
+                    Transform oldChild = goHeroes.transform.GetChild(i);
+                    oldChild.parent = null;
+                    Destroy(oldChild.gameObject);
+                }
                 for (int i = 0; i < value.value.hero_list.Length; i++)
                 {
                     GameObject heroGo = NGUITools.AddChild(goHeroes, itemGo);
