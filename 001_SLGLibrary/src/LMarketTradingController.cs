@@ -167,10 +167,7 @@ namespace SLGLibrary
 
             // Quota left for the market level (building 22000009), capped by silver and by free
             // granary space.
-            int Trading = (XmlModel.Get("XmlMarket", mCityModel.GetBuildDataById(22000009).clv) as XmlMarket).trading - this.mTrade;
-            this.mBuyMaxNum = GlobalModel.GetUser().silver < Trading ? GlobalModel.GetUser().silver : Trading;
-            int granray = (XmlModel.Get("XmlWarehouse", mCityModel.GetBuildDataById(22000003).clv) as XmlWarehouse).granary - GlobalModel.GetUser().forage;
-            this.mBuyMaxNum = this.mBuyMaxNum < granray ? this.mBuyMaxNum : granray;
+            this.UpdataBuyMaxNum();
             this.mBuySlider.value = (float)mBuyNum / (float)mBuyMaxNum;
             this.UpdateLblBuy();
         }

@@ -162,10 +162,7 @@ public class MarketTradingController : Controller
 		UpdataSaleMaxNum();
 		UpdateLblSale();
 		// Buy limit here is the remaining trade quota capped by silver and by granary room.
-		int num = (((XmlModel.Get("XmlMarket", mCityModel.GetBuildDataById(22000009).clv)) as  XmlMarket).trading - mTrade);
-        mBuyMaxNum = GlobalModel.GetUser().silver >= num ? num : GlobalModel.GetUser().silver; 
-		int room = (XmlModel.Get("XmlWarehouse", mCityModel.GetBuildDataById(22000003).clv + 1) as XmlWarehouse).granary - GlobalModel.GetUser().forage;
-		mBuyMaxNum = mBuyMaxNum >= room ? room : mBuyMaxNum;
+		UpdataBuyMaxNum();
 		mBuySlider.value = mBuyMaxNum != 0 ? (float)mBuyNum/(float)mBuyMaxNum : 0f;
 		UpdateLblBuy();
 	}
