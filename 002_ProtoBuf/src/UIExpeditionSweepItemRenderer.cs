@@ -73,9 +73,7 @@ public class UIExpeditionSweepItemRenderer : UIActualSizeItemRenderer
                 // Removes the old hero children before adding the new ones.
                 for (int i = goHeroes.transform.childCount - 1; i >= 0; i--)
                 {
-                    Transform oldChild = goHeroes.transform.GetChild(i);
-                    oldChild.parent = null;
-                    Destroy(oldChild.gameObject);
+                    NGUITools.Destroy(goHeroes.transform.GetChild(i).gameObject);
                 }
                 for (int i = 0; i < value.value.hero_list.Length; i++)
                 {
