@@ -242,7 +242,8 @@ public class UIFamilyActivityItemRenderer : UIItemRenderer
         {
             mLblState.text = XmlModel.GetLanguage("family_tianxiaTimeEnd");
             var xmlActivityOpen = XmlModel.Get<XmlActivityOpen>(4);
-            if (mModel.selfFamilyValue.familyVO.Level >= xmlActivityOpen.open_lv &&
+            if (mModel.selfFamilyValue.familyVO != null &&
+                mModel.selfFamilyValue.familyVO.Level >= xmlActivityOpen.open_lv &&
                 GlobalModel.GetUser().level >= xmlActivityOpen.lv_limit)
             {
                 mSprPoint.gameObject.SetActive(true);
@@ -312,7 +313,8 @@ public class UIFamilyActivityItemRenderer : UIItemRenderer
         {
             mLblState.text = XmlModel.GetLanguage("family_tianxiaTimeEnd");
             var xmlActivityOpen = XmlModel.Get<XmlActivityOpen>(8);
-            if (mModel.selfFamilyValue.familyVO.Level >= xmlActivityOpen.open_lv &&
+            if (mModel.selfFamilyValue.familyVO != null &&
+                mModel.selfFamilyValue.familyVO.Level >= xmlActivityOpen.open_lv &&
                 GlobalModel.GetUser().level >= xmlActivityOpen.lv_limit)
             {
                 mSprPoint.gameObject.SetActive(true);
