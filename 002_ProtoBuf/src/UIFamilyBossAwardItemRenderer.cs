@@ -34,10 +34,11 @@ public class UIFamilyBossAwardItemRenderer : UIItemRenderer
             var xmlFamilyBossAward = mData as XmlFamilyBossAward;
             mLblTime.text = xmlFamilyBossAward.award_grade;
             string[] array = xmlFamilyBossAward.award_1.Split('|');
+            mList.DataProvider = new ListCollection();
             for (var i = 0; i < array.Length; i++)
             {
-                // Entries are only ever added. The collection created in Start is never cleared
-                // here, so a second commit on the same row adds on top of the earlier entries.
+                // Each commit starts from a fresh collection, so a reused row shows only the
+                // entries of its current award tier.
                 mList.DataProvider.Add(array[i]);
             }
 
