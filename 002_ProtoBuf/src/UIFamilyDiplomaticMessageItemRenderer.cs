@@ -142,7 +142,7 @@ public class UIFamilyDiplomaticMessageItemRenderer : UIItemRenderer
 			mBtnRefresh.gameObject.SetActive(value.index == -1 ? true:false);
 			mLblMessage.gameObject.SetActive(value.index == -1 ? false:true);
 			// This overrides the place flag set above, so a -1 row never shows it.
-			mLblPlaceFlag.gameObject.SetActive(value.index == -1 ? false:true);
+			mLblPlaceFlag.gameObject.SetActive(value.index == -1 ? false:value.family_id != 0);
 			mBtnOriginal.gameObject.SetActive(value.index == -1 ? false:true);
 			// Disabling the collider keeps the refresh row from taking clicks meant for a message.
 			mBox.enabled = value.index == -1 ? false:true;
