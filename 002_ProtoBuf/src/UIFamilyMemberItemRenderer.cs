@@ -38,11 +38,11 @@ public class UIFamilyMemberItemRenderer : UIItemRenderer
     void OnClickItem(GameObject go)
     {
         // A click on the player's own row sends nothing.
-        if ((mData as FamilyMemberInfoValue).User_id == GlobalModel.GetUser().id)
+        if (mData is FamilyMemberInfoValue && (mData as FamilyMemberInfoValue).User_id == GlobalModel.GetUser().id)
         {
             return;
         }
-        eventHandler("clickMember", (mData as FamilyMemberInfoData).value);
+        eventHandler("clickMember", mData);
     }
     protected override void CommitData()
     {

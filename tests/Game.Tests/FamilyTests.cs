@@ -213,6 +213,26 @@ public class FamilyTests : CityTest
     }
 
     [Fact]
+    public void AClickOnAnotherMembersRowThrowsNothingInTheListOrThePowerList()
+    {
+        const string MEMBERS = "Index/FamilyMemberListPopup(Clone)/";
+        const string OFFICER = MEMBERS + "Group2/Tween/Grid/FamilyMemberItemRenderer(Clone)";
+        CreateLegion();
+        TestSupport.Click(OWN + "FamilyCenterControls/Button2");
+        Assert.Equal("Bo Chen", TestSupport.Text(OFFICER + "/Name"));
+        TestSupport.Click(OFFICER);
+        TestSupport.Click(MEMBERS + "Background/Close");
+        TestSupport.Frames(() => Engine.Find(MEMBERS) == null);
+
+        // the profile's members come by power (12-41)
+        TestSupport.Click(OWN + "FamilyCenterControls/Button3");
+        TestSupport.Click("Index/FamilyPublicInformationPopup(Clone)/FamilyControls/Button2");
+        Assert.Equal("1,200", TestSupport.Text(OFFICER + "/Power"));
+        TestSupport.Click(OFFICER);
+        BattleTests.NothingThrown();
+    }
+
+    [Fact]
     public void AJoinedLegionShowsItsNameOnItsOwnPage()
     {
         TestSupport.Click(LIST + "FamilyList/List/item0/Normal/Join");
