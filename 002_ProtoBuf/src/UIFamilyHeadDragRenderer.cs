@@ -26,6 +26,7 @@ public class UIFamilyHeadDragRenderer : UIDragDropItem
     protected override void OnDragDropRelease(GameObject surface)
     {
         base.OnDragDropRelease(surface);
+        if (surface == null) return;
         UIGeneralsDragDropSurface target = surface.GetComponent<UIGeneralsDragDropSurface>();
         UIFamilyDesignCardRenderer target2 = surface.GetComponent<UIFamilyDesignCardRenderer>();
         // A drop on a card uses the slot surface of the card's parent. Both paths send the same

@@ -30,7 +30,8 @@ public class UIGeneralsHeadDragRenderer : UIDragDropItem
 	{
 		base.OnDragDropRelease (surface);
 
-        // surface is assumed not to be null here.
+        // surface is null when the head is released over empty space.
+        if (surface == null) return;
         UIGeneralsDragDropSurface position = surface.GetComponent<UIGeneralsDragDropSurface>();
         UIGeneralsDesignCardRenderer itemData = surface.GetComponent<UIGeneralsDesignCardRenderer>();
 
@@ -45,7 +46,12 @@ public class UIGeneralsHeadDragRenderer : UIDragDropItem
 
                     mModel.RequestCounsellor(val.hero.hero_id,posiNow-20);
                 }else{
-                    mModel.DoChangePosition(val.hero.hero_id, posiNow , 1,mGlobalModel.currentFormId);
+                    if(val.hero.is_counsellor >0)
+                    {
+                        LabelAlert.Show(XmlModel.GetLanguage("6_6"),null,1.5f,888);
+                    }else{
+                        mModel.DoChangePosition(val.hero.hero_id, posiNow , 1,mGlobalModel.currentFormId);
+                    }
                 }
             }else{
                 int posi = position.position;
