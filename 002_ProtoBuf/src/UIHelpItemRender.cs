@@ -25,10 +25,15 @@ public class UIHelpItemRender : UIItemRenderer {
     protected override void CommitData() {
         if (mData is List<XmlHelp>) {
             mDatas = mData as List<XmlHelp>;
+            for (int i = mGrid.transform.childCount - 1; i >= 0; i--) {
+                Transform child = mGrid.transform.GetChild(i);
+                child.parent = null;
+                Destroy(child.gameObject);
+            }
             if (mDatas.Count > 0) {
                 mLbTitle.text = mDatas[0].option_explain;
-                // Buttons are added on every commit and never removed, so setting Data again adds
-                // duplicates.
+                // Buttons from the previous commit are removed above, then rebuilt for the current
+                // list.
                 for (int index = 0; index < mDatas.Count; index++) {
                     GameObject go = Instantiate(mButtonPrefab) as GameObject;
                     go.transform.parent = mGrid.transform;
