@@ -165,7 +165,7 @@ public class UIHeroCaptiveItemRenderer : UIItemRenderer
         PrisonCaptiveListValue captive = mData as PrisonCaptiveListValue;
 
         //显示UI
-        foreach (Transform t in this.GetComponentsInChildren<Transform>())
+        foreach (Transform t in this.GetComponentsInChildren<Transform>(true))
             t.gameObject.SetActive(true);
         //显示数据
         mObjLbNone.SetActive(false);

@@ -161,6 +161,21 @@ public class PlacesTests : CityTest
     }
 
     [Fact]
+    public void AScoutFillsTheEmptyCaptivePlaceWithAHeroTakenSince()
+    {
+        TestSupport.Menu("WarHall", "menu1");
+        string list = "Index/City/ModulePanel/WarHall/TabView2/mHeroList/";
+        TestSupport.Click("Index/City/ModulePanel/WarHall/TabView/listContent/item2/mToggle");
+        Assert.Equal("No hero of yours is held.", TestSupport.Text(list + "item2/mObjLbNone", "No hero of yours is held."));
+        TestSupport.Click(list + "item0/mBtnSnoop");
+        TestSupport.Click("Index/Alert(Clone)/btnYes");
+        // the scout's reply (3-15) holds a third captive: the place that was empty shows him
+        Assert.Equal("Held by Rowan Fell", TestSupport.Text(list + "item2/mLbEnemy", "Held by Rowan Fell"));
+        Assert.True(TestSupport.WaitFor(list + "item2/mLbEnemy").activeInHierarchy);
+        Assert.False(Engine.Find(list + "item2/mObjLbNone").activeSelf);
+    }
+
+    [Fact]
     public void ALevyRaisesTheDaysCountAndTenLeviesAskForGold()
     {
         More("ForceCollection");
