@@ -134,6 +134,7 @@ public class UIItemItemRenderer : UIItemRenderer
     {
         // Undo any rotation left on the shared icon by earlier data.
         mIcon.transform.localEulerAngles = Vector3.zero;
+        UpdateManager.GetInstance().RemoveTimerHandler(UpdateTime);
 
         // Hide the star strip first; only the rune paths turn it back on through AddStar.
         if (RunesStar != null)
@@ -678,6 +679,7 @@ public class UIItemItemRenderer : UIItemRenderer
     {
         if (xml != null)
         {
+            SetVisiable(true, num);
             if (xml is XmlGuildBox)
             {
                 mIcon.spriteName = (xml as XmlGuildBox).box_icon.ToString();
