@@ -297,7 +297,7 @@ public class UIMailBigMapDetailItemRenderer : Controller
                     }                    
 
                     foreach(PersonMailInfoValue it2 in value5){
-                        for (j = 0; j < it2.soldier.Length; j++)
+                        for (j = 0; it2.soldier != null && j < it2.soldier.Length; j++)
                         {
                             if (it2.soldier[j].num > 0)
                             {

@@ -104,4 +104,18 @@ public class MailTests : CityTest
         Assert.Equal("Ivy Pike", TestSupport.Text(list + "item0/Name", "Ivy Pike"));
         Assert.Single(GlobalModel.GetInstance().BlackMemberList);
     }
+
+    [Fact]
+    public void AThroneWarReportAddsUpASideWhoseOwnMarchHasNoSoldierData()
+    {
+        // the attackers are the player (no soldier data) and Cora Vale (30 Lv.2 infantry lost)
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Mail");
+        TestSupport.Click(MAIL + "View/tabMenu/TabZhan");
+        TestSupport.Click(MAIL + "View/simple/ScrollView1/ListContent/item3");
+        Transform rows = TestSupport.WaitFor(MAIL + "MailBigMapDetailPopup(Clone)/BattleBrief/Attack/Detail/Grid").transform;
+        TestSupport.Frames(() => rows.childCount == 5);
+        Assert.Equal("[ffffff]500", rows.GetChild(0).Find("Value").GetComponent<UILabel>().text);
+        Assert.Equal("[ffffff]Lv.2Infantry：", rows.GetChild(4).Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("[ffffff]30", rows.GetChild(4).Find("Value").GetComponent<UILabel>().text);
+    }
 }
