@@ -24,18 +24,20 @@ public class UIMailBigMapDetailTextItemRenderer : UIItemRenderer
 		{
 			MailBigMapDetailTextItemValue value = mData as MailBigMapDetailTextItemValue;
 			// Title rows write only the centred label, and text rows write only Title/Value.
-			// Because renderers are reused, a row switching kinds can keep the other labels' old
-			// text.
+			// Because renderers are reused, each kind clears the other kind's labels.
 			mSprLine.gameObject.SetActive(!value.isLast);
 			//是否为标题
 			if(value.isTitle)
 			{
 				mLblCenterTitle.text = "[ffff00]"+value.title;
+				mLblTitle.text = string.Empty;
+				mLblValue.text = string.Empty;
 			}
 			else
 			{
 				//文本
 				mLblValue.text = string.Empty;
+				mLblCenterTitle.text = string.Empty;
 				//1为黄  2红色  其他白
 				string typeColor = "[ffffff]";
 				// Colour codes: 1 is yellow, 2 is red, and any other value is white.
