@@ -466,7 +466,7 @@ public class MailSystemDetailPopup : Popup
                                             // or index 3 for type 7, and its count from index 4.
                                             if (soldier.Length == 5)
                                             {
-                                                SetXmlDesc(soldier[0] != "7" ? int.Parse(soldier[1]) : int.Parse(soldier[3]), int.Parse(soldier[4]));
+                                                SetXmlDesc(soldier[1] != "7" ? int.Parse(soldier[1]) : int.Parse(soldier[3]), int.Parse(soldier[4]));
                                             }
                                             else
                                             {

@@ -121,7 +121,7 @@ public class UIMailBigMapDetailItemRenderer : Controller
             }
             else if (battleSide == BattleSide.Defense)
             {
-                mPersonMailInfoValue = mData.dkinfo[0];
+                mPersonMailInfoValue = mData.dkinfo != null ? mData.dkinfo[0] : null;
                 mLblTitle.text = XmlModel.GetLanguage("mali_fangyufang");
                 if (mIsKingBattle)
                 {

@@ -153,7 +153,7 @@ public class UIMailHeadItemRenderer : UIItemRenderer
 					}
 					else if(bEmailXml.id == 36010025)
 					{
-						if(mapValue.akinfo != null)
+						if(mapValue.dkinfo != null)
 						{
 							mLblMailDesc.text = string.Format(bEmailXml.content,"["+mapValue.dkinfo[0].userinfo.nickname+"]");
 						}
@@ -322,7 +322,7 @@ public class UIMailHeadItemRenderer : UIItemRenderer
 											string[] strTexts = items1[0].Split(',');
 											if(strTexts.Length==5)
 											{
-												SetXmlDesc(strTexts[0]=="7"?int.Parse(strTexts[3]):int.Parse(strTexts[1]),int.Parse(strTexts[4]));
+												SetXmlDesc(strTexts[1]=="7"?int.Parse(strTexts[3]):int.Parse(strTexts[1]),int.Parse(strTexts[4]));
 											}
 											else
 											{
@@ -433,7 +433,7 @@ public class UIMailHeadItemRenderer : UIItemRenderer
 					}
 				}
 				// A null file_content hides the attachment panel. An empty array shows the panel
-				// but does not replace DataProvider, so the previous row's items can remain.
+				// with an empty DataProvider.
 				if(emailValue.emailValue.file_content == null)
 				{
 					fujian.gameObject.SetActive(false);
@@ -452,6 +452,10 @@ public class UIMailHeadItemRenderer : UIItemRenderer
 						}
 						
 				    	mItemContent.DataProvider = data;
+					}
+					else
+					{
+						mItemContent.DataProvider = new ListCollection();
 					}
 					
 				}

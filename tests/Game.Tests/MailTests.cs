@@ -118,4 +118,19 @@ public class MailTests : CityTest
         Assert.Equal("[ffffff]Lv.2Infantry：", rows.GetChild(4).Find("Title").GetComponent<UILabel>().text);
         Assert.Equal("[ffffff]30", rows.GetChild(4).Find("Value").GetComponent<UILabel>().text);
     }
+
+    [Fact]
+    public void AReportWithNoDefenderAndAOneItemRewardShowTheirRows()
+    {
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Mail");
+        Assert.Equal("Your arena reward: Peace Shield (8h) x 2", TestSupport.Text(MAIL + "View/simple/ScrollView/ListContent/item2/System/desc"));
+        TestSupport.Click(MAIL + "View/simple/ScrollView/ListContent/item2");
+        Assert.Equal("Your arena reward: Peace Shield (8h) x 2", TestSupport.Text(MAIL + "MailSystemDetailPopup(Clone)/NormalMail/Desc/Label"));
+        TestSupport.Click(MAIL + "MailSystemDetailPopup(Clone)/close");
+        TestSupport.Click(MAIL + "View/tabMenu/TabZhan");
+        Assert.Equal("Battle report", TestSupport.Text(MAIL + "View/simple/ScrollView1/ListContent/item4/Other/name"));
+        TestSupport.Click(MAIL + "View/simple/ScrollView1/ListContent/item4");
+        Assert.Equal("You fought [Bob Stone] - victory (X:0 Y:0)", TestSupport.Text(MAIL + "MailBigMapDetailPopup(Clone)/ResourceMail/Label"));
+        Assert.Equal("Defender", TestSupport.Text(MAIL + "MailBigMapDetailPopup(Clone)/BattleBrief/Defense/Title/Label"));
+    }
 }
