@@ -64,8 +64,8 @@ public class UIMarketArmsItemRender : UIItemRenderer
             for (int i = 0; i < items.Count; i++)
             {
                 // Both conditions must hold, so a match happens only when the munition's item_id
-                // is itself 0.
-                if (items[i].item_id == mItemValue.value.item_id && items[i].item_id == 0)
+                // is nonzero.
+                if (items[i].item_id == mItemValue.value.item_id && items[i].item_id != 0)
                 {
                     mBtn.isEnabled = true;
                     break;

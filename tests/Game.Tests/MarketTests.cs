@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // The market (job 11), as the Player enters it from the Market building's menu: weapons for silver (7-1,
-// 7-2) and grain traded for silver (7-3, 7-4)
+// 7-2), grain traded for silver (7-3, 7-4) and munitions held exchanged (7-5, 7-6)
 [Collection("Engine")]
 public class MarketTests : CityTest
 {
@@ -77,5 +77,17 @@ public class MarketTests : CityTest
         Assert.Equal("9000", TestSupport.Text(weapons + "Button/LblGoldNum", "9000"));
         TestSupport.Click(weapons + "Button");
         Assert.Equal("Silver: [FF0000]4,200[-]/9,000", TestSupport.Text("Index/BigMapResourceUsePopup(Clone)/Desc", "Silver: [FF0000]4,200[-]/9,000"));
+    }
+
+    [Fact]
+    public void AMunitionThePlayerHoldsIsExchanged()
+    {
+        TestSupport.Click(MARKET + "TabView/listContent/item3/mToggle");
+        string button = MARKET + "TabView3/ScrollView/ListContent/item0/Button";
+        // the bundle of arrows is held (5-1): its row offers the exchange (7-6)
+        TestSupport.Frames(() => Engine.Find(button) != null && Engine.Find(button).GetComponent<UIButton>().isEnabled);
+        Assert.True(TestSupport.WaitFor(button).GetComponent<UIButton>().isEnabled);
+        TestSupport.Click(button);
+        Assert.Equal("Traded!", TestSupport.Text("Index/LabelAlert(Clone)/label"));
     }
 }
