@@ -67,6 +67,8 @@ public class UITavernSummonItemRenderer : UIItemRenderer
             // only entries with exactly three '_' parts are shown, and entries past the third are
             // ignored.
             string[] detailClient = xml.details_client.Split('|');
+            mLblDetail1.text = mLblDetail2.text = mLblDetail3.text = string.Empty;
+            RefreshStar(mGrid1, stars1, 0); RefreshStar(mGrid2, stars2, 0); RefreshStar(mGrid3, stars3, 0);
             for (int i = 0; i < detailClient.Length; i++)
             {
                 string[] detailArr = detailClient[i].Split('_');

@@ -48,6 +48,21 @@ public class TavernTests : CityTest
     }
 
     [Fact]
+    public void AHeroShownInAnotherHerosSummonRowKeepsNoneOfHisDetail()
+    {
+        Tab(1);
+        string summon = T + "TabView1/";
+        string row = summon + "EquipmentPanel/ScrollView/ListContent/item0/";
+        Assert.Equal("Rides down archers", TestSupport.Text(row + "Add/Add1"));
+
+        // the recruited heroes (TabHas on, TabNull off): Marcus takes Bran's row, and has no detail
+        TestSupport.Click(summon + "popupLists/tabMenu/TabHas");
+        TestSupport.Click(summon + "popupLists/tabMenu/TabNull");
+        Assert.Equal("Marcus", TestSupport.Text(row + "Body/lbName", "Marcus"));
+        Assert.Equal("", Engine.Find(row + "Add/Add1").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
     public void AChallengerBehindAnUnbeatenOneIsLocked()
     {
         Tab(2);
