@@ -77,13 +77,17 @@ public class UITimeQueueItemRenderer : MonoBehaviour
             Initialize();
         }
         mData = data;
-        CityModel cityMdl = ModelManager.GetModel<CityModel>();
-        int lv = cityMdl.GetBuildDataById(data.qid).clv;
 
         if (mData != null)
         {
+            CityModel cityMdl = ModelManager.GetModel<CityModel>();
+            int lv = cityMdl.GetBuildDataById(mData.qid).clv;
             mMaxTime = cityMdl.GetBuildMaxTime(mData.qid, lv, 0);
             StartColdTime();
+        }
+        else
+        {
+            UpdateManager.GetInstance().RemoveTimerHandler(UpdateColdTimer);
         }
     }
 
