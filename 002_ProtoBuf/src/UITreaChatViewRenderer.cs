@@ -37,6 +37,8 @@ public class UITreaChatViewRenderer : Script {
 	
 	private int mHeight;
 	
+	private float mStartY;
+	
 	private ChatModel mModel;
 	
 	protected override void Start() {
@@ -51,6 +53,7 @@ public class UITreaChatViewRenderer : Script {
 			mParent = UnityHelper.GetObject(transform, "List").transform;
 		}
 		MAX_HEIGHT = (int)GetComponent<UIPanel>().GetViewSize().y;
+		mStartY = transform.localPosition.y;
 		mMsgList = new Queue<UIChatItemRenderer>();
 	}
 	
@@ -99,11 +102,11 @@ public class UITreaChatViewRenderer : Script {
 		mHeight += data_scrip.lbMsg.height + data_scrip.background.height - data_scrip.lbMsg.fontSize;
 		//添加自动滚动
 		if (mHeight > MAX_HEIGHT) {
-			// Scroll distance is the overflow modulo the view height, added to the current panel
-			// position.
-			int Heigh = mHeight % MAX_HEIGHT;
+			// Scroll target is the total overflow past the view height, measured from the panel's
+			// starting position.
+			int Heigh = mHeight - MAX_HEIGHT;
 			SpringPanel.Begin(gameObject, new Vector3(transform.localPosition.x
-				, transform.localPosition.y + Heigh), 10f);
+				, mStartY + Heigh), 10f);
 		}
 	}
 	
