@@ -248,6 +248,7 @@ public class UIWallExpeditionSelectHero : UIScriptBehaviour
 		if(mIsStart)
 		{
 			ResetHerosData();
+			List<BigMapHeroValue> selected = new List<BigMapHeroValue>();
 			if(list == null || list.Count == 0)
 			{
 				for (int i = 0; i < mDataProvider.Count; i++)
@@ -267,12 +268,14 @@ public class UIWallExpeditionSelectHero : UIScriptBehaviour
 						{
 							hero.isSelected = true;
 							mDataProvider.UpdateItem(hero);
+							selected.Add(hero);
+							break;
 						}
 					}
 				}
 			}
 			// A copy is kept so later picks do not alter the caller's list.
-			mSelectHeroes = list != null ? new List<BigMapHeroValue>(list) : new List<BigMapHeroValue>();
+			mSelectHeroes = selected;
 
 			UpdateHead();
 			UpdateAttribute();
