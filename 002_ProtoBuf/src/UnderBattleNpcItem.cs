@@ -39,13 +39,15 @@ public class UnderBattleNpcItem:UIAutoCommitBehaviour
     }
     private void CreatePlayer(GameObject prefab)
     {
+        UIActionAnimation old;
+        if (mSoldiers.TryGetValue(0, out old) && old != null)
+            GameObject.Destroy(old.gameObject);
         GameObject go = GameObject.Instantiate(prefab) as GameObject;
         go.transform.parent = transform;
 		go.transform.localScale = new Vector3(0.9f,0.9f,0.9f);//副本斗将暂时缩小图片大小
         go.transform.localPosition = new Vector3(0, 50, 0);
-        // Dictionary.Add throws on a repeated key, so a second commit on the same item would fail
-        // here.
-        mSoldiers.Add(0, go.GetComponent<UIActionAnimation>());
+        // A repeated commit on the same item replaces the previous model here.
+        mSoldiers[0] = go.GetComponent<UIActionAnimation>();
     }
     public object Data
     {
