@@ -546,7 +546,7 @@ public class WallEmView : Controller
             return;
         }
 
-        // The saved shares of all teams share a 100 budget here. Once it is used up, remaining
+        // The saved shares of the current team share a 100 budget here. Once it is used up, remaining
         // types get 0.
         int scale = 100;//总比例
 
@@ -556,6 +556,7 @@ public class WallEmView : Controller
             WallSoliderData render = mListRender[i].Data as WallSoliderData;
             for (int j = 0; j < mWallModel.mWallDataInfoVO.team.Length; j++)
             {
+                if (mWallModel.mWallDataInfoVO.team[j].teamid != mWallModel.mCurrentGroupId) continue;
                 if (mWallModel.mWallDataInfoVO.team != null)
                 {
                     if (mWallModel.mWallDataInfoVO.team.Length > 0)
@@ -575,9 +576,9 @@ public class WallEmView : Controller
                                         break;
                                     }
                                 }
-                                // A full pass over four entries without a match leaves k at 4, and
-                                // the type's share is reset to zero.
-                                if (k == 4)
+                                // A full pass over the entries without a match leaves k at the array
+                                // length, and the type's share is reset to zero.
+                                if (k == mWallModel.mWallDataInfoVO.team[j].soldier.Length)
                                 {
                                     mListRender[i].Value = 0;
                                     render.useNum = 0;

@@ -35,6 +35,18 @@ public class WallTests : CityTest
     }
 
     [Fact]
+    public void TheDefenceTabShowsTheFirstTeamsSavedShares()
+    {
+        TestSupport.Click(WALL + "TabView/listContent/item1/mToggle");
+        // team 1 keeps 40/30/20/10 (34-1); teams 2 and 3, saved with no soldiers, leave them alone
+        string rows = WALL + "TabView1/SoldierSelectView/ScrollView/Grid/WallExpeditionRender";
+        Assert.Equal("40 %", TestSupport.Text(rows + "/Count/Label", "40 %"));
+        Assert.Equal("30 %", TestSupport.Text(rows + "[1]/Count/Label"));
+        Assert.Equal("10 %", TestSupport.Text(rows + "[3]/Count/Label"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheRefugeTakesOnlyChosenSoldiers()
     {
         TestSupport.Click(WALL + "TabView/listContent/item2/mToggle");
