@@ -50,7 +50,6 @@ public class WallFriendDefendView : Controller
         {
             mModel.AddObserver("Get_Wall_Friend_Defend_List_Succ", OnInitWallFriendDefendData);
             mModel.AddObserver("ReturnDefendArmySuccess", OnReturnArmySuccess);
-            mModel.ResquetGetWallFriendDefendInfo();
         }
         mLbNoFriendDesc.text = XmlModel.GetLanguage("wall_nofrienddefend");
 
@@ -86,6 +85,11 @@ public class WallFriendDefendView : Controller
         lbSoldirListTitle.text = XmlModel.GetLanguage("wall_friendsolidertitle");
         mSoldierList.ItemRenderer = AssetManager.LoadAtModule("TreatSoldierInfoItemRenderer", "Training/item");
         mSoldierList.DataProvider = new ListCollection();
+
+        if (mModel != null)
+        {
+            mModel.ResquetGetWallFriendDefendInfo();
+        }
     }
 
 
