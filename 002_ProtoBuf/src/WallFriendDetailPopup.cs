@@ -144,6 +144,11 @@ public class WallFriendDetailPopup : UIScriptBehaviour
 		}
 		else
 		{
+			for (int i = 0; i < mSoldiers.Count; i++)
+			{
+				mSoldiers[i].gameObject.SetActive(false);
+			}
+
 			mNoSoliderLabel.gameObject.SetActive(true);
 		}
 	}
