@@ -144,6 +144,7 @@ public class WallModel : Model
 			// instead.
 			if(mWallDataInfoVO == null)
 			{
+				mTrainingModel.RemoveOnceObserver("ArenaView");
 				LabelAlert.Show(XmlModel.GetLanguage("wall_defenderror"),null,  1.5F, 888);
 				ResquetGetWallInfo( 0);
 
@@ -208,6 +209,10 @@ public class WallModel : Model
 			mBigMapModel.DoGetGoOutHero();
 
 			mTrainingModel.OpenArenaView( EArenaType.City);
+		}
+		else
+		{
+			mTrainingModel.RemoveOnceObserver("ArenaView");
 		}
 	}
 
@@ -442,7 +447,7 @@ public class WallModel : Model
 							// match keep their last flag.
 							break;
 						}
-						else
+						else if(!defendHeros.Contains(bigMapHero))
 						{
 							bigMapHero.isSelected = false;
 							
