@@ -140,8 +140,12 @@ public class WarHallCaptiveView : MonoBehaviour
     /// <param name="obj"></param>
     private void OnFastClearCD(object obj)
     {
+        // The speed-up applies only while FastSnoop is tracking a captive.
+        if (mLastFastData == null)
+        {
+            return;
+        }
         SFastClearCD data = (SFastClearCD)obj;
-        // This relies on FastSnoop having set mLastFastData before any speed-up is applied.
         mCityModel.RequestSpeedqueue(mLastFastData.uid, FastSnoopType, data.itemID, data.number, data.buyFlag, 0);
     }
 

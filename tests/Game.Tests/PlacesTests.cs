@@ -176,6 +176,30 @@ public class PlacesTests : CityTest
     }
 
     [Fact]
+    public void TheWarHallsUpgradeIsSpedUpForGoldAfterItsCaptivesWereSeen()
+    {
+        TestSupport.Menu("Town", "menu0");
+        TestSupport.SpeedUp("Town");
+        string hall = "Index/City/ModulePanel/WarHall/";
+        TestSupport.Menu("WarHall", "menu1");
+        TestSupport.WaitFor(hall + "TabView0/Info/NowInfo/level");
+        TestSupport.Click(hall + "TabView0/Build/btnUpGrade");
+        TestSupport.Click(hall + "TabView0/UpgradeCost/UpgradeBtn");
+        TestSupport.Frames(() => Engine.Find("Index/City/ModulePanel/WarHall") == null);
+        TestSupport.Menu("WarHall", "menu1");
+        TestSupport.Click(hall + "TabView/listContent/item2/mToggle");
+        Assert.Equal("Held by Max Hale", TestSupport.Text(hall + "TabView2/mHeroList/item0/mLbEnemy"));
+        // back on the building's tab, its upgrade is sped up through the speed-up popup, for gold: the
+        // captives' tab, which scouts nothing, hears it too
+        TestSupport.Click(hall + "TabView/listContent/item0/mToggle");
+        TestSupport.Click(hall + "TabView0/Build/btnClear");
+        TestSupport.Click("Index/FastPopup(Clone)/mGemClear/btnGem");
+        TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
+        Assert.Equal("Lv.2", TestSupport.Text(BUILDS + "WarHall/Info/lbLevel", "Lv.2"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void ALevyRaisesTheDaysCountAndTenLeviesAskForGold()
     {
         More("ForceCollection");
