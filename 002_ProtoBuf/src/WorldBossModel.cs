@@ -59,10 +59,11 @@ public class WorldBossModel : Model
     }
 
     /// <summary>
-    /// Only the first RefreshBoss sends changeWorldBossState. Later refreshes send only
-    /// openWorldBoss. The end callbacks send false themselves.
+    /// The first RefreshBoss sends changeWorldBossState. Later refreshes send it only when the
+    /// state differs from the last one sent. The end callbacks send false themselves.
     /// </summary>
     private bool mIsState = true;
+    private bool mLastState = false;
 
     // 请求异次元幻境面板
     public void RequestOpenWorldBoss() { mSocketManager.PushMessage(14, 1, null); }
@@ -83,11 +84,13 @@ public class WorldBossModel : Model
     /// </summary>
     private void RefreshBoss()
     {
-        if (mIsState)
+        // For example, Open_flag 1 with buy_proc 9 gives true, and buy_proc 10 gives false.
+        bool state = mBossValue.Open_flag == 1 && mBossValue.buy_proc < MAX_BUY_ATTACK;
+        if (mIsState || state != mLastState)
         {
             mIsState = false;
-            // For example, Open_flag 1 with buy_proc 9 gives true, and buy_proc 10 gives false.
-            NotifyAnObserver("changeWorldBossState", mBossValue.Open_flag == 1 && mBossValue.buy_proc < MAX_BUY_ATTACK);
+            mLastState = state;
+            NotifyAnObserver("changeWorldBossState", state);
         }
         NotifyAnObserver("openWorldBoss", mBossValue);
     }
@@ -208,6 +211,7 @@ public class WorldBossModel : Model
         BossEndRewardData = valueData;
         NotifyAnObserver("showWorldBossEnd", valueData);
         NotifyAnObserver("changeWorldBossState", false);
+        mLastState = false;
         // The end notices go out first, and then the panel and ranking are requested again after
         // the boss dies.
         RequestOpenWorldBoss();
@@ -223,6 +227,7 @@ public class WorldBossModel : Model
         ActivityEndData = valueData;
         NotifyAnObserver("showWorldBossEnd", valueData);
         NotifyAnObserver("changeWorldBossState", false);
+        mLastState = false;
         RequestOpenWorldBoss();
         RequestGetTopList();
     }
