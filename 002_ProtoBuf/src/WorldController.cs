@@ -39,6 +39,8 @@ public class WorldController : Controller
         clipRegion.z = Config.RealWidth;
         clipRegion.w = Config.RealHeight;
         panel.baseClipRegion = clipRegion;
+        mMaxX = (2048 - Config.RealWidth) / 2f;
+        mMaxY = (1366 - Config.RealHeight) / 2f;
         UIEventListener.Get(mBuildTransform.gameObject).onClick = OnClickMap;
 
         mBuildPrefab = Load("WorldBuild");
