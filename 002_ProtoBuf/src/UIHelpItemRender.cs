@@ -26,9 +26,7 @@ public class UIHelpItemRender : UIItemRenderer {
         if (mData is List<XmlHelp>) {
             mDatas = mData as List<XmlHelp>;
             for (int i = mGrid.transform.childCount - 1; i >= 0; i--) {
-                Transform child = mGrid.transform.GetChild(i);
-                child.parent = null;
-                Destroy(child.gameObject);
+                NGUITools.Destroy(mGrid.transform.GetChild(i).gameObject);
             }
             if (mDatas.Count > 0) {
                 mLbTitle.text = mDatas[0].option_explain;
