@@ -39,6 +39,8 @@ public class WorldController : Controller
         clipRegion.z = Config.RealWidth;
         clipRegion.w = Config.RealHeight;
         panel.baseClipRegion = clipRegion;
+        // The map is 2048x1366; for a 1136 wide screen the centre may move at most (2048-1136)/2 =
+        // 456 sideways.
         mMaxX = (2048 - Config.RealWidth) / 2f;
         mMaxY = (1366 - Config.RealHeight) / 2f;
         UIEventListener.Get(mBuildTransform.gameObject).onClick = OnClickMap;
@@ -235,23 +237,18 @@ public class WorldController : Controller
 
     public void MoveToBuild(int id)
     {
-        // The map is 2048x1366; for a 1136 wide screen the centre may move at most (2048-1136)/2 =
-        // 456 sideways.
-        float maxX = (2048 - Config.RealWidth) / 2f;
-        float maxY = (1366 - Config.RealHeight) / 2f;
-
         XmlBuild xml = ModelManager.GetModel<CityModel>().GetXmlById(id);
         float x = xml.x;
         float y = xml.y;
-        if (xml.x > 0 && xml.x > maxX)
-            x = maxX;
-        else if (xml.x < 0 && xml.x < -maxX)
-            x = -maxX;
+        if (xml.x > 0 && xml.x > mMaxX)
+            x = mMaxX;
+        else if (xml.x < 0 && xml.x < -mMaxX)
+            x = -mMaxX;
 
-        if (xml.y > 0 && xml.y > maxY)
-            y = maxY;
-        else if (xml.y < 0 && xml.y < -maxY)
-            y = -maxY;
+        if (xml.y > 0 && xml.y > mMaxY)
+            y = mMaxY;
+        else if (xml.y < 0 && xml.y < -mMaxY)
+            y = -mMaxY;
 
         // The map moves by the negative of the city position so that the city ends up at the
         // screen centre, held within the map's edges.
