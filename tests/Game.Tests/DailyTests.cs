@@ -100,7 +100,11 @@ public class DailyTests : CityTest
     [Fact]
     public void ATreasureMapOpensARoomButAMapForAFullTeamCannotBeDugAlone()
     {
-        Row("item2");
+        // the row asks for the maps again (32-13) and marks itself with the answer, which rebinds the map
+        // list on the first map: a map picked before it comes is unpicked
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/RNavigations/Daily");
+        TestSupport.WaitFor(DAILY + "item2/btnEnter/Tip");
+        TestSupport.Click(DAILY + "item2/btnEnter");
         string maps = "Index/City/ModulePanel/TreasureMap/";
         Assert.Equal("Maps: 2", TestSupport.Text(maps + "MapPanel/Bottom/lbMapNum", "Maps: 2"));
         TestSupport.Click(maps + "MapPanel/Map/list/item1");
