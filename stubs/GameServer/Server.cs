@@ -64,14 +64,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The shipped data folder, 002_ProtoBuf/Data, looked for above the current folder.
+        /// The shipped data folder, Game/Data, looked for above the current folder.
         /// </summary>
         public static string FindDataFolder()
         {
             DirectoryInfo dir = new DirectoryInfo(Directory.GetCurrentDirectory());
             while (dir != null)
             {
-                string path = Path.Combine(dir.FullName, "002_ProtoBuf", "Data");
+                string path = Path.Combine(dir.FullName, "Game", "Data");
                 if (Directory.Exists(path)) return path;
                 dir = dir.Parent;
             }

@@ -21,8 +21,8 @@ public static class Program
         string root = FindRoot();
         Dictionary<string, string> settings = ReadSettings(Path.Combine(root, "stubs/Player/player.ini"), args);
 
-        Engine.DataFolder = FullPath(root, Get(settings, "data", "002_ProtoBuf/Data"));
-        Engine.ResourcesFolder = FullPath(root, Get(settings, "resources", "002_ProtoBuf/Resources"));
+        Engine.DataFolder = FullPath(root, Get(settings, "data", "Game/Data"));
+        Engine.ResourcesFolder = FullPath(root, Get(settings, "resources", "Game/Resources"));
         string prefs = Get(settings, "prefs", string.Empty);
         Engine.PrefsFile = prefs.Length > 0 ? FullPath(root, prefs) : Path.Combine(Path.GetTempPath(), "slg-player-prefs.txt");
         sPace = Get(settings, "pace", "1") != "0";

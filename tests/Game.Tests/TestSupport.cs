@@ -24,7 +24,7 @@ public static class TestSupport
     // The game's shipped data folder, found from this source file's place in the repository
     public static string DataFolder([CallerFilePath] string source = "")
     {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..", "002_ProtoBuf", "Data"));
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..", "Game", "Data"));
     }
 
     private static void Copy(string from, string to)
