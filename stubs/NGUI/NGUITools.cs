@@ -6,7 +6,7 @@ public static class NGUITools
     /// <summary>A copy of the prefab placed under the parent at its origin, unrotated, unscaled, on the parent's layer.</summary>
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
-        GameObject go = Object.Instantiate(prefab) as GameObject;
+        GameObject go = Object.Instantiate(prefab);
         go.name = prefab.name;
         if (parent != null) Attach(go, parent);
         return go;

@@ -36,7 +36,7 @@ public class ScriptTests : IDisposable
     [Fact]
     public void CallMethodRunsTheScriptMethodOnTheObjectItIsBoundTo()
     {
-        GameObject go = (GameObject)UnityEngine.Object.Instantiate(AssetManager.LoadAtModule("BindAccountPopup", "Setting/Part"));
+        GameObject go = UnityEngine.Object.Instantiate(AssetManager.LoadAtModule("BindAccountPopup", "Setting/Part"));
         BindAccountPopup popup = go.GetComponent<BindAccountPopup>();
 
         // SLGLibrary.LBindAccountPopup.SetView: a bound account hides the tip and enables only the reward button

@@ -67,7 +67,7 @@ public class SettingTests : IDisposable
         row.id = id;
         row.open_state = open;
         row.type = type;
-        Dictionary<string, object> rows = (Dictionary<string, object>)ModelManager.GetModel<XmlModel>().GetXml("XmlSetConfig") ?? new Dictionary<string, object>();
+        Dictionary<string, object> rows = ModelManager.GetModel<XmlModel>().GetXml("XmlSetConfig") ?? new Dictionary<string, object>();
         rows[key] = row;
         ModelManager.GetModel<XmlModel>().AddXml("XmlSetConfig", rows);
     }
