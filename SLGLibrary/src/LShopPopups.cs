@@ -168,8 +168,7 @@ namespace SLGLibrary
                 // Converts the slider fraction back to a count, rounding up. With a max of 8 and a
                 // value of 0.5 this is 4. Since the slider is stepped, the value is already close
                 // to a multiple of 1/mBuyCountNum.
-                int temp = Mathf.CeilToInt(mBuyCountNum * UIProgressBar.current.value);
-                mBuyNum = temp;
+                mBuyNum = Mathf.CeilToInt(mBuyCountNum * UIProgressBar.current.value);
                 mLblBuyNum.text = mBuyNum + "/" + mBuyCountNum;
                 mLblCostNum.text = (mBuyNum * mEquipCost).ToString();
                 mButtonBuyEquip.isEnabled = mBuyNum > 0;
