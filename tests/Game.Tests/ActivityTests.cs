@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Activities (job 22): the activity list and its views, the seven-day event, the activity degree,
+// Activities: the activity list and its views, the seven-day event, the activity degree,
 // the rebate summons and glory, each from its navigation button
 [Collection("Engine")]
 public class ActivityTests : CityTest

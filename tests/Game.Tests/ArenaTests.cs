@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The arena (job 17), from the Daily screen's Arena row: the opponents, a challenge and its battle, the
+// The arena, from the Daily screen's Arena row: the opponents, a challenge and its battle, the
 // credit, the shop and the challenges bought with gems, against the server stand-in.
 [Collection("Engine")]
 public class ArenaTests : CityTest

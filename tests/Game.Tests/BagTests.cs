@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The bag and the storage (job 26), as the Player opens them from the city: the items of the item list
+// The bag and the storage, as the Player opens them from the city: the items of the item list
 // (5-1), an item used (5-13), the Storage building's window and its detail of each level
 [Collection("Engine")]
 public class BagTests : CityTest

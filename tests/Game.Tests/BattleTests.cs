@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Battles (job 30): a battle from a reply plays through its rounds to its result popup, on the battle
-// screens the jobs open (an expedition report; the room and team battles of the treasure map and the
+// Battles: a battle from a reply plays through its rounds to its result popup, on the battle
+// screens that other screens open (an expedition report; the room and team battles of the treasure map and the
 // legion, through BattleController.ShowRoomReport and ShowTeamReport as those screens call them).
 [Collection("Engine")]
 public class BattleTests : CityTest

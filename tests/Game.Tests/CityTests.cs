@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The city (job 4): its navigation buttons, the building menus and what they do, through the program
+// The city: its navigation buttons, the building menus and what they do, through the program
 // as the Player runs it against the server stand-in.
 [Collection("Engine")]
 public class CityTests : CityTest

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The council hall (job 12): its business, military, world soldiers and formation tabs, whose
+// The council hall: its business, military, world soldiers and formation tabs, whose
 // researches share one queue, through the program against the server stand-in.
 [Collection("Engine")]
 public class CouncilHallTests : CityTest

@@ -3,7 +3,7 @@ using Network;
 using UnityEngine;
 using Xunit;
 
-// The character creation (job 3): a random name, a portrait picked, an empty name and a name the server refuses
+// The character creation: a random name, a portrait picked, an empty name and a name the server refuses
 [Collection("Engine")]
 public class CreateTests : IDisposable
 {

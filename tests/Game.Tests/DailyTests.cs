@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The Daily screen and what it leads to: the treasury and the treasure map (job 15), the under palace (job 19),
-// and alchemy (job 16), open once the treasury's rewards raise the lord to level 10
+// The Daily screen and what it leads to: the treasury and the treasure map, the under palace,
+// and alchemy, open once the treasury's rewards raise the lord to level 10
 [Collection("Engine")]
 public class DailyTests : CityTest
 {

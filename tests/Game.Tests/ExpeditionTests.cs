@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The expedition (job 18), the map the city's Expedition button swaps in: the chapter reached and its
+// The expedition, the map the city's Expedition button swaps in: the chapter reached and its
 // stages, a stage fought, its fights bought again, the star boxes and the stars of all chapters, and
 // what the stages and chapters refuse.
 [Collection("Engine")]

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The legion (job 21): the building Family's window, through the program as the Player runs it
+// The legion: the building Family's window, through the program as the Player runs it
 // against the server stand-in.
 [Collection("Engine")]
 public class FamilyTests : CityTest

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The generals (job 6), opened from the city's navigation: the heroes of the server's 2-1 reply, their
+// The generals, opened from the city's navigation: the heroes of the server's 2-1 reply, their
 // equipment, pieces, training slots and formation, through the program as the Player runs it.
 [Collection("Engine")]
 public class GeneralsTests : CityTest

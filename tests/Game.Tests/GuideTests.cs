@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The guide (job 31): a new character, as the server's enter reply (1-2) marks it (is_newer 0, step_point 2),
+// The guide: a new character, as the server's enter reply (1-2) marks it (is_newer 0, step_point 2),
 // is guided from the city.
 [Collection("Engine")]
 public class GuideTests : CityTest

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Help (job 33): one title per option from the More panel, the chosen entry's text beside them
+// Help: one title per option from the More panel, the chosen entry's text beside them
 [Collection("Engine")]
 public class HelpTests : CityTest
 {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The login screen (job 2): the server list of channel.xml, a server picked and entered, and the account
+// The login screen: the server list of channel.xml, a server picked and entered, and the account
 // form's own refusals
 [Collection("Engine")]
 public class LoginScreenTests : IDisposable

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Mail, friends and chat (job 24): the navigations Mail, Friend and Chat, through the program as the
+// Mail, friends and chat: the navigations Mail, Friend and Chat, through the program as the
 // Player runs it against the server stand-in.
 [Collection("Engine")]
 public class MailTests : CityTest

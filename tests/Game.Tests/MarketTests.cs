@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The market (job 11), as the Player enters it from the Market building's menu: weapons for silver (7-1,
+// The market, as the Player enters it from the Market building's menu: weapons for silver (7-1,
 // 7-2), grain traded for silver (7-3, 7-4) and munitions held exchanged (7-5, 7-6)
 [Collection("Engine")]
 public class MarketTests : CityTest

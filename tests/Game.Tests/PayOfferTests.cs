@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The Pay screen's offers (job 10), as a new player opens them from the city: the running bundle opens the
+// The Pay screen's offers, as a new player opens them from the city: the running bundle opens the
 // Activity screen with its package (26-33) and the time it has left; a plain gem pack's popup buys
 // through the store stand-in, which answers unpaid
 [Collection("Engine")]

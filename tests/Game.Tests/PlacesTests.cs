@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Places, the world's cities, mines, the war hall, the farm, force collection and the siege (job 29),
+// Places, the world's cities, mines, the war hall, the farm, force collection and the siege,
 // through the program as the Player runs it against the server stand-in.
 [Collection("Engine")]
 public class PlacesTests : CityTest

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The ranking (job 25): its boards from the server stand-in, a player's info from a row, and a legion's profile
+// The ranking: its boards from the server stand-in, a player's info from a row, and a legion's profile
 [Collection("Engine")]
 public class RankingTests : CityTest
 {

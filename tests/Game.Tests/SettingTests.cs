@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The settings (job 27): opened from the city's More panel, kept in PlayerPrefs, and leaving the game
+// The settings: opened from the city's More panel, kept in PlayerPrefs, and leaving the game
 [Collection("Engine")]
 public class SettingTests : IDisposable
 {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The shop (job 9), as the Player opens it from the city's navigation: the equipment shop (18-3, 18-4), the
+// The shop, as the Player opens it from the city's navigation: the equipment shop (18-3, 18-4), the
 // running package's tab (26-33) and the limited-time discounts (18-1)
 [Collection("Engine")]
 public class ShopTests : CityTest

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The smithy (job 8), as the Player enters it from the Smithy building's menu after the Lord's chest has
+// The smithy, as the Player enters it from the Smithy building's menu after the Lord's chest has
 // made the lord level 5 and brought a general (a piece's details show against a general's level):
 // strengthen (5-7), compose (5-8), enchant and wash (5-9, 5-10) and passing enchantments on (5-18)
 [Collection("Engine")]

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Tasks (job 23): the main tasks from the city's task tip, the daily missions' refresh, achievements and quests
+// Tasks: the main tasks from the city's task tip, the daily missions' refresh, achievements and quests
 // from the More panel
 [Collection("Engine")]
 public class TaskTests : CityTest

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The tavern (job 7), entered from its building's menu: its heroes, a hero summoned from his pieces and a
+// The tavern, entered from its building's menu: its heroes, a hero summoned from his pieces and a
 // challenger fought, through the program as the Player runs it.
 [Collection("Engine")]
 public class TavernTests : CityTest

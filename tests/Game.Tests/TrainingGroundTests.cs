@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The training ground and the barracks (job 13): conscripting soldiers, the hospital, the levy of
+// The training ground and the barracks: conscripting soldiers, the hospital, the levy of
 // the building's menu, and advancing a hero, through the program against the server stand-in.
 [Collection("Engine")]
 public class TrainingGroundTests : CityTest

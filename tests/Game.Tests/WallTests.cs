@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The city wall (job 28): its defence teams, refuge, state and the allies defending it.
+// The city wall: its defence teams, refuge, state and the allies defending it.
 [Collection("Engine")]
 public class WallTests : CityTest
 {

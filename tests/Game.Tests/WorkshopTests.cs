@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The workshop (job 14, building ProductionCenter) and the process module (More panel): upgrading a
+// The workshop (building ProductionCenter) and the process module (More panel): upgrading a
 // workshop, its queue and daily reward, the caps between the levels, the levy and collection.
 [Collection("Engine")]
 public class WorkshopTests : CityTest

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The world boss (job 20), from the Daily screen's WorldBoss row: the boss and its rank, an attack and
+// The world boss, from the Daily screen's WorldBoss row: the boss and its rank, an attack and
 // its result, the cooldown, the inspiration, the rank and rule popups and the boss's end.
 [Collection("Engine")]
 public class WorldBossTests : CityTest

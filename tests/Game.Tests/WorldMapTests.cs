@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The world map (job 5): its cells from the map replies, a march on a monster and its queue, the castle's
+// The world map: its cells from the map replies, a march on a monster and its queue, the castle's
 // bonuses, marks, through the program as the Player runs it against the server stand-in.
 [Collection("Engine")]
 public class WorldMapTests : CityTest
