@@ -172,12 +172,12 @@ public static class Program
         List<string> lines = new List<string>();
         if (File.Exists(file)) lines.AddRange(File.ReadAllLines(file));
         foreach (string arg in args) lines.Add(arg.TrimStart('-'));
-        foreach (string l in lines)
+        foreach (string entry in lines)
         {
-            string s = l.Trim();
-            int eq = s.IndexOf('=');
-            if (s.StartsWith("#") || eq <= 0) continue;
-            settings[s.Substring(0, eq).Trim()] = s.Substring(eq + 1).Trim();
+            string line = entry.Trim();
+            int eq = line.IndexOf('=');
+            if (line.StartsWith("#") || eq <= 0) continue;
+            settings[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
         }
         return settings;
     }
