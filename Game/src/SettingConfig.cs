@@ -90,8 +90,7 @@ public class SettingConfig {
 	public static bool isOpenMusic
 	{
 		get{
-			bool value = GetSetting("isOpenMusic");
-			return value;
+			return GetSetting("isOpenMusic");
 		}
 		// The AudioManager is updated before the preference is stored, so playback changes even if
 		// no save follows.
@@ -110,8 +109,7 @@ public class SettingConfig {
 	public static bool isOpenSound
 	{
 		get{
-			bool value = GetSetting("isOpenSound");
-			return value;
+			return GetSetting("isOpenSound");
 		}
 		set{
 			int _value = value? 1:0;
@@ -126,8 +124,7 @@ public class SettingConfig {
 	public static bool isOpenHelper
 	{
 		get{
-			bool value = GetSetting("isOpenHelper");
-			return value;
+			return GetSetting("isOpenHelper");
 		}
 		set{
 			int _value = value? 1:0;
@@ -142,8 +139,7 @@ public class SettingConfig {
 	public static bool isTaskShotcut
 	{
 		get{
-			bool value = GetSetting("isTaskShotcut");
-			return value;
+			return GetSetting("isTaskShotcut");
 		}
 		set{
 			int _value = value? 1:0;
@@ -161,8 +157,7 @@ public class SettingConfig {
             // The key is recorded before the read, so CurGoldKey changes even when the getter is
             // called only to query the value.
             mGoldKey = "isOpenGold";
-			bool value = GetSetting("isOpenGold");
-			return value;
+			return GetSetting("isOpenGold");
 		}
 		set{
 			int _value = value? 1:0;
@@ -188,8 +183,7 @@ public class SettingConfig {
 	public static bool isOpenPush
 	{
 		get{
-			bool value = GetSetting("isOpenPush");
-			return value;
+			return GetSetting("isOpenPush");
 		}
 		set{
 			int _value = value? 1:0;
@@ -217,8 +211,7 @@ public class SettingConfig {
 	public static bool isOpenOrder
 	{
 		get{
-			bool value = GetSetting("isOpenOrder");
-			return value;
+			return GetSetting("isOpenOrder");
 		}
 		set{
 			int _value = value? 1:0;
@@ -233,8 +226,7 @@ public class SettingConfig {
 	public static bool isOpenBoss
 	{
 		get{
-			bool value = GetSetting("isOpenBoss");
-			return value;
+			return GetSetting("isOpenBoss");
 		}
 		set{
 			int _value = value? 1:0;
@@ -249,8 +241,7 @@ public class SettingConfig {
 	public static bool isOpenArena
 	{
 		get{
-			bool value = GetSetting("isOpenArena");
-			return value;
+			return GetSetting("isOpenArena");
 		}
 		set{
 			int _value = value? 1:0;
@@ -265,8 +256,7 @@ public class SettingConfig {
 	public static bool isOpenPlace
 	{
 		get{
-			bool value = GetSetting("isOpenPlace");
-			return value;
+			return GetSetting("isOpenPlace");
 		}
 		set{
 			int _value = value? 1:0;
@@ -281,8 +271,7 @@ public class SettingConfig {
 	public static bool isOpenCity
 	{
 		get{
-			bool value = GetSetting("isOpenCity");
-			return value;
+			return GetSetting("isOpenCity");
 		}
 		set{
 			int _value = value? 1:0;
@@ -297,8 +286,7 @@ public class SettingConfig {
 	public static bool isOpenTeam
 	{
 		get{
-			bool value = GetSetting("isOpenTeam");
-			return value;
+			return GetSetting("isOpenTeam");
 		}
 		set{
 			int _value = value? 1:0;
@@ -313,8 +301,7 @@ public class SettingConfig {
 	public static bool isOpenAlchemy
 	{
 		get{
-			bool value = GetSetting("isOpenAlchemy");
-			return value;
+			return GetSetting("isOpenAlchemy");
 		}
 		set{
 			int _value = value? 1:0;
@@ -329,8 +316,7 @@ public class SettingConfig {
 	public static bool isOpenNation
 	{
 		get{
-			bool value = GetSetting("isOpenNation");
-			return value;
+			return GetSetting("isOpenNation");
 		}
 		set{
 			int _value = value? 1:0;
@@ -345,8 +331,7 @@ public class SettingConfig {
 	public static bool isOpenTemple
 	{
 		get{
-			bool value = GetSetting("isOpenTemple");
-			return value;
+			return GetSetting("isOpenTemple");
 		}
 		set{
 			int _value = value? 1:0;
@@ -361,8 +346,7 @@ public class SettingConfig {
 	public static bool isOpenFamily
 	{
 		get{
-			bool value = GetSetting("isOpenFamily");
-			return value;
+			return GetSetting("isOpenFamily");
 		}
 		set{
 			int _value = value? 1:0;
@@ -378,8 +362,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldTrainCD";
-			bool value = GetSetting("isGoldTrainCD");
-			return value;
+			return GetSetting("isGoldTrainCD");
 		}
 		set{
 			int _value = value? 1:0;
@@ -395,8 +378,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldBuildCD";
-			bool value = GetSetting("isGoldBuildCD");
-			return value;
+			return GetSetting("isGoldBuildCD");
 		}
 		set{
 			int _value = value? 1:0;
@@ -412,8 +394,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldSkillUp";
-			bool value = GetSetting("isGoldSkillUp");
-			return value;
+			return GetSetting("isGoldSkillUp");
 		}
 		set{
 			int _value = value? 1:0;
@@ -429,8 +410,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldReTalent";
-			bool value = GetSetting("isGoldReTalent");
-			return value;
+			return GetSetting("isGoldReTalent");
 		}
 		set{
 			int _value = value? 1:0;
@@ -446,8 +426,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldUpdateBag";
-			bool value = GetSetting("isGoldUpdateBag");
-			return value;
+			return GetSetting("isGoldUpdateBag");
 		}
 		set{
 			int _value = value? 1:0;
@@ -463,8 +442,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldBuyArena";
-			bool value = GetSetting("isGoldBuyArena");
-			return value;
+			return GetSetting("isGoldBuyArena");
 		}
 		set{
 			int _value = value? 1:0;
@@ -480,8 +458,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldReUnderPalace";
-			bool value = GetSetting("isGoldReUnderPalace");
-			return value;
+			return GetSetting("isGoldReUnderPalace");
 		}
 		set{
 			int _value = value? 1:0;
@@ -497,8 +474,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldOneKeyPass";
-			bool value = GetSetting("isGoldOneKeyPass");
-			return value;
+			return GetSetting("isGoldOneKeyPass");
 		}
 		set{
 			int _value = value? 1:0;
@@ -515,8 +491,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldCallNPC";
-			bool value = GetSetting("isGoldCallNPC");
-			return value;
+			return GetSetting("isGoldCallNPC");
 		}
 		set{
 			int _value = value? 1:0;
@@ -532,8 +507,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldFamilyParty";
-			bool value = GetSetting("isGoldFamilyParty");
-			return value;
+			return GetSetting("isGoldFamilyParty");
 		}
 		set{
 			int _value = value? 1:0;
@@ -549,8 +523,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldReProduce";
-			bool value = GetSetting("isGoldReProduce");
-			return value;
+			return GetSetting("isGoldReProduce");
 		}
 	}
 
@@ -561,8 +534,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldFamilyReMission";
-			bool value = GetSetting("isGoldFamilyReMission");
-			return value;
+			return GetSetting("isGoldFamilyReMission");
 		}
 		set{
 			int _value = value? 1:0;
@@ -579,8 +551,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldFamilyPassMission";
-			bool value = GetSetting("isGoldFamilyPassMission");
-			return value;
+			return GetSetting("isGoldFamilyPassMission");
 		}
 		set{
 			int _value = value? 1:0;
@@ -596,8 +567,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldTemple";
-			bool value = GetSetting("isGoldTemple");
-			return value;
+			return GetSetting("isGoldTemple");
 		}
 		set{
 			int _value = value? 1:0;
@@ -613,8 +583,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldFamilyBoss";
-			bool value = GetSetting("isGoldFamilyBoss");
-			return value;
+			return GetSetting("isGoldFamilyBoss");
 		}
 		set{
 			int _value = value? 1:0;
@@ -630,8 +599,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldRepairCity";
-			bool value = GetSetting("isGoldRepairCity");
-			return value;
+			return GetSetting("isGoldRepairCity");
 		}
 		set{
 			int _value = value? 1:0;
@@ -647,8 +615,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldUpdateAlchemy";
-			bool value = GetSetting("isGoldUpdateAlchemy");
-			return value;
+			return GetSetting("isGoldUpdateAlchemy");
 		}
 		set{
 			int _value = value? 1:0;
@@ -665,8 +632,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldGetMaterial";
-			bool value = GetSetting("isGoldGetMaterial");
-			return value;
+			return GetSetting("isGoldGetMaterial");
 		}
 		set{
 			int _value = value? 1:0;
@@ -682,8 +648,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldAlchemyRob";
-			bool value = GetSetting("isGoldAlchemyRob");
-			return value;
+			return GetSetting("isGoldAlchemyRob");
 		}
 		set{
 			int _value = value? 1:0;
@@ -699,8 +664,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldMagicCall";
-			bool value = GetSetting("isGoldMagicCall");
-			return value;
+			return GetSetting("isGoldMagicCall");
 		}
 		set{
 			int _value = value? 1:0;
@@ -716,8 +680,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldBuyResource";
-			bool value = GetSetting("isGoldBuyResource");
-			return value;
+			return GetSetting("isGoldBuyResource");
 		}
 		set{
 			int _value = value? 1:0;
@@ -733,8 +696,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldOrder";
-			bool value = GetSetting("isGoldOrder");
-			return value;
+			return GetSetting("isGoldOrder");
 		}
 		set{
 			int _value = value? 1:0;
@@ -750,8 +712,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldMine";
-			bool value = GetSetting("isGoldMine");
-			return value;
+			return GetSetting("isGoldMine");
 		}
 		set{
 			int _value = value? 1:0;
@@ -768,8 +729,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldPlace";
-			bool value = GetSetting("isGoldPlace");
-			return value;
+			return GetSetting("isGoldPlace");
 		}
 		set{
 			int _value = value? 1:0;
@@ -785,8 +745,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldAlchemyGrass";
-			bool value = GetSetting("isGoldAlchemyGrass");
-			return value;
+			return GetSetting("isGoldAlchemyGrass");
 		}
 		set{
 			int _value = value? 1:0;
@@ -802,8 +761,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldAlchemyPotion";
-			bool value = GetSetting("isGoldAlchemyPotion");
-			return value;
+			return GetSetting("isGoldAlchemyPotion");
 		}
 		set{
 			int _value = value? 1:0;
@@ -819,8 +777,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldWorldBossReverse";
-			bool value = GetSetting("isGoldWorldBossReverse");
-			return value;
+			return GetSetting("isGoldWorldBossReverse");
 		}
 		set{
 			int _value = value? 1:0;
@@ -836,8 +793,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldFamilyBossReverse";
-			bool value = GetSetting("isGoldFamilyBossReverse");
-			return value;
+			return GetSetting("isGoldFamilyBossReverse");
 		}
 		set{
 			int _value = value? 1:0;
@@ -853,8 +809,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldGeneralUp";
-			bool value = GetSetting("isGoldGeneralUp");
-			return value;
+			return GetSetting("isGoldGeneralUp");
 		}
 		set{
 			int _value = value? 1:0;
@@ -870,8 +825,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldQuest";
-			bool value = GetSetting("isGoldQuest");
-			return value;
+			return GetSetting("isGoldQuest");
 		}
 		set{
 			int _value = value? 1:0;
@@ -887,8 +841,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldWorldBossBuyAttack";
-			bool value = GetSetting("isGoldWorldBossBuyAttack");
-			return value;
+			return GetSetting("isGoldWorldBossBuyAttack");
 		}
 		set{
 			int _value = value? 1:0;			
@@ -903,8 +856,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldAlchemySlotCleanTime";
-			bool value = GetSetting("isGoldAlchemySlotCleanTime");
-			return value;
+			return GetSetting("isGoldAlchemySlotCleanTime");
 		}
 		set{
 			int _value = value? 1:0;			
@@ -919,8 +871,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldBuyAndUseCDItem";
-			bool value = GetSetting("isGoldBuyAndUseCDItem");
-			return value;
+			return GetSetting("isGoldBuyAndUseCDItem");
 		}
 		set{
 			int _value = value? 1:0;			
@@ -935,8 +886,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldClearCD";
-			bool value = GetSetting("isGoldClearCD");
-			return value;
+			return GetSetting("isGoldClearCD");
 		}
 		set{
 			int _value = value? 1:0;			
@@ -951,8 +901,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldTrainSoldier";
-			bool value = GetSetting("isGoldTrainSoldier");
-			return value;
+			return GetSetting("isGoldTrainSoldier");
 		}
 		set{
 			int _value = value? 1:0;			
@@ -967,8 +916,7 @@ public class SettingConfig {
 	{
 		get{
             mGoldKey = "isGoldTreatSoldier";
-			bool value = GetSetting("isGoldTreatSoldier");
-			return value;
+			return GetSetting("isGoldTreatSoldier");
 		}
 		set{
 			int _value = value? 1:0;			
