@@ -359,8 +359,7 @@ public class QuestController : Window {
             // For example, "1_731_1" and "1_731_2" become "1,731" with count 3.
             string tempType = rewardStr[0] + "," + rewardStr[1];//1_731_1
             if (mQuestRewardList.ContainsKey(tempType)) {
-                string str = ((int.Parse(mQuestRewardList[tempType].mNum) + int.Parse(rewardStr[2])).ToString());
-                mQuestRewardList[tempType].mNum = str;
+                mQuestRewardList[tempType].mNum = ((int.Parse(mQuestRewardList[tempType].mNum) + int.Parse(rewardStr[2])).ToString());
             }
             else {
                 mQuestRewardList.Add(tempType, new QuestRewardInfo(rewardStr[0], rewardStr[1], rewardStr[2]));

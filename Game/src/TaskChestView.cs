@@ -166,8 +166,7 @@ public class TaskChestView : TabView
                 mListChest.childrenCount = mListChest.DataProvider.Count;
                 for (int i = 0; i < mListChest.childrenCount; i++)
                 {
-                    UITaskChestItemRenderer temp = UnityHelper.Get<UITaskChestItemRenderer>(mListChest, "item" + i);
-                    mDicChest[i] = temp;
+                    mDicChest[i] = UnityHelper.Get<UITaskChestItemRenderer>(mListChest, "item" + i);
                 }
             }
             else

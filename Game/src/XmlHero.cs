@@ -170,8 +170,7 @@ public class XmlHero
 	{
 		get
 		{
-			string[] array = army_skillclient.Split('|');
-			return array;
+			return army_skillclient.Split('|');
 		}
 	}
 
@@ -179,8 +178,7 @@ public class XmlHero
 	{
 		get
 		{
-			string[] array = armyskill_value.Split('|');
-			return array;
+			return armyskill_value.Split('|');
 		}
 	}
 

@@ -43,8 +43,7 @@ public class XmlSpecialActivity
 		// detail holds '#'-separated entries of the form "payid|rewardA|rewardB".
 		string[] array = detail.Split('#');
 		string[] array2 = new string[2];
-		string[] array3 = array;
-		foreach (string text in array3)
+		foreach (string text in array)
 		{
 			string[] array4 = text.Split('|');
 			if (array4[0] == payid.ToString())
@@ -101,8 +100,7 @@ public class XmlSpecialActivity
 		// Combines both reward halves into one list before counting gems.
 		string[] formatReward = GetFormatReward($"{normalReward[0]}|{normalReward[1]}");
 		int num = 0;
-		string[] array = formatReward;
-		foreach (string text in array)
+		foreach (string text in formatReward)
 		{
 			string[] array2 = text.Split(',');
 			// Only triples whose first two fields are 1 are added, so "1,1,50" adds 50.
