@@ -54,7 +54,7 @@ public class TaskInteriorView : TabView
         var Btn_sm = UnityHelper.GetButton(transform, "RefreshInfo/btnTips");
         EventDelegate.Add(Btn_sm.onClick, delegate()
         {
-            LabelScrollPopup.Show(XmlModel.GetLanguage("task_interior_tips"), XmlModel.GetLanguage("com_shuoming"), (VoidEventHandler)null);
+            LabelScrollPopup.Show(XmlModel.GetLanguage("task_interior_tips"), XmlModel.GetLanguage("com_shuoming"), null);
         });
         mCountTime = new TimeValue();
         LoadXmlData();

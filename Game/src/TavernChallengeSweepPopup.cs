@@ -107,7 +107,7 @@ public class TavernChallengeSweepPopup : UIAutoCommitBehaviour
 
 		rewards = (TavernChallengeSweepValue[])(data as ASObject)["data"];
 		// One tick per reward row plus one final summary tick: 3 results give playTimes 4.
-		playTimes = (int)rewards.Length + 1;
+		playTimes = rewards.Length + 1;
 		index = 0;
 
 		if (null != mRenders && mRenders.Count > 0) {

@@ -91,7 +91,7 @@ public class TavernHerosController : Controller
             mChooseList.Clear();
             for (int i = 0; i < mAllData.Count; i++)
             {
-                mChooseList.Add(mAllData[i] as GeneralsItemValue);
+                mChooseList.Add(mAllData[i]);
             }
 
             // Sorting happens before the list is handed to the layout, so the first entry selected

@@ -108,7 +108,7 @@ public class TrainingHospitalController : MonoBehaviour
         // RequestRescuit records. Wounder in this config is the hospital capacity used by
         // SetTopPanel.
         mXmlData = XmlModel.Get<XmlArena>(
-            (int)mCityModel.GetBuildDataById(
+            mCityModel.GetBuildDataById(
                     22000005).clv);
 
         // Keys are soldier ids taken from the s_id column. Dictionary.Add throws on a duplicate

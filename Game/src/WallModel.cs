@@ -809,7 +809,7 @@ public class WallModel : Model
 			
 			XmlWall xmlWall = XmlModel.Get<XmlWall>(buildValue.clv);
 			
-			(mWallDataInfoVO as WallDataInfoVO).durability = xmlWall.wall_durable;
+			mWallDataInfoVO.durability = xmlWall.wall_durable;
 
 			durability = xmlWall.wall_durable;
 

@@ -703,7 +703,7 @@ namespace SLGLibrary
             {
                 string content = XmlModel.GetLanguage("tavern_holy_water_shop_info");
 
-                Alert.Show(content, XmlModel.GetLanguage("com_tips"), (byte)3, (Transform)null, delegate(int detail)
+                Alert.Show(content, XmlModel.GetLanguage("com_tips"), 3, null, delegate(int detail)
                 {
                     if (detail == 1)
                     {
@@ -897,11 +897,11 @@ namespace SLGLibrary
             {
                 // Silver above 1000 is shown in thousands using integer division, matching the "K"
                 // unit label. For example, 12345 shows as 12 K.
-                UITweenNumber.Begin(mLblGoldNum, mGlobalModel.User.silver / 1000, (float)1, "", true);
+                UITweenNumber.Begin(mLblGoldNum, mGlobalModel.User.silver / 1000, 1, "", true);
             }
             else
             {
-                UITweenNumber.Begin(mLblGoldNum, mGlobalModel.User.silver, (float)1, "", true);
+                UITweenNumber.Begin(mLblGoldNum, mGlobalModel.User.silver, 1, "", true);
             }
             mLblGoldUnit.gameObject.SetActive(mGlobalModel.User.silver > 1000);
         }
