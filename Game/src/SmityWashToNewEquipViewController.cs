@@ -387,8 +387,7 @@ public class SmityWashToNewEquipViewController : UIAutoCommitBehaviour
             string label = item.intensifyLv + "_" + item.quality_id;
             if (!mListStrengthenEquip.ContainsKey(label))
             {
-                List<ItemValue> temp = new List<ItemValue>();
-                mListStrengthenEquip.Add(label, temp);
+                mListStrengthenEquip.Add(label, new List<ItemValue>());
             }
             mListStrengthenEquip[label].Add(item);
         }

@@ -262,9 +262,7 @@ namespace SLGLibrary
         void OnGetPaid(object data)
         {
             mBtnGet.isEnabled = !mCityModel.isPaid;
-            var a = "+" + mCityModel.addFeng.ToString();
-
-            ShowLabel(a, Color.green);
+            ShowLabel("+" + mCityModel.addFeng.ToString(), Color.green);
             if (CityController.HasFlag(mBtnGet.transform) && mCityModel.isPaid)
             {
                 CityController.RemoveFlag(mBtnGet.transform);
