@@ -121,8 +121,8 @@ public class RewardAnimationPopup : MonoBehaviour
 			}
 			else if (value is CommonRewardValue)
 			{
-				CommonRewardValue temp = value as CommonRewardValue;
-				RepeatCreateAnimItemRender(temp.num, temp, (EResourceType)temp.bid);
+				CommonRewardValue reward = value as CommonRewardValue;
+				RepeatCreateAnimItemRender(reward.num, reward, (EResourceType)reward.bid);
 			}
 			else if (value is string)
 			{

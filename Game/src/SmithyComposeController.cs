@@ -95,10 +95,10 @@ public class SmithyComposeController : Controller
 
     private static void ListAddComposeItem(List<SmithyComposeItemValue> list, ItemValue item)
     {
-        XmlEquip temp = XmlModel.Get("XmlEquip", item.item_id) as XmlEquip;
-        // Items whose next_item is 0 are final tier and are skipped. temp is used without a null
+        XmlEquip xml = XmlModel.Get("XmlEquip", item.item_id) as XmlEquip;
+        // Items whose next_item is 0 are final tier and are skipped. xml is used without a null
         // check, so every equipment item_id must exist in XmlEquip.
-        if (temp.next_item == 0)
+        if (xml.next_item == 0)
         {
             return;
         }
@@ -108,9 +108,9 @@ public class SmithyComposeController : Controller
             value.id = item.item_id;
             value.count = 1;
             value.tidAndTid = item.tid.ToString();
-            value.quantity = temp.quantity;
-            value.quality_id = temp.quality_id;
-            value.place = temp.place;
+            value.quantity = xml.quantity;
+            value.quality_id = xml.quality_id;
+            value.place = xml.place;
             list.Add(value);
         }
         else
@@ -138,9 +138,9 @@ public class SmithyComposeController : Controller
                         value.id = item.item_id;
                         value.count = 1;
                         value.tidAndTid = item.tid.ToString();
-                        value.quantity = temp.quantity;
-                        value.quality_id = temp.quality_id;
-                        value.place = temp.place;
+                        value.quantity = xml.quantity;
+                        value.quality_id = xml.quality_id;
+                        value.place = xml.place;
                         list.Add(value);
                         break;
                     }
@@ -536,16 +536,16 @@ public class SmithyComposeController : Controller
 
     private void AddItemToListNotEquipCompose(ItemValue item)
     {
-        XmlEquip temp = XmlModel.Get("XmlEquip", item.item_id) as XmlEquip;
-        if (temp.next_item == 0)
+        XmlEquip xml = XmlModel.Get("XmlEquip", item.item_id) as XmlEquip;
+        if (xml.next_item == 0)
         {
             return;
         }
 
         SmithyComposeItemValue c = new SmithyComposeItemValue();
         c.id = item.item_id;
-        c.quantity = temp.quantity;
-        c.quality_id = temp.quality_id;
+        c.quantity = xml.quantity;
+        c.quality_id = xml.quality_id;
         // The first piece is placed in mListNotEquip, while count stays at its default. count is
         // only increased for later duplicates.
         c.mListNotEquip = new List<ItemValue>();
@@ -604,15 +604,15 @@ public class SmithyComposeController : Controller
 
             if (!isNew)
             {
-                XmlEquip temp = XmlModel.Get("XmlEquip", item.item_id) as XmlEquip;
+                XmlEquip xml = XmlModel.Get("XmlEquip", item.item_id) as XmlEquip;
                 // Items with next_item 0 have no higher tier and are never offered.
-                if (temp.next_item != 0)
+                if (xml.next_item != 0)
                 {
                     SmithyComposeItemValue c = new SmithyComposeItemValue();
                     c.id = item.item_id;
-                    c.quantity = temp.quantity;
+                    c.quantity = xml.quantity;
                     c.itemEquip = item;
-                    c.quality_id = temp.quality_id;
+                    c.quality_id = xml.quality_id;
                     listEquipCompose.Add(c);
                 }
             }
@@ -884,10 +884,10 @@ public class SmithyComposeController : Controller
             ShowHeroEquipComposeItem(mGlobalModel.selectHero.hero);
         }
 
-        XmlEquip temp = XmlModel.Get("XmlEquip", id) as XmlEquip;
+        XmlEquip xml = XmlModel.Get("XmlEquip", id) as XmlEquip;
         // The name shown is the next tier's, reached through next_item of the merged source id.
-        temp = XmlModel.Get("XmlEquip", temp.next_item) as XmlEquip;
-        LabelAlert.Show(string.Format(XmlModel.GetLanguage("smithy_composesuccess"), temp.item_name), null, 1.5f, 888);
+        xml = XmlModel.Get("XmlEquip", xml.next_item) as XmlEquip;
+        LabelAlert.Show(string.Format(XmlModel.GetLanguage("smithy_composesuccess"), xml.item_name), null, 1.5f, 888);
         mLockWindow.gameObject.SetActive(false);
         mSprEffect.gameObject.SetActive(false);
     }

@@ -241,7 +241,7 @@ public class SmityWashToNewEquipViewController : UIAutoCommitBehaviour
         itemValue.copy(data as ItemValue);
         itemValue.isNew = false;
         itemValue.isSelect = false;
-        XmlEquip temp = XmlModel.Get<XmlEquip>(itemValue.item_id);
+        XmlEquip xmlEquip = XmlModel.Get<XmlEquip>(itemValue.item_id);
 
         if (itemValue.property == null)
         {
@@ -281,10 +281,10 @@ public class SmityWashToNewEquipViewController : UIAutoCommitBehaviour
                 {
                     // Slot 0 is capped at intensifyLv × limit_lv. For example, level 5 with
                     // limit_lv 20 caps it at 100.
-                    if (itemValue.wash_add[i].value != null && itemValue.wash_add[i].value != "" && float.Parse(itemValue.wash_add[i].value) > itemValue.intensifyLv * temp.limit_lv)
+                    if (itemValue.wash_add[i].value != null && itemValue.wash_add[i].value != "" && float.Parse(itemValue.wash_add[i].value) > itemValue.intensifyLv * xmlEquip.limit_lv)
                     {
                         // The cap here uses the target's level, as the comparison above does.
-                        itemValue.wash_add[i].value = (itemValue.intensifyLv * temp.limit_lv).ToString();
+                        itemValue.wash_add[i].value = (itemValue.intensifyLv * xmlEquip.limit_lv).ToString();
                     }
                 }
                 else
@@ -304,9 +304,9 @@ public class SmityWashToNewEquipViewController : UIAutoCommitBehaviour
             {
                 if (i == 0)
                 {
-                    if (itemValue.wash_finall[i].value != null && itemValue.wash_finall[i].value != "" && float.Parse(itemValue.wash_finall[i].value) > itemValue.intensifyLv * temp.limit_lv)
+                    if (itemValue.wash_finall[i].value != null && itemValue.wash_finall[i].value != "" && float.Parse(itemValue.wash_finall[i].value) > itemValue.intensifyLv * xmlEquip.limit_lv)
                     {
-                        itemValue.wash_finall[i].value = (itemValue.intensifyLv * temp.limit_lv).ToString();
+                        itemValue.wash_finall[i].value = (itemValue.intensifyLv * xmlEquip.limit_lv).ToString();
                     }
                 }
                 else

@@ -244,11 +244,11 @@ public class TaskChestView : TabView
     /// </summary>
     private void OnFastClearCD(object obj)
     {
-        SFastClearCD temp = (SFastClearCD)obj;
+        SFastClearCD fastClearCD = (SFastClearCD)obj;
 
         if (gameObject.activeInHierarchy)
         {
-            mCityModel.RequestSpeedqueue(mLastFastTaskID.id, FAST_ITEM_TYPE, temp.itemID, temp.number, temp.buyFlag);
+            mCityModel.RequestSpeedqueue(mLastFastTaskID.id, FAST_ITEM_TYPE, fastClearCD.itemID, fastClearCD.number, fastClearCD.buyFlag);
         }
     }
 

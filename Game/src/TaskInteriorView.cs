@@ -214,7 +214,7 @@ public class TaskInteriorView : TabView
 
     private void TaskHandler(string type, object data)
     {
-        TaskInteriorValue temp;
+        TaskInteriorValue interiorValue;
         switch (type)
         {
             case "OpenReward":
@@ -225,9 +225,9 @@ public class TaskInteriorView : TabView
                 break;
             case "OpenFastInterior":
                 {
-                    temp = data as TaskInteriorValue;
-                    mLastFastTaskID = temp.id;
-                    FastPopup.Show(temp.data.mtime, temp.xml.name);
+                    interiorValue = data as TaskInteriorValue;
+                    mLastFastTaskID = interiorValue.id;
+                    FastPopup.Show(interiorValue.data.mtime, interiorValue.xml.name);
                 }
                 break;
             case "GetReward":
@@ -259,13 +259,13 @@ public class TaskInteriorView : TabView
 
     private void OnFastClearCD(object obj)
     {
-        SFastClearCD temp = (SFastClearCD)obj;
+        SFastClearCD fastClearCD = (SFastClearCD)obj;
 
         // Both panels and the chest tab hear FastClearCD; only the visible one sends the request,
         // with its own speed-up type.
         if (gameObject.activeInHierarchy)
         {
-            mCityModel.RequestSpeedqueue(mLastFastTaskID, FAST_ITEM_TYPE, temp.itemID, temp.number, temp.buyFlag);
+            mCityModel.RequestSpeedqueue(mLastFastTaskID, FAST_ITEM_TYPE, fastClearCD.itemID, fastClearCD.number, fastClearCD.buyFlag);
         }
     }
 

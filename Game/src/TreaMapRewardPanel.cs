@@ -75,11 +75,11 @@ public class TreaMapRewardPanel : MonoBehaviour {
 		// list only grows.
 		for (; i < data.quality_id; ++i) {
 			if (mArrayStar.Count <= i) {
-				GameObject temp = Instantiate(mStarPrefab) as GameObject;
-				temp.transform.parent = mLbLevel.transform;
-				temp.transform.localScale = Vector3.one;
-				temp.transform.localPosition = new Vector3(STAR_WIDHT * i, 0f);
-				mArrayStar.Add(temp);
+				GameObject star = Instantiate(mStarPrefab) as GameObject;
+				star.transform.parent = mLbLevel.transform;
+				star.transform.localScale = Vector3.one;
+				star.transform.localPosition = new Vector3(STAR_WIDHT * i, 0f);
+				mArrayStar.Add(star);
 			} else {
 				mArrayStar[i].SetActive(true);
 			}
@@ -97,8 +97,8 @@ public class TreaMapRewardPanel : MonoBehaviour {
 		
 		mRewardList.DataProvider.Clear();
 		mRewardList.childrenCount = data.GetAllReward().Length;
-		foreach (string temp in data.GetAllReward()) {
-			mRewardList.DataProvider.Add(temp);
+		foreach (string reward in data.GetAllReward()) {
+			mRewardList.DataProvider.Add(reward);
 		}
 		
 		// Flags read by the owner: more than 3 battles limits fights, and quality 3 or lower marks
@@ -111,12 +111,12 @@ public class TreaMapRewardPanel : MonoBehaviour {
 		AudioManager.PlayButtonSound();
 		// Reward strings are comma separated as "bid,id,num"; the first field is also kept as
 		// ctype.
-		string[] temp = (data as string).Split(',');
+		string[] fields = (data as string).Split(',');
 		CommonRewardValue val = new CommonRewardValue();
-		val.bid = int.Parse(temp[0]);
-		val.id = int.Parse(temp[1]);
-		val.ctype = temp[0];
-		val.num = int.Parse(temp[2]);
+		val.bid = int.Parse(fields[0]);
+		val.id = int.Parse(fields[1]);
+		val.ctype = fields[0];
+		val.num = int.Parse(fields[2]);
 		ItemDescPopup.Show(val, null, 1);
 	}
 }

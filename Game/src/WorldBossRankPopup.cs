@@ -134,8 +134,8 @@ public class WorldBossRankPopup : UIAutoCommitBehaviour
         if (mInstance == null)
         {
             GameObject prefab = AssetManager.LoadAtModule("WorldBossRankPopup", "WorldBoss");
-            GameObject obj_ = GameObject.Instantiate(prefab) as GameObject;
-            mInstance = obj_.GetComponent<WorldBossRankPopup>();
+            GameObject go = GameObject.Instantiate(prefab) as GameObject;
+            mInstance = go.GetComponent<WorldBossRankPopup>();
             mInstance.Open(parent);
         }
         mInstance.mData = data;
