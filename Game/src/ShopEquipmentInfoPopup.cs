@@ -144,9 +144,8 @@ public class ShopEquipmentInfoPopup : UIAutoCommitBehaviour
         if (mSliderIsTouch)
         {
             // Rounding up means any drag past 0 selects at least 1.
-            int num = Mathf.CeilToInt(mBuyCountNum * UIProgressBar.current.value);
             //设置mBuyNum、mLblBuyNum、可购可需显示、按钮点击状态
-            mBuyNum = num;
+            mBuyNum = Mathf.CeilToInt(mBuyCountNum * UIProgressBar.current.value);
             mLblBuyNum.text = mBuyNum + "/" + mBuyCountNum;
             mLblCostNum.text = (mBuyNum * mEquipCost).ToString();
             mButtonBuyEquip.isEnabled = mBuyNum > 0;
