@@ -134,7 +134,7 @@ public class AlchemyViewController : Script
 			TalchemyInfoListValue temp = new TalchemyInfoListValue();
 			temp.Id = -1;
 			
-			(temp as TalchemyInfoListValue).slot = value.slots_vo[0];
+			temp.slot = value.slots_vo[0];
 			mList.DataProvider.Add(temp);
 		}
 		

@@ -20,9 +20,9 @@ public class BigMapWonderDescriptionPopup : UIScriptBehaviour {
     // The prefab must contain ItemRender0 to ItemRenderN-1 for every timing row in the data.
     for (int i = 0; i < timeList.Count; i++) {
       UILabel time1 = UnityHelper.GetLabel(transform, "View/View2/Grid/ItemRender" + i + "/Time1");
-      time1.text = ((XmlTargetTime2)timeList[i]).passTime_show;
+      time1.text = timeList[i].passTime_show;
       UILabel time2 = UnityHelper.GetLabel(transform, "View/View2/Grid/ItemRender" + i + "/Time2");
-      time2.text = ((XmlTargetTime2)timeList[i]).changeTime_show;
+      time2.text = timeList[i].changeTime_show;
     }
     mView1 = UnityHelper.GetObject(transform, "View/View1");
     mView2 = UnityHelper.GetObject(transform, "View/View2");

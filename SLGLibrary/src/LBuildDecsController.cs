@@ -81,7 +81,7 @@ namespace SLGLibrary{
 			
 			mLblLevel = UnityHelper.GetLabel(transform, "Build/level");
 			mLblDecs = UnityHelper.GetLabel(transform, "Build/Desc/Label");
-			mBuildData = mCityModel.GetBuildDataById(mCityModel.openBuildID) as BuildingValue;
+			mBuildData = mCityModel.GetBuildDataById(mCityModel.openBuildID);
 			// House and Farm data is fetched from the server first. RefreshShowDesc then runs from
 			// the GetBuildInfo notification rather than immediately.
 			if(ModuleManager.Current.name.Contains("House") || ModuleManager.Current.name == "Farm")
@@ -174,7 +174,7 @@ namespace SLGLibrary{
 					}
 					
 					if(ModuleManager.Current.name.Contains("House")){ //产金币
-						mBuildData = mCityModel.GetBuildDataById(mCityModel.openBuildID) as BuildingValue;
+						mBuildData = mCityModel.GetBuildDataById(mCityModel.openBuildID);
 						var res = XmlModel.Get("XmlResidence",mBuildData.clv) as XmlResidence;
 						mRate = res.gold_output_seconds;
 						// Accrued amount is stored money plus elapsed ticks times the per-second
@@ -183,7 +183,7 @@ namespace SLGLibrary{
 						mCurNum = mBuildData.money + (TimeHelper.ticks - mBuildData.ptime)*mRate;
 					}
 					if(mCityModel.openBuildID == mCityModel.GetXmlByName("Farm").id){ //产粮
-						mBuildData = mCityModel.GetBuildDataById(mCityModel.openBuildID) as BuildingValue;
+						mBuildData = mCityModel.GetBuildDataById(mCityModel.openBuildID);
 						var res2 = XmlModel.Get("XmlFarm",mBuildData.clv) as XmlFarm;
 						mRate = res2.grain_second;
 						mCurNum = mBuildData.money + (TimeHelper.ticks - mBuildData.ptime)*mRate;

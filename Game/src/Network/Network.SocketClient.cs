@@ -115,7 +115,7 @@ namespace Network
 			{
 				SocketProtocol ret = new SocketProtocol();
 				ret.Status = (int)reply;
-				ret.Sn = (int)status;
+				ret.Sn = status;
 				mRecvQueue.Enqueue(ret);
 			}
 		}
