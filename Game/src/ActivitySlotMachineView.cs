@@ -343,8 +343,7 @@ public class ActivitySlotMachineView : TabView {
 
     private void OnUpdateGold(object data)
     {
-        var l = data as PushResourceValue[];
-        foreach (var res in l)
+        foreach (var res in data as PushResourceValue[])
         {
             if (res.type == "gold")
             {

@@ -265,9 +265,7 @@ public class AlchemySyntheticViewController : Script
 	
 	private ArrayList GetItemDataForEquip()
 	{
-		ArrayList t = XmlModel.GetAll("XmlAlchemySynthesis2");
-		
-		return t;
+		return XmlModel.GetAll("XmlAlchemySynthesis2");
 	}
 	
 	private void OnClickMake()

@@ -23,8 +23,7 @@ public class AppStorePlatform : MonoBehaviour, IPlatform
         GameObject go = new GameObject();
         go.name = NAME;
         GameObject.DontDestroyOnLoad(go);
-        AppStorePlatform platform = go.AddComponent<AppStorePlatform>();
-        return platform;
+        return go.AddComponent<AppStorePlatform>();
     }
     private void Start()
     {

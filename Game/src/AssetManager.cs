@@ -231,15 +231,13 @@ public class AssetManager
     public static GameObject LoadBuffEffect(string name)
     {
         string path = AssetURI.GetAnimationPath("Buff", name);
-        GameObject prefab = Load(path);
-        return prefab;
+        return Load(path);
     }
 
     public static GameObject LoadOtherEffect(string name)
     {
         string path = AssetURI.GetAnimationPath("Other", name);
-        GameObject prefab = Load(path);
-        return prefab;
+        return Load(path);
     }
 
     public static GameObject LoadAtBundle(string name, string bundle)

@@ -823,8 +823,7 @@ public class BagController : Window
     /// </summary>
     private void OnUpdateBag(object data)
     {
-        PushResourceValue[] ss = data as PushResourceValue[];
-        foreach (PushResourceValue r in ss)
+        foreach (PushResourceValue r in data as PushResourceValue[])
         {
             if (r.type == "bag_num")
             {

@@ -716,8 +716,7 @@ public class BigMapController : Controller
 	/// <param name="prefab">Prefab.</param>
 	private GameObject CreateCell (GameObject prefab)
 	{
-		GameObject cell = NGUITools.AddChild(mBuildTransform.gameObject, prefab);
-		return cell;
+		return NGUITools.AddChild(mBuildTransform.gameObject, prefab);
 	}
 
 	/// <summary>

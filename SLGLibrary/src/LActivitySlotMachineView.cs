@@ -240,8 +240,7 @@ namespace SLGLibrary{
 		}
 		
 		private void OnUpdateGold(object data){
-			PushResourceValue[] _data=data as PushResourceValue[];
-			foreach(var i in _data){
+			foreach(var i in data as PushResourceValue[]){
 				if(i.type=="gold"){
 					// Only updates the cached total; the label is refreshed on the next OnSlot or
 					// OnReset.
