@@ -90,11 +90,11 @@ public class ActionResult
 				}
 				// Error codes are underscore-separated; only codes with at least three parts get
 				// the special dialogs below.
-				string[] temp = result.msg.Split('_');
-				if (temp.Length >= 3)
+				string[] parts = result.msg.Split('_');
+				if (parts.Length >= 3)
 				{
 					// Code 100_8_x offers to close the resource popup and open the Pay module.
-					if (temp[0] == "100" && temp[1] == "8")
+					if (parts[0] == "100" && parts[1] == "8")
 					{
 			            Alert.Show(XmlModel.GetLanguage("not_enough_gold"), XmlModel.GetLanguage("com_tips"), 2,null,delegate(int select)
 			            {
@@ -106,7 +106,7 @@ public class ActionResult
 			                }
 	                	});
 					}
-					else if (temp[0] == "100" && temp[1] == "12" && temp[2] == "2")
+					else if (parts[0] == "100" && parts[1] == "12" && parts[2] == "2")
 					{
 			            // Code 100_12_2 offers the gold resource popup; other 100_12 codes fall
 			            // through to the plain message.
@@ -119,13 +119,13 @@ public class ActionResult
 			                }
 			            });
 					}
-					else if (temp[0] == "4" && temp[1] == "19")
+					else if (parts[0] == "4" && parts[1] == "19")
 					{
 						// Code 4_19_x fills the third part into the localized template and offers
 						// a jump to Home, then Town.
-						string message = XmlModel.GetLanguage(temp[0] + "_" + temp[1]);
+						string message = XmlModel.GetLanguage(parts[0] + "_" + parts[1]);
 
-						Alert alert = Alert.Show(String.Format(message, temp[2]), XmlModel.GetLanguage("com_tips"), 2, null, delegate(int detail)
+						Alert alert = Alert.Show(String.Format(message, parts[2]), XmlModel.GetLanguage("com_tips"), 2, null, delegate(int detail)
 						{
 							if (detail == 1)
 							{

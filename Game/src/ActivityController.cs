@@ -72,7 +72,7 @@ public class ActivityController : Window
         }
         else
         {
-            string[] ss = act.active_desc.Split('|');
+            string[] serverParts = act.active_desc.Split('|');
             string[] config = mDicAtyCon[act.id].desc.Split('|');
             for(int i=0;i<config.Length;i++)
             {
@@ -80,7 +80,7 @@ public class ActivityController : Window
                 // server string needs at least as many '|' parts as the config text or this
                 // indexing throws. Parts are joined with no separator: config "Get {0} gold|in {0}
                 // days" with server "100|3" gives "Get 100 goldin 3 days".
-                config[i] = string.Format(config[i], ss[i]);
+                config[i] = string.Format(config[i], serverParts[i]);
                 desc += config[i];
             }
         }

@@ -289,14 +289,14 @@ public class ActivitySlotMachineView : TabView {
                     return;
                 }
                 var index = int.Parse(go.name);
-                // tmp is the offset within the current 8-symbol cycle. target is where the chosen
-                // symbol sits, using 1-based choose values. Example: at y 2500, tmp is 420 and
+                // cycleOffset is the offset within the current 8-symbol cycle. target is where the chosen
+                // symbol sits, using 1-based choose values. Example: at y 2500, cycleOffset is 420 and
                 // time is 2. For choose 3, target is 260. Because 420 > 260, the reel moves ahead
                 // to 3*1040+260 = 3380.
-                var tmp = (int)go.transform.localPosition.y % (8 * ITEMWIDTH);
+                var cycleOffset = (int)go.transform.localPosition.y % (8 * ITEMWIDTH);
                 var target = (mChooseData.choose[index - 1] - 1) * ITEMWIDTH;
                 var time = (int)go.transform.localPosition.y / (8 * ITEMWIDTH);
-                if (tmp > target)
+                if (cycleOffset > target)
                 {
                     time = (time + 1) * 8 * ITEMWIDTH + target;
                 }

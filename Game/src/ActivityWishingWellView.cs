@@ -187,12 +187,12 @@ public class ActivityWishingWellView : TabView{
                     return;
                 }
                 // Same stop rule as the slot reels, with a 10-digit cycle of 1000 units. Example:
-                // at y 2300, tmp is 300 and time is 2. For digit 1, target is 100. Because 300 >
+                // at y 2300, cycleOffset is 300 and time is 2. For digit 1, target is 100. Because 300 >
                 // 100, the panel moves to 3*1000+100 = 3100.
-                var tmp = (int)go.transform.localPosition.y % (10 * ITEMWIDTH);
+                var cycleOffset = (int)go.transform.localPosition.y % (10 * ITEMWIDTH);
                 var target = pos[index] * ITEMWIDTH;
                 var time = (int)go.transform.localPosition.y / (10 * ITEMWIDTH);
-                if (tmp > target)
+                if (cycleOffset > target)
                 {
                     time = (time + 1) * 10 * ITEMWIDTH + target;
                 }

@@ -229,9 +229,9 @@ public class AlchemyMedicineViewController : Script
 			int nnum = 0;
 			int pnum = 0;
 			
-		    string[] temp = arr[i].Split('_');
-		    nnum = mModel.GetMaterialNum(int.Parse(temp[1]));
-		    pnum = int.Parse(temp[2]);
+		    string[] parts = arr[i].Split('_');
+		    nnum = mModel.GetMaterialNum(int.Parse(parts[1]));
+		    pnum = int.Parse(parts[2]);
 			
 			if(nnum >= pnum){
 				num++;

@@ -306,12 +306,12 @@ public class AlchemySyntheticViewController : Script
 	{
 		if(mInstance == null)
 		{
-			GameObject obj = AssetManager.LoadAtModule("AlchemySyntheticView","Alchemy");
-			GameObject obj1 = Instantiate(obj) as GameObject;
-			PopupManager.AddPopup(obj1);
-			obj1.transform.localPosition = Vector3.zero;
-			obj1.transform.localScale = Vector3.one;
-			mInstance = obj1.GetComponent<AlchemySyntheticViewController>();
+			GameObject prefab = AssetManager.LoadAtModule("AlchemySyntheticView","Alchemy");
+			GameObject go = Instantiate(prefab) as GameObject;
+			PopupManager.AddPopup(go);
+			go.transform.localPosition = Vector3.zero;
+			go.transform.localScale = Vector3.one;
+			mInstance = go.GetComponent<AlchemySyntheticViewController>();
 		}
 	}
 	

@@ -30,11 +30,11 @@ public class ArenaRewardPopup : UIAutoCommitBehaviour
 
     public static void Show(Transform parent = null)
     {
-        GameObject go0 = AssetManager.LoadAtModule("ArenaRewardPopup", "Arena");
-        GameObject go1 = (GameObject)(Instantiate(go0));
-        ArenaRewardPopup arenaRewardPopup = go1.GetComponent<ArenaRewardPopup>();
+        GameObject prefab = AssetManager.LoadAtModule("ArenaRewardPopup", "Arena");
+        GameObject go = (GameObject)(Instantiate(prefab));
+        ArenaRewardPopup arenaRewardPopup = go.GetComponent<ArenaRewardPopup>();
 
-        PopupManager.AddPopup(go1, true, false, parent);
+        PopupManager.AddPopup(go, true, false, parent);
 
         // Show registers the popup before Start runs, so the listeners and the RewardList request
         // in Start come after this call.
@@ -146,10 +146,10 @@ public class ArenaRewardPopup : UIAutoCommitBehaviour
 
         string str = string.Format(XmlModel.GetLanguage("arena_reward_condition"), mCondition[1]);
 
-        string[] str1 = new string[1];
+        string[] rewards = new string[1];
         // A single reward entry in the form "bid,0,num".
-        str1[0] = mItem.reward.bid + ",0," + mItem.reward.num;
-        RewardPopup.Show(str1, str, true, null, false, true);
+        rewards[0] = mItem.reward.bid + ",0," + mItem.reward.num;
+        RewardPopup.Show(rewards, str, true, null, false, true);
     }
 
     public void UpdateTime()

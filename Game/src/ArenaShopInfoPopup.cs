@@ -33,11 +33,11 @@ public class ArenaShopInfoPopup : UIAutoCommitBehaviour
 
     public static void Show(XmlFighterShop itemValue, Transform parent = null)
     {
-        GameObject go0 = AssetManager.LoadAtModule("ArenaShopInfoPopup", "Arena");
-        GameObject go1 = (GameObject)(Instantiate(go0));
-        ArenaShopInfoPopup arenaShopInfoPopup = go1.GetComponent<ArenaShopInfoPopup>();
+        GameObject prefab = AssetManager.LoadAtModule("ArenaShopInfoPopup", "Arena");
+        GameObject go = (GameObject)(Instantiate(prefab));
+        ArenaShopInfoPopup arenaShopInfoPopup = go.GetComponent<ArenaShopInfoPopup>();
 
-        PopupManager.AddPopup(go1, true, false, parent);
+        PopupManager.AddPopup(go, true, false, parent);
         
         // Set after AddPopup but before Start, since Start calls CommitData, which reads
         // mEquipValue.

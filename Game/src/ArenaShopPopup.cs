@@ -26,9 +26,9 @@ public class ArenaShopPopup : UIAutoCommitBehaviour
 
     public static void Show(Transform parent = null)
     {
-        GameObject go0 = AssetManager.LoadAtModule("ArenaShopPopup", "Arena");
-        GameObject go1 = (GameObject)(Instantiate(go0));
-        PopupManager.AddPopup(go1, true, false, parent);
+        GameObject prefab = AssetManager.LoadAtModule("ArenaShopPopup", "Arena");
+        GameObject go = (GameObject)(Instantiate(prefab));
+        PopupManager.AddPopup(go, true, false, parent);
     }
    
     protected override void Start()

@@ -103,7 +103,7 @@ public class AssetManager
                 }
 
             }
-            string temp = Queue[index];
+            string fetched = Queue[index];
 
             // Only slots above the found index shift down. For [A,B,C,D], fetching C gives
             // [C,A,B,D].
@@ -111,7 +111,7 @@ public class AssetManager
             {
                 Queue[i + 1] = Queue[i];
             }
-            Queue[0] = temp;
+            Queue[0] = fetched;
 
             return BundleMap[name].assetBundle;
         }

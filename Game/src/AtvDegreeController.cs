@@ -172,17 +172,17 @@ public class AtvDegreeController : Window
             {
                 int id = int.MaxValue;
                 int unlock = int.MaxValue;
-                foreach (int temp in tempList)
+                foreach (int taskId in tempList)
                 {
-                    if (mDicTask[temp].xmlAtv.unlock < unlock)
+                    if (mDicTask[taskId].xmlAtv.unlock < unlock)
                     {
-                        id = temp;
-                        unlock = mDicTask[temp].xmlAtv.unlock;
+                        id = taskId;
+                        unlock = mDicTask[taskId].xmlAtv.unlock;
                     }
-                    else if (mDicTask[temp].xmlAtv.unlock == unlock)
+                    else if (mDicTask[taskId].xmlAtv.unlock == unlock)
                     {
-                        if (temp < id)
-                            id = temp;
+                        if (taskId < id)
+                            id = taskId;
                     }
                 }
                 tempList.Remove(id);

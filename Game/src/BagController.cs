@@ -513,13 +513,13 @@ public class BagController : Window
                 {
                     // In contains_content, a leading "7" marks a big-map buff. The second field is
                     // the buff key. Without it, nothing happens.
-                    string[] ss = item.contains_content.Split('_');
-                    if (ss[0] == "7")
+                    string[] parts = item.contains_content.Split('_');
+                    if (parts[0] == "7")
                     {
-                        if (ss.Length > 1)
+                        if (parts.Length > 1)
                         {
                             BigMapModel model = ModelManager.GetModel<BigMapModel>();
-                            model.DefaultBuff = XmlModel.Get<XmlBigMapBuyBuff>(ss[1]);
+                            model.DefaultBuff = XmlModel.Get<XmlBigMapBuyBuff>(parts[1]);
                             ModuleManager.Show("BigMapBuff", false);
                         }
                     }
@@ -933,9 +933,9 @@ public class BagController : Window
         string[] item = data.ToString().Split('|');
         foreach (string s in item)
         {
-            string[] ss = s.Split(':');
-            int tid = int.Parse(ss[0]);
-            int num = int.Parse(ss[1]);
+            string[] parts = s.Split(':');
+            int tid = int.Parse(parts[0]);
+            int num = int.Parse(parts[1]);
 
             ItemValue v = mGlobalModel.GetEquipByTID(tid);
             v.num -= num;

@@ -804,8 +804,8 @@ public class BattleController : FightController
 		TweenAlpha t = TweenAlpha.Begin(mOverlay, duration, 0.75f);
 		t.delay = 0;
 		EventDelegate.Add(t.onFinished, delegate() {
-			TweenAlpha tt = TweenAlpha.Begin(mOverlay, duration, 0);
-			tt.delay = stay;
+			TweenAlpha tween = TweenAlpha.Begin(mOverlay, duration, 0);
+			tween.delay = stay;
 		}, true);
 	}
 	
@@ -906,9 +906,9 @@ public class BattleController : FightController
 
 		EventDelegate.Add(tScale.onFinished, delegate() {
 			// The return tween starts after stay seconds and runs at 0.8 of the duration.
-			TweenPosition tt = TweenPosition.Begin(mBattlePanel.gameObject, duration * 0.8f, Vector3.zero);
-			tt.method = UITweener.Method.EaseInOut;
-			tt.delay = stay;
+			TweenPosition tween = TweenPosition.Begin(mBattlePanel.gameObject, duration * 0.8f, Vector3.zero);
+			tween.method = UITweener.Method.EaseInOut;
+			tween.delay = stay;
 
 			TweenScale ttScale = TweenScale.Begin(mScalePanel.gameObject, duration * 0.8f, Vector3.one);
 			ttScale.method = UITweener.Method.EaseInOut;

@@ -80,9 +80,9 @@ public class BattleWorldBossResult : Script
             }
             // The panel slides to y=20 over 0.5s after a 0.5s delay, so the buttons revealed at 1s
             // appear once the slide ends.
-            var t = TweenPosition.Begin(mRewardPanel, 0.5f, new Vector3(0, 20f));
-            t.method = UITweener.Method.EaseOut;
-            t.delay = 0.5f;
+            var tween = TweenPosition.Begin(mRewardPanel, 0.5f, new Vector3(0, 20f));
+            tween.method = UITweener.Method.EaseOut;
+            tween.delay = 0.5f;
             UpdateManager.GetInstance().DelayCall(delegate
             {
                 mButtons.SetActive(true);

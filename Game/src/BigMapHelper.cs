@@ -269,9 +269,9 @@ public class BigMapHelper {
 		get {
 			// The config is a comma list: index 0 is per user level, 1 per tech level and 3 per
 			// office; index 2 is not read here. A failed parse leaves 0.
-			string[] tmp = XmlModel.GetLanguage("bigmap_expedition_config").Split(',');
+			string[] config = XmlModel.GetLanguage("bigmap_expedition_config").Split(',');
 			int value = 0;
-			int.TryParse(tmp[0], out value);
+			int.TryParse(config[0], out value);
 			UserValue user = GlobalModel.GetUser();
 			return user.level * value;
 		}
@@ -279,12 +279,12 @@ public class BigMapHelper {
 	
 	public static int ArmySizeTechBuff {
 		get {
-			string[] tmp = XmlModel.GetLanguage("bigmap_expedition_config").Split(',');
+			string[] config = XmlModel.GetLanguage("bigmap_expedition_config").Split(',');
 			int value = 0;
 			int techLvl = ModelManager.GetModel<TrainingModel>().GetTechLevelByID(19000034);
 			// A short config logs an error and contributes 0.
-			if (tmp.Length >= 2) {
-				int.TryParse(tmp[1], out value);
+			if (config.Length >= 2) {
+				int.TryParse(config[1], out value);
 			} else {
 				Debug.LogError("xml 配置漏项");
 			}
@@ -294,10 +294,10 @@ public class BigMapHelper {
 	
 	public static int ArmySizeOfficeBuff {
 		get {
-			string[] tmp = XmlModel.GetLanguage("bigmap_expedition_config").Split(',');
+			string[] config = XmlModel.GetLanguage("bigmap_expedition_config").Split(',');
 			int value = 0;
-			if (tmp.Length >= 4) {
-				int.TryParse(tmp[3], out value);
+			if (config.Length >= 4) {
+				int.TryParse(config[3], out value);
 			} else {
 				Debug.LogError("xml 配置漏项");
 			}
@@ -315,16 +315,16 @@ public class BigMapHelper {
 	/// × (1 + 0.25) = 162.5 → 163.
 	/// </summary>
 	public static int CalculateSoldierNum(int addition) {
-		string[] tmp = XmlModel.GetLanguage("bigmap_expedition_config").Split(',');
+		string[] config = XmlModel.GetLanguage("bigmap_expedition_config").Split(',');
 		BigMapModel model = ModelManager.GetModel<BigMapModel>();
 		float debuff = model.GetSoliderBuff();
 
 		int techLvl = ModelManager.GetModel<TrainingModel>().GetTechLevelByID(19000034);
 		
-		int levelBuff = int.Parse(tmp[0]);
-		int techBUff = int.Parse(tmp[1]);
+		int levelBuff = int.Parse(config[0]);
+		int techBUff = int.Parse(config[1]);
 
-		int officeBuff = int.Parse(tmp[3]);
+		int officeBuff = int.Parse(config[3]);
 		CityModel cityModel = ModelManager.GetModel<CityModel>();
 		UserValue user = GlobalModel.GetUser();
 		XmlOffice prestige = cityModel.GetOfficeByPoint(user.prestige)[0];
@@ -394,9 +394,9 @@ public class BigMapHelper {
 		get {
 			int count = 0;
 			int townLevel = ModelManager.GetModel<CityModel>().townLevel;
-			string[] tmp = XmlModel.GetLanguage("bigmap_expedition_hero_config").Split(',');
-			for (int i = 0; i < tmp.Length; i++) {
-				if (townLevel >= int.Parse(tmp[i])) {
+			string[] config = XmlModel.GetLanguage("bigmap_expedition_hero_config").Split(',');
+			for (int i = 0; i < config.Length; i++) {
+				if (townLevel >= int.Parse(config[i])) {
 					count += 1;
 				}
 			}

@@ -321,8 +321,8 @@ public class BigMapQueueController : Controller
                 Vector3 start = new Vector3(value.queue.sx, value.queue.sy);
                 Vector3 target = new Vector3(value.queue.ex, value.queue.ey);
                 float length = Vector3.Distance(start, target) * percent;
-                Vector3 temp = (target - start).normalized * length;
-                Vector3 goto3d = temp + start;
+                Vector3 offset = (target - start).normalized * length;
+                Vector3 goto3d = offset + start;
                 p.x = Mathf.RoundToInt(goto3d.x);
                 p.y = Mathf.RoundToInt(goto3d.y);
             }
@@ -353,8 +353,8 @@ public class BigMapQueueController : Controller
             XmlEquip xml = XmlModel.Get<XmlEquip>(12030287);
             if (item != null && item.num > 0)
             {
-                string temp = string.Format(XmlModel.GetLanguage("bigmap_zhaohuiqueren"), xml.item_name, xml.item_name);
-                Alert.Show(temp + item.num, XmlModel.GetLanguage("com_tips"), Alert.ButtonStyle.YesNo, null, delegate(int detail)
+                string message = string.Format(XmlModel.GetLanguage("bigmap_zhaohuiqueren"), xml.item_name, xml.item_name);
+                Alert.Show(message + item.num, XmlModel.GetLanguage("com_tips"), Alert.ButtonStyle.YesNo, null, delegate(int detail)
                 {
                     if (detail == 1)
                     {
@@ -364,8 +364,8 @@ public class BigMapQueueController : Controller
             }
             else
             {
-                string temp = string.Format(XmlModel.GetLanguage("bigmap_zhaohuibuzu"), xml.item_name, xml.item_name);
-                Alert.Show(temp, XmlModel.GetLanguage("com_tips"), Alert.ButtonStyle.YesNo, null, delegate(int detail)
+                string message = string.Format(XmlModel.GetLanguage("bigmap_zhaohuibuzu"), xml.item_name, xml.item_name);
+                Alert.Show(message, XmlModel.GetLanguage("com_tips"), Alert.ButtonStyle.YesNo, null, delegate(int detail)
                 {
                     if (detail == 1)
                     {

@@ -503,8 +503,8 @@ public class BuildMenuPopup : Popup
                 mInstance.OnClose();
             }
         }
-        GameObject o = AssetManager.LoadAtModule("BuildMenuPopup", "City");
-        GameObject go = GameObject.Instantiate(o) as GameObject;
+        GameObject prefab = AssetManager.LoadAtModule("BuildMenuPopup", "City");
+        GameObject go = GameObject.Instantiate(prefab) as GameObject;
         // The popup is parented to the building so it follows it, and offset positions it above
         // the building.
         go.transform.parent = build.transform;

@@ -33,15 +33,15 @@ public class BuildQuestionPopup : Popup
             // Each row is an underscore-joined string for the item renderer. The first row uses
             // the vault amount, the middle rows combine each '|'-separated protect entry with the
             // granary amount, and the last row also uses the granary amount.
-            var temp = "2_0_" + value.vault;
-            list.Add(temp);
+            var row = "2_0_" + value.vault;
+            list.Add(row);
             for (int i = 0; i < protects.Length; i++)
             {
-                temp = protects[i] + "_" + value.granary;
-                list.Add(temp);
+                row = protects[i] + "_" + value.granary;
+                list.Add(row);
             }
-            temp = "30_0_" + value.granary;
-            list.Add(temp);
+            row = "30_0_" + value.granary;
+            list.Add(row);
             mListContent.DataProvider = new ListCollection(list);
         }
     }
@@ -58,8 +58,8 @@ public class BuildQuestionPopup : Popup
         // stack popups.
         if (mInstance == null)
         {
-            GameObject o = AssetManager.LoadAtModule("BuildQuestionPopup", "City");
-            GameObject go = GameObject.Instantiate(o) as GameObject;
+            GameObject prefab = AssetManager.LoadAtModule("BuildQuestionPopup", "City");
+            GameObject go = GameObject.Instantiate(prefab) as GameObject;
             PopupManager.AddPopup(go);
             mInstance = go.GetComponent<BuildQuestionPopup>();
         }

@@ -60,12 +60,12 @@ namespace SLGLibrary
 		
 		protected void SetListPos (ListCollection list, int index)
 		{
-			// temp is the full list height. Scrolling stops early so the last page still fills the
+			// max is the full list height. Scrolling stops early so the last page still fills the
 			// view, e.g. item 80, 10 rows, view 300 and index 8 gives 800 - 640 = 160 < 300, so
 			// pos = 500.
-			int temp = mList.itemSize * list.Count;
-			int pos = temp - mList.itemSize * index > mScrollPanel.height ?
-				mList.itemSize * index : temp - (int)mScrollPanel.height;
+			int max = mList.itemSize * list.Count;
+			int pos = max - mList.itemSize * index > mScrollPanel.height ?
+				mList.itemSize * index : max - (int)mScrollPanel.height;
 
 			// Springs the panel up by pos at strength 8.
 			SpringPanel.Begin(mScrollPanel.gameObject, new UnityEngine.Vector3(

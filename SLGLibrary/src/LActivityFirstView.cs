@@ -129,8 +129,8 @@ namespace SLGLibrary
 			// Item data is a comma-separated string whose second field is parsed as the item id;
 			// fewer than two fields throws.
 			string d = data.ToString();
-			string[] temp = d.Split(',');
-			ItemDescPopup.Show(int.Parse(temp[1]), null, 1);
+			string[] parts = d.Split(',');
+			ItemDescPopup.Show(int.Parse(parts[1]), null, 1);
 		}
 
 		private void OnClickHero(GameObject go)

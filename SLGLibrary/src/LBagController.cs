@@ -811,10 +811,10 @@ namespace SLGLibrary
 								XmlHero xmlHero = XmlModel.Get("XmlHero", hero.hero_id) as XmlHero;
 								if (xmlHero != null)
 								{
-									string[] ss = xmlHero.compensate_num.Split('_');
-									list[i].bid = int.Parse(ss[0]);
+									string[] parts = xmlHero.compensate_num.Split('_');
+									list[i].bid = int.Parse(parts[0]);
 									list[i].id = list[i].bid;
-									list[i].num = int.Parse(ss[1]);
+									list[i].num = int.Parse(parts[1]);
 								}
 							}
 							break;

@@ -236,9 +236,9 @@ namespace Network
 						return;
 					}
 
-					object o = ProtobufCoder.Decode(data, mProtocols[key]);
+					object decoded = ProtobufCoder.Decode(data, mProtocols[key]);
 					ASObject proto = new ASObject();
-					proto["data"] = o;
+					proto["data"] = decoded;
 					ret.Response = proto;
 				} else if (official == 0) {
 				}
