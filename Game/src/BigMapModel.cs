@@ -161,7 +161,7 @@ public class BigMapModel : Model
 		mCaptiveHeros = new List<int>();
 		mDictMapData = new Dictionary<string, BigMapInfoListValue>();
 		mMapDataPool = new Queue<BigMapInfoListValue>();
-		for (int i = 0; i < 1000; i++)
+		for (int i = 0; i < POOL_COUNT; i++)
 		{
 			mMapDataPool.Enqueue(new BigMapInfoListValue());
 		}
