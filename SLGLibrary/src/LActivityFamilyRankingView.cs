@@ -51,10 +51,10 @@ namespace SLGLibrary
 			mListCollection = new ListCollection();
 			PresultActiveDescValue activity = (data as PresultActiveDescValue);
 			mLbTips.text = activity.open_time + "\n" + mMain.tabData.desc;
-			string[] temp = activity.activedesc.Split('|');
-			for (int i = 0; i < temp.Length; i++)
+			string[] parts = activity.activedesc.Split('|');
+			for (int i = 0; i < parts.Length; i++)
 			{
-				mListCollection.Add(temp[i] + "_" + (i + 1));
+				mListCollection.Add(parts[i] + "_" + (i + 1));
 			}
 			mList.DataProvider = mListCollection;
 			mList.InvalidAnimateNow(1);

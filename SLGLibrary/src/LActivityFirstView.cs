@@ -88,8 +88,8 @@ namespace SLGLibrary
 		{
 			// The popup and the crystal update both read the reward list from the language table,
 			// not from the server reply.
-			string[] temp = XmlModel.GetLanguage("activity_first_award").Split('|');
-			RewardPopup.Show(temp, "", true, null);
+			string[] award = XmlModel.GetLanguage("activity_first_award").Split('|');
+			RewardPopup.Show(award, "", true, null);
 			TavernHolyWaterController.UpdataCrystalNum(XmlModel.GetLanguage("activity_first_award"));
 		}
 
@@ -98,10 +98,10 @@ namespace SLGLibrary
 			// The award list is cleared before refilling, so a second "OpenFirst" reply does not
 			// duplicate items.
 			mList.DataProvider.Clear();
-			string[] temp = XmlModel.GetLanguage("activity_first_award").Split('|');
-			for (int i = 0; i < temp.Length; i++)
+			string[] award = XmlModel.GetLanguage("activity_first_award").Split('|');
+			for (int i = 0; i < award.Length; i++)
 			{
-				mList.DataProvider.Add(temp[i]);
+				mList.DataProvider.Add(award[i]);
 			}
 			List<UIItemItemRenderer> list = mList.GetItemRenderer<UIItemItemRenderer>();
 			foreach (UIItemItemRenderer item in list)

@@ -77,8 +77,8 @@ namespace SLGLibrary
 			mLblMainRightDesc = UnityHelper.GetLabel(transform, "Page1/Right/Desc");
 			mLblMainRightBtn = UnityHelper.GetLabel(transform, "Page1/Right/Btn/Label");
 			mBtnMainRightBtn = UnityHelper.GetButton(transform, "Page1/Right/Btn");
-			UILabel temp = UnityHelper.GetLabel(transform, "Page2/Card/lbCardTitle");
-			temp.text = XmlModel.GetLanguage("activity_monthCard_cardType1");
+			UILabel lblCardTitle = UnityHelper.GetLabel(transform, "Page2/Card/lbCardTitle");
+			lblCardTitle.text = XmlModel.GetLanguage("activity_monthCard_cardType1");
 
 			mLblMainLeftTitle.text = XmlModel.GetLanguage("activity_monthCard_cardType1");
 			mLblMainLeftDesc.text = XmlModel.GetLanguage("activity_monthCard_mainDesc1");

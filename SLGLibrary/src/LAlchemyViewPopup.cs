@@ -128,12 +128,12 @@ namespace SLGLibrary
 			mList.DataProvider.Clear();
 			// GetAll must return a List<XmlAlchemySeed>; any other collection type makes the cast
 			// null and the loop throws.
-			List<XmlAlchemySeed> temp = XmlModel.GetAll<XmlAlchemySeed>() as List<XmlAlchemySeed>;
-			for (int i = 0; i < temp.Count; i++)
+			List<XmlAlchemySeed> seeds = XmlModel.GetAll<XmlAlchemySeed>() as List<XmlAlchemySeed>;
+			for (int i = 0; i < seeds.Count; i++)
 			{
-				if (temp[i].quality == mMain.status)
+				if (seeds[i].quality == mMain.status)
 				{
-					mList.DataProvider.Add(temp[i]);
+					mList.DataProvider.Add(seeds[i]);
 				}
 			}
 			
