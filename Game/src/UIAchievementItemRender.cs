@@ -287,7 +287,7 @@ public class UIAchievementItemRender : UIItemRenderer
 	private void SetSlider(int num, int num_Max)
 	{
 		// num_Max of 0 gives infinity or NaN, not an exception.
-		mSlider.value = (float)num / (float)(float)num_Max;
+		mSlider.value = (float)num / (float)num_Max;
 		mLblSlider.text = num + "/" + num_Max;
 	}
 

@@ -171,7 +171,7 @@ public class UIGeneralsTraningItemRenderer : UIItemRenderer
 							isTuFeiSuc = false;
 						}
 						
-						UITweenBar.Begin(this.mProgress,(float)progressNum,1,mModel.TraningHeroUpLevel);
+						UITweenBar.Begin(this.mProgress,progressNum,1,mModel.TraningHeroUpLevel);
 						UITweenNumber.Begin(this.mLblProgress,expNum,1f,strc,false);
 						if(mModel.TraningHeroUpLevel>0)
 						{

@@ -404,7 +404,7 @@ public class UIItemItemRenderer : UIItemRenderer
         }
         else if (data is XmlGuildBox || data is XmlBigBoxOpen)
         {
-            SetKillingBoxByXml(data as object, num);
+            SetKillingBoxByXml(data, num);
 
         }
         else if (data is XmlHeroPiece)
@@ -508,7 +508,7 @@ public class UIItemItemRenderer : UIItemRenderer
                 if (xmlEquip.FastEffect != 0)
                 {
                     mLbFastTime.gameObject.SetActive(true);
-                    mLbFastTime.text = TimeValue.FormatSimpleTime((int)xmlEquip.FastEffect);
+                    mLbFastTime.text = TimeValue.FormatSimpleTime(xmlEquip.FastEffect);
                 }
             }
             else if (xmlEquip.bag_type == 6 && mLbFastTime != null)

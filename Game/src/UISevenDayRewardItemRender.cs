@@ -116,7 +116,7 @@ public class UISevenDayRewardItemRender : UIItemRenderer
     {
         AudioManager.PlayButtonSound();
         XmlSevenTasks xmlSevenTask = (mData as RewardValue).xml;
-        switch ((ButtonType)mBtnType)
+        switch (mBtnType)
         {
             case ButtonType.Jump:
                 if (eventHandler != null)

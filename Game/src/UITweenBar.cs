@@ -19,7 +19,7 @@ public class UITweenBar : MonoBehaviour {
 	private float deltaValue = 0;
 
 	public void SetEnable () {
-		currentValue = (float)from;
+		currentValue = from;
 		// count adds full laps. For example, going from 0.8 to 0.3 with count 2 travels 1.5,
 		// passing 1 twice before ending at 0.3.
 		deltaValue = to - from + count;
