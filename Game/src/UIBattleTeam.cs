@@ -347,8 +347,7 @@ public class UIBattleTeam : Script
 	public int InMapDepth(Vector3 position)
 	{
 		Vector3 local = InMapPosition(position);
-		int depth = 72 - Mathf.RoundToInt((local.y + 360) / 10);
-		return depth;
+		return 72 - Mathf.RoundToInt((local.y + 360) / 10);
 	}
 
 	public Vector3 localScale { get { return transform.localScale; } }

@@ -112,8 +112,7 @@ public class UIFamilyMassAttackRender : UIItemRenderer
         int all = value.etime - value.stime;
         // Remaining time is clamped at zero. With all 60 and delta 40, 20 remains.
         int t = Mathf.Max(0,  all - delta);
-        float p = (float)delta / (float)all;
-        mProgressBar.value = p;
+        mProgressBar.value = (float)delta / (float)all;
         string str = string.Empty;
         if (value.stype == 1)
         {

@@ -86,8 +86,7 @@ public class UIWallRefugeSoilderRender : UIItemRenderer
 				}
 				ArenaSoldierValue item = mData as ArenaSoldierValue;
 				// Float division is needed; integer division would snap the slider to 0 or 1.
-				float val = (float) value / item.num;
-				mSlider.value = val;
+				mSlider.value = (float) value / item.num;
 				mCount.text = value.ToString("N0");
 				// mValue is set after the slider, because the slider change event already stored
 				// the rounded value.
