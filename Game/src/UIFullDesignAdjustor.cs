@@ -12,7 +12,7 @@ public class UIFullDesignAdjustor : MonoBehaviour {
 		float screenWith = (float)Screen.width / (float)Screen.height;
 		float desWith = 1024f / 576f;
 
-		float scale = 0f;
+		float scale;
 		
 		// The scale factor is always at least 1, whichever way the aspect differs from the
 		// 1024:576 design, e.g. 4:3 gives about 1.33.

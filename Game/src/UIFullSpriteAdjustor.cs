@@ -19,7 +19,7 @@ public class UIFullSpriteAdjustor : MonoBehaviour {
 			float screenWith = (float)Screen.width / (float)Screen.height;
 			float spriteWith = (float)sprite.width / (float)sprite.height;
 
-			float scale = 0f;
+			float scale;
 
 			scale = screenWith > spriteWith ? screenWith / spriteWith : spriteWith / screenWith;
 

@@ -21,7 +21,7 @@ public class UIFullTextureAdjustor : MonoBehaviour
 			float spriteWith = (float)image.width / (float)image.height;
 			float screenWith = (float)Screen.width / (float)Screen.height;
 
-			float scale = 0f;
+			float scale;
 
 			scale = screenWith > spriteWith ? screenWith / spriteWith : spriteWith / screenWith;
 
