@@ -37,22 +37,22 @@ public class UIAtvExtraItemRender : UIItemRenderer
     {
         var value = mData as string;
 
-        var temp = value.Split(',');
+        var fields = value.Split(',');
 
         // An empty first field leaves the row as it was last bound.
-        if (string.Empty == temp[0])
+        if (string.Empty == fields[0])
             return;
 
         // Data is "type,id,num"; type 1 means gems, any other type is an item. A third field is
         // required.
-        mIsGem = 1 == int.Parse(temp[0]);
+        mIsGem = 1 == int.Parse(fields[0]);
 
         mItem.gameObject.SetActive(!mIsGem);
         mObjGem.SetActive(mIsGem);
 
         var num = 0;
         // A count that is not a number shows as 0.
-        int.TryParse(temp[2], out num);
+        int.TryParse(fields[2], out num);
 
         if(mIsGem)
         {

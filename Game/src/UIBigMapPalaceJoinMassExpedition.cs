@@ -284,10 +284,10 @@ public class UIBigMapPalaceJoinMassExpedition : UIScriptBehaviour
 
         AudioManager.PlayButtonSound();
 
-        ArenaOpenSoldierValue temp = GlobalModel.GetInstance().ArmyValue;
+        ArenaOpenSoldierValue armyValue = GlobalModel.GetInstance().ArmyValue;
         // The full soldier list is sorted here, including zero-count types. Only the order set by
         // the chosen comparer decides which troops fill first.
-        List<ArenaSoldierValue> list = new List<ArenaSoldierValue>(temp.soldierList);
+        List<ArenaSoldierValue> list = new List<ArenaSoldierValue>(armyValue.soldierList);
 
         if (mSelectQuickType == 1)
         {
@@ -423,8 +423,8 @@ public class UIBigMapPalaceJoinMassExpedition : UIScriptBehaviour
         {
             if (mListRender[i].Value > 0)
             {
-                ArenaSoldierValue temp = mListRender[i].Data as ArenaSoldierValue;
-                XmlSTrain st = XmlModel.Get<XmlSTrain>(temp.id);
+                ArenaSoldierValue soldierValue = mListRender[i].Data as ArenaSoldierValue;
+                XmlSTrain st = XmlModel.Get<XmlSTrain>(soldierValue.id);
                 if (soldierStr != string.Empty)
                 {
                     soldierStr += "|";

@@ -168,7 +168,7 @@ public class UIBigMapPalaceJoinRender : UIItemRenderer
         AudioManager.PlayButtonSound();
         BigMapWangChengAssemblyQueueValue data = mData as BigMapWangChengAssemblyQueueValue;
 
-        float t = 0.05f;
+        float duration = 0.05f;
 
         if (mGrid.gameObject.activeSelf)
         {
@@ -177,13 +177,13 @@ public class UIBigMapPalaceJoinRender : UIItemRenderer
                 mRecall.gameObject.SetActive(false);
             }
 
-            TweenScale scale = TweenScale.Begin(mGrid.gameObject, t, new Vector3(1f, 0.01f));
+            TweenScale scale = TweenScale.Begin(mGrid.gameObject, duration, new Vector3(1f, 0.01f));
             scale.updateTable = true;
             // Deactivation waits for the collapse tween to finish, so the shrink stays visible.
             // The final true makes this handler fire only once.
             EventDelegate.Add(scale.onFinished, () => mGrid.gameObject.SetActive(false), true);
-            TweenRotation.Begin(mArrow, t, Quaternion.identity);
-            TweenPosition.Begin(mLine, t, new Vector3(0f, -70));
+            TweenRotation.Begin(mArrow, duration, Quaternion.identity);
+            TweenPosition.Begin(mLine, duration, new Vector3(0f, -70));
         }
         else
         {
@@ -197,10 +197,10 @@ public class UIBigMapPalaceJoinRender : UIItemRenderer
             }
 
             mGrid.gameObject.SetActive(true);
-            TweenScale scale = TweenScale.Begin(mGrid.gameObject, t, new Vector3(1f, 1f));
+            TweenScale scale = TweenScale.Begin(mGrid.gameObject, duration, new Vector3(1f, 1f));
             scale.updateTable = true;
-            TweenRotation.Begin(mArrow, t, Quaternion.Euler(new Vector3(0, 0, -90)));
-            TweenPosition.Begin(mLine, t, new Vector3(0f, -70 - 30 * mSoldierCount));
+            TweenRotation.Begin(mArrow, duration, Quaternion.Euler(new Vector3(0, 0, -90)));
+            TweenPosition.Begin(mLine, duration, new Vector3(0f, -70 - 30 * mSoldierCount));
         }
     }
 

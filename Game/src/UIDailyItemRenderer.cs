@@ -403,14 +403,14 @@ public class UIDailyItemRenderer : UIItemRenderer
             }
             else
             {
-                Alert a = Alert.Show(XmlModel.GetLanguage("under_payTip"), null, 2, null, (int detail) =>
+                Alert alert = Alert.Show(XmlModel.GetLanguage("under_payTip"), null, 2, null, (int detail) =>
                 {
                     if (detail == 1)
                     {
                         ModuleManager.Show("Pay", false);
                     }
                 });
-                a.LabelYes = XmlModel.GetLanguage("under_pay");
+                alert.LabelYes = XmlModel.GetLanguage("under_pay");
             }
         }       
     }

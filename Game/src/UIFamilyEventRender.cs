@@ -73,36 +73,36 @@ public class UIFamilyEventRender : UIItemRenderer
     private void UpdateStatus()
     {
         BigMapMineInfoValue value = mData as BigMapMineInfoValue;
-        int t = value.timeEnd - (int)TimeHelper.ticks;
+        int remainTime = value.timeEnd - (int)TimeHelper.ticks;
         // Clamped so an end time already passed shows zero and still reaches the Finish branch.
-        t = Mathf.Max(0, t);
+        remainTime = Mathf.Max(0, remainTime);
         if (value.stype == 6)   // Boss
         {
             mStatus.text = XmlModel.GetLanguage("family_boss_shengyushijian") + ": ";
             mTime.color = mStatus.color = Color.green;
-            mTime.text = TimeHelper.GetStringAllHour(t);
+            mTime.text = TimeHelper.GetStringAllHour(remainTime);
         }
         else if (value.wangchengStatus == 1)   // 抢多中
         {
             mStatus.text = XmlModel.GetLanguage("family_qiangduozhong") + ": ";
             mTime.color = mStatus.color = Color.red;
-            mTime.text = TimeHelper.GetStringAllHour(t);
+            mTime.text = TimeHelper.GetStringAllHour(remainTime);
         }
         else if (value.wangchengStatus == 2)    // 已占领
         {
             mStatus.text = XmlModel.GetLanguage("family_yizhanling") + ": ";
             mTime.color = mStatus.color = Color.green;
-            mTime.text = TimeHelper.GetStringAllHour(t);
+            mTime.text = TimeHelper.GetStringAllHour(remainTime);
         }
         else if (value.wangchengStatus == 3)    // 保护中
         {
             mStatus.text = XmlModel.GetLanguage("family_baohuzhong") + ": ";
             mTime.color = mStatus.color = Color.green;
-            mTime.text = TimeHelper.GetStringAllHour(t);
+            mTime.text = TimeHelper.GetStringAllHour(remainTime);
         }
         
         // Finish fires once, because disabling stops Update from calling this again.
-        if (t == 0)
+        if (remainTime == 0)
         {
             eventHandler("Finish", mData);
             enabled = false;

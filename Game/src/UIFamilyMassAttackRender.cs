@@ -111,7 +111,7 @@ public class UIFamilyMassAttackRender : UIItemRenderer
         int delta = (int)TimeHelper.ticks - value.stime + value.reduceTime;
         int all = value.etime - value.stime;
         // Remaining time is clamped at zero. With all 60 and delta 40, 20 remains.
-        int t = Mathf.Max(0,  all - delta);
+        int remainTime = Mathf.Max(0,  all - delta);
         mProgressBar.value = (float)delta / (float)all;
         string str = string.Empty;
         if (value.stype == 1)
@@ -122,9 +122,9 @@ public class UIFamilyMassAttackRender : UIItemRenderer
         {
             str = XmlModel.GetLanguage("family_xingjunzhong");
         }
-        mProgressLabel.text = str + TimeHelper.GetString(t);
+        mProgressLabel.text = str + TimeHelper.GetString(remainTime);
         // Stops refreshing once the countdown ends.
-        if (t <= 0)
+        if (remainTime <= 0)
         {
             enabled = false;
         }

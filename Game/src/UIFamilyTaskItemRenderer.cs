@@ -76,8 +76,8 @@ public class UIFamilyTaskItemRenderer : UIItemRenderer
 			var content=string.Empty;
 			for(var i=0;i<award.Length;i++)
 			{
-				var tempArray=award[i].Split('|');
-				content=content+"#"+tempArray[0]+"# "+int.Parse(tempArray[1]).ToString("N0")+"  ";
+				var parts=award[i].Split('|');
+				content=content+"#"+parts[0]+"# "+int.Parse(parts[1]).ToString("N0")+"  ";
 			}
 			var fm=ModelManager.GetModel<FamilyModel>();
 			if(fm.mTempleValue!=null)

@@ -78,11 +78,11 @@ public class UIItemItemRenderer : UIItemRenderer
                 if (null == mAnimation)
                 {
                     GameObject go = AssetManager.LoadAtModule<GameObject>("ItemLightEffect", "Controls");
-                    GameObject temp = UnityEngine.Object.Instantiate<GameObject>(go);
-                    temp.transform.parent = transform;
-                    temp.transform.localScale = Vector3.one;
-                    temp.transform.localPosition = Vector3.zero;
-                    mAnimation = temp.GetComponent<UIAnimation>();
+                    GameObject effect = UnityEngine.Object.Instantiate<GameObject>(go);
+                    effect.transform.parent = transform;
+                    effect.transform.localScale = Vector3.one;
+                    effect.transform.localPosition = Vector3.zero;
+                    mAnimation = effect.GetComponent<UIAnimation>();
 
                 }
                 mAnimation.gameObject.SetActive(true);

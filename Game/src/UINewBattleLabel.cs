@@ -58,8 +58,8 @@ public class UINewBattleLabel : MonoBehaviour
         // Rises 100 units over 1/timeScale seconds and starts fading halfway, so higher timeScale
         // plays faster.
         Vector3 targetPos = transform.localPosition + new Vector3(0, 100f, 0);
-        TweenPosition tempTweenPositon = TweenPosition.Begin(gameObject, 1.0f / timeScale, targetPos);
-        tempTweenPositon.delay = 0.1f/ timeScale;
+        TweenPosition tweenPosition = TweenPosition.Begin(gameObject, 1.0f / timeScale, targetPos);
+        tweenPosition.delay = 0.1f/ timeScale;
 
        
         TweenAlpha tweenAlpha = TweenAlpha.Begin(gameObject, 0.5f / timeScale, 0);

@@ -148,10 +148,10 @@ public class UIPlaceBuild : UIBuild
 
 	public void ShowMemo()
 	{
-		string temp = placeData.place_words;
-		if (string.IsNullOrEmpty(temp))
-			temp = XmlModel.GetLanguage("place_memo" + Random.Range(1, 5));
-		mLbMemo.text = temp;
+		string memo = placeData.place_words;
+		if (string.IsNullOrEmpty(memo))
+			memo = XmlModel.GetLanguage("place_memo" + Random.Range(1, 5));
+		mLbMemo.text = memo;
 		mLbMemo.gameObject.SetActive(true);
 		mLbMemo.alpha = 1;
 		TweenAlpha tween = TweenAlpha.Begin(mLbMemo.gameObject, 0.5f, 0);

@@ -58,18 +58,18 @@ public class UITreaChatViewRenderer : Script {
 	}
 	
 	private void OnReceive(object obj) {
-		ChatValue tempInfo = obj as ChatValue;
-		bool tempShow = true;
-		if (null != tempInfo.showinfo) {
-			string[] tempArray = tempInfo.showinfo.Split(':');
+		ChatValue chatValue = obj as ChatValue;
+		bool show = true;
+		if (null != chatValue.showinfo) {
+			string[] parts = chatValue.showinfo.Split(':');
 			// Messages whose showinfo starts with type 5 are not shown in this panel.
-			if (5.ToString().Equals(tempArray[0])) {
-				tempShow = false;
+			if (5.ToString().Equals(parts[0])) {
+				show = false;
 			}
 		}
-		if (tempInfo.channelId == channel) {
-			if (tempShow) {
-				CreateRender(tempInfo);
+		if (chatValue.channelId == channel) {
+			if (show) {
+				CreateRender(chatValue);
 			}
 		}
 	}

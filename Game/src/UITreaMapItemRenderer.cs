@@ -33,14 +33,14 @@ public class UITreaMapItemRenderer : UIItemRenderer {
 	
 	protected override void CommitData ()
 	{
-		TreasureMapMapValue temp = mData as TreasureMapMapValue;
-		XmlHoardReward xml = XmlModel.Get<XmlHoardReward>(temp.value.Key);
+		TreasureMapMapValue mapValue = mData as TreasureMapMapValue;
+		XmlHoardReward xml = XmlModel.Get<XmlHoardReward>(mapValue.value.Key);
 		if (null != xml) {
 			sprBorder.spriteName = BORDER_NAME + xml.quality_id;
 			sprBackground.spriteName = BACKGROUND_NAME + xml.quality_id;
 		}
-		sprMap.spriteName = temp.value.Key.ToString();
-		if (temp.isSelect) {
+		sprMap.spriteName = mapValue.value.Key.ToString();
+		if (mapValue.isSelect) {
 			mToggle.value = true;
 		} else {
 			// The group is cleared before unchecking, so the toggle group does not react to this

@@ -86,8 +86,8 @@ public class UITreaMemberItemRenderer : UIItemRenderer {
 		// handler never fires from the states shown here.
 		UIEventListener.Get(gameObject).onDragEnd = (go) => {
 			if (null != eventHandler && mDragComponent.enabled) {
-				TreasureMapUserValue temp = mData as TreasureMapUserValue;
-				TreasureMapChangePosValue val = new TreasureMapChangePosValue(transform, temp.userId, temp.pos);
+				TreasureMapUserValue userValue = mData as TreasureMapUserValue;
+				TreasureMapChangePosValue val = new TreasureMapChangePosValue(transform, userValue.userId, userValue.pos);
 				eventHandler("ChangePosition", val);
 			}
 		};
@@ -96,21 +96,21 @@ public class UITreaMemberItemRenderer : UIItemRenderer {
 	}
 	
 	protected override void CommitData() {
-		TreasureMapUserValue temp = mData as TreasureMapUserValue;
-		if (temp.isEmpty) {
-			Default(temp.isSelfLeader);
+		TreasureMapUserValue userValue = mData as TreasureMapUserValue;
+		if (userValue.isEmpty) {
+			Default(userValue.isSelfLeader);
 			return;
 		}
 		
-		mLbType.text = LEADER == temp.leader ? LEADER_TYPE : DEFAULT_TYPE;
+		mLbType.text = LEADER == userValue.leader ? LEADER_TYPE : DEFAULT_TYPE;
 		
-		mHead.spriteName = "h" + temp.avatarId;
+		mHead.spriteName = "h" + userValue.avatarId;
 		
 		// The kick button appears only on non-leader members, and only when the local player is
 		// the leader.
-		mBtnKick.gameObject.SetActive(LEADER != temp.leader && temp.isSelfLeader);
+		mBtnKick.gameObject.SetActive(LEADER != userValue.leader && userValue.isSelfLeader);
 		
-		mLbName.text = temp.nickName;
+		mLbName.text = userValue.nickName;
 		
 		mSprNameBg.enabled = true;
 		
@@ -118,7 +118,7 @@ public class UITreaMemberItemRenderer : UIItemRenderer {
 		
 		mLbPower.gameObject.SetActive(true);
 		
-		mLbPower.text = temp.power.ToString();
+		mLbPower.text = userValue.power.ToString();
 		
 		mDragComponent.enabled = false;
 	}

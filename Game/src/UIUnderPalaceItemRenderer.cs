@@ -115,8 +115,8 @@ public class UIUnderPalaceItemRenderer : UIItemRenderer
                 {
                     // The price row is looked up with buy_proc + 1; at buy_proc 3 row 4 must still
                     // exist before the exhausted text replaces the price.
-                    XmlMausolenumBuy tempxml = XmlModel.Get<XmlMausolenumBuy>(data.buy_proc + 1);
-                    mLblNum.text = string.Format(XmlModel.GetLanguage("under_cost"), tempxml.buy_price);
+                    XmlMausolenumBuy xmlBuy = XmlModel.Get<XmlMausolenumBuy>(data.buy_proc + 1);
+                    mLblNum.text = string.Format(XmlModel.GetLanguage("under_cost"), xmlBuy.buy_price);
                     if (data.buy_proc >= 3)
                     {
                         mLblNum.text = XmlModel.GetLanguage("under_overTime");
@@ -139,12 +139,12 @@ public class UIUnderPalaceItemRenderer : UIItemRenderer
     /// <param name="str">String.</param>
     private void setReward(string[] str)
     {
-        ListCollection tempData = new ListCollection();
+        ListCollection rewardList = new ListCollection();
         for (int i = 0; i < str.Length; i++)
         {
-            tempData.Add(str[i]);
+            rewardList.Add(str[i]);
         }
-        mItemContent.DataProvider = tempData;
+        mItemContent.DataProvider = rewardList;
     }
     /// <summary>
     /// 进入副本

@@ -171,10 +171,10 @@ public class UnderBattleDescPopup : Controller
     public void RefreshTime()
     {
         DateTime serverTime = TimeHelper.GetServerTime();
-        DateTime t3 = new DateTime(serverTime.Year, serverTime.Month, serverTime.Day, 23, 59, 59);
+        DateTime dayEnd = new DateTime(serverTime.Year, serverTime.Month, serverTime.Day, 23, 59, 59);
         // Seconds left until 23:59:59 of the current server day, e.g. a server time of 23:00:00
         // gives 3599.
-        this.mLessTime = TimeHelper.ConvertDateTimeInt(t3) - TimeHelper.ConvertDateTimeInt(serverTime);
+        this.mLessTime = TimeHelper.ConvertDateTimeInt(dayEnd) - TimeHelper.ConvertDateTimeInt(serverTime);
         if (mLblTimer == null)
         {
             return;
@@ -190,10 +190,10 @@ public class UnderBattleDescPopup : Controller
     {
         if (mInstance == null)
         {
-            var obj1 = AssetManager.LoadAtModule("UnderBattleDescPopup", "UnderPalace");
-            var obj2 = Instantiate(obj1) as GameObject;
-            PopupManager.AddPopup(obj2, true, true, parent);
-            mInstance = obj2.GetComponent<UnderBattleDescPopup>();
+            var prefab = AssetManager.LoadAtModule("UnderBattleDescPopup", "UnderPalace");
+            var go = Instantiate(prefab) as GameObject;
+            PopupManager.AddPopup(go, true, true, parent);
+            mInstance = go.GetComponent<UnderBattleDescPopup>();
         }
         // The handler is replaced on every Show call, including when the popup already exists. A
         // null handler switches the buttons to simply closing the popup, and the button reads

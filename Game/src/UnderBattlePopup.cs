@@ -161,8 +161,8 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
     {
         // The loading dots cycle through STRLOAD every 0.3 s: counts 0,1,2,3,4 show "", ".", "..",
         // "...", "".
-        int a = mCount % STRLOAD.Length;
-        mLbAutoPoint.text = STRLOAD[a];
+        int index = mCount % STRLOAD.Length;
+        mLbAutoPoint.text = STRLOAD[index];
         mCount++;
     }
 
@@ -741,10 +741,10 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
     }
     private Vector3 GetMapPositionByID(int npc_id)
     {
-        Vector3 temp = Vector3.zero;
-        temp.x = XmlModel.Get<XmlMausoleumStrong>(npc_id).xPos;
-        temp.y = XmlModel.Get<XmlMausoleumStrong>(npc_id).yPos;
-        return temp;
+        Vector3 pos = Vector3.zero;
+        pos.x = XmlModel.Get<XmlMausoleumStrong>(npc_id).xPos;
+        pos.y = XmlModel.Get<XmlMausoleumStrong>(npc_id).yPos;
+        return pos;
     }
     /// <summary>
     /// The heart pulses faster as lives run out: 0.3 s at 0 or 1, 0.5 s at 2, and 0.7 s otherwise,
@@ -842,10 +842,10 @@ public class UnderBattlePopup : UIAutoCommitBehaviour
 
     private void changeArrowPos(int npc_id)
     {
-        Vector3 temp = GetMapPositionByID(npc_id);
+        Vector3 pos = GetMapPositionByID(npc_id);
         // The arrow sits 150 units above the npc. The player stands 130 units left of it and 150
         // below, which puts it level with the npc.
-        mArrow.transform.localPosition = new Vector3(temp.x, temp.y + 150, temp.z);
+        mArrow.transform.localPosition = new Vector3(pos.x, pos.y + 150, pos.z);
         if (mUpValue != mCurValue && mUpValue.npc_id != 0)
         {
             mPlayerAnim.gameObject.SetActive(true);

@@ -416,7 +416,7 @@ public class UnderBattleReadyPopup : Popup
         // otherwise it sends the revive request, whose reply is handled by OnRelifeCallBack.
         if (cost > GlobalModel.GetUser().gold)
         {
-            Alert a = Alert.Show(XmlModel.GetLanguage("under_payTip"), null, 2, null, delegate (int Detail)
+            Alert alert = Alert.Show(XmlModel.GetLanguage("under_payTip"), null, 2, null, delegate (int Detail)
             {
                 if (Detail == 1)
                 {
@@ -425,7 +425,7 @@ public class UnderBattleReadyPopup : Popup
                     OnClickClose();
                 }
             });
-            a.LabelYes = XmlModel.GetLanguage("under_pay");
+            alert.LabelYes = XmlModel.GetLanguage("under_pay");
         }
         else
         {

@@ -69,10 +69,10 @@ public class UserController : UIAutoCommitBehaviour
 		mExpProgress = UnityHelper.Get<UIProgressBar>(mTrans, "Exp/ExpBar");
 		UIEventListener.Get(mExpProgress.gameObject).onClick = OnClickTips;
 
-        GameObject temp = UnityHelper.GetObject(mTrans, "Diamond");
-        UIEventListener.Get(temp).onClick = OnClickTips;
-        mLbDiamond = UnityHelper.GetLabel(temp.transform, "Label");
-        UIButton btn = UnityHelper.GetButton(temp.transform, "Add");
+        GameObject diamond = UnityHelper.GetObject(mTrans, "Diamond");
+        UIEventListener.Get(diamond).onClick = OnClickTips;
+        mLbDiamond = UnityHelper.GetLabel(diamond.transform, "Label");
+        UIButton btn = UnityHelper.GetButton(diamond.transform, "Add");
         EventDelegate.Add(btn.onClick, OnGotoPay);
 
         mLbOrders = UnityHelper.GetLabel(mTrans, "Orders/Label");

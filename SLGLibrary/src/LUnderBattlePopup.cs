@@ -365,11 +365,11 @@ namespace SLGLibrary {
 		private void CheckIsLose(){
 			var mDungeion = XmlModel.Get ("XmlMausolenumDungeon", mValue.mausoleum_id) as XmlMausolenumDungeon;
 			var prefab=AssetManager.LoadAtModule("UnderPalaceLosePopup", "UnderPalace");
-			var temp = GameObject.Instantiate (prefab) as GameObject;
-			temp.transform.parent = transform;
-			temp.transform.localScale = Vector3.one;
-			temp.transform.localPosition = Vector3.zero;
-			UnderPalaceLosePopup mLose = temp.GetComponent<UnderPalaceLosePopup> ();
+			var go = GameObject.Instantiate (prefab) as GameObject;
+			go.transform.parent = transform;
+			go.transform.localScale = Vector3.one;
+			go.transform.localPosition = Vector3.zero;
+			UnderPalaceLosePopup mLose = go.GetComponent<UnderPalaceLosePopup> ();
 			UnderPalaceLoseData mData = new UnderPalaceLoseData ();
 			mData.lose = string.Format (XmlModel.GetLanguage("under_loseShow"), mDungeion.name, ((mValue.lay_id-16000000) % 10 != 0 ? (mValue.lay_id-16000000) % 10 : 10), max % 10 == 0 ? 10 : max % 10);
 			if (mBattleModel.battleResult != null) {
@@ -584,10 +584,10 @@ namespace SLGLibrary {
 			}
 		}
 		private Vector3 GetMapPositionByID(int npc_id){
-			Vector3 mpos = Vector3.zero;
-			mpos.x=(XmlModel.Get ("XmlMausoleumStrong", npc_id) as XmlMausoleumStrong).xPos;
-			mpos.y=(XmlModel.Get ("XmlMausoleumStrong", npc_id) as XmlMausoleumStrong).yPos;
-			return mpos;
+			Vector3 pos = Vector3.zero;
+			pos.x=(XmlModel.Get ("XmlMausoleumStrong", npc_id) as XmlMausoleumStrong).xPos;
+			pos.y=(XmlModel.Get ("XmlMausoleumStrong", npc_id) as XmlMausoleumStrong).yPos;
+			return pos;
 		}
 		//设置飘动速度
 		private void SetHeartSpeed(int num){
@@ -713,11 +713,11 @@ namespace SLGLibrary {
 		}
 		private void OpenWinView(string name,bool isShowHasReward){
 			var prefab=AssetManager.LoadAtModule("UnderPalaceWinPopup", "UnderPalace");
-			var temp = GameObject.Instantiate (prefab) as GameObject;
-			temp.transform.parent = transform;
-			temp.transform.localScale = Vector3.one;
-			temp.transform.localPosition = Vector3.zero;
-			UnderPalaceWinPopup mWin = temp.GetComponent<UnderPalaceWinPopup> ();
+			var go = GameObject.Instantiate (prefab) as GameObject;
+			go.transform.parent = transform;
+			go.transform.localScale = Vector3.one;
+			go.transform.localPosition = Vector3.zero;
+			UnderPalaceWinPopup mWin = go.GetComponent<UnderPalaceWinPopup> ();
 			UnderPalaceLoseData mData = new UnderPalaceLoseData ();
 			mData.lose = string.Format (XmlModel.GetLanguage ("under_win"), name);
 			if (mValue != null) {
