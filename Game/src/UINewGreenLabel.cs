@@ -58,8 +58,7 @@ public class UINewGreenLabel : MonoBehaviour
                     float posY1;
                     
 
-                    Vector3 tempV3 = listLabel[0].transform.localPosition;
-                    posY0 = tempV3.y + listLabel[2].Height + 10f;
+                    posY0 = listLabel[0].transform.localPosition.y + listLabel[2].Height + 10f;
 
                     posY1 = listLabel[1].transform.localPosition.y + listLabel[2].Height + 10f; ;
                     
