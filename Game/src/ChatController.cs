@@ -163,7 +163,7 @@ public class ChatController : Window
 			// routes to the dynamic queue, and then announces channel 8 instead of a
 			// ChatChannelTag value.
 			RebuildMessage(mModel.GetMessages((int)ChatChannelTag.FAMILY, 0));
-			mModel.NotifyAnObserver("ChangeChannel",(object)8);
+			mModel.NotifyAnObserver("ChangeChannel",8);
 		}
 	}
 

@@ -141,14 +141,14 @@ public class ChatModel : Model
 	public void RequestShow(int type,int tid,int channelId=1,string team_key="",int ischange=1)
 	{
 		ASObject data=new ASObject();
-		data ["channel_id"] = (int)channelId;
+		data ["channel_id"] = channelId;
 		// The type is kept so ShowCallback can tell whether a treasure-map share succeeded,
 		// because the response does not say. Overlapping requests would see only the last type.
 		mLastType=type;
-		data ["item_type"] = (int)type;
-		data ["tid"] = (int)tid;
-		data ["key_str"] = (string)team_key;
-		data ["ischange"] = (int)ischange;
+		data ["item_type"] = type;
+		data ["tid"] = tid;
+		data ["key_str"] = team_key;
+		data ["ischange"] = ischange;
 		mSocketManager.PushMessage(13, 2, data);
 	}
 	

@@ -313,7 +313,7 @@ public class CheckRunesView : Script
                 mLblRunesName.text += Runes.level + "[-]";
 
                 mLblRunesAttribute.text = "[f6e27d]" + XmlModel.GetLanguage("generalsHeroPopu_runes_main") +"[-]\n";
-                mRunesItem.Data = Runes as StoneFuInfoVOListValue;
+                mRunesItem.Data = Runes;
                 XmlRunesAttribute xmlAttribute = XmlModel.Get("XmlRunesAttribute", Runes.att.main.attribute_type) as XmlRunesAttribute;
                 mLblRunesAttributeInfo.text = "[f6e27d]" + XmlModel.GetLanguage(xmlAttribute.name) + "[-]\n";
                 // Values are stored in tenths of a percent, so 125 shows as "+ 12%".

@@ -697,7 +697,7 @@ public class ExpeditionPopup : UIAutoCommitBehaviour
         XmlExpeditionMapPos xml = XmlModel.Get<XmlExpeditionMapPos>(npcListValue.npc_id);
         if (xml.mission_type == 4)
         {
-            ModuleManager.Show("Siege", (Transform)null, true, true);
+            ModuleManager.Show("Siege", null, true, true);
 			gameObject.GetComponent<UIPanel>().alpha = 0;
         }
         else

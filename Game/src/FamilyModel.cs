@@ -832,7 +832,7 @@ public class FamilyModel : Model
 
         if (ActionResult.Check(result.actionResult))
         {
-            selfFamilyValue = result as FamilyListValue;
+            selfFamilyValue = result;
             ConnectAlert.Hide();
             GlobalModel.GetUser().family_name = result.familyVO.Name;
             GlobalModel.GetUser().huid = result.familyVO.Huid;

@@ -25,7 +25,7 @@ namespace SLGLibrary
                 base.InitLSharp(data);
                 // mMain must be set here, before Start and CommitData, because both read
                 // mMain.mData.
-                this.mMain = ((this.mScript as FamilyTempleRankPopup) as FamilyTempleRankPopup);
+                this.mMain = this.mScript as FamilyTempleRankPopup;
             }
 
             protected override void Start()

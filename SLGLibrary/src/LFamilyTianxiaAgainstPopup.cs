@@ -58,7 +58,7 @@ namespace SLGLibrary
             protected override void InitLSharp(object data)
             {
                 base.InitLSharp(data);
-                this.mMain = ((this.mScript as FamilyTianxiaAgainstPopup) as FamilyTianxiaAgainstPopup);
+                this.mMain = this.mScript as FamilyTianxiaAgainstPopup;
             }
 
             protected override void Start()

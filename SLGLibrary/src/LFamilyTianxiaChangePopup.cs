@@ -36,7 +36,7 @@ namespace SLGLibrary
             protected override void InitLSharp(object data)
             {
                 base.InitLSharp(data);
-                this.mMain = ((this.mScript as FamilyTianxiaChangePopup) as FamilyTianxiaChangePopup);
+                this.mMain = this.mScript as FamilyTianxiaChangePopup;
             }
 
             protected override void Start()
