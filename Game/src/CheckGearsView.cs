@@ -85,8 +85,7 @@ public class CheckGearsView : Script
 		mHero.hero_id = mData.hero_id;
 		mHero.new_star = mData.new_star;
 		mHero.quality_id = mData.hero_quality;
-		UIGeneralsHeroArmySkillItemRenderer[] array2 = componentsInChildren;
-		foreach (UIGeneralsHeroArmySkillItemRenderer uIGeneralsHeroArmySkillItemRenderer in array2)
+		foreach (UIGeneralsHeroArmySkillItemRenderer uIGeneralsHeroArmySkillItemRenderer in componentsInChildren)
 		{
 			uIGeneralsHeroArmySkillItemRenderer.Data = mHero;
 			uIGeneralsHeroArmySkillItemRenderer.eventHandler = handler;

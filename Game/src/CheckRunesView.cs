@@ -270,8 +270,7 @@ public class CheckRunesView : Script
     {
         float attributeHero = mHeroAttribute[num] * mHeroAddAttribute[num] / 1000f;
         // Only a fraction above .50 rounds up, so 67.5 shows as 67.
-        int heroAdd = (attributeHero - (int)attributeHero) > 0.50f ? (int)attributeHero + 1 : (int)attributeHero;
-        return heroAdd;
+        return (attributeHero - (int)attributeHero) > 0.50f ? (int)attributeHero + 1 : (int)attributeHero;
     }
 
     private void ShowRunesIcon(StoneFuInfoVOListValue[] Runes)

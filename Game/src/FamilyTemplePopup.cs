@@ -597,9 +597,7 @@ public class FamilyTemplePopup : UIAutoCommitBehaviour
 
 	private XmlBuild GetCityData(int cityID)
 	{
-		XmlBuild data = XmlModel.Get("XmlBuild",cityID) as XmlBuild;
-
-		return data;
+		return XmlModel.Get("XmlBuild",cityID) as XmlBuild;
 	}
 
 	private void RefreshBox(object data)

@@ -293,8 +293,7 @@ public class FamilyTianxiaRedyPopup : UIAutoCommitBehaviour
         go.transform.parent = mLayout.transform;
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;
-        UIFamilyTianxiaChatMessageRenderer render = go.GetComponent<UIFamilyTianxiaChatMessageRenderer>();
-        return render;
+        return go.GetComponent<UIFamilyTianxiaChatMessageRenderer>();
     }
     private void OnClickChange()
     {

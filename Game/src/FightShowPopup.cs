@@ -231,8 +231,7 @@ public class FightShowPopup : FightController
         }
         if (model != null)
         {
-            string[] temp = model.armry.Split('|');
-            foreach (var str in temp)
+            foreach (var str in model.armry.Split('|'))
             {
                 // Duplicates, empty entries and "0" are skipped, so each prefab is loaded only
                 // once.

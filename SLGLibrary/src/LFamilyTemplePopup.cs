@@ -604,8 +604,7 @@ namespace SLGLibrary
 
         XmlBuild GetCityData(int cityID)
         {
-            XmlBuild data = XmlModel.Get("XmlBuild", cityID) as XmlBuild;
-            return data;
+            return XmlModel.Get("XmlBuild", cityID) as XmlBuild;
         }
         /// <summary>
         /// 刷新宝箱状态

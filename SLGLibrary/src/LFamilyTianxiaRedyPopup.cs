@@ -224,8 +224,7 @@ namespace SLGLibrary
             itemBox.transform.parent = mLayout.transform;
             itemBox.transform.localPosition = Vector3.zero;
             itemBox.transform.localScale = Vector3.one;
-            UIFamilyTianxiaChatMessageRenderer script = itemBox.GetComponent<UIFamilyTianxiaChatMessageRenderer>();
-            return script;
+            return itemBox.GetComponent<UIFamilyTianxiaChatMessageRenderer>();
         }
 
         private void OnClickChange()
