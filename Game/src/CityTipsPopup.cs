@@ -148,9 +148,9 @@ public class CityTipsPopup : Popup
         if (mInstance == null)
         {
             GameObject prefab = AssetManager.LoadAtModule("CityTipsPopup", "City");
-            GameObject o = GameObject.Instantiate(prefab) as GameObject;
-            PopupManager.AddPopup(o);
-            mInstance = (CityTipsPopup)o.GetComponent("CityTipsPopup");
+            GameObject popup = GameObject.Instantiate(prefab) as GameObject;
+            PopupManager.AddPopup(popup);
+            mInstance = (CityTipsPopup)popup.GetComponent("CityTipsPopup");
         }
         mInstance.SetData(desc, xml, parent);
         // Data is set before InvalidNow so the redraw uses the new tip.

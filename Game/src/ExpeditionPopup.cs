@@ -740,15 +740,15 @@ public class ExpeditionPopup : UIAutoCommitBehaviour
         mBtnFight.isEnabled = true;
         mBtnSweep.isEnabled = true;
 
-        System.Collections.Generic.List<OpenMapListValue> temp = new System.Collections.Generic.List<OpenMapListValue>();
+        System.Collections.Generic.List<OpenMapListValue> remainingMaps = new System.Collections.Generic.List<OpenMapListValue>();
         for (int i = 0; i < mModel.mapList.Count; i++)
         {
             if (mModel.mapList[i].listVO.map_id != mModel.nowMapID)
             {
-                temp.Add(mModel.mapList[i]);
+                remainingMaps.Add(mModel.mapList[i]);
             }
         }
-        mModel.mapList = temp;
+        mModel.mapList = remainingMaps;
         mModel.isNeedCheckGoNext = true;
         mModel.ChangeMap(mModel.nowMapID);
         Alert.Show(XmlModel.GetLanguage("expedition_netError"), string.Empty, AlertType.BUTTON, null, null, null, null, false);

@@ -62,10 +62,10 @@ public class FamilyCityKillBangPopup : UIAutoCommitBehaviour
             // while open appends to the rows already there.
             for (int i = 0; i < mData.List_vo.Length; i++)
             {
-                BattleCityRankingInfoListData temp = new BattleCityRankingInfoListData();
-                temp.index = i + 1;
-                temp.value = mData.List_vo[i];
-                mList.DataProvider.Add(temp);
+                BattleCityRankingInfoListData entry = new BattleCityRankingInfoListData();
+                entry.index = i + 1;
+                entry.value = mData.List_vo[i];
+                mList.DataProvider.Add(entry);
             }
             mList.InvalidAnimateNow(2);
         }

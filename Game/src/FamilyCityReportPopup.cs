@@ -425,15 +425,15 @@ public class FamilyCityReportPopup : UIAutoCommitBehaviour {
 				// duel at a time. WinSide 1 or 4 affects the right side, and 2 or 3 affects the
 				// left side.
 				if(ListReport[i].WinSide == 1 || ListReport[i].WinSide == 4) {
-					FamilyBattleCityReportMemberData temp = dfGranary[0];
-					temp.isFail = true;
+					FamilyBattleCityReportMemberData item = dfGranary[0];
+					item.isFail = true;
 					dfGranary.RemoveAt(0);
-					dfGranary.Add(temp);
+					dfGranary.Add(item);
 				} else if(ListReport[i].WinSide == 2 || ListReport[i].WinSide == 3) {
-					FamilyBattleCityReportMemberData temp = akGranary[0];
-					temp.isFail = true;
+					FamilyBattleCityReportMemberData item = akGranary[0];
+					item.isFail = true;
 					akGranary.RemoveAt(0);
-					akGranary.Add(temp);
+					akGranary.Add(item);
 				}
 			}
 			// The win marker is placed here only in war 1. The summary entry's AkNickname is
@@ -587,8 +587,8 @@ public class FamilyCityReportPopup : UIAutoCommitBehaviour {
 	
 	//播放动画
 	private void PlayTweenFinish(string Type, object Data) {
-		FamilyBattleCityReportMemberData temp = Data as FamilyBattleCityReportMemberData;
-		if(temp.isAk) {
+		FamilyBattleCityReportMemberData data = Data as FamilyBattleCityReportMemberData;
+		if(data.isAk) {
 			FamilyBattleCityReportMemberData newdata = ListRenderLeft[0].Data as FamilyBattleCityReportMemberData;
 			newdata.isFail = true;
 			DestroyImmediate(ListRenderLeft[0].gameObject);
@@ -622,8 +622,8 @@ public class FamilyCityReportPopup : UIAutoCommitBehaviour {
 		UIFamilyCityReportItemRenderer uirender = newOne.GetComponent<UIFamilyCityReportItemRenderer>();
 		bool isNull = false;
 		for(int i = 0; i < ListRenderReport.Count; i++) {
-			BattleCityReportInfoBaseValue temp = ListRenderReport[i].Data as BattleCityReportInfoBaseValue;
-			if(temp.BattleKey == value.BattleKey) {
+			BattleCityReportInfoBaseValue item = ListRenderReport[i].Data as BattleCityReportInfoBaseValue;
+			if(item.BattleKey == value.BattleKey) {
 				isNull = true;
 			}
 		}
@@ -698,8 +698,8 @@ public class FamilyCityReportPopup : UIAutoCommitBehaviour {
 		if(mInstance == null) 
 		{
 			GameObject obj = AssetManager.LoadAtModule("FamilyCityReportPopup", "Family");
-			GameObject tmp = Instantiate(obj) as GameObject;
-			mInstance = tmp.GetComponent<FamilyCityReportPopup>();
+			GameObject popup = Instantiate(obj) as GameObject;
+			mInstance = popup.GetComponent<FamilyCityReportPopup>();
 			mInstance.Open(parent);
 		}
 		mInstance.mData = data;

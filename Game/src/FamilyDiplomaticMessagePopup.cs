@@ -380,8 +380,8 @@ public class FamilyDiplomaticMessagePopup : Popup
 
                 // Continues numbering from the first item's index, which is the highest after
                 // sorting; an empty list starts from 0.
-                AllFamilyBoardValue temp = mInstance.mListCollection.Count > 0 ? mInstance.mListCollection[0] as AllFamilyBoardValue : null;
-                int index = temp != null ? temp.index : -1;
+                AllFamilyBoardValue first = mInstance.mListCollection.Count > 0 ? mInstance.mListCollection[0] as AllFamilyBoardValue : null;
+                int index = first != null ? first.index : -1;
                 int more = 0;
                 for (int i = 0, count = tempData.Length; i < count; i++)
                 {
@@ -443,23 +443,23 @@ public class FamilyDiplomaticMessagePopup : Popup
     /// </summary>
     private static int FamilyBoardComparer(object objA, object objB)
     {
-        int tmp = 0;
+        int result = 0;
         AllFamilyBoardValue miA = objA as AllFamilyBoardValue;
         AllFamilyBoardValue miB = objB as AllFamilyBoardValue;
         if (miA.index == -1 && miB.index != -1)
         {
-            tmp = -1;
+            result = -1;
         }
         else if (miA.index != -1 && miB.index == -1)
         {
-            tmp = 1;
+            result = 1;
         }
 
-        if (tmp == 0)
+        if (result == 0)
         {
-            tmp = miB.index.CompareTo(miA.index);
+            result = miB.index.CompareTo(miA.index);
         }
-        return tmp;
+        return result;
     }
 
     public static bool IsActive

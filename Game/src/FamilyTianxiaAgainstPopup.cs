@@ -146,10 +146,10 @@ public class FamilyTianxiaAgainstPopup : UIAutoCommitBehaviour
                 // An empty name marks a slot not yet decided.
                 if(figure.Evolutions_sixteen[i].Family_name == string.Empty)
                 {
-                    BattleTeamAgainstFigureListValue temp = new BattleTeamAgainstFigureListValue();
-                    temp.Family_name = "Top.16";
-                    temp.Family_huId = string.Empty;
-                    Sixteen[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = temp;
+                    BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                    placeholder.Family_name = "Top.16";
+                    placeholder.Family_huId = string.Empty;
+                    Sixteen[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                 }
                 else
                 {
@@ -161,10 +161,10 @@ public class FamilyTianxiaAgainstPopup : UIAutoCommitBehaviour
         {
             for(int i = 0 ; i < 16 ; i++)
             {
-                BattleTeamAgainstFigureListValue temp = new BattleTeamAgainstFigureListValue();
-                temp.Family_name = "Top.16";
-                temp.Family_huId = string.Empty;
-                Sixteen[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = temp;
+                BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                placeholder.Family_name = "Top.16";
+                placeholder.Family_huId = string.Empty;
+                Sixteen[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
             }
         }
 
@@ -174,10 +174,10 @@ public class FamilyTianxiaAgainstPopup : UIAutoCommitBehaviour
             {
                 if(figure.Evolutions_eight[i].Family_name == string.Empty)
                 {
-                    BattleTeamAgainstFigureListValue temp = new BattleTeamAgainstFigureListValue();
-                    temp.Family_name = "Top.8";
-                    temp.Family_huId = string.Empty;
-                    Eight1[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = temp;
+                    BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                    placeholder.Family_name = "Top.8";
+                    placeholder.Family_huId = string.Empty;
+                    Eight1[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                 }
                 else
                 {
@@ -189,10 +189,10 @@ public class FamilyTianxiaAgainstPopup : UIAutoCommitBehaviour
         {
             for(int i = 0 ; i < 8 ; i++)
             {
-                BattleTeamAgainstFigureListValue temp = new BattleTeamAgainstFigureListValue();
-                temp.Family_name = "Top.8";
-                temp.Family_huId = string.Empty;
-                Eight1[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = temp;
+                BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                placeholder.Family_name = "Top.8";
+                placeholder.Family_huId = string.Empty;
+                Eight1[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
             }
         }
 
@@ -202,10 +202,10 @@ public class FamilyTianxiaAgainstPopup : UIAutoCommitBehaviour
             {
                 if(figure.Evolutions_four[i].Family_name == string.Empty)
                 {
-                    BattleTeamAgainstFigureListValue temp = new BattleTeamAgainstFigureListValue();
-                    temp.Family_name = "Top.4";
-                    temp.Family_huId = string.Empty;
-                    Four[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = temp;
+                    BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                    placeholder.Family_name = "Top.4";
+                    placeholder.Family_huId = string.Empty;
+                    Four[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                 }
                 else
                 {
@@ -217,10 +217,10 @@ public class FamilyTianxiaAgainstPopup : UIAutoCommitBehaviour
         {
             for(int i = 0 ; i < 4 ; i++)
             {
-                BattleTeamAgainstFigureListValue temp = new BattleTeamAgainstFigureListValue();
-                temp.Family_name = "Top.4";
-                temp.Family_huId = string.Empty;
-                Four[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = temp;
+                BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                placeholder.Family_name = "Top.4";
+                placeholder.Family_huId = string.Empty;
+                Four[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
             }
         }
 
@@ -230,10 +230,10 @@ public class FamilyTianxiaAgainstPopup : UIAutoCommitBehaviour
             {
                 if(figure.Evolutions_two[i].Family_name == string.Empty)
                 {
-                    BattleTeamAgainstFigureListValue temp = new BattleTeamAgainstFigureListValue();
-                    temp.Family_name = "Top.2";
-                    temp.Family_huId = string.Empty;
-                    Two[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = temp;
+                    BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                    placeholder.Family_name = "Top.2";
+                    placeholder.Family_huId = string.Empty;
+                    Two[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                 }
                 else
                 {
@@ -245,10 +245,10 @@ public class FamilyTianxiaAgainstPopup : UIAutoCommitBehaviour
         {
             for(int i = 0 ; i < 2 ; i++)
             {
-                BattleTeamAgainstFigureListValue temp = new BattleTeamAgainstFigureListValue();
-                temp.Family_name = "Top.2";
-                temp.Family_huId = string.Empty;
-                Two[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = temp;
+                BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                placeholder.Family_name = "Top.2";
+                placeholder.Family_huId = string.Empty;
+                Two[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
             }
         }
         if(figure.Evolutions_one.Family_name != string.Empty)
@@ -257,10 +257,10 @@ public class FamilyTianxiaAgainstPopup : UIAutoCommitBehaviour
         }
         else
         {
-            BattleTeamAgainstFigureListValue temp = new BattleTeamAgainstFigureListValue();
-            temp.Family_name = "Champion";
-            temp.Family_huId = string.Empty;
-            One.GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = temp;
+            BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+            placeholder.Family_name = "Champion";
+            placeholder.Family_huId = string.Empty;
+            One.GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
         }
     }
 

@@ -81,11 +81,11 @@ public class FamilyTianxiaAwardPopup : UIAutoCommitBehaviour
                 
                 for(int i = 0 ; i < mData.listVO.Length ; i++)
                 {
-                    BattleTeamAwardListData temp = new BattleTeamAwardListData();
-                    temp.value = mData.listVO[i];
+                    BattleTeamAwardListData entry = new BattleTeamAwardListData();
+                    entry.value = mData.listVO[i];
                     // 1-based position in server order, for example the first entry is 1.
-                    temp.index = i + 1;
-                    mList.DataProvider.Add(temp);
+                    entry.index = i + 1;
+                    mList.DataProvider.Add(entry);
                 }
                 mList.InvalidAnimateNow(2);
             }

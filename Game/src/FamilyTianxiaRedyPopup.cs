@@ -194,29 +194,29 @@ public class FamilyTianxiaRedyPopup : UIAutoCommitBehaviour
     /// </summary>
     private void OnShowPlayer(object data)
     {
-        RankHeroListValue temp = data as RankHeroListValue;
+        RankHeroListValue value = data as RankHeroListValue;
         DefianterValue targetHero = new DefianterValue();
-        if (temp.list_vo[0].hero_info != null && temp.list_vo[0].hero_info.Length > 0)
+        if (value.list_vo[0].hero_info != null && value.list_vo[0].hero_info.Length > 0)
         {
-            targetHero.hero_info = new DeheroValue[temp.list_vo[0].hero_info.Length];
-            for (int i = 0; i < temp.list_vo[0].hero_info.Length; i++)
+            targetHero.hero_info = new DeheroValue[value.list_vo[0].hero_info.Length];
+            for (int i = 0; i < value.list_vo[0].hero_info.Length; i++)
             {
                 targetHero.hero_info[i] = new DeheroValue();
-                targetHero.hero_info[i].hero_id = temp.list_vo[0].hero_info[i].hero_id;
-                targetHero.hero_info[i].hero_lv = temp.list_vo[0].hero_info[i].hero_lv;
-                targetHero.hero_info[i].quality = temp.list_vo[0].hero_info[i].quality;
-                targetHero.hero_info[i].star = temp.list_vo[0].hero_info[i].star;
+                targetHero.hero_info[i].hero_id = value.list_vo[0].hero_info[i].hero_id;
+                targetHero.hero_info[i].hero_lv = value.list_vo[0].hero_info[i].hero_lv;
+                targetHero.hero_info[i].quality = value.list_vo[0].hero_info[i].quality;
+                targetHero.hero_info[i].star = value.list_vo[0].hero_info[i].star;
             }
         }
-        targetHero.familyname = temp.list_vo[0].familyname;
-        targetHero.level = temp.list_vo[0].level;
-        targetHero.nickname = temp.list_vo[0].nickname;
-        targetHero.order_num = temp.list_vo[0].order_num;
-        targetHero.pic = temp.list_vo[0].pic;
-        targetHero.power = temp.list_vo[0].power;
-        targetHero.user_id = temp.list_vo[0].user_id;
-        targetHero.huid = temp.list_vo[0].huid;
-        targetHero.form_id = temp.list_vo[0].form_id;
+        targetHero.familyname = value.list_vo[0].familyname;
+        targetHero.level = value.list_vo[0].level;
+        targetHero.nickname = value.list_vo[0].nickname;
+        targetHero.order_num = value.list_vo[0].order_num;
+        targetHero.pic = value.list_vo[0].pic;
+        targetHero.power = value.list_vo[0].power;
+        targetHero.user_id = value.list_vo[0].user_id;
+        targetHero.huid = value.list_vo[0].huid;
+        targetHero.form_id = value.list_vo[0].form_id;
 
         // Only user_id is passed on; the other copied fields are not used by this call.
         PlayerInfoPopup.Show(targetHero.user_id,false);

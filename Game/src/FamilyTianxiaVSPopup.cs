@@ -213,44 +213,44 @@ public class FamilyTianxiaVSPopup : UIAutoCommitBehaviour
             case 0:
                 for (int i = 0; mData.Report_qualifiers != null && i < mData.Report_qualifiers.Length; i++)
                 {
-                    BattleTeamReportListData temp = new BattleTeamReportListData();
-                    temp.index = i + 1;
-                    temp.value = mData.Report_qualifiers[i];
-                    mList.DataProvider.Add(temp);
+                    BattleTeamReportListData entry = new BattleTeamReportListData();
+                    entry.index = i + 1;
+                    entry.value = mData.Report_qualifiers[i];
+                    mList.DataProvider.Add(entry);
                 }
                 break;
             case 1:
                 for (int i = 0; mData.Report_sixteen != null && i < mData.Report_sixteen.Length; i++)
                 {
-                    BattleTeamReportListData temp = new BattleTeamReportListData();
-                    temp.index = i + 1;
-                    temp.value = mData.Report_sixteen[i];
-                    mList.DataProvider.Add(temp);
+                    BattleTeamReportListData entry = new BattleTeamReportListData();
+                    entry.index = i + 1;
+                    entry.value = mData.Report_sixteen[i];
+                    mList.DataProvider.Add(entry);
                 }
                 break;
             case 2:
                 for (int i = 0; mData.Report_eight != null && i < mData.Report_eight.Length; i++)
                 {
-                    BattleTeamReportListData temp = new BattleTeamReportListData();
-                    temp.index = i + 1;
-                    temp.value = mData.Report_eight[i];
-                    mList.DataProvider.Add(temp);
+                    BattleTeamReportListData entry = new BattleTeamReportListData();
+                    entry.index = i + 1;
+                    entry.value = mData.Report_eight[i];
+                    mList.DataProvider.Add(entry);
                 }
                 break;
             case 3:
                 for (int i = 0; mData.Report_four != null && i < mData.Report_four.Length; i++)
                 {
-                    BattleTeamReportListData temp = new BattleTeamReportListData();
-                    temp.index = i + 1;
-                    temp.value = mData.Report_four[i];
-                    mList.DataProvider.Add(temp);
+                    BattleTeamReportListData entry = new BattleTeamReportListData();
+                    entry.index = i + 1;
+                    entry.value = mData.Report_four[i];
+                    mList.DataProvider.Add(entry);
                 }
                 break;
             case 4:
-                BattleTeamReportListData temp1 = new BattleTeamReportListData();
-                temp1.index = 1;
-                temp1.value = mData.Report_two;
-                mList.DataProvider.Add(temp1);
+                BattleTeamReportListData finalEntry = new BattleTeamReportListData();
+                finalEntry.index = 1;
+                finalEntry.value = mData.Report_two;
+                mList.DataProvider.Add(finalEntry);
                 break;
             default:
                 break;

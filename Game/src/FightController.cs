@@ -324,14 +324,14 @@ public class FightController : Controller
     /// </summary>
     protected virtual void PlayAttackAnimation(UIBattleTeam team, FightingCourseValue course, VoidEventHandler onFinish)
     {
-        FightKillValue temp = null;
+        FightKillValue target = null;
         // The target is the first entry of targetKillerUpdate, falling back to operKillerUpdate.
         // Only one target is animated even when several are hit.
-        if (course.targetKillerUpdate.Length > 0) temp = course.targetKillerUpdate[0];
-        else if (course.operKillerUpdate.Length > 0) temp = course.operKillerUpdate[0];
-        if (temp != null)
+        if (course.targetKillerUpdate.Length > 0) target = course.targetKillerUpdate[0];
+        else if (course.operKillerUpdate.Length > 0) target = course.operKillerUpdate[0];
+        if (target != null)
         {
-            UIBattleTeam beTeam = GetTeam(temp.serverid + "-" + temp.userid + "-" + temp.tid);
+            UIBattleTeam beTeam = GetTeam(target.serverid + "-" + target.userid + "-" + target.tid);
             if (beTeam != null)
             {
                 // Arms 91 and 93 attack at close range (action 8 uses a fixed attack); every other
@@ -339,12 +339,12 @@ public class FightController : Controller
                 if (team.arms == 91 || team.arms == 93)
                 {
                     if (course.action == 8)
-                        team.PlayFixedAttack(beTeam, temp, onFinish);
+                        team.PlayFixedAttack(beTeam, target, onFinish);
                     else
-                        team.PlayCloseAttack(beTeam, temp, onFinish);
+                        team.PlayCloseAttack(beTeam, target, onFinish);
                 }
                 else
-                    team.PlayRemoteAttack(beTeam, temp, onFinish);
+                    team.PlayRemoteAttack(beTeam, target, onFinish);
             }
             else
             {

@@ -36,19 +36,19 @@ public class FightKillValue {
 	/// strings, so the copy is independent.
 	/// </summary>
 	public FightKillValue Clone(){
-		FightKillValue o = new FightKillValue();
-		o.serverid = this.serverid;
-		o.userid = this.userid;
-		o.tid = this.tid;
-		o.isBao = this.isBao;
-		o.isFan = this.isFan;
-		o.isBi = this.isBi;
-		o.isDie = this.isDie;
-		o.showNum = this.showNum;
-		o.buff = this.buff;
-		o.action = this.action;
-		o.currentTime = this.currentTime;
-		o.currentHp = this.currentHp;
-		return o;
+		FightKillValue copy = new FightKillValue();
+		copy.serverid = this.serverid;
+		copy.userid = this.userid;
+		copy.tid = this.tid;
+		copy.isBao = this.isBao;
+		copy.isFan = this.isFan;
+		copy.isBi = this.isBi;
+		copy.isDie = this.isDie;
+		copy.showNum = this.showNum;
+		copy.buff = this.buff;
+		copy.action = this.action;
+		copy.currentTime = this.currentTime;
+		copy.currentHp = this.currentHp;
+		return copy;
 	}
 }

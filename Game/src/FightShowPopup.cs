@@ -335,16 +335,16 @@ public class FightShowPopup : FightController
     /// </summary>
     protected FightingCourseValue GetNextCourse()
     {
-        FightingCourseValue temp = null;
+        FightingCourseValue course = null;
         if (mFightDatas != null && mFightDatas.Length > mIndex)
         {
-            temp = mFightDatas[mIndex++];
+            course = mFightDatas[mIndex++];
             // Missing arrays are replaced with empty ones so the handlers can loop over them
             // without null checks.
-            if (temp != null && temp.operKillerUpdate == null) temp.operKillerUpdate = new FightKillValue[0];
-            if (temp != null && temp.targetKillerUpdate == null) temp.targetKillerUpdate = new FightKillValue[0];
+            if (course != null && course.operKillerUpdate == null) course.operKillerUpdate = new FightKillValue[0];
+            if (course != null && course.targetKillerUpdate == null) course.targetKillerUpdate = new FightKillValue[0];
         }
-        return temp;
+        return course;
     }
 
     public static void Show(int skill_lv, XmlSkill skill)

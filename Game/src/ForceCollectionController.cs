@@ -398,9 +398,9 @@ public class ForceCollectionController : Controller
     /// and tokens 3–4 give the end. The limits are exclusive at both ends.
     /// </summary>
     private bool CheckIsRateGold() {
-        string[] temp = value.listvo.time_str.Split(' ');
-       int startTime= timeToSc(temp[0],temp[1]);
-        int endTime = timeToSc(temp[3], temp[4]);
+        string[] tokens = value.listvo.time_str.Split(' ');
+       int startTime= timeToSc(tokens[0],tokens[1]);
+        int endTime = timeToSc(tokens[3], tokens[4]);
         if (startTime < TimeHelper.ticks && TimeHelper.ticks < endTime)
             return true;
         return false;

@@ -772,17 +772,17 @@ namespace SLGLibrary
             mBtnFight.isEnabled = true;
             mBtnSweep.isEnabled = true;
 
-            List<OpenMapListValue> tempList = new List<OpenMapListValue>();
+            List<OpenMapListValue> remainingMaps = new List<OpenMapListValue>();
 
             for (int i = 0; i < mModel.mapList.Count; i++)
             {
                 if (mModel.mapList[i].listVO.map_id != mModel.nowMapID)
                 {
-                    tempList.Add(mModel.mapList[i]);
+                    remainingMaps.Add(mModel.mapList[i]);
                 }
             }
 
-            mModel.mapList = tempList;
+            mModel.mapList = remainingMaps;
 
             mModel.isNeedCheckGoNext = true;
 

@@ -205,20 +205,20 @@ namespace SLGLibrary
 			}
 			else
 			{
-				int temp;
+				int sweepCount;
 				
 				// A ten-clear uses at most the remaining attempts. The energy check below
 				// multiplies by this count, so 4 left at a cost of 6 needs 24.
 				if (xml.fight_times - mMain.mData.fight <= 10)
 				{
-					temp = xml.fight_times - mMain.mData.fight;
+					sweepCount = xml.fight_times - mMain.mData.fight;
 				}
 				else
 				{
-					temp = 10;
+					sweepCount = 10;
 				}
 
-				if (GlobalModel.GetUser().orders < xml.cost_energy * temp)
+				if (GlobalModel.GetUser().orders < xml.cost_energy * sweepCount)
 				{
 					CloseEventHandler handler = null;
 					int order_id = ModelManager.GetModel<GlobalModel>().orderCount + 1;

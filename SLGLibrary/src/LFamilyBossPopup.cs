@@ -559,8 +559,8 @@ namespace SLGLibrary
 					mLblRank.text = mMain.mData.Self_hurt[2].ToString();
 					// Damage share is cut to a whole percent: 1234 of 10000 HP gives 12.34, shown
 					// as "1234(12%)".
-					float temp = (float)mMain.mData.Self_hurt[1] / (float)mMain.mData.Max_boss_hp * 100;
-					mLblHurtNum.text = mMain.mData.Self_hurt[1].ToString()+"("+((int)temp).ToString();
+					float hurtPercent = (float)mMain.mData.Self_hurt[1] / (float)mMain.mData.Max_boss_hp * 100;
+					mLblHurtNum.text = mMain.mData.Self_hurt[1].ToString()+"("+((int)hurtPercent).ToString();
 					mLblHurtNum.text +="%)";
 					mLblAttackNum.text = "+"+mMain.mData.Ht_add.ToString()+"%";
 					mBtnRank.transform.localPosition = new Vector3(131,-246);
@@ -722,18 +722,18 @@ namespace SLGLibrary
 			hurt.transform.localScale = Vector3.one;
 			hurt.transform.localPosition = new Vector3(floatX,floatY);
 			string str = "-" + g.Kill_hp.ToString();
-			UIBattleLabel temp = hurt.GetComponent<UIBattleLabel>();
-			temp.label.color = new Color(1f,0f,0f);
-			temp.label.text = str;
-			temp.StartTween(1f,1f);
+			UIBattleLabel hurtLabel = hurt.GetComponent<UIBattleLabel>();
+			hurtLabel.label.color = new Color(1f,0f,0f);
+			hurtLabel.label.text = str;
+			hurtLabel.StartTween(1f,1f);
 			GameObject name = GameObject.Instantiate(mLabelPrefab) as GameObject;
 			name.transform.parent = showHurtTrans;
 			name.transform.localScale = Vector3.one;
 			name.transform.localPosition = new Vector3(floatX,floatY -38);
-			UIBattleLabel temp1 = name.GetComponent<UIBattleLabel>();
-			temp1.label.color = new Color(1f,0f,0f);
-			temp1.label.text = g.NickName;
-			temp1.StartTweenNor(1f);
+			UIBattleLabel nameLabel = name.GetComponent<UIBattleLabel>();
+			nameLabel.label.color = new Color(1f,0f,0f);
+			nameLabel.label.text = g.NickName;
+			nameLabel.StartTweenNor(1f);
 		}
 		/// <summary>
 		/// Calls the boss.

@@ -176,10 +176,10 @@ namespace SLGLibrary
                     {
                         if (figure.Evolutions_sixteen[i].Family_name == "")
                         {
-                            BattleTeamAgainstFigureListValue value = new BattleTeamAgainstFigureListValue();
-                            value.Family_name = "Top.16";
-                            value.Family_huId = "";
-                            Sixteen[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = value;
+                            BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                            placeholder.Family_name = "Top.16";
+                            placeholder.Family_huId = "";
+                            Sixteen[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                         }
                         else
                         {
@@ -192,10 +192,10 @@ namespace SLGLibrary
                 {
                     for (int i = 0; i < 16; i++)
                     {
-                        BattleTeamAgainstFigureListValue value = new BattleTeamAgainstFigureListValue();
-                        value.Family_name = "Top.16";
-                        value.Family_huId = "";
-                        Sixteen[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = value;
+                        BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                        placeholder.Family_name = "Top.16";
+                        placeholder.Family_huId = "";
+                        Sixteen[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                     }
                 }
 
@@ -205,10 +205,10 @@ namespace SLGLibrary
                     {
                         if (figure.Evolutions_eight[i].Family_name == "")
                         {
-                            BattleTeamAgainstFigureListValue value = new BattleTeamAgainstFigureListValue();
-                            value.Family_name = "Top.8";
-                            value.Family_huId = "";
-                            Eight1[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = value;
+                            BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                            placeholder.Family_name = "Top.8";
+                            placeholder.Family_huId = "";
+                            Eight1[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                         }
                         else
                         {
@@ -220,10 +220,10 @@ namespace SLGLibrary
                 {
                     for (int i = 0; i < 8; i++)
                     {
-                        BattleTeamAgainstFigureListValue value = new BattleTeamAgainstFigureListValue();
-                        value.Family_name = "Top.8";
-                        value.Family_huId = "";
-                        Eight1[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = value;
+                        BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                        placeholder.Family_name = "Top.8";
+                        placeholder.Family_huId = "";
+                        Eight1[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                     }
                 }
                 if (figure.Evolutions_four != null && figure.Evolutions_four.Length > 0)
@@ -232,10 +232,10 @@ namespace SLGLibrary
                     {
                         if (figure.Evolutions_four[i].Family_name == "")
                         {
-                            BattleTeamAgainstFigureListValue value = new BattleTeamAgainstFigureListValue();
-                            value.Family_name = "Top.4";
-                            value.Family_huId = "";
-                            Four[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = value;
+                            BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                            placeholder.Family_name = "Top.4";
+                            placeholder.Family_huId = "";
+                            Four[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                         }
                         else
                         {
@@ -247,10 +247,10 @@ namespace SLGLibrary
                 {
                     for (int i = 0; i < 4; i++)
                     {
-                        BattleTeamAgainstFigureListValue value = new BattleTeamAgainstFigureListValue();
-                        value.Family_name = "Top.4";
-                        value.Family_huId = "";
-                        Four[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = value;
+                        BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                        placeholder.Family_name = "Top.4";
+                        placeholder.Family_huId = "";
+                        Four[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                     }
                 }
                 if (figure.Evolutions_two != null && figure.Evolutions_two.Length > 0)
@@ -259,10 +259,10 @@ namespace SLGLibrary
                     {
                         if (figure.Evolutions_two[i].Family_name == "")
                         {
-                            BattleTeamAgainstFigureListValue value = new BattleTeamAgainstFigureListValue();
-                            value.Family_name = "Top.2";
-                            value.Family_huId = "";
-                            Two[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = value;
+                            BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                            placeholder.Family_name = "Top.2";
+                            placeholder.Family_huId = "";
+                            Two[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                         }
                         else
                         {
@@ -274,10 +274,10 @@ namespace SLGLibrary
                 {
                     for (int i = 0; i < 2; i++)
                     {
-                        BattleTeamAgainstFigureListValue value = new BattleTeamAgainstFigureListValue();
-                        value.Family_name = "Top.2";
-                        value.Family_huId = "";
-                        Two[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = value;
+                        BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                        placeholder.Family_name = "Top.2";
+                        placeholder.Family_huId = "";
+                        Two[i].GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                     }
                 }
                 // Evolutions_one is read without a null check, unlike the rounds above, so it must
@@ -288,10 +288,10 @@ namespace SLGLibrary
                 }
                 else
                 {
-                    BattleTeamAgainstFigureListValue value = new BattleTeamAgainstFigureListValue();
-                    value.Family_name = "Champion";
-                    value.Family_huId = "";
-                    One.GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = value;
+                    BattleTeamAgainstFigureListValue placeholder = new BattleTeamAgainstFigureListValue();
+                    placeholder.Family_name = "Champion";
+                    placeholder.Family_huId = "";
+                    One.GetComponent<UIFamilyTianxiaAgainstItemRenderer>().Data = placeholder;
                 }
             }
 

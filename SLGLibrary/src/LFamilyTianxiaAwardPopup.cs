@@ -73,10 +73,10 @@ namespace SLGLibrary
                     {
                         for (int i = 0; i < mMain.mData.listVO.Length; i++)
                         {
-                            BattleTeamAwardListData data = new BattleTeamAwardListData();
-                            data.value = mMain.mData.listVO[i];
-                            data.index = i + 1;
-                            mList.DataProvider.Add(data);
+                            BattleTeamAwardListData entry = new BattleTeamAwardListData();
+                            entry.value = mMain.mData.listVO[i];
+                            entry.index = i + 1;
+                            mList.DataProvider.Add(entry);
                         }
                         mList.InvalidAnimateNow(2);
                     }

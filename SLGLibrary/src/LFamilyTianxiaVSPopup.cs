@@ -186,51 +186,51 @@ namespace SLGLibrary
 			case 0:
 				for(int i = 0; mMain.mData.Report_qualifiers != null && i < mMain.mData.Report_qualifiers.Length; i++)
 				{
-					BattleTeamReportListData value = new BattleTeamReportListData();
+					BattleTeamReportListData entry = new BattleTeamReportListData();
 					// Indexes are 1-based display numbers in array order.
-					value.index = i+1;
-					value.value = mMain.mData.Report_qualifiers[i];
+					entry.index = i+1;
+					entry.value = mMain.mData.Report_qualifiers[i];
 					
-					mList.DataProvider.Add(value);
+					mList.DataProvider.Add(entry);
 				}
 				break;
 			case 1:
 				for(int i = 0; mMain.mData.Report_sixteen != null && i < mMain.mData.Report_sixteen.Length; i++)
 				{
-					BattleTeamReportListData value = new BattleTeamReportListData();
-					value.index = i+1;
-					value.value = mMain.mData.Report_sixteen[i];
+					BattleTeamReportListData entry = new BattleTeamReportListData();
+					entry.index = i+1;
+					entry.value = mMain.mData.Report_sixteen[i];
 					
-					mList.DataProvider.Add(value);
+					mList.DataProvider.Add(entry);
 				}
 				break;
 			case 2:
 				for(int i = 0; mMain.mData.Report_eight != null && i < mMain.mData.Report_eight.Length; i++)
 				{
-					BattleTeamReportListData value = new BattleTeamReportListData();
-					value.index = i+1;
-					value.value = mMain.mData.Report_eight[i];
+					BattleTeamReportListData entry = new BattleTeamReportListData();
+					entry.index = i+1;
+					entry.value = mMain.mData.Report_eight[i];
 					
-					mList.DataProvider.Add(value);
+					mList.DataProvider.Add(entry);
 				}
 				break;
 			case 3:
 				for(int i = 0; mMain.mData.Report_four != null && i < mMain.mData.Report_four.Length; i++)
 				{
-					BattleTeamReportListData value = new BattleTeamReportListData();
-					value.index = i+1;
-					value.value = mMain.mData.Report_four[i];
+					BattleTeamReportListData entry = new BattleTeamReportListData();
+					entry.index = i+1;
+					entry.value = mMain.mData.Report_four[i];
 					
-					mList.DataProvider.Add(value);
+					mList.DataProvider.Add(entry);
 				}
 				break;
 			case 4:
 				{
-					BattleTeamReportListData value = new BattleTeamReportListData();
-					value.index = 1;
-					value.value = mMain.mData.Report_two;
+					BattleTeamReportListData entry = new BattleTeamReportListData();
+					entry.index = 1;
+					entry.value = mMain.mData.Report_two;
 					
-					mList.DataProvider.Add(value);
+					mList.DataProvider.Add(entry);
 				}
 				break;
 			}
