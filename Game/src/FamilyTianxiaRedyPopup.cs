@@ -244,7 +244,7 @@ public class FamilyTianxiaRedyPopup : UIAutoCommitBehaviour
     {
         ChatValue val = data as ChatValue;
 
-        if (val.channelId == 2)
+        if (val.channelId == ChatChannelTag.FAMILY)
         {
             UIFamilyTianxiaChatMessageRenderer render;
             // Recycling moves the oldest renderer to the end of the list and to the last sibling,
@@ -323,7 +323,7 @@ public class FamilyTianxiaRedyPopup : UIAutoCommitBehaviour
         }
 
         // Channel 2 is the team chat read in OnRecvSucceed.
-        mChatModel.RequestSend(mInput.value, 2, string.Empty, 1);
+        mChatModel.RequestSend(mInput.value, ChatChannelTag.FAMILY, string.Empty, 1);
         mInput.value = string.Empty;
     }
 

@@ -178,7 +178,7 @@ namespace SLGLibrary
             ChatValue value = data as ChatValue;
             // Only channel 2 messages are shown here. The same channel number is used when
             // sending, so the room shows its own chat.
-            if (value.channelId == 2)
+            if (value.channelId == ChatChannelTag.FAMILY)
             {
                 //logic and create item
                 UIFamilyTianxiaChatMessageRenderer script = null;
@@ -256,7 +256,7 @@ namespace SLGLibrary
             // Empty input is ignored, so clicking send never posts a blank message.
             if (mInput.value == "") return;
 
-            mChatModel.RequestSend(mInput.value, 2, "");
+            mChatModel.RequestSend(mInput.value, ChatChannelTag.FAMILY, "");
             mInput.value = "";
         }
 
@@ -325,7 +325,7 @@ namespace SLGLibrary
                 if (mMain.isSendMessage)
                 {
                     mMain.isSendMessage = false;
-                    mChatModel.RequestSend(GlobalModel.GetUser().nickname+XmlModel.GetLanguage("family_tianxiaSelfInWar"), 2, "");
+                    mChatModel.RequestSend(GlobalModel.GetUser().nickname+XmlModel.GetLanguage("family_tianxiaSelfInWar"), ChatChannelTag.FAMILY, "");
                 }
             }
         }
