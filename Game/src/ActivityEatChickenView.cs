@@ -89,7 +89,7 @@ public class ActivityEatChickenView : ActivityCommonView
         // in that case.
         if (GlobalModel.GetUser().orders >= GlobalModel.GetUser().orders_max)
         {
-            LabelAlert.Show(XmlModel.GetLanguage("activity_eat_chicken_orders_max") as string);
+            LabelAlert.Show(XmlModel.GetLanguage("activity_eat_chicken_orders_max"));
         }
         else
         {

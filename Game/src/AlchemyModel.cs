@@ -189,7 +189,7 @@ public class AlchemyModel : Model
 		}
 		
 		// Markers are only built while the home scene is the current drag target.
-		if(ModuleManager.CurDrag != null && (ModuleManager.CurDrag as GameObject).name != "Home") {
+		if(ModuleManager.CurDrag != null && ModuleManager.CurDrag.name != "Home") {
 			return ;
 		}
 		
@@ -218,7 +218,7 @@ public class AlchemyModel : Model
 			return;
 		}
 		
-		if(ModuleManager.CurDrag != null && (ModuleManager.CurDrag as GameObject).name != "Home") {
+		if(ModuleManager.CurDrag != null && ModuleManager.CurDrag.name != "Home") {
 			return ;
 		}
 		
@@ -257,7 +257,7 @@ public class AlchemyModel : Model
 			return;
 		}
 		
-		if(ModuleManager.CurDrag != null && (ModuleManager.CurDrag as GameObject).name != "Home") {
+		if(ModuleManager.CurDrag != null && ModuleManager.CurDrag.name != "Home") {
 			return ;
 		}
 		

@@ -52,7 +52,7 @@ public class ArenaController : Window
     {
         HideTab();
         title = XmlModel.GetLanguage("arena_arean");
-        mModel = ModelManager.GetModel<ArenaModel>() as ArenaModel;
+        mModel = ModelManager.GetModel<ArenaModel>();
         // Observers are registered before the three requests below go out, so their replies always
         // find a handler.
         mModel.AddObserver(ArenaModel.OPEN_ARENA_VIEW, new NotificationObserver(UpdateData));
@@ -60,11 +60,11 @@ public class ArenaController : Window
         mModel.AddObserver(ArenaModel.OPEN_ARENA_POINT_VIEW, new NotificationObserver(UpdatePoint));
         mModel.AddObserver(ArenaModel.RECEIVE_ARENA_POINT, new NotificationObserver(ReceiveReward));
         mModel.AddObserver(ArenaModel.OPEN_ARENA_SHOP_VIEW, new NotificationObserver(OpenArenaShopView));
-        mBattleModel = ModelManager.GetModel<BattleModel>() as BattleModel;
+        mBattleModel = ModelManager.GetModel<BattleModel>();
         // The battle model sends "Close" with a bool win flag. A win makes the next arena refresh
         // animate the rank label.
         mBattleModel.AddObserver("Close", new NotificationObserver(OnBattleFinish));
-        mGlobalModel = ModelManager.GetModel<GlobalModel>() as GlobalModel;
+        mGlobalModel = ModelManager.GetModel<GlobalModel>();
 
         mListContent = UnityHelper.GetObject(transform, "Panel/ScrollView/ListContent").GetComponent<UIListContent>();
         mListContent.ItemRenderer = AssetManager.LoadAtModule("ArenaItemRender", "Arena");

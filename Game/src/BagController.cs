@@ -50,7 +50,7 @@ public class BagController : Window
         mModel.AddObserver("RewardEquip", OnShowReward);
         mModel.AddObserver("SellItemSuccess", OnSellItemSuccess);
         mModel.AddObserver("GetItemSuccess", OnGetItemSuccess);
-        mChatModel = ( ChatModel )ModelManager.GetModel<ChatModel>();
+        mChatModel = ModelManager.GetModel<ChatModel>();
 
         mGlobalModel = ModelManager.GetModel<GlobalModel>();
         mGlobalModel.AddObserver("UpdateResource", OnUpdateBag);
@@ -58,7 +58,7 @@ public class BagController : Window
         mGlobalModel.AddObserver("PushEquip", OnUpdateItem);
         mGlobalModel.AddObserver("PushEquipBuff", OnGetEquipBuff);
 
-        mCityModel = ( CityModel )ModelManager.GetModel<CityModel>();
+        mCityModel = ModelManager.GetModel<CityModel>();
 
         mItems = new List<ItemValue>();
         mTQSort = new Dictionary<string, List<ItemValue>>();

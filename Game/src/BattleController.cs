@@ -401,13 +401,13 @@ public class BattleController : FightController
 			 	 model = XmlModel.Get<XmlTeamModel>(xmlnpcPhantom.model_id);
 		}
 		else if(id > 26000000){//怪物id
-			 XmlEnemy xmlEnemy = XmlModel.Get<XmlEnemy>(id) as XmlEnemy;
+			 XmlEnemy xmlEnemy = XmlModel.Get<XmlEnemy>(id);
 			 if(xmlEnemy != null)
 		 		 model = XmlModel.Get<XmlTeamModel>(xmlEnemy.model_id); // modelid
 			
 		}else if (id >11010000) //NPC武将
 		{
-			XmlNpcHero xmlNpcHero = XmlModel.Get<XmlNpcHero>(id) as XmlNpcHero;
+			XmlNpcHero xmlNpcHero = XmlModel.Get<XmlNpcHero>(id);
 			if(xmlNpcHero != null)
 				model = XmlModel.Get<XmlTeamModel>(xmlNpcHero.model_id);
 		}

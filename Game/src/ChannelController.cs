@@ -123,7 +123,7 @@ public class ChannelController : MonoBehaviour
 
     public static void Show(Transform parent)
     {
-        GameObject prefab = AssetManager.LoadAtModule("ChannelWindow", "Login") as GameObject;
+        GameObject prefab = AssetManager.LoadAtModule("ChannelWindow", "Login");
         GameObject window = GameObject.Instantiate(prefab) as GameObject;
         PopupManager.AddPopup(window, true, true, parent);
     }

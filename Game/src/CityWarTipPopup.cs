@@ -54,7 +54,7 @@ public class CityWarTipPopup : Popup {
     {
         if (CheckIsOpen()) return;
 
-        GameObject prefab = AssetManager.LoadAtModule("CityWarTipPopup", "City") as GameObject;
+        GameObject prefab = AssetManager.LoadAtModule("CityWarTipPopup", "City");
         if (null == prefab) return;
 
         GameObject inst = Instantiate(prefab) as GameObject;

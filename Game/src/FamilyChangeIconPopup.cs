@@ -42,17 +42,17 @@ public class FamilyChangeIconPopup : UIAutoCommitBehaviour {
       // apart by the pos field on each item (1, 2 or 3).
       listTop = UnityHelper.Get<UIListContent> (this.transform, "Left/Top/ListIcon/List");
       listTop.DataProvider = new ListCollection ();
-      listTop.ItemRenderer = AssetManager.LoadAtModule ("FamilyIconPartItemRenderer", "Family") as GameObject;
+      listTop.ItemRenderer = AssetManager.LoadAtModule ("FamilyIconPartItemRenderer", "Family");
       listTop.eventHandler = OnChangeIcon;
 
       listMiddle = UnityHelper.Get<UIListContent> (this.transform, "Left/Middle/ListIcon/List");
       listMiddle.DataProvider = new ListCollection ();
-      listMiddle.ItemRenderer = AssetManager.LoadAtModule ("FamilyIconPartItemRenderer", "Family") as GameObject;
+      listMiddle.ItemRenderer = AssetManager.LoadAtModule ("FamilyIconPartItemRenderer", "Family");
       listMiddle.eventHandler = OnChangeIcon;
 
       listBottom = UnityHelper.Get<UIListContent> (this.transform, "Left/Bottom/ListIcon/List");
       listBottom.DataProvider = new ListCollection ();
-      listBottom.ItemRenderer = AssetManager.LoadAtModule ("FamilyIconPartItemRenderer", "Family") as GameObject;
+      listBottom.ItemRenderer = AssetManager.LoadAtModule ("FamilyIconPartItemRenderer", "Family");
       listBottom.eventHandler = OnChangeIcon;
 
       SprTop = UnityHelper.GetSprite (this.transform, "Right/Icon/Icon1");

@@ -14,8 +14,8 @@ public class FamilyController : Window
 	
 	protected override void InitView()
 	{
-		mModel = ModelManager.GetModel<FamilyModel>() as FamilyModel;
-		mGlobalModel = ModelManager.GetModel<GlobalModel>() as GlobalModel;
+		mModel = ModelManager.GetModel<FamilyModel>();
+		mGlobalModel = ModelManager.GetModel<GlobalModel>();
 		// Registered here and removed in OnDestroy, so the window stops reacting to resource
 		// pushes once it is closed.
 		mGlobalModel.AddObserver("UpdateResource", OnChangeSelected);

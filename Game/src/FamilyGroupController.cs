@@ -53,12 +53,12 @@ public class FamilyGroupController : Script {
     protected override void Start()
     {
 		base.Start();
-        mModel = ModelManager.GetModel<FamilyModel>() as FamilyModel;        
+        mModel = ModelManager.GetModel<FamilyModel>();        
         mModel.AddObserver("getFamilyList", OnAddFamilyList);
         mModel.AddObserver("findFamilySucceed", OnAddFamilyListFind);
         mModel.AddObserver("changeSelectedFamilyState", OnChangeSelecteFamilyState);
         mModel.AddObserver("GET_FAMILY_OPEN_MESSAGE_SUCCEED", OnGetFamilyOpenMessageSucceed);
-        mCityModel = ModelManager.GetModel<CityModel>() as CityModel;
+        mCityModel = ModelManager.GetModel<CityModel>();
 
         mList = UnityHelper.Get<UIListContent>(transform, "FamilyList/List");
         mList.DataProvider = new ListCollection();

@@ -49,7 +49,7 @@ public class FamilyMassController : Controller {
 		EventDelegate.Add(mAttack.onChange, OnChangeAttack);
 		EventDelegate.Add(mDefense.onChange, OnChangeDefense);
 
-        mBigMapModel = ModelManager.GetModel<BigMapModel>() as BigMapModel;
+        mBigMapModel = ModelManager.GetModel<BigMapModel>();
 
         mBigMapModel.AddObserver("GetAssemblyListSucceed", OnGetAssemblyListSucceed);
         mBigMapModel.AddObserver("GetAssemblyArmyListSucceed", OnGetArmySucceed);

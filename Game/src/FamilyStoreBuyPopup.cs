@@ -43,7 +43,7 @@ public class FamilyStoreBuyPopup:UIAutoCommitBehaviour
 
 	protected override void Start()
 	{
-		mModel = ModelManager.GetModel<FamilyModel>() as FamilyModel;
+		mModel = ModelManager.GetModel<FamilyModel>();
 
 		mItem = UnityHelper.Get<UIItemItemRenderer>(transform,"Top/ItemItemRender");
 		mLblName = UnityHelper.GetLabel(transform,"Top/Name");

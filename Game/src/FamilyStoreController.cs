@@ -15,7 +15,7 @@ public class FamilyStoreController:Script
 	protected override void Start()
 	{
 		base.Start();
-		mModel = ModelManager.GetModel<FamilyModel>() as FamilyModel;
+		mModel = ModelManager.GetModel<FamilyModel>();
 		// Store data comes back asynchronously from the request at the end of Start and is
 		// rendered through this observer.
 		mModel.AddObserver("getAllStore",OnSetData);

@@ -17,7 +17,7 @@ public class FamilyStorePopup : Popup
 	protected override void Start()
 	{
 		base.Start();
-		mModel = ModelManager.GetModel<FamilyModel>() as FamilyModel;
+		mModel = ModelManager.GetModel<FamilyModel>();
 		mModel.AddObserver("getAllStore",OnSetData);
 		// After a purchase, the reply updates rows in place instead of rebuilding the list.
 		mModel.AddObserver("BUY_FAMILY_STORE_SUCCEED",OnBuyFamilyStoreSucceed);

@@ -165,7 +165,7 @@ public class FanXianController : Window
 
         // A probability row is expected for every star value that can arrive here, because xml is
         // used without a null check.
-        XmlSummonProbability xml = XmlModel.Get<XmlSummonProbability>(value) as XmlSummonProbability;
+        XmlSummonProbability xml = XmlModel.Get<XmlSummonProbability>(value);
         mLblSummonOne.text = xml.price.ToString();
 
     }

@@ -45,7 +45,7 @@ public class FastLoginController : MonoBehaviour {
 
     public static void Show(Transform parent)
     {
-        GameObject prefab = AssetManager.LoadAtModule("FastLoginWindow", "Login") as GameObject;
+        GameObject prefab = AssetManager.LoadAtModule("FastLoginWindow", "Login");
         GameObject window = GameObject.Instantiate(prefab) as GameObject;
         PopupManager.AddPopup(window, true, true, parent);
     }  

@@ -251,7 +251,7 @@ public class UIExpeditionItemRenderer : UIItemRenderer
             if (data.is_beat == 0 && npc.show_hero != string.Empty && int.TryParse(npc.show_hero, out id) && mIconRender == null)
             {
                 XmlHero hero = XmlModel.Get<XmlHero>(id);
-                GameObject go = AssetManager.LoadAtModule("ExpeditionHeroIconRender", "Expedition") as GameObject;
+                GameObject go = AssetManager.LoadAtModule("ExpeditionHeroIconRender", "Expedition");
                 GameObject heroGo = NGUITools.AddChild(gameObject, go);
                 heroGo.transform.localPosition = new Vector3(-65, 60);
                 mIconRender = heroGo.GetComponent<UIExpeditionHeroIconRender>();

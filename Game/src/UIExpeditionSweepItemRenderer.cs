@@ -68,7 +68,7 @@ public class UIExpeditionSweepItemRenderer : UIActualSizeItemRenderer
                 // shown.
                 BattleWinPopup.isPlay = true;
 
-                GameObject itemGo = AssetManager.LoadAtControls("HeroExpItemRender") as GameObject;
+                GameObject itemGo = AssetManager.LoadAtControls("HeroExpItemRender");
 
                 // Removes the old hero children before adding the new ones.
                 for (int i = goHeroes.transform.childCount - 1; i >= 0; i--)

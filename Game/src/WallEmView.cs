@@ -137,7 +137,7 @@ public class WallEmView : Controller
     {
         base.Start();
 
-        mWallModel = ModelManager.GetModel<WallModel>() as WallModel;
+        mWallModel = ModelManager.GetModel<WallModel>();
 
         InitView();
         InitEvent();
@@ -229,7 +229,7 @@ public class WallEmView : Controller
             mListRender.Add(render);
         }
         mListSelectHeroes = new List<BigMapHeroValue>();
-        mBigMapModel = ModelManager.GetModel<BigMapModel>() as BigMapModel;
+        mBigMapModel = ModelManager.GetModel<BigMapModel>();
         mBigMapModel.DoGetGoOutHero();
 
         mWallModel.ResquetGetWallInfo(0);

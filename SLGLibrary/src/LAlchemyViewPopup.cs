@@ -128,7 +128,7 @@ namespace SLGLibrary
 			mList.DataProvider.Clear();
 			// GetAll must return a List<XmlAlchemySeed>; any other collection type makes the cast
 			// null and the loop throws.
-			List<XmlAlchemySeed> seeds = XmlModel.GetAll<XmlAlchemySeed>() as List<XmlAlchemySeed>;
+			List<XmlAlchemySeed> seeds = XmlModel.GetAll<XmlAlchemySeed>();
 			for (int i = 0; i < seeds.Count; i++)
 			{
 				if (seeds[i].quality == mMain.status)

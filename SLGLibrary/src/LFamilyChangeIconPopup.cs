@@ -88,15 +88,15 @@ namespace SLGLibrary
 		{
 			this.listTop = UnityHelper.GetObject(transform, "Left/Top/ListIcon/List").GetComponent<UIListContent>();
 			this.listTop.DataProvider = new ListCollection();
-			this.listTop.ItemRenderer = AssetManager.LoadAtModule("FamilyIconPartItemRenderer", "Family") as GameObject;
+			this.listTop.ItemRenderer = AssetManager.LoadAtModule("FamilyIconPartItemRenderer", "Family");
 			this.listTop.eventHandler = new TypeEventHandler(this.OnChangeIcon);
 			this.listMiddle = UnityHelper.GetObject(transform, "Left/Middle/ListIcon/List").GetComponent<UIListContent>();
 			this.listMiddle.DataProvider = new ListCollection();
-			this.listMiddle.ItemRenderer = AssetManager.LoadAtModule("FamilyIconPartItemRenderer", "Family") as GameObject;
+			this.listMiddle.ItemRenderer = AssetManager.LoadAtModule("FamilyIconPartItemRenderer", "Family");
 			this.listMiddle.eventHandler = new TypeEventHandler(this.OnChangeIcon);
 			this.listBottom = UnityHelper.GetObject(transform, "Left/Bottom/ListIcon/List").GetComponent<UIListContent>();
 			this.listBottom.DataProvider = new ListCollection();
-			this.listBottom.ItemRenderer = AssetManager.LoadAtModule("FamilyIconPartItemRenderer", "Family") as GameObject;
+			this.listBottom.ItemRenderer = AssetManager.LoadAtModule("FamilyIconPartItemRenderer", "Family");
 			this.listBottom.eventHandler = new TypeEventHandler(this.OnChangeIcon);
 			this.SprTop = UnityHelper.GetSprite(this.transform, "Right/Icon/Icon1");
 			this.SprMiddle = UnityHelper.GetSprite(this.transform, "Right/Icon/Icon2");

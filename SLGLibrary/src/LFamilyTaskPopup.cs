@@ -174,7 +174,7 @@ namespace SLGLibrary
 				bool mBool = SettingConfig.isGoldFamilyPassMission;
 				// The finish cost is the per-step price from GetPriceOnFinish plus a flat 1000.
 				// The same sum is used in the gold check below.
-				string mStr = String.Format((string)XmlModel.GetLanguage("family_taskOneCost"),GetPriceOnFinish()+1000);
+				string mStr = String.Format(XmlModel.GetLanguage("family_taskOneCost"),GetPriceOnFinish()+1000);
 				string mTitle = XmlModel.GetLanguage("family_hint");
 				int mType = (int)GoldAlert.Type.hasCancel;
 				
