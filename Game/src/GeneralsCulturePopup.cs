@@ -222,11 +222,11 @@ public class GeneralsCulturePopup : UIAutoCommitBehaviour
 	private void ClickUseMedicament()
 	{
 		// Uses the selected hero, or the first hero in the collection when none is selected.
-		XmlHero heroXML = XmlModel.Get<XmlHero>((mModel.selectHero!=null?(mModel.selectHero as GeneralsItemValue):(mModel.mHeroCollection[0] as GeneralsItemValue)).hero.hero_id);
+		XmlHero heroXML = XmlModel.Get<XmlHero>((mModel.selectHero!=null?mModel.selectHero:(mModel.mHeroCollection[0] as GeneralsItemValue)).hero.hero_id);
 		XmlEquip equipXML = XmlModel.Get<XmlEquip>(mCurItem.item_id);
 		// Medicine can be applied only to an empty slot; otherwise a short message is shown.
 		if (!isPosData) {
-			mGeneralsModel.TurnOnMedicament((mModel.selectHero!=null?(mModel.selectHero as GeneralsItemValue):(mModel.mHeroCollection[0] as GeneralsItemValue)).hero.hero_id,mCurItem.item_id,pos);
+			mGeneralsModel.TurnOnMedicament((mModel.selectHero!=null?mModel.selectHero:(mModel.mHeroCollection[0] as GeneralsItemValue)).hero.hero_id,mCurItem.item_id,pos);
 		}else {
 			LabelAlert.Show(XmlModel.GetLanguage("2_37"), null, 1.5f, 888);	
 		}

@@ -76,7 +76,7 @@ public class GeneralsEqulityPopup : Popup
 	
 	private ListCollection itemData(List<ItemValue> value){
 		// Uses the selected hero, or the first hero in the collection when none is selected.
-		XmlHero hero_xml = XmlModel.Get<XmlHero>((mGlobalModel.selectHero!=null?(mGlobalModel.selectHero as GeneralsItemValue):(mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.hero_id);
+		XmlHero hero_xml = XmlModel.Get<XmlHero>((mGlobalModel.selectHero!=null?mGlobalModel.selectHero:(mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.hero_id);
 		mItemList.Clear();
 		
 		for (int i = 0; i < value.Count; i++) {
@@ -106,11 +106,11 @@ public class GeneralsEqulityPopup : Popup
 		if (data.item_id == 0) {
 			mBtnLearn.isEnabled = false;
 			mBtnLook.isEnabled = false;
-			(mItem as UIItemItemRenderer).gameObject.SetActive(false);
+			mItem.gameObject.SetActive(false);
 		} else {
 			mBtnLearn.isEnabled = true;
 			mBtnLook.isEnabled = true;
-			(mItem as UIItemItemRenderer).gameObject.SetActive(true);
+			mItem.gameObject.SetActive(true);
 		}
 		SetGridData (mItemList [0] as ItemValue);
 		
@@ -167,7 +167,7 @@ public class GeneralsEqulityPopup : Popup
 		// The learn request is sent only when the alert returns 1.
 		Alert.Show(string.Format(XmlModel.GetLanguage("generalsHeroPopu_skillTip"),equipXml.quality,equipXml.item_name), null, 3, null, delegate(int delait) {
 			if(delait == 1){
-				mModel.ItemLearn((mGlobalModel.selectHero!=null?(mGlobalModel.selectHero as GeneralsItemValue):(mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.hero_id,currentId);
+				mModel.ItemLearn((mGlobalModel.selectHero!=null?mGlobalModel.selectHero:(mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.hero_id,currentId);
 			}
 		});
 	}
@@ -182,14 +182,14 @@ public class GeneralsEqulityPopup : Popup
 			// Field 0 equal to "6" marks a skill book, and field 1 is the skill id.
 			if (s[0] == "6") {
 				XmlSkill xmlSkill1 = XmlModel.Get<XmlSkill>(int.Parse(s[1]));
-				FightShowPopup.Show((mGlobalModel.selectHero!=null?(mGlobalModel.selectHero as GeneralsItemValue):(mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.skill_lv, xmlSkill1);
+				FightShowPopup.Show((mGlobalModel.selectHero!=null?mGlobalModel.selectHero:(mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.skill_lv, xmlSkill1);
 			}
 		}else if (mCurValue.item_id > 0) {
 			XmlEquip xmlEquip1 = XmlModel.Get<XmlEquip>(mCurValue.item_id);
 			string[] s = xmlEquip1.contains_content.Split('_');
 			if (s[0] == "6") {
 				XmlSkill xmlSkill1 = XmlModel.Get<XmlSkill>(int.Parse(s[1]));
-				FightShowPopup.Show((mGlobalModel.selectHero!=null?(mGlobalModel.selectHero as GeneralsItemValue):(mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.skill_lv, xmlSkill1);
+				FightShowPopup.Show((mGlobalModel.selectHero!=null?mGlobalModel.selectHero:(mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.skill_lv, xmlSkill1);
 			}
 		}
 	}

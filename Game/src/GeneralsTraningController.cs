@@ -152,7 +152,7 @@ public class GeneralsTraningController : Script
         {
             if ((mTraningFiveCollection[i] as GeneralsTrainingData).value.hero_id > 0)
             {
-                (mTraningFiveCollection[i] as GeneralsTrainingData).isTenUp = ((UIToggle)mCheck).value;
+                (mTraningFiveCollection[i] as GeneralsTrainingData).isTenUp = mCheck.value;
                 mTraningFiveCollection.UpdateItem((mTraningFiveCollection[i]));
             }
         }

@@ -3621,7 +3621,7 @@ public class GlobalModel : Model
 						if( talentTemp.conctrl_if_client == 1 )
 						{
 							 XmlRunesAttribute xla = XmlModel.Get<XmlRunesAttribute>( talentTemp.effect_type );
-							 ret[xla.yhnum - 1] += (float)(talentTemp.value * 0.001f);
+							 ret[xla.yhnum - 1] += talentTemp.value * 0.001f;
 						}
 					}
 				}

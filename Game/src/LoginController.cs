@@ -290,7 +290,7 @@ public class LoginController : Controller
             return;
         }
         Config.IsCheckPreNotice = true;
-        ModuleManager.Show("PreNotice", (Transform)null, false, true);
+        ModuleManager.Show("PreNotice", null, false, true);
     }
 
     /// <summary> 检查公告进入游戏 </summary>
@@ -397,7 +397,7 @@ public class LoginController : Controller
         mChannelFlag.spriteName = "c_" + cha.state;
         mChannelFlag.MakePixelPerfect();
         mChannelFlag.enabled = true;
-        ModuleManager.Show("PreNotice", (Transform)null, false, true);
+        ModuleManager.Show("PreNotice", null, false, true);
     }
 
     /// <summary> 删除全部缓存 </summary>
@@ -413,7 +413,7 @@ public class LoginController : Controller
     /// <summary> 公告 </summary>
     private void OnNotice()
     {
-        ModuleManager.Show("PreNotice", (Transform)null, false, true);
+        ModuleManager.Show("PreNotice", null, false, true);
     }
 
     /// <summary> 语言 </summary>

@@ -401,9 +401,9 @@ public class UIProcessBuildColdItemRenderer : UIItemRenderer
     {
         // Formats seconds as HH:MM:SS, e.g. 3725 becomes 01:02:05; hours are not wrapped at 24.
         mLblShow.text = "[ff0000]" + XmlModel.GetLanguage("city_duilie") + " " + string.Format("{0:00}:{1:00}:{2:00}",
-                                                           (int)(times / 3600),
-                                                           (int)(((times % 3600) / 60)),
-                                                           (int)(((times % 3600) % 60))
+                                                           times / 3600,
+                                                           (times % 3600) / 60,
+                                                           (times % 3600) % 60
                                                            ) + "[-]";
 
         times--;

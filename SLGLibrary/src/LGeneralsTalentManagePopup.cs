@@ -128,16 +128,16 @@ namespace SLGLibrary
 			mSpB.gameObject.GetComponentInChildren<UILabel>().text = string.Format(XmlModel.GetLanguage("generalsHeroPopu_open"), "B");
 			mSpA = UnityHelper.GetSprite(base.transform, "openLimit/A");
 			mSpA.gameObject.GetComponentInChildren<UILabel>().text = string.Format(XmlModel.GetLanguage("generalsHeroPopu_open"), "A");
-			mSpC.gameObject.SetActive((((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id < 2);
-			mSpB.gameObject.SetActive((((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id < 3);
-			mSpA.gameObject.SetActive((((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id < 4);
+			mSpC.gameObject.SetActive(((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id < 2);
+			mSpB.gameObject.SetActive(((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id < 3);
+			mSpA.gameObject.SetActive(((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id < 4);
 			isReturn = false;
 		}
 
 		private void OnClickLook()
 		{
 			AudioManager.PlayButtonSound();
-			if ((((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id < 3)
+			if (((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id < 3)
 			{
 				LabelAlert.Show(string.Format(XmlModel.GetLanguage("generalsHeroPopu_open"), "B"));
 			}
@@ -173,7 +173,7 @@ namespace SLGLibrary
 				40,
 				40
 			};
-			for (int k = 0; k < stepCounts[(((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id]; k++)
+			for (int k = 0; k < stepCounts[((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id]; k++)
 			{
 				Vector3 position = new Vector3(-355f + (float)(80 * (step % 10)), 129f - (float)(85 * (step / 10)), 0f);
 				EventHandler moveHandler = delegate(object data)
@@ -353,7 +353,7 @@ namespace SLGLibrary
 							}
 						}
 					}
-					int specialNum = mGlobalModel.SpecailTalentNum((((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero));
+					int specialNum = mGlobalModel.SpecailTalentNum(((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero));
 					List<int> list = new List<int>();
 					if (specialNum > 0)
 					{
@@ -440,7 +440,7 @@ namespace SLGLibrary
 						mHeadSkills[r].GetComponent<BoxCollider>().enabled = true;
 					}
 				}
-			}, delays[(((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id]);
+			}, delays[((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id]);
 		}
 
 		private void OnClickReLock()
@@ -578,7 +578,7 @@ namespace SLGLibrary
 		public void CommitData()
 		{
 			XmlModel.Get("XmlHero", heroData.hero.hero_id);
-			string[] mValue = (((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.talent_id_arr.Split('_');
+			string[] mValue = ((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.talent_id_arr.Split('_');
 			talentListValue = setTalentList(mValue);
 			for (int i = 0; i < setSkillData(mValue).Count; i++)
 			{
@@ -600,7 +600,7 @@ namespace SLGLibrary
 		private ListCollection setTalentList(string[] mValue)
 		{
 			ListCollection listCollection = new ListCollection();
-			if ((((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id >= 2)
+			if (((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id >= 2)
 			{
 				List<GeneralsTalentHeadData> list = new List<GeneralsTalentHeadData>();
 				for (int i = 0; i < 40; i++)
@@ -623,7 +623,7 @@ namespace SLGLibrary
 					XmlTalent xmlTalent2 = (XmlTalent)XmlModel.Get("XmlTalent", int.Parse(right.spriteName));
 					return xmlTalent.view_no.CompareTo(xmlTalent2.view_no);
 				});
-				if ((((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id < 4)
+				if (((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id < 4)
 				{
 					int[] removeCounts = new int[7]
 					{
@@ -645,7 +645,7 @@ namespace SLGLibrary
 						0,
 						0
 					};
-					list.RemoveRange(removeStarts[(((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id], removeCounts[(((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id]);
+					list.RemoveRange(removeStarts[((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id], removeCounts[((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.quality_id]);
 				}
 				for (int k = 0; k < list.Count; k++)
 				{
@@ -659,7 +659,7 @@ namespace SLGLibrary
 		{
 			skillDate.Clear();
 			List<int> list = new List<int>();
-			int specialNum = mGlobalModel.SpecailTalentNum((((object)mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero));
+			int specialNum = mGlobalModel.SpecailTalentNum(((mGlobalModel.selectHero == null) ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero));
 			if (specialNum > 0)
 			{
 				for (int i = 0; i < mModel.SpecailTalentIds(mValue).Count; i++)
