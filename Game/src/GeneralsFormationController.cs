@@ -152,8 +152,7 @@ public class GeneralsFormationController : Script
         mLblHave = UnityHelper.GetLabel(transform, "heroDecs/ZhenFaView/YiJiHuo");
 
         mLblJIHUO = UnityHelper.GetLabel(transform, "heroDecs/ZhenFaView/YiJiHuoBg");
-        string str = XmlModel.GetLanguage("generalsHeroPopu_jihuos").Replace("\\n", "\n");
-        mLblJIHUO.text =str;
+        mLblJIHUO.text =XmlModel.GetLanguage("generalsHeroPopu_jihuos").Replace("\\n", "\n");
 
         mLblZhan = UnityHelper.GetLabel(transform, "heroDecs/ZhenFaView/FormationBox/AllPowerLbel");
         mLblZhan.text = XmlModel.GetLanguage("generalsHeroPopu_allMax");

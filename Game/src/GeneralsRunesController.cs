@@ -542,8 +542,7 @@ public class GeneralsRunesController : Controller {
 		float a = (mHeroAttribute[num] * mHeroAddAttribute[num]/1000f);
 		// Rounds up only when the fraction is strictly above one half: 61.7 becomes 62, but 61.5
 		// becomes 61.
-		int result = (a-(int)a)>0.5f ? (int)a+1 : (int)a;
-		return result;
+		return (a-(int)a)>0.5f ? (int)a+1 : (int)a;
 	}
 	
 	public void UpdataFightingForceNum(XmlHero xml)

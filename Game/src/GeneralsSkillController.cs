@@ -187,8 +187,7 @@ public class GeneralsSkillController : Script
     /// <param name="name"></param>
     private void SetShowLabel(int name)
     {
-        int names = name;
-        switch (names)
+        switch (name)
         {
             // Slots 1 to 4 map to grades C, B, A and S in the empty-slot message. Other numbers
             // show nothing.

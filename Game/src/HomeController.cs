@@ -189,8 +189,7 @@ public class HomeController : Controller
 		// Soldiers are grouped by tid, and each group's indexes must be unique, because
 		// Dictionary.Add throws on a duplicate index.
 		Dictionary<string,Dictionary<int,XmlSoliderAI> > soliderDic = new Dictionary<string, Dictionary<int, XmlSoliderAI> >();
-		List<XmlSoliderAI> ss = XmlModel.GetAll<XmlSoliderAI>();
-		foreach (var item in ss)
+		foreach (var item in XmlModel.GetAll<XmlSoliderAI>())
 		{
 			if (!soliderDic.ContainsKey(item.tid))
 				soliderDic.Add(item.tid, new Dictionary<int, XmlSoliderAI>());

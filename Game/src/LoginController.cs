@@ -227,8 +227,7 @@ public class LoginController : Controller
             ConnectAlert.Hide();
             mLoader.Dispose();
             mLoader = null;
-            Alert window = null;
-            window = Alert.Show(XmlModel.GetLanguage("login_chaoshi"), string.Empty, 1, null, new CloseEventHandler(ReloadChannel), null, null, false);
+            Alert window = Alert.Show(XmlModel.GetLanguage("login_chaoshi"), string.Empty, 1, null, new CloseEventHandler(ReloadChannel), null, null, false);
             window.LabelYes = XmlModel.GetLanguage("login_jiazai");
         }
     }

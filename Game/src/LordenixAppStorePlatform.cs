@@ -39,8 +39,7 @@ public class LordenixAppStorePlatform : MonoBehaviour,IPlatform
 		GameObject manager = new GameObject();
 		manager.name = NAME;
 		DontDestroyOnLoad (manager);
-		LordenixAppStorePlatform temp = manager.AddComponent<LordenixAppStorePlatform>();
-		return temp;
+		return manager.AddComponent<LordenixAppStorePlatform>();
 	}
 	void Start()
     {

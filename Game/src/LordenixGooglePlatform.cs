@@ -41,8 +41,7 @@ public class LordenixGooglePlatform : MonoBehaviour,IPlatform
 		GameObject manager = new GameObject();
 		manager.name = NAME;
 		DontDestroyOnLoad (manager);
-		LordenixGooglePlatform temp = manager.AddComponent<LordenixGooglePlatform>();
-		return temp;
+		return manager.AddComponent<LordenixGooglePlatform>();
 	}
 	void Start()
     {

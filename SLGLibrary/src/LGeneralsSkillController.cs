@@ -457,11 +457,10 @@ namespace SLGLibrary
                 mLblExp.gameObject.SetActive(true);
                 mLblShuLian.gameObject.SetActive(true);
             }
-            int i = val.hero.skill_lv;
             // Levels 4 to 6 share the fourth effect value. Any level outside 1 to 6 leaves the
             // previous description in place. The client values are divided by 10 with integer
             // division; e.g. 155 shows as 15.
-            switch (i)
+            switch (val.hero.skill_lv)
             {
                 case 1:
                     mLblShowDecs.text = string.Format(skill.details, skill.client_1 / 10);
