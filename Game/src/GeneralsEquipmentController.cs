@@ -483,12 +483,12 @@ public class GeneralsEquipmentController : Script
                 if (isOneKey)
                 {
                     //强化之后
-                    string temp = value.intensifyLv.ToString();
+                    string level = value.intensifyLv.ToString();
                     // The comparison is done on text, because the label holds the level shown
                     // before the strengthen.
-                    if (temp != mLblLevel1.text)
+                    if (level != mLblLevel1.text)
                     {
-                        UITweenNumber.Begin(mLblLevel1, int.Parse(temp));
+                        UITweenNumber.Begin(mLblLevel1, int.Parse(level));
                         TweenScale mTween1 = TweenScale.Begin(mLblLevel1.gameObject, 0.2f, new Vector3(2, 2, 2));
                         EventDelegate.Add(mTween1.onFinished, () =>
                         {
@@ -517,10 +517,10 @@ public class GeneralsEquipmentController : Script
                 if (isOneKey)
                 {
                     //强化之后
-                    string temp = value.intensifyLv.ToString();
-                    if (temp != mLblLevel2.text)
+                    string level = value.intensifyLv.ToString();
+                    if (level != mLblLevel2.text)
                     {
-                        UITweenNumber.Begin(mLblLevel2, int.Parse(temp));
+                        UITweenNumber.Begin(mLblLevel2, int.Parse(level));
                         TweenScale mTween1 = TweenScale.Begin(mLblLevel2.gameObject, 0.2f, new Vector3(2, 2, 2));
                         EventDelegate.Add(mTween1.onFinished, () =>
                         {
@@ -550,10 +550,10 @@ public class GeneralsEquipmentController : Script
                 if (isOneKey)
                 {
                     //强化之后
-                    string temp = value.intensifyLv.ToString();
-                    if (temp != mLblLevel3.text)
+                    string level = value.intensifyLv.ToString();
+                    if (level != mLblLevel3.text)
                     {
-                        UITweenNumber.Begin(mLblLevel3, int.Parse(temp));
+                        UITweenNumber.Begin(mLblLevel3, int.Parse(level));
                         TweenScale mTween1 = TweenScale.Begin(mLblLevel3.gameObject, 0.2f, new Vector3(2, 2, 2));
                         EventDelegate.Add(mTween1.onFinished, () =>
                         {
@@ -583,10 +583,10 @@ public class GeneralsEquipmentController : Script
                 if (isOneKey)
                 {
                     //强化之后
-                    string temp = value.intensifyLv.ToString();
-                    if (temp != mLblLevel4.text)
+                    string level = value.intensifyLv.ToString();
+                    if (level != mLblLevel4.text)
                     {
-                        UITweenNumber.Begin(mLblLevel4, int.Parse(temp));
+                        UITweenNumber.Begin(mLblLevel4, int.Parse(level));
                         TweenScale mTween1 = TweenScale.Begin(mLblLevel4.gameObject, 0.2f, new Vector3(2, 2, 2));
                         EventDelegate.Add(mTween1.onFinished, () =>
                         {

@@ -416,7 +416,7 @@ public class GeneralsFormationController : Script
                 allZuHe.Add(xmlHero.group_1_id.ToString());
                 allZuHe.Add(xmlHero.group_2_id.ToString());
 
-                int temp = 0;
+                int num = 0;
                 for (int j = 0; j < Heros1.Length; j++)
                 {
                     for (int k = 0; k < mCurFormAllHero.Count; k++)
@@ -424,18 +424,18 @@ public class GeneralsFormationController : Script
 
                         if (int.Parse(Heros1[j]) == mCurFormAllHero[k])
                         {
-                            temp++;
+                            num++;
                             break;
                         }
 
                     }
                 }
-                if (temp == Heros1.Length)
+                if (num == Heros1.Length)
                 {
                     zuhe.Add(xmlHero.group_1_id.ToString());
                 }
 
-                temp = 0;
+                num = 0;
                 for (int j = 0; j < Heros2.Length; j++)
                 {
                     for (int k = 0; k < mCurFormAllHero.Count; k++)
@@ -443,13 +443,13 @@ public class GeneralsFormationController : Script
 
                         if (int.Parse(Heros2[j]) == mCurFormAllHero[k])
                         {
-                            temp++;
+                            num++;
                             break;
                         }
 
                     }
                 }
-                if (temp == Heros2.Length)
+                if (num == Heros2.Length)
                 {
                     zuhe.Add(xmlHero.group_2_id.ToString());
                 }

@@ -26,9 +26,9 @@ public class GeneralsRunesAttributeStringthenItemRenderer : UIItemRenderer
         else
             color = "[ffffff]";
 
-        XmlRunesAttribute temp = XmlModel.Get<XmlRunesAttribute>(mValue.attribute.attribute_type);
+        XmlRunesAttribute xmlAttribute = XmlModel.Get<XmlRunesAttribute>(mValue.attribute.attribute_type);
 
-        mLblName.text = color + XmlModel.GetLanguage(temp.name);
+        mLblName.text = color + XmlModel.GetLanguage(xmlAttribute.name);
         // The stored value is ten times the percentage and is divided as an int, so 125 shows "+
         // 12%".
         mLblNum.text = color + "+ " + mValue.attribute.attribute_val / 10 + "%";

@@ -56,9 +56,9 @@ public class GeneralsTraningChooseItemRenderer : UIItemRenderer
 
             // Name and base stats come from the hero table; the shown stats add the hero's own
             // bonuses to those base values.
-            XmlHero temp = XmlModel.Get<XmlHero>((int)mValue.hero.hero_id);
-            mLblName.text = temp.name;
-            mLblBing.text = temp.arms_id.ToString();
+            XmlHero xmlHero = XmlModel.Get<XmlHero>((int)mValue.hero.hero_id);
+            mLblName.text = xmlHero.name;
+            mLblBing.text = xmlHero.arms_id.ToString();
             mLblLv.text = "Lv." + mValue.hero.level.ToString();
             // Qualities 1-6 map to D through SS; any other id leaves the label's old text, which
             // on a reused item belongs to another hero.
@@ -88,9 +88,9 @@ public class GeneralsTraningChooseItemRenderer : UIItemRenderer
             mHeroBody.Data = mValue;
             // Each language label is paired with a sum as written; the second label gets strength
             // and the third intelligence.
-            mLblShow.text = XmlModel.GetLanguage("generalsHeroPopu_commander") + (temp.commander + mValue.hero.commander_added)
-                + XmlModel.GetLanguage("generalsHeroPopu_intelligence") + (temp.strength + mValue.hero.strength_added)
-                + XmlModel.GetLanguage("generalsHeroPopu_strength") + (temp.intelligence + mValue.hero.intelligence_added);
+            mLblShow.text = XmlModel.GetLanguage("generalsHeroPopu_commander") + (xmlHero.commander + mValue.hero.commander_added)
+                + XmlModel.GetLanguage("generalsHeroPopu_intelligence") + (xmlHero.strength + mValue.hero.strength_added)
+                + XmlModel.GetLanguage("generalsHeroPopu_strength") + (xmlHero.intelligence + mValue.hero.intelligence_added);
         }
     }
 

@@ -429,10 +429,10 @@ public class GeneralsTraningController : Script
     void DeleteColdPosBack(object data)
     {
         // data is the slot id whose cooldown was cleared; a value that is not an int throws here.
-        int temp = (int)data;
+        int posId = (int)data;
         for (int i = 0; i < mGlobalModel.AllTraingData.Length; i++)
         {
-            if (mGlobalModel.AllTraingData[i].pos_id == temp)
+            if (mGlobalModel.AllTraingData[i].pos_id == posId)
             {
                 mGlobalModel.AllTraingData[i].ctime = 0;
                 mGlobalModel.SetIsTraningInHeros(mGlobalModel.AllTraingData);
@@ -442,7 +442,7 @@ public class GeneralsTraningController : Script
 
         for (int i = 0; i < mTraningFiveCollection.Count; i++)
         {
-            if ((mTraningFiveCollection[i] as GeneralsTrainingData).value.pos_id == temp)
+            if ((mTraningFiveCollection[i] as GeneralsTrainingData).value.pos_id == posId)
             {
                 (mTraningFiveCollection[i] as GeneralsTrainingData).value.ctime = 0;
                 mTraningFiveCollection.UpdateItem((mTraningFiveCollection[i] as GeneralsTrainingData));
@@ -466,7 +466,7 @@ public class GeneralsTraningController : Script
         }
         for (int i = 0; i < value.Length; i++)
         {
-            if (value[i].pos_id == temp)
+            if (value[i].pos_id == posId)
             {
                 value[i].ctime = 0;
                 break;

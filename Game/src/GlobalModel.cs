@@ -1518,10 +1518,10 @@ public class GlobalModel : Model
 			for (int i = 0; i < mTraningModel.BusinessData.Length; i++) {
 				XmlConstruction xml = XmlModel.Get<XmlConstruction>(mTraningModel.BusinessData [i].business_id + "_" + mTraningModel.BusinessData [i].cur_level);
 				if (xml != null) {
-					string[] temp = xml.upgrade_limit.Split (':');
+					string[] limit = xml.upgrade_limit.Split (':');
 					// Building 22000006 gates these upgrades by its level. The level caps are 26
 					// for business and 41 for technology and world soldiers.
-					if (mCityModel.GetBuildDataById (22000006) != null && mCityModel.GetBuildDataById (22000006).clv >= int.Parse (temp [2]) && mTraningModel.BusinessData [i].cur_level < 26) {
+					if (mCityModel.GetBuildDataById (22000006) != null && mCityModel.GetBuildDataById (22000006).clv >= int.Parse (limit [2]) && mTraningModel.BusinessData [i].cur_level < 26) {
 						isMeetingBussine = true;
 						break;
 					}
@@ -1534,8 +1534,8 @@ public class GlobalModel : Model
 			for (int i = 0; i < mTraningModel.MilitaryData.Length; i++) {
 				XmlTechnology xml = XmlModel.Get<XmlTechnology>(mTraningModel.MilitaryData [i].tech_id + "_" + mTraningModel.MilitaryData [i].cur_level);
 				if (xml != null) {
-					string[] temp = xml.upgrade_limit.Split (':');
-					if (mCityModel.GetBuildDataById (22000006) != null && mCityModel.GetBuildDataById (22000006).clv >= int.Parse (temp [2]) && mTraningModel.MilitaryData [i].cur_level < 41) {
+					string[] limit = xml.upgrade_limit.Split (':');
+					if (mCityModel.GetBuildDataById (22000006) != null && mCityModel.GetBuildDataById (22000006).clv >= int.Parse (limit [2]) && mTraningModel.MilitaryData [i].cur_level < 41) {
 						isMeetingTeconology = true;
 						break;
 					}
@@ -1563,8 +1563,8 @@ public class GlobalModel : Model
 			for (int i = 0; i < mTraningModel.PworldSoldierData.Length; i++) {
 				XmlWorldSoldier xml = XmlModel.Get<XmlWorldSoldier>(mTraningModel.PworldSoldierData [i].tech_id + "_" + mTraningModel.PworldSoldierData [i].cur_level);
 				if (xml != null) {
-					string[] temp = xml.upgrade_limit.Split (':');
-					if (mCityModel.GetBuildDataById (22000006) != null && mCityModel.GetBuildDataById (22000006).clv >= int.Parse (temp [2]) && mTraningModel.PworldSoldierData [i].cur_level < 41) {
+					string[] limit = xml.upgrade_limit.Split (':');
+					if (mCityModel.GetBuildDataById (22000006) != null && mCityModel.GetBuildDataById (22000006).clv >= int.Parse (limit [2]) && mTraningModel.PworldSoldierData [i].cur_level < 41) {
 						isMeetingWorldSoldier = true;
 						break;
 					}
@@ -1717,10 +1717,10 @@ public class GlobalModel : Model
 	private void GetTaskInfo(object data)
 	{
 		CheckStatus();
-		RresultTaskListValue temp = data as RresultTaskListValue;
+		RresultTaskListValue taskList = data as RresultTaskListValue;
 		taskMainFlagNum = 0;
-		if (temp.getList != null) {
-			taskMainFlagNum = temp.getList.Length;
+		if (taskList.getList != null) {
+			taskMainFlagNum = taskList.getList.Length;
 		}
 		CheckTaskFlag ();
 	}
@@ -1776,8 +1776,8 @@ public class GlobalModel : Model
 
 	private void GetFriendInfo(object data)
 	{
-		List<FriendValue> temp = data as List<FriendValue>;
-		friendFlagNum = temp.Count;
+		List<FriendValue> friends = data as List<FriendValue>;
+		friendFlagNum = friends.Count;
 		CheckStatus();
 	}
 	#endregion
@@ -1789,8 +1789,8 @@ public class GlobalModel : Model
 	/// <param name="data">Data.</param>
 	private void GetSevenDay(object data)
 	{
-		SevenDayListValue temp = data as SevenDayListValue;
-		isOpenSevenDay = temp.rewardTime > 0 ? true : false;
+		SevenDayListValue sevenDay = data as SevenDayListValue;
+		isOpenSevenDay = sevenDay.rewardTime > 0 ? true : false;
 		if (isOpenSevenDay) {
 			mSevenDayModel.AddObserver("GET_REDPOINT", new NotificationObserver(GetSevenDayRedPoint));
 		}
@@ -2202,13 +2202,13 @@ public class GlobalModel : Model
 	#region 监听推送自动攻城
 	private void PushUnderPalaceCallBack(ASObject response, ASObject request)
 	{
-		PushAutoPalaceValue temp = response ["data"] as PushAutoPalaceValue;
+		PushAutoPalaceValue palace = response ["data"] as PushAutoPalaceValue;
 		// Win codes: 0 loss, 1 unknown, 2 auto win, 3 win. An alert and badge only appear for 0
 		// and 2 while the battle view is closed.
-		if ((temp.win == 0 || temp.win == 2) && !isInUnderBattleView)
+		if ((palace.win == 0 || palace.win == 2) && !isInUnderBattleView)
 		{
 			//下方显示提示
-			if(temp.win == 0)
+			if(palace.win == 0)
 			{
 				Alert.Show(XmlModel.GetLanguage("generalsHeroPopu_autoLoseTip"), string.Empty, 1, null, null, null, null, false);
 			}
@@ -2219,21 +2219,21 @@ public class GlobalModel : Model
 			
 			CityController.AddFlag ("Daily", 0, 30f, 30f, false);
 			this.isUnderHong = true;
-			NotifyAnObserver("HasHongDian", temp);
+			NotifyAnObserver("HasHongDian", palace);
 		}
-		if(temp.win == 2 || temp.win == 3){
-			NotifyAnObserver("AutoBattleSuc", temp);
-		}else if(temp.win == 0){
-			NotifyAnObserver("AutoBattleLose", temp);
+		if(palace.win == 2 || palace.win == 3){
+			NotifyAnObserver("AutoBattleSuc", palace);
+		}else if(palace.win == 0){
+			NotifyAnObserver("AutoBattleLose", palace);
 		}
 		// Medals from the push are applied locally only outside the battle view.
 		if (!isInUnderBattleView && this.mCampModel.MedalData != null) {
-			mCampModel.MedalData.sliver_medal += temp.sp;
-			mCampModel.MedalData.copper_medal += temp.cp;
-			mCampModel.MedalData.gold_medal += temp.gp;
+			mCampModel.MedalData.sliver_medal += palace.sp;
+			mCampModel.MedalData.copper_medal += palace.cp;
+			mCampModel.MedalData.gold_medal += palace.gp;
 		}
 		// The last pushed result is kept for views opened later.
-		underWinFlag = temp.win;
+		underWinFlag = palace.win;
 	}
 	#endregion
 
@@ -3060,15 +3060,15 @@ public class GlobalModel : Model
 			for (int j = 0; j < fates.Length; j++)
 			{
 				string[] condition = XmlModel.Get<XmlFate>(fates[j]).condition.Split('|');
-				int temp = 0;
+				int count = 0;
 				for (int k = 0; k < condition.Length; k++)
 				{
 					if (heros.Contains(int.Parse(condition[k])))
 					{
-						temp++;
+						count++;
 					}
 				}
-				if (temp == condition.Length)
+				if (count == condition.Length)
 				{
 					zuhe.Add(fates[j]);
 				}

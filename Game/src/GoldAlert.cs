@@ -28,7 +28,7 @@ public class GoldAlert : Alert
         UnityHelper.GetLabel(transform, "Tips/lbTips").text = XmlModel.GetLanguage("com_no_gold_tip");
         mToggle = UnityHelper.Get<UIToggle>(transform, "Tips/Toggle");
         mToggle.value = false;
-        List<EventDelegate> t = mToggle.onChange;
+        List<EventDelegate> onChange = mToggle.onChange;
         // One shared callback is kept so every GoldAlert adds the same delegate to its toggle.
         if (mToggleSound == null)
         {
@@ -37,7 +37,7 @@ public class GoldAlert : Alert
                 AudioManager.PlaySound("other");
             });
         }
-        EventDelegate.Add(t, mToggleSound);
+        EventDelegate.Add(onChange, mToggleSound);
     }
 
     private void Close(int detail)

@@ -442,12 +442,12 @@ public class HomeController : Controller
 		}else{
 			string title = XmlModel.GetLanguage("under_payTip");
 			int type = 3;
-			Alert temp = Alert.Show(title, null, type, null, (detail) =>{
+			Alert alert = Alert.Show(title, null, type, null, (detail) =>{
 				if(detail == 1){	//YES
 					ModuleManager.Show("Pay",false);
 				}
 			});
-			temp.LabelYes = XmlModel.GetLanguage("under_pay");
+			alert.LabelYes = XmlModel.GetLanguage("under_pay");
 		}
 	}
 	
@@ -554,12 +554,12 @@ public class HomeController : Controller
 		}else{
 			string title = XmlModel.GetLanguage("under_payTip");
 			int type = 2;
-			Alert temp = Alert.Show(title, null, type, null, (detail) =>{
+			Alert alert = Alert.Show(title, null, type, null, (detail) =>{
 				if(detail == 1){	//YES
 					ModuleManager.Show("Pay",false);
 				}
 			});
-			temp.LabelYes = XmlModel.GetLanguage("under_pay");
+			alert.LabelYes = XmlModel.GetLanguage("under_pay");
 		}
 	}
 	

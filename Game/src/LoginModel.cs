@@ -304,14 +304,14 @@ public class LoginModel : Model
         }
         Logger.Log("注册返回: " + text);
 
-        string[] ss = text.Split(':');
-        if (ss[0] == "ok")
+        string[] parts = text.Split(':');
+        if (parts[0] == "ok")
         {
-            NotifyAnObserver("RegisterSucceed", ss[1]);
+            NotifyAnObserver("RegisterSucceed", parts[1]);
         }
         else
         {
-            NotifyAnObserver("RegisterFailed", ss[2]);
+            NotifyAnObserver("RegisterFailed", parts[2]);
         }
     }
 

@@ -289,31 +289,31 @@ public class MailController : Controller
         }
         // Content made of six '|'-separated parts whose first part is "36000075" is shown in the
         // system detail view, whatever its tid.
-        string[] temp = mCurValue.emailValue.content.Split('|');
-        if (temp.Length == 6 && temp[0] == "36000075")
+        string[] parts = mCurValue.emailValue.content.Split('|');
+        if (parts.Length == 6 && parts[0] == "36000075")
         {
             MailSystemDetailPopup.Show(mCurValue, eventhandler, transform);
         }
         else if (mCurValue.emailValue.tid > 36010000)//大地图
         {
-            XmlBigMapLetter temp2 = XmlModel.Get<XmlBigMapLetter>(mCurValue.emailValue.tid);
-            if (temp2.letter_type == 1007)
+            XmlBigMapLetter letterXml = XmlModel.Get<XmlBigMapLetter>(mCurValue.emailValue.tid);
+            if (letterXml.letter_type == 1007)
             {
                 MailSystemDetailPopup.Show(mCurValue, eventhandler, transform);
             }
-            else if (temp2.letter_type == 1001 || temp2.letter_type == 1003 || temp2.letter_type == 1004 ||temp2.letter_type==1015)
+            else if (letterXml.letter_type == 1001 || letterXml.letter_type == 1003 || letterXml.letter_type == 1004 ||letterXml.letter_type==1015)
             {
                 MailBigMapDetailPopup.Show(mCurValue, eventhandler, transform);
             }
-            else if (temp2.letter_type == 1008)
+            else if (letterXml.letter_type == 1008)
             {
                 MailInvestigationDetailPopup.Show(mCurValue, eventhandler, transform);
             }
-            else if (temp2.letter_type == 1018 || temp2.letter_type == 1020)
+            else if (letterXml.letter_type == 1018 || letterXml.letter_type == 1020)
             {
                 MailKingInvestigationDetailPopup.Show(mCurValue, eventhandler, transform);
             }
-            else if (temp2.letter_type == 1019 || temp2.letter_type == 1021)
+            else if (letterXml.letter_type == 1019 || letterXml.letter_type == 1021)
             {
                 // Types 1019 and 1021 reuse the big-map popup with its two extra flags set.
                 MailBigMapDetailPopup.Show(mCurValue, eventhandler, transform, false, true);
@@ -516,16 +516,16 @@ public class MailController : Controller
             // confirm before anything is deleted.
             if (this.mTabSystem.value)
             {
-                bool tt = false;
+                bool hasFile = false;
                 foreach (EmailData tData2 in this.mListCollection)
                 {
                     if (tData2.emailValue.file_content != null)
                     {
-                        tt = true;
+                        hasFile = true;
                         break;
                     }
                 }
-                if (tt == true)
+                if (hasFile == true)
                 {
                     Alert.Show(XmlModel.GetLanguage("mail_shanchufujiantishi"), XmlModel.GetLanguage("com_tips"), 2, null, delegate(int detail)
                     {
@@ -617,16 +617,16 @@ public class MailController : Controller
             this.isDeleteAllBattleMail = 1;
             if (this.mTabSystem.value)
             {
-                bool tt = false;
+                bool hasFile = false;
                 foreach (EmailData tData2 in this.mListCollection)
                 {
                     if (tData2.emailValue.file_content != null)
                     {
-                        tt = true;
+                        hasFile = true;
                         break;
                     }
                 }
-                if (tt == true)
+                if (hasFile == true)
                 {
                     Alert.Show(XmlModel.GetLanguage("mail_shanchufujiantishi"), XmlModel.GetLanguage("com_tips"), 2, null, delegate(int detail)
                     {

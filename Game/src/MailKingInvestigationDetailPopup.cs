@@ -155,10 +155,10 @@ public class MailKingInvestigationDetailPopup : Popup {
 	/// </summary>
 	static public void Show(EmailData data,TypeEventHandler handler,Transform parent) {
 		if (mInstance == null) {
-			GameObject p = AssetManager.LoadAtModule ("MailKingInvestigationDetailPopup", "Mail");
-			GameObject o = GameObject.Instantiate(p) as GameObject;
-			PopupManager.AddPopup(o,true,false,parent);
-			mInstance = o.GetComponent<MailKingInvestigationDetailPopup>();
+			GameObject prefab = AssetManager.LoadAtModule ("MailKingInvestigationDetailPopup", "Mail");
+			GameObject go = GameObject.Instantiate(prefab) as GameObject;
+			PopupManager.AddPopup(go,true,false,parent);
+			mInstance = go.GetComponent<MailKingInvestigationDetailPopup>();
 		}
 		mInstance.mData = data;
 		mInstance.InvalidNow();

@@ -31,12 +31,12 @@ public class MailReviewPopup : UIAutoCommitBehaviour
 
     static public void Show(EmailValue[] data, Transform parent)
     {
-        GameObject p = AssetManager.LoadAtModule("MailReviewPopup","Mail");
-        GameObject o = GameObject.Instantiate(p) as GameObject;
-        MailReviewPopup c = o.GetComponent<MailReviewPopup>();
-        c.mData = data;
-        PopupManager.AddPopup(o,true,false,null);
-        c.InvalidNow();
+        GameObject prefab = AssetManager.LoadAtModule("MailReviewPopup","Mail");
+        GameObject go = GameObject.Instantiate(prefab) as GameObject;
+        MailReviewPopup popup = go.GetComponent<MailReviewPopup>();
+        popup.mData = data;
+        PopupManager.AddPopup(go,true,false,null);
+        popup.InvalidNow();
     }
 
     protected override void CommitData()

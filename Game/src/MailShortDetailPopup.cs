@@ -156,10 +156,10 @@ public class MailShortDetailPopup : Popup {
 	/// </summary>
 	static public void Show(EmailData data,TypeEventHandler handler) {
 		if (mInstance == null) {
-			GameObject p = AssetManager.LoadAtModule ("MailShortDetailPopup","Mail");
-			GameObject o = GameObject.Instantiate(p) as GameObject;
-			PopupManager.AddPopup(o,true,false,null);
-			mInstance = o.GetComponent<MailShortDetailPopup>();
+			GameObject prefab = AssetManager.LoadAtModule ("MailShortDetailPopup","Mail");
+			GameObject go = GameObject.Instantiate(prefab) as GameObject;
+			PopupManager.AddPopup(go,true,false,null);
+			mInstance = go.GetComponent<MailShortDetailPopup>();
 		}
 		mInstance.mData = data;
 		mInstance.InvalidNow();

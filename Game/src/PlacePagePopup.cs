@@ -34,16 +34,16 @@ public class PlacePagePopup : UIAutoCommitBehaviour
 
 	void ChangeMapSelected(string type, object data)
 	{
-		PlacePageData temp = data as PlacePageData;
+		PlacePageData pageData = data as PlacePageData;
 		// Picking the row that is already selected does nothing, so it is never marked and then
 		// unmarked.
-		if (temp.page == mSelectedData.page)
+		if (pageData.page == mSelectedData.page)
 			return;
-		temp.isSelected = true;
-		mList.DataProvider.UpdateItem(temp);
+		pageData.isSelected = true;
+		mList.DataProvider.UpdateItem(pageData);
 		mSelectedData.isSelected = false;
 		mList.DataProvider.UpdateItem(mSelectedData);
-		mSelectedData = temp;
+		mSelectedData = pageData;
 	}
 
 	void OnClickOK()

@@ -174,8 +174,8 @@ public class ProductionCenterCityWallDestoryController : Controller
 			XmlEquip equip = XmlModel.Get<XmlEquip>(itemId);
 			// effect_type is read as "<kind>_<seconds>"; index 1 is seconds per item, so 2 items
 			// of 300 s cut 600 s.
-			string[] temp = equip.effect_type.Split('_');
-			int second = int.Parse(temp[1]);
+			string[] effect = equip.effect_type.Split('_');
+			int second = int.Parse(effect[1]);
 			
 			mTime -= second*num;
 			// Keeps the open speed-up popup's countdown in step with this one.
