@@ -511,7 +511,7 @@ public class GeneralsFormationController : Script
             {
                 // Each slot's data is "state|id": 1 when that partner is present, 0 otherwise;
                 // unused slots get "0|0".
-                string str1 = "0|";
+                string data = "0|";
                 if (i < fateId1.Count)
                 {
                     for (int j =0;j<mGlobalModel.mHeroCollection.Count;j++)
@@ -522,13 +522,13 @@ public class GeneralsFormationController : Script
                         {
                             if (value.hero.is_counsellor > 0 || value.isOn)
                             {
-                                str1 = "1|";
+                                data = "1|";
                                 break;
                             }
                         }
                     }
-                    str1 = str1 + fateId1[i];
-                    mFateHeros1[i].Data = str1;
+                    data = data + fateId1[i];
+                    mFateHeros1[i].Data = data;
                 }
                 else
                 {
@@ -538,7 +538,7 @@ public class GeneralsFormationController : Script
 
             for (int i = 0; i < mFateHeros2.Length; i++)
             {
-                string str1 = "0|";
+                string data = "0|";
                 if (i < fateId2.Count)
                 {
                     for (int j = 0; j < mGlobalModel.mHeroCollection.Count; j++)
@@ -549,13 +549,13 @@ public class GeneralsFormationController : Script
                         {
                             if (value.hero.is_counsellor > 0 || value.isOn)
                             {
-                                str1 = "1|";
+                                data = "1|";
                                 break;
                             }
                         }
                     }
-                    str1 = str1 + fateId2[i];
-                    mFateHeros2[i].Data = str1;
+                    data = data + fateId2[i];
+                    mFateHeros2[i].Data = data;
                 }
                 else
                 {
@@ -690,7 +690,7 @@ public class GeneralsFormationController : Script
     /// <returns></returns>
     private string deleteSame(List<string> list)
     {
-        string str1 = string.Empty;
+        string names = string.Empty;
         // Keys are fate names, so two fate ids sharing a name collapse into one; keys are joined
         // with a trailing space.
         Dictionary<string, int> result = new Dictionary<string, int>();
@@ -706,9 +706,9 @@ public class GeneralsFormationController : Script
 
         foreach (string str in result.Keys)
         {
-            str1 = str1 + str + " ";
+            names = names + str + " ";
         }
-        return str1;
+        return names;
     }
 
     /// <summary>

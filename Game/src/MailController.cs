@@ -827,12 +827,12 @@ public class MailController : Controller
             // file_content is set to null just below.
             if (tData2.emailValue.file_content != null)
             {
-                CommonRewardValue[] temp = new CommonRewardValue[tData2.emailValue.file_content.Length];
+                CommonRewardValue[] rewards = new CommonRewardValue[tData2.emailValue.file_content.Length];
                 for (int i = 0; i < tData2.emailValue.file_content.Length; i++)
                 {
-                    temp[i] = tData2.emailValue.file_content[i];
+                    rewards[i] = tData2.emailValue.file_content[i];
                 }
-                RewardPopup.Show(temp, XmlModel.GetLanguage("mail_fujian"));
+                RewardPopup.Show(rewards, XmlModel.GetLanguage("mail_fujian"));
             }
             if (tData2.emailValue.unread == 0) //如果是未读邮件 未读数减少
             {

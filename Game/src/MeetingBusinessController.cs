@@ -145,9 +145,9 @@ public class MeetingBusinessController : Script
             }
             mNowProductionItem.stength = sumStrength;
             mNowProductionItem.productListValue = bus;
-            string temp = bus.busValue.business_id + "_" + bus.busValue.cur_level; // 当前等级字符串
+            string xmlID = bus.busValue.business_id + "_" + bus.busValue.cur_level; // 当前等级字符串
             string next = bus.busValue.business_id + "_" + (bus.busValue.cur_level + 1); // 下一等级字符串
-            XmlConstruction xmlTemp = XmlModel.Get<XmlConstruction>(temp); // 当前等级实体类
+            XmlConstruction xmlTemp = XmlModel.Get<XmlConstruction>(xmlID); // 当前等级实体类
             XmlConstruction xmlNext = XmlModel.Get<XmlConstruction>(next); // 下一等级实体类
             if (xmlTemp != null)
             {
@@ -192,8 +192,8 @@ public class MeetingBusinessController : Script
         mCurValue.busValue.cur_level++;
         // Config keys are "<business_id>_<level>"; cur_level is incremented first, so this key is
         // the new level.
-        string temp = mCurValue.busValue.business_id + "_" + mCurValue.busValue.cur_level;
-        XmlConstruction xml = XmlModel.Get<XmlConstruction>(temp); // 获取升级后的实体类
+        string xmlID = mCurValue.busValue.business_id + "_" + mCurValue.busValue.cur_level;
+        XmlConstruction xml = XmlModel.Get<XmlConstruction>(xmlID); // 获取升级后的实体类
         // 如果有升级礼包
         if (xml != null && xml.lvup_gift != string.Empty)
         {
@@ -262,10 +262,10 @@ public class MeetingBusinessController : Script
     /// <param name="value"></param>
     private void updateLabelData(BusinessViewData value)
     {
-        string temp = value.busValue.business_id + "_" + value.busValue.cur_level;
+        string xmlID = value.busValue.business_id + "_" + value.busValue.cur_level;
         string[] cost = new string[2];
         string[] conditions = new string[6];
-        XmlConstruction curService = XmlModel.Get<XmlConstruction>(temp) as XmlConstruction; // 获取实体类数据
+        XmlConstruction curService = XmlModel.Get<XmlConstruction>(xmlID) as XmlConstruction; // 获取实体类数据
         if (curService != null)
         {
             cost = (curService != null ? curService.cost : string.Empty).Split(':');
@@ -320,8 +320,8 @@ public class MeetingBusinessController : Script
             {
                 tmpValue.isSelect = false;
             }
-            string temp = tmpValue.busValue.business_id + "_" + tmpValue.busValue.cur_level;
-            XmlConstruction xml = XmlModel.Get<XmlConstruction>(temp);
+            string xmlID = tmpValue.busValue.business_id + "_" + tmpValue.busValue.cur_level;
+            XmlConstruction xml = XmlModel.Get<XmlConstruction>(xmlID);
             if (xml != null)
             {
                 string[] conditions = xml.upgrade_limit.Split(':');

@@ -616,13 +616,13 @@ namespace SLGLibrary
 
         protected void ShowLabel(string text, Color color, Vector3 position)
         {
-            GameObject temp = GameObject.Instantiate(mLabelPrefab) as GameObject;
-            temp.transform.parent = mTextPanel.transform;
+            GameObject go = GameObject.Instantiate(mLabelPrefab) as GameObject;
+            go.transform.parent = mTextPanel.transform;
             // The floating text starts at a fifth of its size inside the text panel; UIBattleLabel
             // animates it from there.
-            temp.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
-            temp.transform.localPosition = position;
-            UIBattleLabel ui = temp.GetComponent<UIBattleLabel>();
+            go.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
+            go.transform.localPosition = position;
+            UIBattleLabel ui = go.GetComponent<UIBattleLabel>();
             ui.label.color = color;
             ui.label.text = text;
             ui.StartTween();

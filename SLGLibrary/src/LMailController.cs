@@ -591,12 +591,12 @@ namespace SLGLibrary
         {
             // Copy the attachments before nulling them below, because the reward popup needs the
             // copy.
-            CommonRewardValue[] temp = new CommonRewardValue[mCurValue.emailValue.file_content.Length];
+            CommonRewardValue[] rewards = new CommonRewardValue[mCurValue.emailValue.file_content.Length];
             for (int i = 0; i < mCurValue.emailValue.file_content.Length; i++)
             {
-                temp[i] = mCurValue.emailValue.file_content[i];
+                rewards[i] = mCurValue.emailValue.file_content[i];
             }
-            RewardPopup.Show(temp, XmlModel.GetLanguage("mail_fujian"));
+            RewardPopup.Show(rewards, XmlModel.GetLanguage("mail_fujian"));
 
             //如果没有读过，调用已读
             if (mCurValue.emailValue.unread == 0)

@@ -51,11 +51,11 @@ namespace SLGLibrary
 				obj.transform.parent = this.mParent;
 				obj.transform.localScale = Vector3.one;
 				obj.transform.localPosition = new Vector3(0f, -newHight);
-                UILabel t = obj.GetComponent<UILabel>();
-				t.SetDimensions(380, 26);
-				t.text = infos[i];
-				t.MakePixelPerfect();
-				newHight += t.height + 10;
+                UILabel label = obj.GetComponent<UILabel>();
+				label.SetDimensions(380, 26);
+				label.text = infos[i];
+				label.MakePixelPerfect();
+				newHight += label.height + 10;
             }
 
             this.initArrow();
