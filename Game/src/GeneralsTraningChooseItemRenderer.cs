@@ -28,7 +28,7 @@ public class GeneralsTraningChooseItemRenderer : UIItemRenderer
     /// </summary>
     protected override void Start()
     {
-        mModel = ModelManager.GetModel<GeneralsModel>() as GeneralsModel;
+        mModel = ModelManager.GetModel<GeneralsModel>();
         mValue = new GeneralsItemValue();
         mLblName = UnityHelper.GetLabel(transform, "name/Label");
         mLblBing = UnityHelper.GetLabel(transform, "bing/Label");

@@ -30,7 +30,7 @@ public class GeneralsTraningChoosePopup : UIAutoCommitBehaviour
     /// </summary>
     public static void Show(Transform parent,int id)
     {
-        GameObject mObj = Instantiate(AssetManager.LoadAtModule("GeneralsTraningChooseView", "Generals") as GameObject) as GameObject;
+        GameObject mObj = Instantiate(AssetManager.LoadAtModule("GeneralsTraningChooseView", "Generals")) as GameObject;
         GeneralsTraningChoosePopup mPopup = mObj.GetComponent<GeneralsTraningChoosePopup>();
         mPopup.posId = id;
         PopupManager.AddPopup(mObj, true, false, parent);

@@ -49,7 +49,7 @@ public class GeneralsTraningController : Script
         base.Start();
 
         //model
-        mModel = ModelManager.GetModel<GeneralsModel>() as GeneralsModel;
+        mModel = ModelManager.GetModel<GeneralsModel>();
         // Every observer added here is removed in OnDestroy; a new one needs a matching removal
         // there, or the model keeps calling into a destroyed view.
         mModel.AddObserver("TranningSucusee", TranningSucessBack);
@@ -58,10 +58,10 @@ public class GeneralsTraningController : Script
         mModel.AddObserver("ShengXingSuc", UpStarBack);
         mModel.AddObserver("UPHeroExpData", UpdateHeroExpData);
 
-        mGlobalModel = ModelManager.GetModel<GlobalModel>() as GlobalModel;
+        mGlobalModel = ModelManager.GetModel<GlobalModel>();
         mGlobalModel.AddObserver("traning_view", OnOpenTranningView);
 
-        mCityModel = ModelManager.GetModel<CityModel>() as CityModel;
+        mCityModel = ModelManager.GetModel<CityModel>();
         mCityModel.AddObserver("UpGradeBuild", TraningUPCallBack);
 
         //最大一键随机的将领配置数据

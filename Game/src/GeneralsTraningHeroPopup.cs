@@ -251,7 +251,7 @@ public class GeneralsTraningHeroPopup : UIAutoCommitBehaviour
     public static void Show(GeneralsTrainingData traningValue,TypeEventHandler handler, Transform parent)
     {
 
-       GameObject mObj = Instantiate(AssetManager.LoadAtModule("GeneralsTraningHeroPopup", "Generals") as GameObject) as GameObject;
+       GameObject mObj = Instantiate(AssetManager.LoadAtModule("GeneralsTraningHeroPopup", "Generals")) as GameObject;
         GeneralsTraningHeroPopup mPopup = mObj.GetComponent<GeneralsTraningHeroPopup>();
         
         mPopup.eventHandler = handler;

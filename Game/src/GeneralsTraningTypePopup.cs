@@ -131,7 +131,7 @@ public class GeneralsTraningTypePopup : UIAutoCommitBehaviour
 
     public static void Show(GeneralsTrainingData traningValue, GeneralsItemValue hero, EventHandler handler, Transform parnet)
 	{
-        GameObject mObj = Instantiate(AssetManager.LoadAtModule("GeneralsTraningTypePopup", "Generals") as GameObject) as GameObject;
+        GameObject mObj = Instantiate(AssetManager.LoadAtModule("GeneralsTraningTypePopup", "Generals")) as GameObject;
 		GeneralsTraningTypePopup mPopup = mObj.GetComponent<GeneralsTraningTypePopup>();
 		mPopup.mSelectHero = hero;
 		mPopup.eventHandler = handler;

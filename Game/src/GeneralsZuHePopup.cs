@@ -38,7 +38,7 @@ public class GeneralsZuHePopup : UIAutoCommitBehaviour {
 
     public static void Show(Transform parent)
     {
-        GameObject mObj = Instantiate(AssetManager.LoadAtModule("GeneralsZuheView", "Generals") as GameObject) as GameObject;
+        GameObject mObj = Instantiate(AssetManager.LoadAtModule("GeneralsZuheView", "Generals")) as GameObject;
         GeneralsZuHePopup mPopup = mObj.GetComponent<GeneralsZuHePopup>();
         // The offset is set before AddPopup adds it under the parent.
         mPopup.transform.localPosition = new Vector3(-100,0,0);

@@ -76,7 +76,7 @@ public class GodHeroCityPopup : Popup {
             return;
         }
 
-        GameObject prefab = AssetManager.LoadAtModule("GodHeroCityPopup", "City") as GameObject;
+        GameObject prefab = AssetManager.LoadAtModule("GodHeroCityPopup", "City");
         if (null == prefab)
         {
             if (isLand)

@@ -61,7 +61,7 @@ public class MeetingBusinessController : Script
         {
             foreach (BusinessViewData data in mListCollection)
             {
-                XmlConstruction cur = XmlModel.Get<XmlConstruction>(data.busValue.business_id + "_" + data.busValue.cur_level) as XmlConstruction;
+                XmlConstruction cur = XmlModel.Get<XmlConstruction>(data.busValue.business_id + "_" + data.busValue.cur_level);
                 if (cur != null)
                 {
                     // upgrade_limit is colon-separated; index 2 is the required level of building
@@ -265,7 +265,7 @@ public class MeetingBusinessController : Script
         string xmlID = value.busValue.business_id + "_" + value.busValue.cur_level;
         string[] cost = new string[2];
         string[] conditions = new string[6];
-        XmlConstruction curService = XmlModel.Get<XmlConstruction>(xmlID) as XmlConstruction; // 获取实体类数据
+        XmlConstruction curService = XmlModel.Get<XmlConstruction>(xmlID); // 获取实体类数据
         if (curService != null)
         {
             cost = (curService != null ? curService.cost : string.Empty).Split(':');
