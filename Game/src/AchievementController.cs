@@ -126,15 +126,15 @@ public class AchievementController : Window
 		List<CommonRewardValue> list = new List<CommonRewardValue>();
 		// Drop entries are '|'-separated "?_bid_num". Only the first two are used and field 0 is
 		// ignored, so "?_1001_5" gives bid 1001, num 5.
-		string[] array = xmlAchievement.drop.Split('|');
+		string[] drops = xmlAchievement.drop.Split('|');
 		for (int i = 0; i < 2; i++)
 		{
-			if (i < array.Length)
+			if (i < drops.Length)
 			{
 				CommonRewardValue commonRewardValue = new CommonRewardValue();
-				string[] array2 = array[i].Split('_');
-				commonRewardValue.bid = int.Parse(array2[1]);
-				commonRewardValue.num = int.Parse(array2[2]);
+				string[] parts = drops[i].Split('_');
+				commonRewardValue.bid = int.Parse(parts[1]);
+				commonRewardValue.num = int.Parse(parts[2]);
 				list.Add(commonRewardValue);
 			}
 		}

@@ -201,41 +201,41 @@ public class UIAchievementItemRender : UIItemRenderer
 
 	private void SetStar(int num, int num_max)
 	{
-		// Half the star count rounded up, e.g. 5 gives 3 and 4 gives 2. Index num2 - 1 is the
+		// Half the star count rounded up, e.g. 5 gives 3 and 4 gives 2. Index halfCount - 1 is the
 		// middle or left-middle star.
-		int num2 = (num_max % 2 <= 0) ? (num_max / 2) : (num_max / 2 + 1);
+		int halfCount = (num_max % 2 <= 0) ? (num_max / 2) : (num_max / 2 + 1);
 		// Centre sprite number. Stars i steps away use sprite 3 - i on the left and 3 + i on the
 		// right.
-		int num3 = 3;
-		int num7 = 0;
-		for (int i = 0; i < num2; i++)
+		int centreSprite = 3;
+		int centreX = 0;
+		for (int i = 0; i < halfCount; i++)
 		{
 			if (i == 0 && num_max % 2 == 1)
 			{
 				// Star k is lit when num > k, so the first num stars are lit.
-				SetStarValue(num2 - 1, num3, (num <= num2 - 1) ? "0" : "1");
+				SetStarValue(halfCount - 1, centreSprite, (num <= halfCount - 1) ? "0" : "1");
 				Vector3 localPosition = mSprIcon.transform.localPosition;
-				num7 = (int)localPosition.x - 30;
-				Star[num2 - 1].transform.localPosition = new Vector3(num7, Star[num2 - 1].transform.localPosition.y, 0f);
+				centreX = (int)localPosition.x - 30;
+				Star[halfCount - 1].transform.localPosition = new Vector3(centreX, Star[halfCount - 1].transform.localPosition.y, 0f);
 			}
 			else if (i == 0)
 			{
-				SetStarValue(num2 - 1, num3, (num <= num2 - 1) ? "0" : "1");
-				SetStarValue(num2, num3, (num <= num2) ? "0" : "1");
-				Vector3 localPosition2 = mSprIcon.transform.localPosition;
-				num7 = (int)localPosition2.x - 30;
-				Star[num2 - 1].transform.localPosition = new Vector3((float)num7 - STAR[num3].x / 2f, Star[num2 - 1].transform.localPosition.y, 0f);
-				Star[num2].transform.localPosition = new Vector3((float)num7 + STAR[num3].x / 2f, Star[num2 - 1].transform.localPosition.y, 0f);
+				SetStarValue(halfCount - 1, centreSprite, (num <= halfCount - 1) ? "0" : "1");
+				SetStarValue(halfCount, centreSprite, (num <= halfCount) ? "0" : "1");
+				Vector3 localPosition = mSprIcon.transform.localPosition;
+				centreX = (int)localPosition.x - 30;
+				Star[halfCount - 1].transform.localPosition = new Vector3((float)centreX - STAR[centreSprite].x / 2f, Star[halfCount - 1].transform.localPosition.y, 0f);
+				Star[halfCount].transform.localPosition = new Vector3((float)centreX + STAR[centreSprite].x / 2f, Star[halfCount - 1].transform.localPosition.y, 0f);
 			}
 			else if (num_max % 2 == 1)
 			{
-				SetStarValue(num2 - 1 - i, num3 - i, (num <= num2 - 1 - i) ? "0" : "1");
-				SetStarValue(num2 - 1 + i, num3 + i, (num <= num2 - 1 + i) ? "0" : "1");
+				SetStarValue(halfCount - 1 - i, centreSprite - i, (num <= halfCount - 1 - i) ? "0" : "1");
+				SetStarValue(halfCount - 1 + i, centreSprite + i, (num <= halfCount - 1 + i) ? "0" : "1");
 			}
 			else
 			{
-				SetStarValue(num2 - 1 - i, num3 - i, (num <= num2 - 1 - i) ? "0" : "1");
-				SetStarValue(num2 + i, num3 + i, (num <= num2 + i) ? "0" : "1");
+				SetStarValue(halfCount - 1 - i, centreSprite - i, (num <= halfCount - 1 - i) ? "0" : "1");
+				SetStarValue(halfCount + i, centreSprite + i, (num <= halfCount + i) ? "0" : "1");
 			}
 		}
 
@@ -263,16 +263,16 @@ public class UIAchievementItemRender : UIItemRenderer
 
 	private void SetReward(string reward)
 	{
-		string[] array = reward.Split('|');
+		string[] rewards = reward.Split('|');
 		for (int i = 0; i < 2; i++)
 		{
 			// A missing second entry hides its slot, so a reused row shows no leftover reward.
-			if (i < array.Length)
+			if (i < rewards.Length)
 			{
-				string[] array2 = array[i].Split('_');
+				string[] parts = rewards[i].Split('_');
 				// The quantity goes to the label, not into the item data.
-				mEquipItem[i].Data = "7," + array2[1] + ",1";
-				mLblEquipNum[i].text = "x" + array2[2];
+				mEquipItem[i].Data = "7," + parts[1] + ",1";
+				mLblEquipNum[i].text = "x" + parts[2];
 				mEquipItem[i].gameObject.SetActive(true);
 				mLblEquipNum[i].gameObject.SetActive(true);
 			}

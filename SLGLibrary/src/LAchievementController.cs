@@ -109,15 +109,15 @@ namespace SLGLibrary
 			// Each drop gets its own CommonRewardValue instance, so every list entry keeps its
 			// own drop.
 			CommonRewardValue value = new CommonRewardValue ();
-			string[] strs = mAchievement.drop.Split ('|');
+			string[] drops = mAchievement.drop.Split ('|');
 			// Only the first two drops are read. Each drop is split on '_', with the id at index 1
 			// and the count at index 2, e.g. "x_101_5" gives bid 101 and num 5.
 			for (int i = 0; i < 2; i++) {
-				if (i < strs.Length) {
-					string[] s = strs [i].Split ('_');
+				if (i < drops.Length) {
+					string[] parts = drops [i].Split ('_');
 					value = new CommonRewardValue ();
-					value.bid = int.Parse (s [1]);
-					value.num = int.Parse (s [2]);
+					value.bid = int.Parse (parts [1]);
+					value.num = int.Parse (parts [2]);
 					mList.Add (value);
 				}
 			}
