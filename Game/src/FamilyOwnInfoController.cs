@@ -282,14 +282,14 @@ public class FamilyOwnInfoController : Controller
 		}
 		else if (name == "ConfirmChangeFamilyInNotice")
 		{
-			string text = (string)data;
-			mModel.RequestUpdateInnerDesc(text);
+			string innerDesc = (string)data;
+			mModel.RequestUpdateInnerDesc(innerDesc);
 			mFamilyInNoticeSetController.gameObject.SetActive(false);
 		}
 		else if (name == "ChangeInnerDesc")
 		{
-			string text2 = (string)data;
-			mModel.RequestUpdateDesc(text2);
+			string desc = (string)data;
+			mModel.RequestUpdateDesc(desc);
 		}
 		else if (name == "OpenApplyWin")
 		{
@@ -305,8 +305,8 @@ public class FamilyOwnInfoController : Controller
 		}
 		else if (name == "WriteFamilyBoard")
 		{
-			string text3 = data.ToString();
-			mModel.DoWriteFamilyBoard(mFamilyData.familyVO.Id, text3);
+			string message = data.ToString();
+			mModel.DoWriteFamilyBoard(mFamilyData.familyVO.Id, message);
 		}
 		else if (name == "LoadFamilyBoard")
 		{
@@ -399,10 +399,10 @@ public class FamilyOwnInfoController : Controller
 			mLblInfos[7].text = familyListValue.familyVO.battle_num.ToString("N0");
 			// Huid must hold at least three comma-separated parts, one per emblem layer. Fewer
 			// parts throw IndexOutOfRange.
-			string[] array = familyListValue.familyVO.Huid.Split(',');
-			mSprIcon1.spriteName = "1_" + array[0];
-			mSprIcon2.spriteName = "2_" + array[1];
-			mSprIcon3.spriteName = "3_" + array[2];
+			string[] icons = familyListValue.familyVO.Huid.Split(',');
+			mSprIcon1.spriteName = "1_" + icons[0];
+			mSprIcon2.spriteName = "2_" + icons[1];
+			mSprIcon3.spriteName = "3_" + icons[2];
 			mGoFamilyIcon.SetActive(true);
 			mLblMainPublicInfo.text = familyListValue.familyVO.Inner_desc;
 			mLblPublicInfo.text = familyListValue.familyVO.Desc;
@@ -422,8 +422,8 @@ public class FamilyOwnInfoController : Controller
 	{
 		if (!FamilyPublicInformationPopup.IsActive)
 		{
-			PresultFamilyPowerListValue data2 = data as PresultFamilyPowerListValue;
-			FamilyPowerRankPopup.Show(data2, Handler);
+			PresultFamilyPowerListValue powerList = data as PresultFamilyPowerListValue;
+			FamilyPowerRankPopup.Show(powerList, Handler);
 		}
 	}
 
@@ -496,27 +496,27 @@ public class FamilyOwnInfoController : Controller
 	private void OnGetFamilyBoxRewardSucceed(object data)
 	{
 		// data must be a boxed int holding the claimed box id. Any other type throws here.
-		int num = (int)data;
-		int num2 = 0;
+		int boxId = (int)data;
+		int boxNum = 0;
 		// The claimed box is marked locally as ctype 0 instead of refetching the list. All other
 		// unclaimed boxes are then recounted for the flag.
 		AllUserBoxValue[] boxlist = mModel.FamilyBoxListValue.listvo.boxlist;
 		foreach (AllUserBoxValue allUserBoxValue in boxlist)
 		{
-			if (allUserBoxValue.id == num)
+			if (allUserBoxValue.id == boxId)
 			{
 				allUserBoxValue.ctype = 0;
 			}
 			else if (allUserBoxValue.ctype == 1)
 			{
-				num2++;
+				boxNum++;
 			}
 		}
-		mGlobalModel.FamilyBoxNum = num2;
+		mGlobalModel.FamilyBoxNum = boxNum;
 		mGlobalModel.UpdateFamilyFlag();
-		if (num2 > 0)
+		if (boxNum > 0)
 		{
-			CityController.AddFlag(mBtnCenterControls[3].transform, 61f, 25f, "flag", num2);
+			CityController.AddFlag(mBtnCenterControls[3].transform, 61f, 25f, "flag", boxNum);
 		}
 		else
 		{
@@ -528,9 +528,9 @@ public class FamilyOwnInfoController : Controller
 	{
 		if (!FamilyPublicInformationPopup.IsActive)
 		{
-			AllFamilyOpenMessageValue data2 = data as AllFamilyOpenMessageValue;
+			AllFamilyOpenMessageValue openMessage = data as AllFamilyOpenMessageValue;
 			// The trailing 2 is passed through as the popup's mode value.
-			FamilyPublicInformationPopup.Show(data2, OnChangeSelected, 2);
+			FamilyPublicInformationPopup.Show(openMessage, OnChangeSelected, 2);
 		}
 	}
 
@@ -587,13 +587,13 @@ public class FamilyOwnInfoController : Controller
 			// timer from overwriting the status2 text.
 			base.enabled = false;
 		}
-		int num = (mData.wangChengInfo == null) ? 0 : mData.wangChengInfo.Length;
+		int eventNum = (mData.wangChengInfo == null) ? 0 : mData.wangChengInfo.Length;
 		// Renders are only ever added, never destroyed. When the list shrinks, the extra renders
 		// are hidden and kept so a later, longer list can reuse them.
-		for (int i = mEventRenders.Count; i < num; i++)
+		for (int i = mEventRenders.Count; i < eventNum; i++)
 		{
-			GameObject gameObject = NGUITools.AddChild(mEventRenderParent, mEventRenderPrefab);
-			UIFamilyEventRender uIFamilyEventRender = gameObject.GetComponent<UIFamilyEventRender>();
+			GameObject go = NGUITools.AddChild(mEventRenderParent, mEventRenderPrefab);
+			UIFamilyEventRender uIFamilyEventRender = go.GetComponent<UIFamilyEventRender>();
 			uIFamilyEventRender.eventHandler = OnEventTrigger;
 			mEventRenders.Add(uIFamilyEventRender);
 		}
@@ -601,8 +601,8 @@ public class FamilyOwnInfoController : Controller
 		{
 			// Rows past the current event count stay hidden, so a shorter reply does not leave
 			// stale events on screen.
-			mEventRenders[j].gameObject.SetActive(j < num);
-			if (j < num)
+			mEventRenders[j].gameObject.SetActive(j < eventNum);
+			if (j < eventNum)
 			{
 				mEventRenders[j].Data = mData.wangChengInfo[j];
 				// Event rows are stacked 100 units apart, starting at -55. Row 0 sits at -55, row
@@ -612,7 +612,7 @@ public class FamilyOwnInfoController : Controller
 		}
 		// Notices start below the last event row. With 2 rows the notices go to y = -300; with
 		// none they go to y = -96.
-		float y = (num != 0) ? (-100f - (float)mData.wangChengInfo.Length * 100f) : (-96f);
+		float y = (eventNum != 0) ? (-100f - (float)mData.wangChengInfo.Length * 100f) : (-96f);
 		mGoInNotice.transform.localPosition = new Vector3(0f, y);
 	}
 
@@ -632,9 +632,9 @@ public class FamilyOwnInfoController : Controller
 		// Remaining seconds are clamped at 0, so a past end time shows zero and the timer turns
 		// itself off below. This reads mData.mineDtimeInfo, so Update must only run after a
 		// big-map reply has set mData.
-		int num = Mathf.Max(0, mData.mineDtimeInfo.timeEnd - (int)TimeHelper.ticks);
-		mLblSupermineStatus.text = TimeHelper.GetString(num);
-		if (num == 0)
+		int seconds = Mathf.Max(0, mData.mineDtimeInfo.timeEnd - (int)TimeHelper.ticks);
+		mLblSupermineStatus.text = TimeHelper.GetString(seconds);
+		if (seconds == 0)
 		{
 			base.enabled = false;
 		}
@@ -664,8 +664,8 @@ public class FamilyOwnInfoController : Controller
 		if (!FamilyDiplomaticMessagePopup.IsActive && !FamilyPublicInformationPopup.IsActive)
 		{
 			mLblOriginal.text = XmlModel.GetLanguage("family_yuanwen");
-			string text = data.ToString();
-			mLblMainPublicInfo.text = text.Replace("#", "\n");
+			string translation = data.ToString();
+			mLblMainPublicInfo.text = translation.Replace("#", "\n");
 		}
 	}
 
@@ -685,10 +685,10 @@ public class FamilyOwnInfoController : Controller
 		}
 		else if (name == "CheckOtherFamilyPublicMessage")
 		{
-			int num = (int)data;
+			int familyId = (int)data;
 			// Type 1 marks the player's own family board; 0 marks any other family.
-			int type = (num != GlobalModel.GetUser().family_id) ? 0 : 1;
-			mModel.DoGetFamilyBoard(num, 1, type);
+			int type = (familyId != GlobalModel.GetUser().family_id) ? 0 : 1;
+			mModel.DoGetFamilyBoard(familyId, 1, type);
 		}
 	}
 

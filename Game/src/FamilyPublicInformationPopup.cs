@@ -169,10 +169,10 @@ public class FamilyPublicInformationPopup : Popup
 
 	private void OnGetWriteFamilyBoardSucceed(object data)
 	{
-		string text = data.ToString();
-		AllFamilyBoardValue obj = new AllFamilyBoardValue
+		string message = data.ToString();
+		AllFamilyBoardValue boardMsg = new AllFamilyBoardValue
 		{
-			msg = text,
+			msg = message,
 			huid = GlobalModel.GetUser().huid,
 			family_id = GlobalModel.GetUser().family_id,
 			name = GlobalModel.GetUser().family_name,
@@ -180,7 +180,7 @@ public class FamilyPublicInformationPopup : Popup
 			nickname = GlobalModel.GetUser().nickname,
 			family_place = GlobalModel.GetUser().family_place
 		};
-		FamilyDiplomaticMessagePopup.AddMsg(obj);
+		FamilyDiplomaticMessagePopup.AddMsg(boardMsg);
 	}
 
 	private void OnGetFamilyOpenMessageSucceed(object data)
@@ -199,10 +199,10 @@ public class FamilyPublicInformationPopup : Popup
 			return;
 		}
 		this.mLblOriginal.text = XmlModel.GetLanguage("family_yuanwen");
-		string text = data.ToString();
+		string translation = data.ToString();
 		// Line breaks are sent as "#" for translation (see OnClickOriginal), so they are turned
 		// back into newlines here.
-		this.mLblMainPublicInfo.text = text.Replace("#", "\n");
+		this.mLblMainPublicInfo.text = translation.Replace("#", "\n");
 	}
 
 	private void Handler(string name, object data)
@@ -213,17 +213,17 @@ public class FamilyPublicInformationPopup : Popup
 		}
 		else if (name == "ConfirmChangeFamilyOutNotice")
 		{
-			string text = (string)data;
+			string notice = (string)data;
 			if (this.mHandler != null)
 			{
-				this.mHandler("ChangeFamilyOutNotice", text);
+				this.mHandler("ChangeFamilyOutNotice", notice);
 			}
 			this.mFamilyInNoticeSetController.gameObject.SetActive(false);
 		}
 		else if (name == "WriteFamilyBoard")
 		{
-			string text2 = data.ToString();
-			this.mModel.DoWriteFamilyBoard(this.mData.id, text2, 1);
+			string message = data.ToString();
+			this.mModel.DoWriteFamilyBoard(this.mData.id, message, 1);
 		}
 		else if (name == "LoadFamilyBoard")
 		{
@@ -289,13 +289,13 @@ public class FamilyPublicInformationPopup : Popup
 			}
 			// huid must hold at least three comma-separated parts, for example "4,7,2" gives
 			// sprites "1_4", "2_7" and "3_2".
-			string[] array = this.mData.huid.Split(new char[]
+			string[] icons = this.mData.huid.Split(new char[]
 			{
 				','
 			});
-			this.mSprIcon1.spriteName = "1_" + array[0];
-			this.mSprIcon2.spriteName = "2_" + array[1];
-			this.mSprIcon3.spriteName = "3_" + array[2];
+			this.mSprIcon1.spriteName = "1_" + icons[0];
+			this.mSprIcon2.spriteName = "2_" + icons[1];
+			this.mSprIcon3.spriteName = "3_" + icons[2];
 			// A lang_type of 0 falls back to language entry 1.
 			XmlGuildSetLan xmlGuildSetLan = XmlModel.Get<XmlGuildSetLan>((this.mData.lang_type != 0) ? this.mData.lang_type : 1);
 			this.mLblLan.text = XmlModel.GetLanguage("family_zhuyaoyuyan") + " : [00ff00]" + xmlGuildSetLan.lan;
@@ -378,12 +378,12 @@ public class FamilyPublicInformationPopup : Popup
 	{
 		if (FamilyPublicInformationPopup.mInstance == null)
 		{
-			GameObject gameObject = AssetManager.LoadAtModule("FamilyPublicInformationPopup", "Family");
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-			PopupManager.AddPopup(gameObject2, true, true, parent);
-			gameObject2.transform.localPosition = Vector3.zero;
-			gameObject2.transform.localScale = Vector3.one;
-			FamilyPublicInformationPopup.mInstance = gameObject2.GetComponent<FamilyPublicInformationPopup>();
+			GameObject prefab = AssetManager.LoadAtModule("FamilyPublicInformationPopup", "Family");
+			GameObject go = UnityEngine.Object.Instantiate<GameObject>(prefab);
+			PopupManager.AddPopup(go, true, true, parent);
+			go.transform.localPosition = Vector3.zero;
+			go.transform.localScale = Vector3.one;
+			FamilyPublicInformationPopup.mInstance = go.GetComponent<FamilyPublicInformationPopup>();
 		}
 		FamilyPublicInformationPopup.mInstance.mData = data;
 		FamilyPublicInformationPopup.mInstance.mHandler = handler;
@@ -418,17 +418,17 @@ public class FamilyPublicInformationPopup : Popup
 		}
 		else if (go.name == "Button2")
 		{
-			int familyId2 = this.mData.id;
-			int isSelf = (familyId2 != GlobalModel.GetUser().family_id) ? 0 : 1;
+			int familyId = this.mData.id;
+			int isSelf = (familyId != GlobalModel.GetUser().family_id) ? 0 : 1;
 			this.mIsCheckPower = false;
-			this.mModel.DoGetFamilyPowerOrder(familyId2, isSelf);
+			this.mModel.DoGetFamilyPowerOrder(familyId, isSelf);
 		}
 		else if (go.name == "Button3")
 		{
-			int familyId3 = this.mData.id;
-			int isSelf2 = (familyId3 != GlobalModel.GetUser().family_id) ? 0 : 1;
+			int familyId = this.mData.id;
+			int isSelf = (familyId != GlobalModel.GetUser().family_id) ? 0 : 1;
 			this.mIsCheckPower = true;
-			this.mModel.DoGetFamilyPowerOrder(familyId3, isSelf2);
+			this.mModel.DoGetFamilyPowerOrder(familyId, isSelf);
 		}
 		else if (go.name == "Button4")
 		{
