@@ -318,7 +318,7 @@ public class CampAdvancedContoller : Script
     private void UpdateData(List<HeroValue> heros)
     {
         ListCollection coll = new ListCollection();
-        List<GeneralsItemValue> tempList = new List<GeneralsItemValue>();
+        List<GeneralsItemValue> notReadyList = new List<GeneralsItemValue>();
         mListData.Clear();
         for (int i = 0; i < heros.Count; i++)
         {
@@ -349,13 +349,13 @@ public class CampAdvancedContoller : Script
             else
             {
                 (coll[i] as GeneralsItemValue).isHong = false;
-                tempList.Add(coll[i] as GeneralsItemValue);
+                notReadyList.Add(coll[i] as GeneralsItemValue);
             }
         }
 
-        for (int i = 0; i < tempList.Count; i++)
+        for (int i = 0; i < notReadyList.Count; i++)
         {
-            mListData.Add(tempList[i]);
+            mListData.Add(notReadyList[i]);
         }
         if (mListData != null && mListData.Count > 0)
         {
@@ -431,9 +431,9 @@ public class CampAdvancedContoller : Script
             // The tenth stat is quality times the third comma field of this config string.
             // Example: field 500 and quality 2 to 3 gives 1000 "+500". It is appended so index 9
             // exists for mComponent9.
-            int num = int.Parse(XmlModel.GetLanguage("bigmap_expedition_config").Split(',')[2]);
-            heroAllDataTypeNum.Add(value.hero.quality_id * num);
-            heroNextAllDataTypeNum.Add(tempHero.quality_id * num);
+            int qualityAddition = int.Parse(XmlModel.GetLanguage("bigmap_expedition_config").Split(',')[2]);
+            heroAllDataTypeNum.Add(value.hero.quality_id * qualityAddition);
+            heroNextAllDataTypeNum.Add(tempHero.quality_id * qualityAddition);
             float num10 = heroNextAllDataTypeNum[9] - heroAllDataTypeNum[9];
             string num10Str = Mathf.FloorToInt(heroAllDataTypeNum[9]).ToString() + "[00ff55]+" + Mathf.FloorToInt(num10).ToString() + "[-]";
 
@@ -524,30 +524,30 @@ public class CampAdvancedContoller : Script
     /// </summary>
     private string[] GetNeedLimitData(XmlHero xml, XmlProgressive xmlPro)
     {
-        string[] str = new string[3];
+        string[] mat = new string[3];
         switch (xml.star)
         {
             case 1:
             case 2:
             case 3:
-                str = xmlPro.need_resource_s3.Split('|');
+                mat = xmlPro.need_resource_s3.Split('|');
                 break;
             case 4:
-                str = xmlPro.need_resource_s4.Split('|');
+                mat = xmlPro.need_resource_s4.Split('|');
                 break;
             case 5:
-                str = xmlPro.need_resource_s5.Split('|');
+                mat = xmlPro.need_resource_s5.Split('|');
                 break;
             case 6:
-                str = xmlPro.need_resource_s6.Split('|');
+                mat = xmlPro.need_resource_s6.Split('|');
                 break;
             case 7:
-                str = xmlPro.need_resource_s7.Split('|');
+                mat = xmlPro.need_resource_s7.Split('|');
                 break;
             default:
                 break;
         }
-        return str;
+        return mat;
     }
 
     /// <summary>

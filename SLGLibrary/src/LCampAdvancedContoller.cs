@@ -271,44 +271,44 @@ namespace SLGLibrary
 		/// heroes first, each group keeping that level order.
 		/// </summary>
 		private void UpdateData(List<HeroValue> heros){
-			List<GeneralsItemValue> list1 = new List<GeneralsItemValue>();
-			List<GeneralsItemValue> list2 = new List<GeneralsItemValue>();
+			List<GeneralsItemValue> heroList = new List<GeneralsItemValue>();
+			List<GeneralsItemValue> notReadyList = new List<GeneralsItemValue>();
 			mListData.Clear();
 			for (int i=0;i<heros.Count;i++){
 				// Quality 5 is the top rank, so those heroes cannot be promoted and are left out.
 				if(heros[i].status>0 && heros[i].quality_id<5){
-					GeneralsItemValue obj = new GeneralsItemValue ();
-					obj.hero = heros[i];
-					obj.isSelected = false;
-					obj.isDrag= false;
-					list1.Add(obj);
+					GeneralsItemValue value = new GeneralsItemValue ();
+					value.hero = heros[i];
+					value.isSelected = false;
+					value.isDrag= false;
+					heroList.Add(value);
 				}
 			}
 			
-			list1.Sort(delegate(GeneralsItemValue left, GeneralsItemValue right) { return right.hero.level.CompareTo(left.hero.level); });
-			for (int i = 0; i < list1.Count; i++) {
-				XmlHero xml = XmlModel.Get("XmlHero", list1 [i].hero.hero_id) as XmlHero;
-				XmlProgressive xmlPro = XmlModel.Get("XmlProgressive", list1[i].hero.quality_id) as XmlProgressive;
+			heroList.Sort(delegate(GeneralsItemValue left, GeneralsItemValue right) { return right.hero.level.CompareTo(left.hero.level); });
+			for (int i = 0; i < heroList.Count; i++) {
+				XmlHero xml = XmlModel.Get("XmlHero", heroList [i].hero.hero_id) as XmlHero;
+				XmlProgressive xmlPro = XmlModel.Get("XmlProgressive", heroList[i].hero.quality_id) as XmlProgressive;
 				
 				string[] mat = GetNeedLimitData(xml,xmlPro);
 				// All four checks must pass; a hero that fails any of them falls through to the
 				// not-ready group.
-				if (list1[i].hero.level >= xmlPro.need_lv){
+				if (heroList[i].hero.level >= xmlPro.need_lv){
 					if(mValue.copper_medal>= int.Parse(mat[0].Split('_')[1])){
 						if(mValue.sliver_medal>=int.Parse(mat[1].Split('_')[1])){
 							if(mValue.gold_medal>=int.Parse(mat[2].Split('_')[1])){
-								list1[i].isHong = true;
-								mListData.Add(list1[i]);
+								heroList[i].isHong = true;
+								mListData.Add(heroList[i]);
 								continue;
 							}
 						}
 					}
 				}
-				list1[i].isHong = false;
-				list2.Add(list1[i]);
+				heroList[i].isHong = false;
+				notReadyList.Add(heroList[i]);
 			}
-			for(int i=0;i<list2.Count;i++){
-				mListData.Add(list2[i]);
+			for(int i=0;i<notReadyList.Count;i++){
+				mListData.Add(notReadyList[i]);
 			}
 			
 			// The first entry, a ready hero when there is one, becomes the selected hero; with no
