@@ -176,12 +176,12 @@ public class BigMapModel : Model
 		if (mDictMapStatic == null)
 		{
 			LoginModel model = ModelManager.GetModel<LoginModel>();
-			XmlModel model2 = ModelManager.GetModel<XmlModel>();
+			XmlModel xmlModel = ModelManager.GetModel<XmlModel>();
 			// Picks one of five map layouts by server id: for example, server 12 gives 12 % 5 + 1
 			// = 3, so the key is "XmlBigMap3".
-			int num = model.Parameter.server_id % 5 + 1;
-			string key = "XmlBigMap" + num;
-			Dictionary<string, object> xml = model2.GetXml(key);
+			int mapIndex = model.Parameter.server_id % 5 + 1;
+			string key = "XmlBigMap" + mapIndex;
+			Dictionary<string, object> xml = xmlModel.GetXml(key);
 			mDictMapStatic = new Dictionary<string, string>();
 			using (Dictionary<string, object>.Enumerator enumerator = xml.GetEnumerator())
 			{
@@ -192,11 +192,11 @@ public class BigMapModel : Model
 					// Each row's detail string holds one value per column, split on '_'. Key
 					// "row-i" stores column i, so a row key of "7" with detail "1_0_2" gives
 					// "7-0"="1", "7-1"="0", "7-2"="2". A duplicate key would make Add throw.
-					string[] array = xmlBigMap.detail.Split('_');
-					for (int i = 0; i < array.Length; i++)
+					string[] columns = xmlBigMap.detail.Split('_');
+					for (int i = 0; i < columns.Length; i++)
 					{
-						string key2 = current.Key + "-" + i;
-						mDictMapStatic.Add(key2, array[i]);
+						string cellKey = current.Key + "-" + i;
+						mDictMapStatic.Add(cellKey, columns[i]);
 					}
 				}
 			}
@@ -274,26 +274,26 @@ public class BigMapModel : Model
 		{
 			for (int j = startY; j <= endY; j++)
 			{
-				string text = i + "-" + j;
+				string key = i + "-" + j;
 				// First every cached cell in the range is flagged for deletion; a returned cell
 				// clears its flag again below.
-				if (mDictMapData.ContainsKey(text))
+				if (mDictMapData.ContainsKey(key))
 				{
-					mDictMapData[text].isDelete = true;
-					dictionary.Add(text, mDictMapData[text]);
+					mDictMapData[key].isDelete = true;
+					dictionary.Add(key, mDictMapData[key]);
 				}
 			}
 		}
-		int num = (listvo == null) ? 0 : listvo.Length;
-		for (int k = 0; k < num; k++)
+		int count = (listvo == null) ? 0 : listvo.Length;
+		for (int k = 0; k < count; k++)
 		{
-			string text2 = listvo[k].x + "-" + listvo[k].y;
+			string key = listvo[k].x + "-" + listvo[k].y;
 			BigMapInfoListValue value = null;
 			// A cell already cached in this range is updated in place, so views holding that
 			// object see the new values.
-			if (dictionary.ContainsKey(text2))
+			if (dictionary.ContainsKey(key))
 			{
-				value = dictionary[text2];
+				value = dictionary[key];
 				value.Copy(listvo[k]);
 				value.isDelete = false;
 			}
@@ -309,21 +309,21 @@ public class BigMapModel : Model
 				// every pooled object, this loop would never end.
 				if (!value.isEmpty)
 				{
-					string text3 = value.x + "-" + value.y;
-					while (dictionary.ContainsKey(text3))
+					string pooledKey = value.x + "-" + value.y;
+					while (dictionary.ContainsKey(pooledKey))
 					{
 						mMapDataPool.Enqueue(value);
 						value = mMapDataPool.Dequeue();
-						text3 = value.x + "-" + value.y;
+						pooledKey = value.x + "-" + value.y;
 					}
-					if (mDictMapData.ContainsKey(text3))
+					if (mDictMapData.ContainsKey(pooledKey))
 					{
-						mDictMapData.Remove(text3);
+						mDictMapData.Remove(pooledKey);
 					}
 				}
 				value.Copy(listvo[k]);
-				dictionary.Add(text2, value);
-				mDictMapData.Add(text2, value);
+				dictionary.Add(key, value);
+				mDictMapData.Add(key, value);
 				// Re-enqueued at the back, so this cell is the last one to be recycled.
 				mMapDataPool.Enqueue(value);
 			}
@@ -343,8 +343,8 @@ public class BigMapModel : Model
 		{
 			// targetId 0 means the player's own city, which is cached. Any other id is another
 			// player's city and is only passed on.
-			int num = (int)request["targetId"];
-			if (num == 0)
+			int targetId = (int)request["targetId"];
+			if (targetId == 0)
 			{
 				mMainCity = bigMapMainCityInfoValue.listvo;
 				NotifyAnObserver("GetMainCityInfoSucceed", bigMapMainCityInfoValue.listvo);
@@ -460,17 +460,17 @@ public class BigMapModel : Model
 			}
 			NotifyAnObserver("GetMilitarySucceed", listCollection);
 			UpdateNavigationNum();
-			bool flag = false;
+			bool hasWarning = false;
 			// Any entry with stype 1 or 2 turns the city warning on; a list with neither turns it
 			// off.
 			for (int i = 0; i < mMilitaryCount; i++)
 			{
 				if (bigMapArmyMilitaryInfoValue.listvo[i].stype == 1 || bigMapArmyMilitaryInfoValue.listvo[i].stype == 2)
 				{
-					flag = true;
+					hasWarning = true;
 				}
 			}
-			if (flag)
+			if (hasWarning)
 			{
 				CityController.AddWarning();
 			}
@@ -649,8 +649,8 @@ public class BigMapModel : Model
 		{
 			// The request id is read back to find which buff was bought. Buffs of big_type 1 show
 			// on the player's own tile, so that single cell is fetched again.
-			int num = (int)request["id"];
-			XmlBigMapBuyBuff xmlBigMapBuyBuff = XmlModel.Get<XmlBigMapBuyBuff>(num);
+			int buffId = (int)request["id"];
+			XmlBigMapBuyBuff xmlBigMapBuyBuff = XmlModel.Get<XmlBigMapBuyBuff>(buffId);
 			if (xmlBigMapBuyBuff.big_type == 1)
 			{
 				DoGetMap(mMainCity.x, mMainCity.y, mMainCity.x, mMainCity.y);
@@ -732,8 +732,8 @@ public class BigMapModel : Model
 		BigMapQueuePushValue bigMapQueuePushValue = response["data"] as BigMapQueuePushValue;
 		if (bigMapQueuePushValue.listvo != null && bigMapQueuePushValue.listvo.Length > 0)
 		{
-			string[] array = bigMapQueuePushValue.listvo[0].eventid.Split(',');
-			Point param = new Point(int.Parse(array[0]), int.Parse(array[1]));
+			string[] coords = bigMapQueuePushValue.listvo[0].eventid.Split(',');
+			Point param = new Point(int.Parse(coords[0]), int.Parse(coords[1]));
 			if (HasObserver("PushRandomMove"))
 			{
 				NotifyAnObserver("PushRandomMove", param);
@@ -846,7 +846,7 @@ public class BigMapModel : Model
 	/// </summary>
 	public BigMapInfoListValue FindGuideCell()
 	{
-		int[] array = new int[8]
+		int[] dx = new int[8]
 		{
 			-1,
 			-1,
@@ -857,7 +857,7 @@ public class BigMapModel : Model
 			0,
 			-1
 		};
-		int[] array2 = new int[8]
+		int[] dy = new int[8]
 		{
 			0,
 			-1,
@@ -892,16 +892,16 @@ public class BigMapModel : Model
 			}
 			for (int i = 0; i < 8; i++)
 			{
-				Point point2 = default(Point);
-				point2.x = point.x + array[i];
-				point2.y = point.y + array2[i];
-				if (Math.Abs(point2.x - mMainCity.x) < 10 && Math.Abs(point2.y - mMainCity.y) < 8)
+				Point next = default(Point);
+				next.x = point.x + dx[i];
+				next.y = point.y + dy[i];
+				if (Math.Abs(next.x - mMainCity.x) < 10 && Math.Abs(next.y - mMainCity.y) < 8)
 				{
-					key = point2.x + "-" + point2.y;
+					key = next.x + "-" + next.y;
 					if (!dictionary.ContainsKey(key))
 					{
 						dictionary.Add(key, true);
-						queue.Enqueue(point2);
+						queue.Enqueue(next);
 					}
 				}
 			}
@@ -941,7 +941,7 @@ public class BigMapModel : Model
 	/// </summary>
 	public float GetSoliderBuff()
 	{
-		float num = 0f;
+		float buff = 0f;
 		for (int i = 0; i < mBuffData.Count; i++)
 		{
 			if (mBuffData[i].etime > TimeHelper.ticks)
@@ -949,11 +949,11 @@ public class BigMapModel : Model
 				XmlBigMapBuyBuff xmlBigMapBuyBuff = XmlModel.Get<XmlBigMapBuyBuff>(mBuffData[i].id);
 				if (xmlBigMapBuyBuff.mid_type == 1030)
 				{
-					num += (float)xmlBigMapBuyBuff.value / 1000f;
+					buff += (float)xmlBigMapBuyBuff.value / 1000f;
 				}
 			}
 		}
-		return num;
+		return buff;
 	}
 
 	/// <summary>
@@ -1018,18 +1018,18 @@ public class BigMapModel : Model
 			{
 				if (heros[i].status == 1)
 				{
-					string[] array = heros[i].talent_id_arr.Split('_');
+					string[] talents = heros[i].talent_id_arr.Split('_');
 					XmlSkill xmlSkill = XmlModel.Get<XmlSkill>(heros[i].skill_id);
 					XmlHero xmlHero = XmlModel.Get<XmlHero>(heros[i].hero_id);
-					int num = instance.SpecailTalentNum(heros[i]);
-					float[] array2 = GeneralsRunesController.HeroRunesAttributeAdd(heros[i].hero_id);
+					int specialTalentNum = instance.SpecailTalentNum(heros[i]);
+					float[] runesAdd = GeneralsRunesController.HeroRunesAttributeAdd(heros[i].hero_id);
 					BigMapHeroValue bigMapHeroValue = new BigMapHeroValue();
 					bigMapHeroValue.hero = heros[i];
 					bigMapHeroValue.hero.gout = GetHeroStatus(heros[i].hero_id);
 					// The talent count is 0 when talent_id_arr is empty, because splitting an
 					// empty string still yields one element. Element 9 of the rune bonus array
 					// feeds the power formula.
-					bigMapHeroValue.power = MathSLG.Power(instance.GetAllDataTypeNum(heros[i]), xmlHero.att_typeid, xmlSkill.quality_lv, heros[i].skill_lv, (!(heros[i].talent_id_arr == string.Empty)) ? array.Length : 0, num, array2[9]);
+					bigMapHeroValue.power = MathSLG.Power(instance.GetAllDataTypeNum(heros[i]), xmlHero.att_typeid, xmlSkill.quality_lv, heros[i].skill_lv, (!(heros[i].talent_id_arr == string.Empty)) ? talents.Length : 0, specialTalentNum, runesAdd[9]);
 					mHeroes.Add(bigMapHeroValue);
 				}
 			}
