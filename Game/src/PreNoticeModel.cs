@@ -47,23 +47,23 @@ public class PreNoticeModel : Model
 
         Logger.Log("维护返回:" + result);
 
-        string[] array = result.Split('*');
+        string[] values = result.Split('*');
 
-        string[] array1 = new string[] { "stop_server", "is_update_flag", "is_update_url", "is_force_update_flag", "cur_version_id", "abstract", "area", "time_str", "content", "reward_str", "channel_id", "is_update_sdk", "real_download_url", "is_show_close" };
+        string[] keys = new string[] { "stop_server", "is_update_flag", "is_update_url", "is_force_update_flag", "cur_version_id", "abstract", "area", "time_str", "content", "reward_str", "channel_id", "is_update_sdk", "real_download_url", "is_show_close" };
 
-        int len = array1.Length;
+        int len = keys.Length;
 
         ASObject data = new ASObject();
 
         for (int i = 0; i < len; i++)
         {
-            if (i < array.Length)
+            if (i < values.Length)
             {
-                data[array1[i]] = array[i];
+                data[keys[i]] = values[i];
             }
             else
             {
-                data[array1[i]] = string.Empty;
+                data[keys[i]] = string.Empty;
             }
         }
 
@@ -101,22 +101,22 @@ public class PreNoticeModel : Model
 
         Logger.Log("更新返回:" + result);
 
-        string[] array = result.Split('*');
+        string[] values = result.Split('*');
 
-        string[] array1 = new string[] { "stop_server", "is_update_flag", "is_update_url", "is_force_update_flag", "cur_version_id", "abstract", "area", "time_str", "content", "reward_str", "channel_id", "is_update_sdk", "real_download_url", "is_show_close" };
+        string[] keys = new string[] { "stop_server", "is_update_flag", "is_update_url", "is_force_update_flag", "cur_version_id", "abstract", "area", "time_str", "content", "reward_str", "channel_id", "is_update_sdk", "real_download_url", "is_show_close" };
 
         ASObject data = new ASObject();
 
-        for (int i = 0; i < array1.Length; i++)
+        for (int i = 0; i < keys.Length; i++)
         {
 
-            if (array.Length > i)
+            if (values.Length > i)
             {
-                data[array1[i]] = array[i];
+                data[keys[i]] = values[i];
             }
             else
             {
-                data[array1[i]] = string.Empty;
+                data[keys[i]] = string.Empty;
             }
         }
 

@@ -41,22 +41,22 @@ public class XmlSpecialActivity
 	public string[] GetNormalReward(int payid)
 	{
 		// detail holds '#'-separated entries of the form "payid|rewardA|rewardB".
-		string[] array = detail.Split('#');
-		string[] array2 = new string[2];
-		foreach (string text in array)
+		string[] entries = detail.Split('#');
+		string[] rewards = new string[2];
+		foreach (string entry in entries)
 		{
-			string[] array4 = text.Split('|');
-			if (array4[0] == payid.ToString())
+			string[] fields = entry.Split('|');
+			if (fields[0] == payid.ToString())
 			{
 				// Inside a reward, ',' separates items and ':' separates fields; they are
 				// rewritten to '|' and ',', so "1:1:50,2:3:1" becomes "1,1,50|2,3,1".
-				array2[0] = array4[1].Replace(",", "|").Replace(":", ",");
-				array2[1] = array4[2].Replace(",", "|").Replace(":", ",");
+				rewards[0] = fields[1].Replace(",", "|").Replace(":", ",");
+				rewards[1] = fields[2].Replace(",", "|").Replace(":", ",");
 				break;
 			}
 		}
 		// If no entry matches payid, both slots stay null.
-		return array2;
+		return rewards;
 	}
 
 	public static string[] GetFormatReward(string reward)
@@ -75,21 +75,21 @@ public class XmlSpecialActivity
 
 	public string GetDiscountNum(int payid)
 	{
-		string[] array = detail.Split('#');
-		int num = 0;
-		while (num < array.Length)
+		string[] entries = detail.Split('#');
+		int index = 0;
+		while (index < entries.Length)
 		{
-			string[] array2 = array[num].Split('|');
-			if (array2[0] == payid.ToString())
+			string[] fields = entries[index].Split('|');
+			if (fields[0] == payid.ToString())
 			{
 				// discount_num is matched by the entry's position in detail, not by its payid.
-				string[] array3 = discount_num.Split('|');
-				if (num < array3.Length)
+				string[] discounts = discount_num.Split('|');
+				if (index < discounts.Length)
 				{
-					return array3[num];
+					return discounts[index];
 				}
 			}
-			num++;
+			index++;
 		}
 		return string.Empty;
 	}
@@ -99,22 +99,22 @@ public class XmlSpecialActivity
 		string[] normalReward = GetNormalReward(payid);
 		// Combines both reward halves into one list before counting gems.
 		string[] formatReward = GetFormatReward($"{normalReward[0]}|{normalReward[1]}");
-		int num = 0;
-		foreach (string text in formatReward)
+		int gemNum = 0;
+		foreach (string reward in formatReward)
 		{
-			string[] array2 = text.Split(',');
+			string[] fields = reward.Split(',');
 			// Only triples whose first two fields are 1 are added, so "1,1,50" adds 50.
-			if (array2.Length == 3 && int.Parse(array2[0]) == 1 && int.Parse(array2[1]) == 1)
+			if (fields.Length == 3 && int.Parse(fields[0]) == 1 && int.Parse(fields[1]) == 1)
 			{
-				num += int.Parse(array2[2]);
+				gemNum += int.Parse(fields[2]);
 			}
 		}
 		XmlRecharge xmlRecharge = XmlModel.Get<XmlRecharge>(payid);
 		if (xmlRecharge != null)
 		{
 			// The recharge pack's own gem amount is added on top of the reward gems.
-			num += xmlRecharge.gem;
+			gemNum += xmlRecharge.gem;
 		}
-		return num;
+		return gemNum;
 	}
 }
