@@ -57,7 +57,7 @@ public class ActivityCircularLoginView : TabView
 
 	private void OnSetData(object data)
 	{
-		bool flag = false;
+		bool hasClaimable = false;
 		ResultDaySevenListValue resultDaySevenListValue = data as ResultDaySevenListValue;
 		this.mAllData = resultDaySevenListValue.listValue;
 		int num = 0;
@@ -97,11 +97,11 @@ public class ActivityCircularLoginView : TabView
 				// button.
 				if (resultDaySevenListValue.listValue[i].flag == 1)
 				{
-					flag = true;
+					hasClaimable = true;
 				}
 			}
 		}
-		this.mModel.NotifyAnObserver("RESET_CIRCULAR_LOGIN_BUTTON", flag);
+		this.mModel.NotifyAnObserver("RESET_CIRCULAR_LOGIN_BUTTON", hasClaimable);
 		this.ChangeDay();
 		this.OnFinishSetData();
 	}
@@ -136,10 +136,10 @@ public class ActivityCircularLoginView : TabView
 
 	private DaySevenListValue FindTomorrowReward(int day)
 	{
-		DaySevenListValue[] array = this.mAllData;
-		for (int i = 0; i < array.Length; i++)
+		DaySevenListValue[] allData = this.mAllData;
+		for (int i = 0; i < allData.Length; i++)
 		{
-			DaySevenListValue daySevenListValue = array[i];
+			DaySevenListValue daySevenListValue = allData[i];
 			if (day == daySevenListValue.day)
 			{
 				return daySevenListValue;
@@ -154,15 +154,15 @@ public class ActivityCircularLoginView : TabView
 	/// </summary>
 	private int FindLastNoArrive(DaySevenListValue[] list)
 	{
-		int num = 2147483647;
+		int minDay = 2147483647;
 		foreach (DaySevenListValue daySevenListValue in list)
 		{
-			if (daySevenListValue.flag == 0 && daySevenListValue.day < num)
+			if (daySevenListValue.flag == 0 && daySevenListValue.day < minDay)
 			{
-				num = daySevenListValue.day;
+				minDay = daySevenListValue.day;
 			}
 		}
-		return num;
+		return minDay;
 	}
 
 	/// <summary>
@@ -170,16 +170,16 @@ public class ActivityCircularLoginView : TabView
 	/// </summary>
 	private int FindLastAward(DaySevenListValue[] list)
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = list.Length - 1; i >= 0; i--)
 		{
 			if (list[i].flag == 1)
 			{
 				return list[i].day;
 			}
-			num++;
+			count++;
 		}
-		if (num == list.Length)
+		if (count == list.Length)
 		{
 			return 1;
 		}

@@ -55,34 +55,34 @@ public class LoginActivityShowPopup : Window
 			Logger.Log("不包含活动ID");
 			return null;
 		}
-		string text = string.Empty;
+		string desc = string.Empty;
 		// An empty server description means the config text is used as is; otherwise each '|'
 		// piece of the config text is a format string filled by the matching '|' piece from the
 		// server.
 		if (act.active_desc.Equals(string.Empty))
 		{
-			text = this.mDicAtyCon[act.id].desc;
+			desc = this.mDicAtyCon[act.id].desc;
 		}
 		else
 		{
-			string[] array = act.active_desc.Split(new char[]
+			string[] args = act.active_desc.Split(new char[]
 			{
 				'|'
 			});
-			string[] array2 = this.mDicAtyCon[act.id].desc.Split(new char[]
+			string[] formats = this.mDicAtyCon[act.id].desc.Split(new char[]
 			{
 				'|'
 			});
 			// The loop runs over the config pieces, so the server string needs at least as many
 			// pieces or the indexing throws. Example: config "Pay {0}|get {0}" with server "100|5"
 			// gives "Pay 100get 5".
-			for (int i = 0; i < array2.Length; i++)
+			for (int i = 0; i < formats.Length; i++)
 			{
-				array2[i] = string.Format(array2[i], array[i]);
-				text += array2[i];
+				formats[i] = string.Format(formats[i], args[i]);
+				desc += formats[i];
 			}
 		}
-		actTabData.desc = text;
+		actTabData.desc = desc;
 		// The tab index is the number of views added so far, so indexes run 0, 1, 2 in the order
 		// events are added.
 		actTabData.index = base.mViewPrefabs.Count;
@@ -106,11 +106,10 @@ public class LoginActivityShowPopup : Window
 	/// </summary>
 	private void GetAllActivity(object data)
 	{
-		AllActivityListValue[] array = data as AllActivityListValue[];
-		AllActivityListValue[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		AllActivityListValue[] activities = data as AllActivityListValue[];
+		for (int i = 0; i < activities.Length; i++)
 		{
-			AllActivityListValue allActivityListValue = array2[i];
+			AllActivityListValue allActivityListValue = activities[i];
 			// Events with active == 0 are skipped entirely and get no tab.
 			if (allActivityListValue.active != 0)
 			{
@@ -290,22 +289,21 @@ public class LoginActivityShowPopup : Window
 		// default to the first tab.
 		if (this.mModel.OpenType > 0)
 		{
-			int num = 0;
-			AllActivityListValue[] array3 = array;
-			for (int j = 0; j < array3.Length; j++)
+			int index = 0;
+			for (int j = 0; j < activities.Length; j++)
 			{
-				AllActivityListValue allActivityListValue2 = array3[j];
-				if (allActivityListValue2.id == this.mModel.OpenType)
+				AllActivityListValue allActivityListValue = activities[j];
+				if (allActivityListValue.id == this.mModel.OpenType)
 				{
-					this.RefreshView(num);
+					this.RefreshView(index);
 					this.mModel.OpenType = 0;
 				}
 				// Only events with a config row count toward the tab index, matching how
 				// AddActView skips unknown ids. Inactive events are not counted either, since
 				// they got no tab.
-				if (allActivityListValue2.active != 0 && this.mDicAtyCon.ContainsKey(allActivityListValue2.id))
+				if (allActivityListValue.active != 0 && this.mDicAtyCon.ContainsKey(allActivityListValue.id))
 				{
-					num++;
+					index++;
 				}
 			}
 			// No event matched the requested one, so the first tab opens.
@@ -328,11 +326,11 @@ public class LoginActivityShowPopup : Window
 	{
 		if (LoginActivityShowPopup.mInstance == null)
 		{
-			GameObject gameObject = AssetManager.LoadAtModule("LoginActivityShowPopup", "Activity");
-			GameObject gameObject2 = NGUITools.AddChild(UIRoot.list[0].gameObject, gameObject);
-			gameObject2.name = "Activity";
-			gameObject2.transform.localScale = Vector3.zero;
-			LoginActivityShowPopup.mInstance = gameObject2.GetComponent<LoginActivityShowPopup>();
+			GameObject prefab = AssetManager.LoadAtModule("LoginActivityShowPopup", "Activity");
+			GameObject go = NGUITools.AddChild(UIRoot.list[0].gameObject, prefab);
+			go.name = "Activity";
+			go.transform.localScale = Vector3.zero;
+			LoginActivityShowPopup.mInstance = go.GetComponent<LoginActivityShowPopup>();
 		}
 		LoginActivityShowPopup.mInstance.InvalidNow();
 	}

@@ -37,30 +37,30 @@ public class LoginRewardPopup : Controller
 		if (this.mData != null)
 		{
 			this.mListReward.Clear();
-			GameObject gameObject = AssetManager.LoadAtModule("LoginRewardItemRender", "Activity");
+			GameObject prefab = AssetManager.LoadAtModule("LoginRewardItemRender", "Activity");
 			MonthLoginListValue monthLoginListValue = this.mData as MonthLoginListValue;
 			// The flag is true when at least one reward is still claimable; the right-hand tip
 			// shows only when none are.
-			bool flag = false;
-			foreach (MonthLoginRewardListValue current in monthLoginListValue.award)
+			bool hasClaimable = false;
+			foreach (MonthLoginRewardListValue reward in monthLoginListValue.award)
 			{
-				if (current.has == 1)
+				if (reward.has == 1)
 				{
-					flag = true;
+					hasClaimable = true;
 				}
 				// The instance is built unparented and then moved under the grid, so the grid
 				// reposition below sets the final layout.
-				GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-				gameObject2.transform.localPosition = Vector3.zero;
-				gameObject2.transform.localScale = Vector3.one;
-				gameObject2.transform.parent = this.mListContent.transform;
-				UILoginRewardItemRenderer component = gameObject2.GetComponent<UILoginRewardItemRenderer>();
-				component.Data = current;
-				component.eventHandler = new TypeEventHandler(this.Handler);
-				this.mListReward.Add(component);
+				GameObject go = UnityEngine.Object.Instantiate<GameObject>(prefab);
+				go.transform.localPosition = Vector3.zero;
+				go.transform.localScale = Vector3.one;
+				go.transform.parent = this.mListContent.transform;
+				UILoginRewardItemRenderer render = go.GetComponent<UILoginRewardItemRenderer>();
+				render.Data = reward;
+				render.eventHandler = new TypeEventHandler(this.Handler);
+				this.mListReward.Add(render);
 			}
 			this.mListContent.repositionNow = true;
-			this.mTipsRight.text = ((!flag) ? XmlModel.GetLanguage("activity_denglu_status_2") : string.Empty);
+			this.mTipsRight.text = ((!hasClaimable) ? XmlModel.GetLanguage("activity_denglu_status_2") : string.Empty);
 		}
 	}
 	private void OnGetActivityOpenLoginListSucceed(object data)
@@ -71,11 +71,11 @@ public class LoginRewardPopup : Controller
 	private void OnGetActivityGetLoginAwardSucceed(object data)
 	{
 		// The notification data is the claimed day number, boxed as an int.
-		int num = (int)data;
-		bool flag = false;
+		int nday = (int)data;
+		bool hasClaimable = false;
 		for (int i = 0; i < this.mListReward.Count; i++)
 		{
-			if ((this.mListReward[i].Data as MonthLoginRewardListValue).nday == num)
+			if ((this.mListReward[i].Data as MonthLoginRewardListValue).nday == nday)
 			{
 				(this.mListReward[i].Data as MonthLoginRewardListValue).has = 2;
 				// Assigning Data back to itself makes the renderer refresh with the updated has
@@ -85,10 +85,10 @@ public class LoginRewardPopup : Controller
 			}
 			else if ((this.mListReward[i].Data as MonthLoginRewardListValue).has == 1)
 			{
-				flag = true;
+				hasClaimable = true;
 			}
 		}
-		this.mTipsRight.text = ((!flag) ? XmlModel.GetLanguage("activity_denglu_status_2") : string.Empty);
+		this.mTipsRight.text = ((!hasClaimable) ? XmlModel.GetLanguage("activity_denglu_status_2") : string.Empty);
 	}
 	private void Handler(string name, object data)
 	{
