@@ -68,15 +68,15 @@ public class AtvDegreeController : Window
         }
         ArrayList list = XmlModel.GetAll("XmlAtvTask");
         mDicTask = new Dictionary<int, AtvTaskValue>();
-        foreach (XmlAtvTask xml1 in list)
+        foreach (XmlAtvTask xmlAtv in list)
         {
             AtvTaskValue value = new AtvTaskValue();
             // Tasks whose jump id has no interface entry keep a null xmlJump.
-            if (xmlJumpList.ContainsKey(xml1.jump))
-                value.xmlJump = xmlJumpList[xml1.jump];
-            value.xmlAtv = xml1;
+            if (xmlJumpList.ContainsKey(xmlAtv.jump))
+                value.xmlJump = xmlJumpList[xmlAtv.jump];
+            value.xmlAtv = xmlAtv;
             // Dictionary.Add throws on a repeated mission_number.
-            mDicTask.Add(xml1.mission_number, value);
+            mDicTask.Add(xmlAtv.mission_number, value);
         }
 
         mModel = ModelManager.GetModel<AtvDegreeModel>();
@@ -94,9 +94,9 @@ public class AtvDegreeController : Window
         mProcess.value = (float)num / (float)MAX_DEGREE;
     }
 
-    private void SetActiveReward(PresultEverydayListValue obj)
+    private void SetActiveReward(PresultEverydayListValue data)
     {
-        AtvRewardListValue[] values = obj.list_reward;
+        AtvRewardListValue[] values = data.list_reward;
         List<AtvRewardValue> valueList = new List<AtvRewardValue>();
         foreach (AtvRewardListValue value in values)
         {
@@ -106,7 +106,7 @@ public class AtvDegreeController : Window
                 MAX_DEGREE = value.id;
             AtvRewardValue rValue = new AtvRewardValue();
             rValue.isGet = isGet;
-            rValue.isCanGet = obj.score >= value.id;
+            rValue.isCanGet = data.score >= value.id;
             rValue.liveness = value.id;
             rValue.reward = value.reward;
             valueList.Add(rValue);
@@ -200,24 +200,24 @@ public class AtvDegreeController : Window
         // with the full list height; the arrow shows when these differ by more than 1.5 items.
         int showPos = (int)(mScrollView.transform.localPosition.y + panel.baseClipRegion.w - mOriginPos);
         int dataPos = mTaskList.childrenCount * mTaskList.itemSize;
-        bool flag = Mathf.Abs(showPos - dataPos) > mTaskList.itemSize * 1.5f;
-        mArrow.SetActive(flag);
+        bool showArrow = Mathf.Abs(showPos - dataPos) > mTaskList.itemSize * 1.5f;
+        mArrow.SetActive(showArrow);
     }
 
     private void CheckRedPoint()
     {
-        bool flag = false;
+        bool hasClaimable = false;
         foreach (KeyValuePair<int, UIAtvProcessItemRender> pair in mRewardList)
         {
             AtvRewardValue item = pair.Value.Data as AtvRewardValue;
             if (item.isCanGet && !item.isGet)
             {
-                flag = true;
+                hasClaimable = true;
                 break;
             }
         }
         // This only clears the flag. It is never set from here when a reward becomes claimable.
-        if (!flag)
+        if (!hasClaimable)
         {
             CityController.RemoveFlag("AtvDegree",false);
         }
@@ -234,16 +234,16 @@ public class AtvDegreeController : Window
         }
     }
 
-    private void DisplayView(object obj)
+    private void DisplayView(object data)
     {
-        PresultEverydayListValue value = obj as PresultEverydayListValue;
+        PresultEverydayListValue value = data as PresultEverydayListValue;
         // Rewards first, because the score bar's scale depends on MAX_DEGREE.
         SetActiveReward(value);
         SetActiveTask(value.list_task);
         SetActiveDegree(value.score);
     }
 
-    private void GetRewardSuccess(object obj)
+    private void GetRewardSuccess(object data)
     {
         // mLastRewardDegree is the milestone last clicked; the notification payload is not used.
         if (mRewardList.ContainsKey(mLastRewardDegree))

@@ -1462,10 +1462,10 @@ public class GlobalModel : Model
 		CheckStatus();
 	}
 
-	private void OnSetPush (object obj)
+	private void OnSetPush (object data)
 	{
 		Dictionary<int, int> pushs = new Dictionary<int, int>();
-		foreach (ListSettingPanelValue vo in obj as ListSettingPanelValue[])
+		foreach (ListSettingPanelValue vo in data as ListSettingPanelValue[])
 		{
 			// Dictionary.Add throws on a repeated id, so each setting id must appear once.
 			pushs.Add(vo.id, vo.flag);
@@ -1578,16 +1578,16 @@ public class GlobalModel : Model
 	public void CheckProductionCenterFlag()
 	{
 		if (mProductionCenterModel.PresultProductListValue != null) {
-			int num = 0;
+			int level = 0;
 			isProductionCenter = false;
 			for (int i = 0; i < mProductionCenterModel.PresultProductListValue.listvo.product.Length; i++) {
 				ProductListValue v = mProductionCenterModel.PresultProductListValue.listvo.product [i];
 				// The badge shows when this product lags the player level. The level found is kept
 				// for the comparison in the next branch.
 				if (v.tid == 19000201 && v.level < GetUser ().level) {
-					num = v.level;
+					level = v.level;
 					isProductionCenter = true;
-				} else if (v.tid == 19000201 && v.level < num) {
+				} else if (v.tid == 19000201 && v.level < level) {
 					isProductionCenter = true;
 				}
 				
@@ -1801,15 +1801,15 @@ public class GlobalModel : Model
 		CheckStatus();
 	}
 	
-	private void GetSevenDayRedPoint(object obj)
+	private void GetSevenDayRedPoint(object data)
 	{
-		if(obj == null)
+		if(data == null)
 		{
 			mIsSevenRed = false;
 		}
 		else
 		{
-			Dictionary<int, Dictionary<int, bool>> allSevenRed = obj as Dictionary<int, Dictionary<int, bool>>;
+			Dictionary<int, Dictionary<int, bool>> allSevenRed = data as Dictionary<int, Dictionary<int, bool>>;
 			foreach(KeyValuePair<int, Dictionary<int, bool>> kvs in allSevenRed)
 			{
 				foreach(KeyValuePair<int, bool> _kvs in kvs.Value)
@@ -1955,10 +1955,10 @@ public class GlobalModel : Model
 	#endregion
 
 	#region 七日礼包
-	private void CheckPackageRedPoint(object obj)
+	private void CheckPackageRedPoint(object data)
 	{
 		CheckStatus();
-		PresultPackageListValue value = obj as PresultPackageListValue;
+		PresultPackageListValue value = data as PresultPackageListValue;
 		mListPresultPackageListValue.Add (value);
 		this.packageNum--;
 		// The package badge is decided only once every outstanding package has answered. The
@@ -3084,7 +3084,7 @@ public class GlobalModel : Model
 	/// <param name="list">List.</param>
 	private List<int> deleteSame(List<int> list)
 	{
-		List<int> list1 = new List<int>();
+		List<int> fateIds = new List<int>();
 		Dictionary<string, int> from = new Dictionary<string, int>();
 		for (int i = 0; i < list.Count; i++)
 		{
@@ -3094,9 +3094,9 @@ public class GlobalModel : Model
 		}
 		foreach (int value in from.Values)
 		{
-			list1.Add(value);
+			fateIds.Add(value);
 		}
-		return list1;
+		return fateIds;
 	}
 	
 	public int orderCount
@@ -4017,11 +4017,11 @@ public class GlobalModel : Model
 			{
 				continue;
 			}
-			int num = this.GetHeroPieceCountByItemID(heroXml.need_picec);
+			int pieceCount = this.GetHeroPieceCountByItemID(heroXml.need_picec);
 			value.isStarUp = false;
 			// Star-up is offered below new_star 5 when the owned piece count meets the table's
 			// need_piece.
-			if (starup.need_piece <= num && value.hero.new_star < 5)
+			if (starup.need_piece <= pieceCount && value.hero.new_star < 5)
 			{
 				isGeneralsStarUpFlag = true;
 				value.isStarUp = true;
