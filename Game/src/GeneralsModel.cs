@@ -261,20 +261,20 @@ public class GeneralsModel : Model{
 	/// <summary>
 	/// 请求千锤百炼更新
 	/// </summary>
-	public void ReHeroUp(int heroId,int num1,int num2)
+	public void ReHeroUp(int heroId,int lockTalentId1,int lockTalentId2)
 	{
 		ASObject send = new ASObject();
 		send["hero_id"] = heroId;
-		// The second locked talent is sent only when a first one is set. num2 alone is ignored.
-		if(num1!=0)
+		// The second locked talent is sent only when a first one is set. lockTalentId2 alone is ignored.
+		if(lockTalentId1!=0)
 		{
-			if(num2==0)
+			if(lockTalentId2==0)
 			{
-				send["lock_talentId1"] = num1;
+				send["lock_talentId1"] = lockTalentId1;
 			}else
 			{
-				send["lock_talentId1"] = num1;
-				send["lock_talentId2"] = num2;			
+				send["lock_talentId1"] = lockTalentId1;
+				send["lock_talentId2"] = lockTalentId2;			
 			}
 		}
 		mSocketManager.PushMessage(Protocol.HERO,Hero.HERO_QCBL,send);
@@ -307,10 +307,10 @@ public class GeneralsModel : Model{
 	/// <summary>
 	/// 请求将领坑位升星
 	/// </summary>
-	public void TraningStarUp(int num)
+	public void TraningStarUp(int posId)
 	{
 		ASObject send = new ASObject();
-		send["training_pos_id"] = num;
+		send["training_pos_id"] = posId;
 		mSocketManager.PushMessage(Protocol.HERO,Hero.HERO_XJSJLOOK,send);
 	}
 

@@ -160,9 +160,9 @@ public class GeneralsTraningTypePopup : UIAutoCommitBehaviour
 	/// <summary>
 	/// Types 1 and 2 close at once; type 3 first checks that gold is at least twice the camp level.
 	/// </summary>
-	private void SelecteType(int num)
+	private void SelecteType(int type)
 	{
-		selectType = num;
+		selectType = type;
         if(selectType < 3)
         {
             Close();

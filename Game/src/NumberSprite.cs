@@ -88,10 +88,10 @@ public class NumberSprite : MonoBehaviour
 		return uISprite;
 	}
 
-	private void SetNumberSprite(UISprite sp, char num)
+	private void SetNumberSprite(UISprite sp, char digit)
 	{
 		// The character is appended as text, so '7' with prefix "n_" looks up sprite "n_7".
-		sp.spriteName = prefix + num;
+		sp.spriteName = prefix + digit;
 		sp.MakePixelPerfect();
 		mActualWidth += sp.width;
 	}
