@@ -192,20 +192,20 @@ public class GeneralsCultureController : Script
         if (mModel.mCurUseCulture.itemId > 0)
         {
             XmlEquip mXmlEquip = XmlModel.Get<XmlEquip>(mModel.mCurUseCulture.itemId);
-            string[] str = mXmlEquip.contains_content.Split('_');
+            string[] addData = mXmlEquip.contains_content.Split('_');
             string desc = string.Empty;
             // The toast uses the same type code as SetLabelData. An unknown type leaves desc
             // empty, so no toast is shown but the sound still plays.
-            switch (str[1])
+            switch (addData[1])
             {
                 case "1":
-                    desc = XmlModel.GetLanguage("generalsHeroPopu_commander") + " + " + str[2];
+                    desc = XmlModel.GetLanguage("generalsHeroPopu_commander") + " + " + addData[2];
                     break;
                 case "2":
-                    desc = XmlModel.GetLanguage("generalsHeroPopu_intelligence") + " + " + str[2];
+                    desc = XmlModel.GetLanguage("generalsHeroPopu_intelligence") + " + " + addData[2];
                     break;
                 case "3":
-                    desc = XmlModel.GetLanguage("generalsHeroPopu_strength") + " + " + str[2];
+                    desc = XmlModel.GetLanguage("generalsHeroPopu_strength") + " + " + addData[2];
                     break;
             }
             if (!desc.Equals(string.Empty))
@@ -353,24 +353,24 @@ public class GeneralsCultureController : Script
             else
             {
                 mButtons[i].isEnabled = false;
-                string str = string.Empty;
+                string tierName = string.Empty;
                 // Locked tiers show the quality needed to open them, in button order C, B, A, S.
                 switch (i)
                 {
                     case 0:
-                        str = "C";
+                        tierName = "C";
                         break;
                     case 1:
-                        str = "B";
+                        tierName = "B";
                         break;
                     case 2:
-                        str = "A";
+                        tierName = "A";
                         break;
                     case 3:
-                        str = "S";
+                        tierName = "S";
                         break;
                 }
-                UnityHelper.GetLabel(mButtons[i].gameObject, "show").text = string.Format(XmlModel.GetLanguage("generalsHeroPopu_open"), str);
+                UnityHelper.GetLabel(mButtons[i].gameObject, "show").text = string.Format(XmlModel.GetLanguage("generalsHeroPopu_open"), tierName);
                 UnityHelper.GetSprite(mButtons[i].gameObject, "Sprite").gameObject.SetActive(false);
             }
         }
@@ -380,26 +380,26 @@ public class GeneralsCultureController : Script
     {
         if (go != null)
         {
-            int num = 0;
+            int pos = 0;
             AudioManager.PlayButtonSound();
             // The button name picks the last slot index of its tier: C→4, B→9, A→14, S→19. Any
             // other name sends 0 to ResetMedicament.
             switch (go.name)
             {
                 case "Btn_C":
-                    num = 4;
+                    pos = 4;
                     break;
                 case "Btn_B":
-                    num = 9;
+                    pos = 9;
                     break;
                 case "Btn_A":
-                    num = 14;
+                    pos = 14;
                     break;
                 case "Btn_S":
-                    num = 19;
+                    pos = 19;
                     break;
             }
-            mModel.ResetMedicament((mGlobalModel.selectHero != null ? mGlobalModel.selectHero : (mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.hero_id, num);
+            mModel.ResetMedicament((mGlobalModel.selectHero != null ? mGlobalModel.selectHero : (mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.hero_id, pos);
         }
     }
 
@@ -457,7 +457,7 @@ public class GeneralsCultureController : Script
     void SetLabelData(int id)
     {
         XmlHero mXmlHero = XmlModel.Get<XmlHero>(id);
-        int[] arr = new int[3];
+        int[] bonuses = new int[3];
         if (null != mItemListContent.DataProvider)
         {
             for (int i = 0; i < mItemListContent.DataProvider.Count; i++)
@@ -468,17 +468,17 @@ public class GeneralsCultureController : Script
                     // contains_content is split on '_'. Index 1 is the stat type ("1", "2" or "3")
                     // and index 2 is the amount. int.Parse throws if the amount is not an integer.
                     // Other types add nothing.
-                    string[] str = mXmlEquip.contains_content.Split('_');
-                    switch (str[1])
+                    string[] addData = mXmlEquip.contains_content.Split('_');
+                    switch (addData[1])
                     {
                         case "1":
-                            arr[0] += int.Parse(str[2]);
+                            bonuses[0] += int.Parse(addData[2]);
                             break;
                         case "2":
-                            arr[1] += int.Parse(str[2]);
+                            bonuses[1] += int.Parse(addData[2]);
                             break;
                         case "3":
-                            arr[2] += int.Parse(str[2]);
+                            bonuses[2] += int.Parse(addData[2]);
                             break;
                     }
                 }
@@ -486,14 +486,14 @@ public class GeneralsCultureController : Script
         }
 
         mLblCommanderNum.text = SLGMath.Total(mXmlHero.commander, (mGlobalModel.selectHero != null ? mGlobalModel.selectHero : (mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.quality_id, 0, (mGlobalModel.selectHero != null ? mGlobalModel.selectHero : (mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.star, (mGlobalModel.selectHero != null ? mGlobalModel.selectHero : (mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.new_star).ToString();
-        // Bonus arrays map to labels as follows: type 2 (arr[1]) to the commander row, type 3
-        // (arr[2]) to the strength row, type 1 (arr[0]) to the intelligence row. The animation
+        // Bonus arrays map to labels as follows: type 2 (bonuses[1]) to the commander row, type 3
+        // (bonuses[2]) to the strength row, type 1 (bonuses[0]) to the intelligence row. The animation
         // switch below uses the same mapping.
-        mLblCommanderUp.text = "+" + arr[1].ToString();
+        mLblCommanderUp.text = "+" + bonuses[1].ToString();
         mLblStrengthNum.text = SLGMath.Total(mXmlHero.strength, (mGlobalModel.selectHero != null ? mGlobalModel.selectHero : (mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.quality_id, 0, (mGlobalModel.selectHero != null ? mGlobalModel.selectHero : (mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.star, (mGlobalModel.selectHero != null ? mGlobalModel.selectHero : (mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.new_star).ToString();
-        mLblStrengthUp.text = "+" + arr[2].ToString();
+        mLblStrengthUp.text = "+" + bonuses[2].ToString();
         mLblIntelligenceNum.text = SLGMath.Total(mXmlHero.intelligence, (mGlobalModel.selectHero != null ? mGlobalModel.selectHero : (mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.quality_id, 0, (mGlobalModel.selectHero != null ? mGlobalModel.selectHero : (mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.star, (mGlobalModel.selectHero != null ? mGlobalModel.selectHero : (mGlobalModel.mHeroCollection[0] as GeneralsItemValue)).hero.new_star).ToString();
-        mLblIntelligenceUp.text = "+" + arr[0].ToString();
+        mLblIntelligenceUp.text = "+" + bonuses[0].ToString();
 
         // isFirst is true when the view opens and after a head click, so those redraws show the
         // bonus without animation. It is cleared below, so the next refresh, such as after using
@@ -501,17 +501,17 @@ public class GeneralsCultureController : Script
         if (!isFirst && mModel.mCurUseCulture.itemId != 0)
         {
             XmlEquip mXmlEquip = XmlModel.Get<XmlEquip>(mModel.mCurUseCulture.itemId);
-            string[] str = mXmlEquip.contains_content.Split('_');
-            switch (str[1])
+            string[] addData = mXmlEquip.contains_content.Split('_');
+            switch (addData[1])
             {
                 case "2":
-                    LabelAnimation(mLblCommanderUp, arr[1], "+");
+                    LabelAnimation(mLblCommanderUp, bonuses[1], "+");
                     break;
                 case "3":
-                    LabelAnimation(mLblStrengthUp, arr[2], "+");
+                    LabelAnimation(mLblStrengthUp, bonuses[2], "+");
                     break;
                 case "1":
-                    LabelAnimation(mLblIntelligenceUp, arr[0], "+");
+                    LabelAnimation(mLblIntelligenceUp, bonuses[0], "+");
                     break;
             }
         }

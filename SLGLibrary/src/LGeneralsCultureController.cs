@@ -213,14 +213,14 @@ namespace SLGLibrary
 
 		private List<HeroMedicamentValue> changeData(HeroMedicamentValue[] mData)
 		{
-			List<HeroMedicamentValue> e = new List<HeroMedicamentValue>();
+			List<HeroMedicamentValue> list = new List<HeroMedicamentValue>();
 
 			for(int i = 0;i < mData.Length;i++)   
 			{
-				e.Add(mData[i]);
+				list.Add(mData[i]);
 			}
 
-			return e;
+			return list;
 		}
 
 		//更新 装备药剂列表
@@ -361,23 +361,23 @@ namespace SLGLibrary
 				else
 				{
 					mButtons[i].isEnabled = false;
-					string str = "";
+					string tierName = "";
 					switch( i )   //i是0.1.2.3   num是1.2.3.4
 					{
 					case 0:
-						str = "C";
+						tierName = "C";
 						break;
 					case 1:
-						str = "B";
+						tierName = "B";
 						break;
 					case 2:
-						str = "A";
+						tierName = "A";
 						break;
 					case 3:
-						str = "S";
+						tierName = "S";
 						break;
 					}
-					UnityHelper.GetLabel(mButtons[i].gameObject, "show").text = string.Format(XmlModel.GetLanguage("generalsHeroPopu_open"), str);
+					UnityHelper.GetLabel(mButtons[i].gameObject, "show").text = string.Format(XmlModel.GetLanguage("generalsHeroPopu_open"), tierName);
 					UnityHelper.GetSprite(mButtons[i].gameObject, "Sprite").gameObject.SetActive(false);
 				}
 			}
@@ -516,7 +516,7 @@ namespace SLGLibrary
 		{
 			XmlHero mData = XmlModel.Get("XmlHero",id) as XmlHero;
 
-			int[] num = new int[]{0, 0, 0};
+			int[] bonuses = new int[]{0, 0, 0};
 
 			if(!mItemListContent.DataProvider.Equals(null))
 			{
@@ -531,13 +531,13 @@ namespace SLGLibrary
 						switch( addData[1] )
 						{
 						case "1":
-							num[0] += int.Parse(addData[2]);
+							bonuses[0] += int.Parse(addData[2]);
 							break;
 						case "2":
-							num[1] += int.Parse(addData[2]);
+							bonuses[1] += int.Parse(addData[2]);
 							break;
 						case "3":
-							num[2] += int.Parse(addData[2]);
+							bonuses[2] += int.Parse(addData[2]);
 							break;
 						}
 					}
@@ -549,13 +549,13 @@ namespace SLGLibrary
 			mLblCommanderNum.text = SLGMath.Total(mData.commander, (mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero).hero.quality_id,0,(mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero).hero.star).ToString();
 			// Bonus type 2 is shown on the commander row, type 3 on strength and type 1 on
 			// intelligence; the animation in the isFirst block uses the same mapping.
-			mLblCommanderUp.text = "+" + num[1].ToString();
+			mLblCommanderUp.text = "+" + bonuses[1].ToString();
 			
 			mLblStrengthNum.text = SLGMath.Total(mData.strength, (mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero).hero.quality_id,0,(mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero).hero.star).ToString();
-			mLblStrengthUp.text = "+" + num[2].ToString();
+			mLblStrengthUp.text = "+" + bonuses[2].ToString();
 			
 			mLblIntelligenceNum.text = SLGMath.Total(mData.intelligence, (mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero).hero.quality_id,0,(mGlobalModel.selectHero == null ? mGlobalModel.mHeroCollection[0] as GeneralsItemValue : mGlobalModel.selectHero).hero.star).ToString();
-			mLblIntelligenceUp.text = "+" + num[0].ToString();
+			mLblIntelligenceUp.text = "+" + bonuses[0].ToString();
 
 			// The bonus animation is skipped on the first refresh after opening or switching
 			// heroes, so only a potion change animates; isFirst is then cleared.
@@ -569,13 +569,13 @@ namespace SLGLibrary
 					switch(arrayC[1])
 					{
 					case "2":
-						LabelAnimation(mLblCommanderUp, num[1], "+");
+						LabelAnimation(mLblCommanderUp, bonuses[1], "+");
 						break;
 					case "3":
-						LabelAnimation(mLblStrengthUp, num[2], "+");
+						LabelAnimation(mLblStrengthUp, bonuses[2], "+");
 						break;
 					case "1":
-						LabelAnimation(mLblIntelligenceUp, num[0], "+");
+						LabelAnimation(mLblIntelligenceUp, bonuses[0], "+");
 						break;
 					}
 				}
