@@ -60,8 +60,8 @@ namespace SLGLibrary
 
             mBtnTraningUp = UnityHelper.GetButton(transform, "Btn_Up");
             EventDelegate.Add(mBtnTraningUp.onClick, ClickUpTranning);
-            string text = "#A# " + mCityModel.campLevel;
-            UnityHelper.GetLabel(mBtnTraningUp, "Label").text = text;
+            string level = "#A# " + mCityModel.campLevel;
+            UnityHelper.GetLabel(mBtnTraningUp, "Label").text = level;
             UnityHelper.GetLabel(mBtnTraningUp, "Label").GetComponent<UIAddSpriteAtLabel>().Refresh();
             UnityHelper.GetLabel(mBtnTraningUp, "Traning").text = XmlModel.GetLanguage("city_traning");
 
@@ -114,11 +114,11 @@ namespace SLGLibrary
         /// </summary>
         protected void ShowLabel(string text, Color color)
         {
-            GameObject obj = GameObject.Instantiate(mLabelPrefab) as GameObject;
-            obj.transform.parent = mTextPanel.transform;
-            obj.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
-            obj.transform.localPosition = Vector3.one;
-            UIBattleLabel label = obj.GetComponent<UIBattleLabel>();
+            GameObject l_go = GameObject.Instantiate(mLabelPrefab) as GameObject;
+            l_go.transform.parent = mTextPanel.transform;
+            l_go.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
+            l_go.transform.localPosition = Vector3.one;
+            UIBattleLabel label = l_go.GetComponent<UIBattleLabel>();
             label.label.color = color;
             label.label.text = text;
             label.StartTween(1f, 1f);
@@ -283,25 +283,25 @@ namespace SLGLibrary
         {
             // Level stays 0 if the hero is not found, so the level gain reported below is then the
             // whole new level.
-            int level = 0;
+            int oldLevel = 0;
             for (int i = 0; i < mGlobalModel.Heros.Count; i++)
             {
                 if (mGlobalModel.Heros[i].hero_id == heroId)
                 {
-                    level = mGlobalModel.Heros[i].level;
+                    oldLevel = mGlobalModel.Heros[i].level;
                     mGlobalModel.Heros[i].level = heroValue.level;
                     mGlobalModel.Heros[i].exp = heroValue.exp;
                 }
             }
             // Level difference between before and after training, e.g. a hero going from level 4
             // to 6 gives 2.
-            mModel.TraningHeroUpLevel = heroValue.level - level;
+            mModel.TraningHeroUpLevel = heroValue.level - oldLevel;
             mLblGoldNum.text = mGlobalModel.User.gold.ToString();
             mLblSliver.text = mGlobalModel.User.silver.ToString();
 
             // The experience popup shows the silver field of the result value.
-            string text = "EXP +" + heroValue.silver;
-            ShowLabel(text, ColorConfig.Green);
+            string getExp = "EXP +" + heroValue.silver;
+            ShowLabel(getExp, ColorConfig.Green);
             AudioManager.PlaySound("get_army");
         }
 
@@ -569,8 +569,8 @@ namespace SLGLibrary
         /// </summary>
         private void TraningUPCallBack(object data)
         {
-            string text = "#A# " + mCityModel.campLevel;
-            UnityHelper.GetLabel(mBtnTraningUp, "Label").text = text;
+            string level = "#A# " + mCityModel.campLevel;
+            UnityHelper.GetLabel(mBtnTraningUp, "Label").text = level;
             UnityHelper.GetLabel(mBtnTraningUp, "Label").GetComponent<UIAddSpriteAtLabel>().Refresh();
             UpStarBack(null);
         }
