@@ -704,9 +704,9 @@ public class GeneralsFormationController : Script
             result.Add(xmlFate.name, 1);
         }
 
-        foreach (string str in result.Keys)
+        foreach (string fateName in result.Keys)
         {
-            names = names + str + " ";
+            names = names + fateName + " ";
         }
         return names;
     }
@@ -714,14 +714,14 @@ public class GeneralsFormationController : Script
     /// <summary>
     /// 显示军师组合
     /// </summary>
-    private ListCollection SetJunShiZuhe(List<string> str)
+    private ListCollection SetJunShiZuhe(List<string> fateIds)
     {
         ListCollection result = new ListCollection();
         List<GeneralsJunShiZuheData> list = new List<GeneralsJunShiZuheData>();
-        for (int i = 0; i < str.Count; i++)
+        for (int i = 0; i < fateIds.Count; i++)
         {
             GeneralsJunShiZuheData data = new GeneralsJunShiZuheData();
-            XmlFate xmlFate = XmlModel.Get<XmlFate>(str[i]);
+            XmlFate xmlFate = XmlModel.Get<XmlFate>(fateIds[i]);
             string[] Heros = xmlFate.condition.Split('|');
             List<string> strs = new List<string>(Heros);
             HeroValue value = new HeroValue();

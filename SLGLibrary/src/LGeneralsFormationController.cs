@@ -225,16 +225,16 @@ namespace SLGLibrary
      
             // Heroes no longer placed are collected first and removed afterwards, because removing
             // from mAllIsOnHeroList while indexing it would skip entries.
-            var item = new List<GeneralsItemValue>();
+            var removeList = new List<GeneralsItemValue>();
             for (int i = 0; i < mGlobalModel.mAllIsOnHeroList.Count; i++)
             {
                 if (!mGlobalModel.mAllIsOnHeroList[i].isOn)
                 {
-                    item.Add(mGlobalModel.mAllIsOnHeroList[i]);
+                    removeList.Add(mGlobalModel.mAllIsOnHeroList[i]);
                 }
             }
 
-            foreach (GeneralsItemValue value in item)
+            foreach (GeneralsItemValue value in removeList)
             {
                 mGlobalModel.mAllIsOnHeroList.Remove(value);
             }
@@ -401,16 +401,16 @@ namespace SLGLibrary
                     XmlFate xmlFate2 = XmlModel.Get("XmlFate", xmlHero.group_2_id) as XmlFate;
                     // A condition is a '|' separated list of hero ids, and every id must parse as
                     // an int or int.Parse throws.
-                    string[] str1 = xmlFate1.condition.Split('|');
-                    string[] str2 = xmlFate2.condition.Split('|');
+                    string[] Heros1 = xmlFate1.condition.Split('|');
+                    string[] Heros2 = xmlFate2.condition.Split('|');
                     allZuHe.Add(xmlHero.group_1_id.ToString());
                     allZuHe.Add(xmlHero.group_2_id.ToString());
                     int num = 0;
-                    for (int j = 0; j < str1.Length; j++)
+                    for (int j = 0; j < Heros1.Length; j++)
                     {
                         for (int k = 0; k < mCurFormAllHero.Count; k++)
                         {
-                            if (int.Parse(str1[j]) == mCurFormAllHero[k])
+                            if (int.Parse(Heros1[j]) == mCurFormAllHero[k])
                             {
                                 num = num + 1;
                                 break;
@@ -419,23 +419,23 @@ namespace SLGLibrary
                     }
                     // The inner break counts each condition id at most once, so num equals the
                     // length only when all of them are present.
-                    if (num == str1.Length)
+                    if (num == Heros1.Length)
                     {
                         zuhe.Add(xmlHero.group_1_id.ToString());
                     }
                     num = 0;
-                    for (int j = 0; j < str2.Length; j++)
+                    for (int j = 0; j < Heros2.Length; j++)
                     {
                         for (int k = 0; k < mCurFormAllHero.Count; k++)
                         {
-                            if (int.Parse(str2[j]) == mCurFormAllHero[k])
+                            if (int.Parse(Heros2[j]) == mCurFormAllHero[k])
                             {
                                 num = num + 1;
                                 break;
                             }
                         }
                     }
-                    if (num == str2.Length)
+                    if (num == Heros2.Length)
                     {
                         zuhe.Add(xmlHero.group_2_id.ToString());
                     }
@@ -455,31 +455,31 @@ namespace SLGLibrary
 
                 fateId1 = new List<int>();
                 fateId2 = new List<int>();
-                string[] str1 = xmlFate1.condition.Split('|');
-                string[] str2 = xmlFate2.condition.Split('|');
+                string[] Heros1 = xmlFate1.condition.Split('|');
+                string[] Heros2 = xmlFate2.condition.Split('|');
                 // With more than one id, index 0 is skipped, so the rows list the other partners.
                 // With a single id, that id is shown itself.
-                if (str1.Length > 1)
+                if (Heros1.Length > 1)
                 {
-                    for (int i = 1; i < str1.Length; i++)
+                    for (int i = 1; i < Heros1.Length; i++)
                     {
-                        fateId1.Add(int.Parse(str1[i]));
+                        fateId1.Add(int.Parse(Heros1[i]));
                     }
                 }
                 else
                 {
-                    fateId1.Add(int.Parse(str1[0]));
+                    fateId1.Add(int.Parse(Heros1[0]));
                 }
-                if (str2.Length > 1)
+                if (Heros2.Length > 1)
                 {
-                    for (int i = 1; i < str2.Length; i++)
+                    for (int i = 1; i < Heros2.Length; i++)
                     {
-                        fateId2.Add(int.Parse(str2[i]));
+                        fateId2.Add(int.Parse(Heros2[i]));
                     }
                 }
                 else
                 {
-                    fateId2.Add(int.Parse(str2[0]));
+                    fateId2.Add(int.Parse(Heros2[0]));
                 }
                 mLblFateName1.text = xmlFate1.name;
                 mLblFateName2.text = xmlFate2.name;
@@ -488,10 +488,10 @@ namespace SLGLibrary
 
                 // Combos whose heroes are all placed or are advisors show at full alpha, and any
                 // others show at half.
-                mLblFateName1.alpha = HasLight(str1) == true ? 1f : 0.5f; 
-                mLblFateName2.alpha = HasLight(str2) == true ? 1f : 0.5f; 
-                mLblFateDesc1.alpha = HasLight(str1) == true ? 1f : 0.5f; 
-                mLblFateDesc2.alpha = HasLight(str2) == true ? 1f : 0.5f; 
+                mLblFateName1.alpha = HasLight(Heros1) == true ? 1f : 0.5f; 
+                mLblFateName2.alpha = HasLight(Heros2) == true ? 1f : 0.5f; 
+                mLblFateDesc1.alpha = HasLight(Heros1) == true ? 1f : 0.5f; 
+                mLblFateDesc2.alpha = HasLight(Heros2) == true ? 1f : 0.5f; 
 
                 for (int i = 0; i < mFateHeros1.Length; i++)
                 {
@@ -661,12 +661,12 @@ namespace SLGLibrary
         private void SetZuHe()
         {
             mLblHave.text = "";
-            List<string> str = new List<string>();
-            str = ZuheSkill();
-            if (str.Count > 0)
+            List<string> zuhe = new List<string>();
+            zuhe = ZuheSkill();
+            if (zuhe.Count > 0)
             {
                 mLblJIHUO.gameObject.SetActive(true);
-                mLblHave.text = deleteSame(str);
+                mLblHave.text = deleteSame(zuhe);
             }
             else
             {
@@ -677,7 +677,7 @@ namespace SLGLibrary
         //删除相同的组合技名字
         private string deleteSame(List<string> list)
         {
-            string str = "";
+            string names = "";
             Dictionary<string, int> dic = new Dictionary<string, int>();
             for (int i = 0; i < list.Count; i++)
             {
@@ -687,24 +687,24 @@ namespace SLGLibrary
                     dic.Add(fate.name,1);
                 }
             }
-            foreach (string st in dic.Keys)
+            foreach (string fateName in dic.Keys)
             {
-                str =str+ st+" ";
+                names =names+ fateName+" ";
             }
-            return str;
+            return names;
         }
 
         //提供选择
-        private ListCollection SetJunShiZuhe(List<string> str)
+        private ListCollection SetJunShiZuhe(List<string> fateIds)
         {
             ListCollection zuhe = new ListCollection();
             List<GeneralsJunShiZuheData> tempList = new List<GeneralsJunShiZuheData>();
-            for (int i = 0; i < str.Count; i++)
+            for (int i = 0; i < fateIds.Count; i++)
             {
                 GeneralsJunShiZuheData value = new GeneralsJunShiZuheData();
-                XmlFate fate = XmlModel.Get("XmlFate", str[i]) as XmlFate;
+                XmlFate fate = XmlModel.Get("XmlFate", fateIds[i]) as XmlFate;
                 string[] strZuHe = fate.condition.Split('|');
-                List<string> s = new List<string>(strZuHe);
+                List<string> strs = new List<string>(strZuHe);
                 HeroValue herov =new HeroValue();
                 // The shown partner follows the same rule as SetJunFate: index 1 when there are
                 // several ids, otherwise the only one.
@@ -720,7 +720,7 @@ namespace SLGLibrary
                 itemV.hero = herov;
                 value.heroValue = itemV;
                 value.zuhe = fate.name;
-                value.isLight = s.Contains(mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero.hero_id.ToString() : mGlobalModel.selectHero.hero.hero_id.ToString());
+                value.isLight = strs.Contains(mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero.hero_id.ToString() : mGlobalModel.selectHero.hero.hero_id.ToString());
                 if (value.isLight == true)
                 {
                     zuhe.Add(value);
@@ -788,13 +788,13 @@ namespace SLGLibrary
             }
             // Open cells are numbered 1, 2, 3 and so on in grid order, skipping locked ones. This
             // assumes nine number sprites.
-            int num = 1;
+            int number = 1;
             for (int i = 0; i < 9; i++)
             {
                 if (mAllNums[i].gameObject.activeSelf)
                 {
-                    mAllNums[i].spriteName = num.ToString();
-                    num++;
+                    mAllNums[i].spriteName = number.ToString();
+                    number++;
                 }
             }
         }
@@ -943,10 +943,10 @@ namespace SLGLibrary
             {
                 if (mGlobalModel.setAllPower() != int.Parse(lblAllPower.text))
                 {
-                    string value = XmlModel.GetLanguage("town_zhanBg") + " ";
+                    string battleNum = XmlModel.GetLanguage("town_zhanBg") + " ";
                     // The delta is taken against the label text, so the label must hold a plain
                     // integer; for example, 1200 to 1350 shows "+150".
-                    UIBattleLabel.Show(value + ((mGlobalModel.setAllPower() - int.Parse(lblAllPower.text)) > 0 ? "+" : "") + (mGlobalModel.setAllPower() - int.Parse(lblAllPower.text)), Color.green, mHeadsPanel.transform, new Vector3(mHeadsPanel.transform.InverseTransformPoint(this.transform.position).x, mHeadsPanel.transform.InverseTransformPoint(this.transform.position).y - 100, 0));
+                    UIBattleLabel.Show(battleNum + ((mGlobalModel.setAllPower() - int.Parse(lblAllPower.text)) > 0 ? "+" : "") + (mGlobalModel.setAllPower() - int.Parse(lblAllPower.text)), Color.green, mHeadsPanel.transform, new Vector3(mHeadsPanel.transform.InverseTransformPoint(this.transform.position).x, mHeadsPanel.transform.InverseTransformPoint(this.transform.position).y - 100, 0));
                     // Pops the label to twice its size, then eases back over 0.7 seconds while the
                     // number counts up.
                     TweenScale tweenScale = TweenScale.Begin(lblAllPower.gameObject, 0.3f, new Vector3(2f, 2f, 2f));
