@@ -396,12 +396,12 @@ public class GeneralsEquipmentController : Script
             XmlSkill xmlSkill = XmlModel.Get<XmlSkill>(selectedValue.hero.skill_id);//战法技能
             //特殊作用
             int specialTalentNum = mGlobalModel.SpecailTalentNum(selectedValue);
-            float[] arr = GeneralsRunesController.HeroRunesAttributeAdd(selectedValue.hero.hero_id);
+            float[] attribute = GeneralsRunesController.HeroRunesAttributeAdd(selectedValue.hero.hero_id);
 
             mLblZhan.text = MathSLG.Power(mGlobalModel.GetAllDataTypeNum(selectedValue.hero),
                 xml.att_typeid, xmlSkill.quality_lv, selectedValue.hero.skill_lv,
                 string.Empty == selectedValue.hero.talent_id_arr ? 0 : talentList.Length, 
-                specialTalentNum, arr[9]).ToString();
+                specialTalentNum, attribute[9]).ToString();
             // This baseline is what UpdateZhan subtracts from when it shows the "+N" power change.
             mAllZhan = mGlobalModel.setAllPower();
         }
@@ -1061,10 +1061,10 @@ public class GeneralsEquipmentController : Script
             XmlSkill xmlSkill = XmlModel.Get<XmlSkill>(clickHero.hero.skill_id);
             //特殊作用
             int specialTalentNum = mGlobalModel.SpecailTalentNum(clickHero);
-            float[] arr = GeneralsRunesController.HeroRunesAttributeAdd(clickHero.hero.hero_id);
+            float[] attribute = GeneralsRunesController.HeroRunesAttributeAdd(clickHero.hero.hero_id);
             mLblZhan.text = MathSLG.Power(mGlobalModel.GetAllDataTypeNum(clickHero.hero),
                 xml.att_typeid, xmlSkill.quality_lv, clickHero.hero.skill_lv, string.Empty == (clickHero.hero.talent_id_arr) ? 0
-                : talentList.Length, specialTalentNum, arr[9]).ToString();
+                : talentList.Length, specialTalentNum, attribute[9]).ToString();
             //新手期红点提示
             SetFlag(clickHero);
             RemoveAllItemFlag();

@@ -522,14 +522,14 @@ namespace SLGLibrary
                 mLblPower.text = (SLGMath.Total(hero.strength, newData.hero.quality_id, 0, newData.hero.star) + mm[1]).ToString();
                 mLblCounsel.text = (SLGMath.Total(hero.intelligence, newData.hero.quality_id, 0, newData.hero.star) + mm[2]).ToString();
                 mLblSub.text = hero.arms;
-                var arr = newData.hero.talent_id_arr.Split('_');
+                var talentList = newData.hero.talent_id_arr.Split('_');
                 XmlSkill xmlSkill = XmlModel.Get("XmlSkill", newData.hero.skill_id) as XmlSkill;
-                int num = mGlobalModel.SpecailTalentNum(newData);
-                float[] array = GeneralsRunesController.HeroRunesAttributeAdd(newData.hero.hero_id);
+                int specialTalentNum = mGlobalModel.SpecailTalentNum(newData);
+                float[] attribute = GeneralsRunesController.HeroRunesAttributeAdd(newData.hero.hero_id);
                 // The talent count is 0 for an empty talent string, because Split on "" still
-                // returns one element. Example: "3_7" counts as 2 talents. array[9] is the rune
+                // returns one element. Example: "3_7" counts as 2 talents. attribute[9] is the rune
                 // bonus passed to the power formula.
-                mLblZhan.text = MathSLG.Power(mGlobalModel.GetAllDataTypeNum(newData.hero), hero.att_typeid, xmlSkill.quality_lv, newData.hero.skill_lv, newData.hero.talent_id_arr == "" ? 0 : arr.Length, num, array[9]).ToString();
+                mLblZhan.text = MathSLG.Power(mGlobalModel.GetAllDataTypeNum(newData.hero), hero.att_typeid, xmlSkill.quality_lv, newData.hero.skill_lv, newData.hero.talent_id_arr == "" ? 0 : talentList.Length, specialTalentNum, attribute[9]).ToString();
                 mLblAllZhan.text = mGlobalModel.setAllPower().ToString();
 
             }
@@ -649,14 +649,14 @@ namespace SLGLibrary
         {
             XmlHero hero = XmlModel.Get("XmlHero", mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero.hero_id : mGlobalModel.selectHero.hero.hero_id) as XmlHero;
             XmlSkill xmlSkill = XmlModel.Get("XmlSkill", mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero.skill_id : mGlobalModel.selectHero.hero.skill_id) as XmlSkill;
-            int num = mGlobalModel.SpecailTalentNum(mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero);
-            float[] array = GeneralsRunesController.HeroRunesAttributeAdd(mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero.hero_id : mGlobalModel.selectHero.hero.hero_id);
-            var arr = (mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero.talent_id_arr : mGlobalModel.selectHero.hero.talent_id_arr).Split('_');
+            int specialTalentNum = mGlobalModel.SpecailTalentNum(mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero);
+            float[] attribute = GeneralsRunesController.HeroRunesAttributeAdd(mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero.hero_id : mGlobalModel.selectHero.hero.hero_id);
+            var talentList = (mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero.talent_id_arr : mGlobalModel.selectHero.hero.talent_id_arr).Split('_');
             // The power label grows to double size over 0.3 s and then shrinks back over 0.7 s,
             // while the number counts up over 0.5 s.
             TweenScale tween = TweenScale.Begin(mLblZhan.gameObject, 0.3f, new Vector3(2, 2, 2));
             EventDelegate.Add(tween.onFinished, new EventDelegate.Callback(() => { TweenScale.Begin(mLblZhan.gameObject, 0.7f, Vector3.one); }));
-            UITweenNumber.Begin(mLblZhan, Mathf.FloorToInt((float)MathSLG.Power(mGlobalModel.GetAllDataTypeNum(mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero : mGlobalModel.selectHero.hero), hero.att_typeid, xmlSkill.quality_lv, mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero.skill_lv : mGlobalModel.selectHero.hero.skill_lv, (mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.talent_id_arr == "" ? 0 : arr.Length, num, array[9])), 0.5f, "", true);
+            UITweenNumber.Begin(mLblZhan, Mathf.FloorToInt((float)MathSLG.Power(mGlobalModel.GetAllDataTypeNum(mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero : mGlobalModel.selectHero.hero), hero.att_typeid, xmlSkill.quality_lv, mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue).hero.skill_lv : mGlobalModel.selectHero.hero.skill_lv, (mGlobalModel.selectHero == null ? (mGlobalModel.mHeroCollection[0] as GeneralsItemValue) : mGlobalModel.selectHero).hero.talent_id_arr == "" ? 0 : talentList.Length, specialTalentNum, attribute[9])), 0.5f, "", true);
 
             // The old total is parsed from the label, so the label must still hold a plain integer
             // at this point. A label that is mid-tween or empty would make int.Parse throw.
@@ -964,11 +964,11 @@ namespace SLGLibrary
                 mLblPower.text = (SLGMath.Total(hero.strength, value.hero.quality_id, 0, value.hero.star) + mm[1]).ToString();
                 mLblCounsel.text = (SLGMath.Total(hero.intelligence, value.hero.quality_id, 0, value.hero.star) + mm[2]).ToString();
                 mLblSub.text = hero.arms;
-                var arr = value.hero.talent_id_arr.Split('_');
+                var talentList = value.hero.talent_id_arr.Split('_');
                 XmlSkill xmlSkill = XmlModel.Get("XmlSkill", value.hero.skill_id) as XmlSkill;
-                int num = mGlobalModel.SpecailTalentNum(value);
-                float[] array = GeneralsRunesController.HeroRunesAttributeAdd(value.hero.hero_id);
-                mLblZhan.text = MathSLG.Power(mGlobalModel.GetAllDataTypeNum(value.hero), hero.att_typeid, xmlSkill.quality_lv, value.hero.skill_lv, value.hero.talent_id_arr == "" ? 0 : arr.Length, num, array[9]).ToString();
+                int specialTalentNum = mGlobalModel.SpecailTalentNum(value);
+                float[] attribute = GeneralsRunesController.HeroRunesAttributeAdd(value.hero.hero_id);
+                mLblZhan.text = MathSLG.Power(mGlobalModel.GetAllDataTypeNum(value.hero), hero.att_typeid, xmlSkill.quality_lv, value.hero.skill_lv, value.hero.talent_id_arr == "" ? 0 : talentList.Length, specialTalentNum, attribute[9]).ToString();
                 SetFlag(value);
                 RemoveAllItemFlag();
                 SetRedFlag();
