@@ -124,7 +124,7 @@ public class CampEvolveController : Controller
         if (mCurValue != null)
         {
             XmlHero element = XmlModel.Get<XmlHero>(mCurValue.hero.hero_id);
-            string[] array = new string[3];
+            string[] cost = new string[3];
 				if ( mCurValue.hero.status == 0 )
 				{
 					LabelAlert.Show(XmlModel.GetLanguage("camp_resummonTip"), null, 1.5f, 888);
@@ -135,27 +135,27 @@ public class CampEvolveController : Controller
 				}
 				else
 				{
-						string[] array2 = element.starup_cost.Split('|');
-				        string[] array3 = array2[0].Split('_');
-				        string[] array4 = array2[1].Split('_');
+						string[] costs = element.starup_cost.Split('|');
+				        string[] cost1 = costs[0].Split('_');
+				        string[] cost2 = costs[1].Split('_');
 				        // An empty first star field is read as 0, so the second entry is used. For
 				        // example, with "4_2_500|5_1_80" and star 3, the cost is 500 silver.
-				        if (mCurValue.hero.star + 1 == int.Parse((!(array3[0] != string.Empty)) ? "0" : array3[0]))
+				        if (mCurValue.hero.star + 1 == int.Parse((!(cost1[0] != string.Empty)) ? "0" : cost1[0]))
 				        {
-					            array = array3;
+					            cost = cost1;
 				        }
 				        else
 				        {
-					            array = array4;
+					            cost = cost2;
 				        }
 
 				        // An empty amount skips both currency checks and goes straight to the
 				        // summon view.
-				        if (array[1] == "2" && array[2] != string.Empty && GlobalModel.GetUser().silver < int.Parse(array[2]))
+				        if (cost[1] == "2" && cost[2] != string.Empty && GlobalModel.GetUser().silver < int.Parse(cost[2]))
 				        {
 					            BigMapResourceUsePopup.Show(OpenType.Gold, null, 33, 0, 5);
 				        }
-				        else if (array[1] == "1" && array[2] != string.Empty && GlobalModel.GetUser().gold < int.Parse(array[2]))
+				        else if (cost[1] == "1" && cost[2] != string.Empty && GlobalModel.GetUser().gold < int.Parse(cost[2]))
 				        {
 					            Alert.Show(XmlModel.GetLanguage("alchemy_alchemyPopAlertLessDiamond"), null, 3, null, (int detail) =>
 					            {

@@ -68,17 +68,17 @@ public class GloryNumberOneFirstView : UIAutoCommitBehaviour
             // its first entry is shown. Each entry is split on '_' into type, something, amount;
             // for example "2_0_500" shows 500 with the gold icon "G".
             XmlContest contest = XmlModel.Get<XmlContest>(value.mRanking);
-            string[] array = contest.award_1.Split(new char[] { ',' });
-            string[] array2 = array[0].Split(new char[] { '_' });
-            mLblRewardNum[0].text = array2[2];
-            ResourcesIcon(mSprResourcesReward[0], array2[0]);
+            string[] reward = contest.award_1.Split(new char[] { ',' });
+            string[] rewardNum = reward[0].Split(new char[] { '_' });
+            mLblRewardNum[0].text = rewardNum[2];
+            ResourcesIcon(mSprResourcesReward[0], rewardNum[0]);
             // An empty award_2 hides the extra reward block. A non-empty one uses the same '_'
             // format.
             if (!contest.award_2.Equals(string.Empty))
             {
-                array2 = contest.award_2.Split(new char[] { '_' });
-                mLblAdditonalNum.text = array2[2];
-                ResourcesIcon(mSprAdditonalResourcesReward, array2[0]);
+                rewardNum = contest.award_2.Split(new char[] { '_' });
+                mLblAdditonalNum.text = rewardNum[2];
+                ResourcesIcon(mSprAdditonalResourcesReward, rewardNum[0]);
                 mObjAdditonalReward.SetActive(true);
             }
             else
@@ -99,10 +99,10 @@ public class GloryNumberOneFirstView : UIAutoCommitBehaviour
     private void CreateIcon(string str)
     {
         mIcon.gameObject.SetActive(true);
-        string[] s = str.Split(new char[] { ',' });
-        mSprIcon1.spriteName = "1_" + s[0];
-        mSprIcon2.spriteName = "2_" + s[1];
-        mSprIcon3.spriteName = "3_" + s[2];
+        string[] strIcons = str.Split(new char[] { ',' });
+        mSprIcon1.spriteName = "1_" + strIcons[0];
+        mSprIcon2.spriteName = "2_" + strIcons[1];
+        mSprIcon3.spriteName = "3_" + strIcons[2];
     }
     
     /// <summary>
