@@ -93,14 +93,14 @@ public class ShopGemController : Controller
         LblGoldNum.text = GlobalModel.GetUser().gold.ToString();
         // Only a resource push whose payload is a PushResourceValue array is handled; the first
         // "mcard" entry with a positive value rebuilds the rows once and stops.
-        PushResourceValue[] v = data as PushResourceValue[];
-        if (v == null)
+        PushResourceValue[] values = data as PushResourceValue[];
+        if (values == null)
         {
             return;
         }
-        for (int i = 0; i < v.Length; i++)
+        for (int i = 0; i < values.Length; i++)
         {
-            if (v[i].type.Equals("mcard") && v[i].value > 0)
+            if (values[i].type.Equals("mcard") && values[i].value > 0)
             {
                 ArrayList rechargeList = XmlModel.GetAll("XmlRecharge");
                 mEquipmentCollection = new ListCollection();
@@ -320,9 +320,9 @@ public class UIShopGemItemRender : UIItemRenderer
     }
 
     private void time() {
-        int num = mColdTime / 3600;
+        int hours = mColdTime / 3600;
         // Beyond 99 hours a fixed "in progress" text replaces the clock.
-        if (num > 99) {
+        if (hours > 99) {
             mTimer.text = XmlModel.GetLanguage("shop_pay_jinxingzhong");
         } else {
             mTimer.text = TimeHelper.GetStringAllHour(mColdTime);

@@ -338,9 +338,9 @@ public class TrainingConscriptController : MonoBehaviour
     {
         AudioManager.PlaySound("get_army");
         // obj is true when training finished (named soldier) and false when it only started.
-        string text = !((bool)obj) ? XmlModel.GetLanguage("arena_train_start")
+        string msg = !((bool)obj) ? XmlModel.GetLanguage("arena_train_start")
             : string.Format(XmlModel.GetLanguage("arena_train_success"), mDicItemData[mLastOpenSoldier].xml.name);
-        TextAlert.Show(text, ColorConfig.Green, 45, null);
+        TextAlert.Show(msg, ColorConfig.Green, 45, null);
     }
 
     private void ShowDeleteSuccess(object obj)

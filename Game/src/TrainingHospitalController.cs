@@ -445,10 +445,10 @@ public class TrainingHospitalController : MonoBehaviour
 
         float allTime = 0f;
         string [] time = mTreatData.id.Split('|');
-        foreach (string s in time)
+        foreach (string entry in time)
         {
-            string[] t = s.Split(':');
-            allTime += mDicItemData[int.Parse(t[0])].xml.time * int.Parse(t[1]);
+            string[] parts = entry.Split(':');
+            allTime += mDicItemData[int.Parse(parts[0])].xml.time * int.Parse(parts[1]);
         }
 
         // Recomputed from the local table as the summed time plus one second. This value becomes

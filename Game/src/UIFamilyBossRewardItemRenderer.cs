@@ -72,35 +72,35 @@ public class UIFamilyBossRewardItemRenderer : UIItemRenderer
             }
 
             mListCollection.Clear();
-            string[] array;
+            string[] rewardGroups;
             if (familyBossRewardItemValue.type == 2)
             {
-                string text = string.Empty;
+                string rewardText = string.Empty;
                 // g_reward2 is appended only when it is not empty, so "a|b" joined with "" never
                 // leaves a trailing empty entry.
-                text = ((familyBossRewardItemValue.xml.g_reward2 != string.Empty)
+                rewardText = ((familyBossRewardItemValue.xml.g_reward2 != string.Empty)
                     ? familyBossRewardItemValue.xml.g_reward1 + "|" + familyBossRewardItemValue.xml.g_reward2
                     : familyBossRewardItemValue.xml.g_reward1);
-                array = text.Split('|');
+                rewardGroups = rewardText.Split('|');
             }
             else
             {
-                array = familyBossRewardItemValue.xml.p_reward.Split('|');
+                rewardGroups = familyBossRewardItemValue.xml.p_reward.Split('|');
             }
 
-            for (var i = 0; i < array.Length; i++)
+            for (var i = 0; i < rewardGroups.Length; i++)
             {
                 // Each reward is "bid:id:num", several are joined by "," and groups by "|". For
                 // example "1:2:3,4:5:6" gives two rewards. A malformed entry makes int.Parse
                 // throw.
-                string[] array2 = array[i].Split(',');
-                foreach (string text2 in array2)
+                string[] rewards = rewardGroups[i].Split(',');
+                foreach (string reward in rewards)
                 {
-                    string[] array3 = text2.Split(':');
+                    string[] parts = reward.Split(':');
                     var commonRewardValue = new CommonRewardValue();
-                    commonRewardValue.bid = int.Parse(array3[0]);
-                    commonRewardValue.id = int.Parse(array3[1]);
-                    commonRewardValue.num = int.Parse(array3[2]);
+                    commonRewardValue.bid = int.Parse(parts[0]);
+                    commonRewardValue.id = int.Parse(parts[1]);
+                    commonRewardValue.num = int.Parse(parts[2]);
                     mListCollection.Add(commonRewardValue);
                 }
             }

@@ -180,9 +180,9 @@ public class UIMailBigMapDetailItemRenderer : Controller
 
                 mSprHead.spriteName = "h" + mPersonMailInfoValue.userinfo.avatarID.ToString();
 
-                MailBigMapDetailTextItemValue value = new MailBigMapDetailTextItemValue();
-                value.title = XmlModel.GetLanguage("mail_quanbuhibing");
-                value.isTitle = false;
+                MailBigMapDetailTextItemValue totalRow = new MailBigMapDetailTextItemValue();
+                totalRow.title = XmlModel.GetLanguage("mail_quanbuhibing");
+                totalRow.isTitle = false;
 
                 // Total troops. In a king battle this is the sum of maxnum over every player on
                 // the side, for example 500 + 300 = 800. Otherwise it is this player's value
@@ -204,20 +204,20 @@ public class UIMailBigMapDetailItemRenderer : Controller
                             num += v.maxnum;
                         }                        
                     }
-                    value.value = num.ToString();
+                    totalRow.value = num.ToString();
                 }
                 else
                 {
-                    value.value = mPersonMailInfoValue.maxnum.ToString();
+                    totalRow.value = mPersonMailInfoValue.maxnum.ToString();
                 }
-                mListText.Add(value);
+                mListText.Add(totalRow);
 
-                MailBigMapDetailTextItemValue value1 = new MailBigMapDetailTextItemValue();
-                value1.title = XmlModel.GetLanguage("mail_shoushangshibing");
-                value1.isTitle = false;
+                MailBigMapDetailTextItemValue hurtRow = new MailBigMapDetailTextItemValue();
+                hurtRow.title = XmlModel.GetLanguage("mail_shoushangshibing");
+                hurtRow.isTitle = false;
                 // The type field (0, 1 or 2 for total, wounded and dead) is passed on to the text
                 // row renderer, which presumably uses it to style the row.
-                value1.type = 1;
+                hurtRow.type = 1;
                 if (mIsKingBattle)
                 {
                     int num = 0;
@@ -235,18 +235,18 @@ public class UIMailBigMapDetailItemRenderer : Controller
                             num += v.hurtnum;
                         }
                     }
-                    value1.value = num.ToString();
+                    hurtRow.value = num.ToString();
                 }
                 else
                 {
-                    value1.value = mPersonMailInfoValue.hurtnum.ToString();
+                    hurtRow.value = mPersonMailInfoValue.hurtnum.ToString();
                 }
-                mListText.Add(value1);
+                mListText.Add(hurtRow);
 
-                MailBigMapDetailTextItemValue value2 = new MailBigMapDetailTextItemValue();
-                value2.title = XmlModel.GetLanguage("mail_siwangshibing");
-                value2.isTitle = false;
-                value2.type = 2;
+                MailBigMapDetailTextItemValue deadRow = new MailBigMapDetailTextItemValue();
+                deadRow.title = XmlModel.GetLanguage("mail_siwangshibing");
+                deadRow.isTitle = false;
+                deadRow.type = 2;
                 if (mIsKingBattle)
                 {
                     int num = 0;
@@ -264,53 +264,53 @@ public class UIMailBigMapDetailItemRenderer : Controller
                             num += v.deadnum;
                         }
                     }
-                    value2.value = num.ToString();
+                    deadRow.value = num.ToString();
                 }
                 else
                 {
-                    value2.value = mPersonMailInfoValue.deadnum.ToString();
+                    deadRow.value = mPersonMailInfoValue.deadnum.ToString();
                 }
-                mListText.Add(value2);
+                mListText.Add(deadRow);
 
-                MailBigMapDetailTextItemValue value3;
+                MailBigMapDetailTextItemValue titleRow;
                 int index;
                 int j;
                 
                 //王战
                 if (mIsKingBattle)
                 {
-                    value3 = new MailBigMapDetailTextItemValue();
-                    value3.title = XmlModel.GetLanguage("mail_sunshishibingxiangqing");
-                    value3.isTitle = true;
-                    mListText.Add(value3);
+                    titleRow = new MailBigMapDetailTextItemValue();
+                    titleRow.title = XmlModel.GetLanguage("mail_sunshishibingxiangqing");
+                    titleRow.isTitle = true;
+                    mListText.Add(titleRow);
 
                     // Keys are "armytype_level", so the same unit type at the same level from
                     // different players merges into one row.
                     Dictionary<string, int> dictionary = new Dictionary<string, int>();
 
-                    PersonMailInfoValue[] value5 = null;
+                    PersonMailInfoValue[] sideInfos = null;
                     if (battleSide == BattleSide.Attack)
                     {
-                        value5 = mData.akinfo;
+                        sideInfos = mData.akinfo;
                     }else {
-                        value5 = mData.dkinfo;
+                        sideInfos = mData.dkinfo;
                     }                    
 
-                    foreach(PersonMailInfoValue it2 in value5){
-                        for (j = 0; it2.soldier != null && j < it2.soldier.Length; j++)
+                    foreach(PersonMailInfoValue personInfo in sideInfos){
+                        for (j = 0; personInfo.soldier != null && j < personInfo.soldier.Length; j++)
                         {
-                            if (it2.soldier[j].num > 0)
+                            if (personInfo.soldier[j].num > 0)
                             {
                                 // A key seen for the first time gets a new row. A repeat key adds
                                 // its count onto the row whose title matches.
-                                if (dictionary.Count == 0 || !dictionary.ContainsKey(it2.soldier[j].armytype + "_" + it2.soldier[j].level))
+                                if (dictionary.Count == 0 || !dictionary.ContainsKey(personInfo.soldier[j].armytype + "_" + personInfo.soldier[j].level))
                                 {
-                                    MailBigMapDetailTextItemValue value4 = new MailBigMapDetailTextItemValue();
-                                    value4.title = string.Format(XmlModel.GetLanguage("com_lv"), it2.soldier[j].level) + XmlModel.GetLanguage("city_queue_soldier_type_" + it2.soldier[j].armytype) + "：";
-                                    value4.value = it2.soldier[j].num.ToString();
-                                    value4.isTitle = false;
-                                    mListText.Add(value4);
-                                    dictionary.Add(it2.soldier[j].armytype + "_" + it2.soldier[j].level, it2.soldier[j].num);
+                                    MailBigMapDetailTextItemValue soldierRow = new MailBigMapDetailTextItemValue();
+                                    soldierRow.title = string.Format(XmlModel.GetLanguage("com_lv"), personInfo.soldier[j].level) + XmlModel.GetLanguage("city_queue_soldier_type_" + personInfo.soldier[j].armytype) + "：";
+                                    soldierRow.value = personInfo.soldier[j].num.ToString();
+                                    soldierRow.isTitle = false;
+                                    mListText.Add(soldierRow);
+                                    dictionary.Add(personInfo.soldier[j].armytype + "_" + personInfo.soldier[j].level, personInfo.soldier[j].num);
                                 }
                                 else
                                 {
@@ -319,13 +319,13 @@ public class UIMailBigMapDetailItemRenderer : Controller
                                         // The row is found by its formatted title, so the title
                                         // built here must stay the same as the one built at
                                         // creation. The stored value must parse as an int.
-                                        if (mBigMapDetailTextItemValue.title == string.Format(XmlModel.GetLanguage("com_lv"), it2.soldier[j].level) + XmlModel.GetLanguage("city_queue_soldier_type_" + it2.soldier[j].armytype) + "：")
+                                        if (mBigMapDetailTextItemValue.title == string.Format(XmlModel.GetLanguage("com_lv"), personInfo.soldier[j].level) + XmlModel.GetLanguage("city_queue_soldier_type_" + personInfo.soldier[j].armytype) + "：")
                                         {
-                                            mBigMapDetailTextItemValue.value = (int.Parse(mBigMapDetailTextItemValue.value) + it2.soldier[j].num).ToString();
+                                            mBigMapDetailTextItemValue.value = (int.Parse(mBigMapDetailTextItemValue.value) + personInfo.soldier[j].num).ToString();
                                             break;
                                         }
                                     }
-                                    dictionary[it2.soldier[j].armytype + "_" + it2.soldier[j].level] = dictionary[it2.soldier[j].armytype + "_" + it2.soldier[j].level] + it2.soldier[j].num;
+                                    dictionary[personInfo.soldier[j].armytype + "_" + personInfo.soldier[j].level] = dictionary[personInfo.soldier[j].armytype + "_" + personInfo.soldier[j].level] + personInfo.soldier[j].num;
                                 }
                             }
                         }
@@ -335,19 +335,19 @@ public class UIMailBigMapDetailItemRenderer : Controller
                     // soldier data. Only units with a count above zero are listed.
                     if (mPersonMailInfoValue.soldier != null)
                     {
-                        value3 = new MailBigMapDetailTextItemValue();
-                        value3.title = XmlModel.GetLanguage("mail_sunshishibingxiangqing");
-                        value3.isTitle = true;
-                        mListText.Add(value3);
+                        titleRow = new MailBigMapDetailTextItemValue();
+                        titleRow.title = XmlModel.GetLanguage("mail_sunshishibingxiangqing");
+                        titleRow.isTitle = true;
+                        mListText.Add(titleRow);
                         for (index = 0; index < mPersonMailInfoValue.soldier.Length; index++)
                         {
                             if (mPersonMailInfoValue.soldier[index].num > 0)
                             {
-                                MailBigMapDetailTextItemValue value4 = new MailBigMapDetailTextItemValue();
-                                value4.title = string.Format(XmlModel.GetLanguage("com_lv"), mPersonMailInfoValue.soldier[index].level) + XmlModel.GetLanguage("city_queue_soldier_type_" + mPersonMailInfoValue.soldier[index].armytype) + "：";
-                                value4.value = mPersonMailInfoValue.soldier[index].num.ToString();
-                                value4.isTitle = false;
-                                mListText.Add(value4);
+                                MailBigMapDetailTextItemValue soldierRow = new MailBigMapDetailTextItemValue();
+                                soldierRow.title = string.Format(XmlModel.GetLanguage("com_lv"), mPersonMailInfoValue.soldier[index].level) + XmlModel.GetLanguage("city_queue_soldier_type_" + mPersonMailInfoValue.soldier[index].armytype) + "：";
+                                soldierRow.value = mPersonMailInfoValue.soldier[index].num.ToString();
+                                soldierRow.isTitle = false;
+                                mListText.Add(soldierRow);
                             }
                         }
                     }
@@ -389,13 +389,13 @@ public class UIMailBigMapDetailItemRenderer : Controller
         {
             if (mData.type == "1")
             {
-                XmlResources value = XmlModel.Get<XmlResources>(mData.id);
+                XmlResources resources = XmlModel.Get<XmlResources>(mData.id);
                 mLblFamilyName.text = string.Empty;
                 mGoIcon.SetActive(false);
-                mLblName.text = value.soldier;
-                XmlBigMapArmy value1 = XmlModel.Get<XmlBigMapArmy>(value.soldier_id);
-                mLblPower.text = value1.power_num.ToString();
-                mSprHead.spriteName = value1.headphoto;
+                mLblName.text = resources.soldier;
+                XmlBigMapArmy army = XmlModel.Get<XmlBigMapArmy>(resources.soldier_id);
+                mLblPower.text = army.power_num.ToString();
+                mSprHead.spriteName = army.headphoto;
                 mLblLevel.gameObject.SetActive(false);
             }
             else if (mData.type == "2")
@@ -433,14 +433,14 @@ public class UIMailBigMapDetailItemRenderer : Controller
     {
         for (int i = 0; i < mListText.Count; i++)
         {
-            MailBigMapDetailTextItemValue value = mListText[i];
+            MailBigMapDetailTextItemValue row = mListText[i];
             // Only the final row is flagged, so its renderer can draw it differently.
-            value.isLast = i != mListText.Count - 1 ? false : true;
-            GameObject obj = (GameObject)GameObject.Instantiate(mPrefer);
-            obj.transform.parent = mGridText.transform;
-            obj.transform.localScale = Vector3.one;
-            UIMailBigMapDetailTextItemRenderer component = obj.GetComponent<UIMailBigMapDetailTextItemRenderer>();
-            component.Data = value;
+            row.isLast = i != mListText.Count - 1 ? false : true;
+            GameObject go = (GameObject)GameObject.Instantiate(mPrefer);
+            go.transform.parent = mGridText.transform;
+            go.transform.localScale = Vector3.one;
+            UIMailBigMapDetailTextItemRenderer component = go.GetComponent<UIMailBigMapDetailTextItemRenderer>();
+            component.Data = row;
         }
 
         // Makes the grid lay out the newly added children on its next update.

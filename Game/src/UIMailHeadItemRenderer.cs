@@ -481,63 +481,63 @@ public class UIMailHeadItemRenderer : UIItemRenderer
 	/// </summary>
 	string SetAwardText(int id,int num,bool huanhang = false,bool isExtra = false)
 	{
-		string text1 = string.Empty;
-		string name1 = string.Empty;
+		string awardStr = string.Empty;
+		string itemName = string.Empty;
 		if(id>0)
 		{
 			if(id > 42000000)
 			{
-				name1 = XmlModel.Get<XmlHeroPiece>(id).name;
+				itemName = XmlModel.Get<XmlHeroPiece>(id).name;
 			}
 			else if(id > 41000000 )
 			{
-				name1 = XmlModel.Get<XmlBigBoxOpen>(id).box_name;
+				itemName = XmlModel.Get<XmlBigBoxOpen>(id).box_name;
 			}
 			else if(id > 40000000 )
 			{
-				name1 = XmlModel.Get<XmlGuildBox>(id).box_name;
+				itemName = XmlModel.Get<XmlGuildBox>(id).box_name;
 			}
 			else if(id > 37010000 )
 			{
-				name1 = XmlModel.Get<XmlRunesEquip>(id).item_name;
+				itemName = XmlModel.Get<XmlRunesEquip>(id).item_name;
 			}
 			else if(id >= 28000001 )
 			{
-				name1 = XmlModel.Get<XmlHoardReward>(id).hoard_name;
+				itemName = XmlModel.Get<XmlHoardReward>(id).hoard_name;
 			}
 			else if(id > 12010000)
 			{
-				name1 = XmlModel.Get<XmlEquip>(id).item_name;
+				itemName = XmlModel.Get<XmlEquip>(id).item_name;
 			}
 			else if(id > 0)
 			{
-				name1 = XmlModel.Get<XmlEquip>(id).item_name;
+				itemName = XmlModel.Get<XmlEquip>(id).item_name;
 			}
 
 			if(huanhang)
 			{
 				if(isExtra)
 				{
-					text1 = "\n" + XmlModel.GetLanguage("mail_ewaizengsong") + name1 + " x "+num;
+					awardStr = "\n" + XmlModel.GetLanguage("mail_ewaizengsong") + itemName + " x "+num;
 				}
 				else
 				{
-					text1 = "\n" + name1 + " x "+num;
+					awardStr = "\n" + itemName + " x "+num;
 				}
 			}
 			else
 			{
 				if(isExtra)
 				{
-					text1 =" "+XmlModel.GetLanguage("mail_ewaizengsong") + name1 + " x"+num;
+					awardStr =" "+XmlModel.GetLanguage("mail_ewaizengsong") + itemName + " x"+num;
 				}
 				else
 				{
-					text1 = " "+name1 + " x"+num;
+					awardStr = " "+itemName + " x"+num;
 				}
 			}
 		}
-		return text1;
+		return awardStr;
 	}
 	
 

@@ -132,15 +132,15 @@ namespace SLGLibrary
                     itemNum = num;
                     for (int j = 0; j < num; j++)
                     {
-                        string str = (Values[j] as XmlRecharge).cid.ToString();
+                        string key = (Values[j] as XmlRecharge).cid.ToString();
                         // Column j pairs entry j with entry j+num. With an odd count, the last
                         // column has no partner. For example, 7 entries give columns 0..3, and
                         // column 3 pairs with index 7, which does not exist, so it stays single.
                         if ((j + num) != Values.Count)
                         {
-                            str += "_" + (Values[j + num] as XmlRecharge).cid;
+                            key += "_" + (Values[j + num] as XmlRecharge).cid;
                         }
-                        mEquipmentCollection.Add(str);
+                        mEquipmentCollection.Add(key);
                     }
                     mListContent.DataProvider = mEquipmentCollection;
                     break;
@@ -162,12 +162,12 @@ namespace SLGLibrary
                 itemNum = num;
                 for (int i = 0; i < num; i++)
                 {
-                    string str = (Values[i] as XmlRecharge).cid.ToString();
+                    string key = (Values[i] as XmlRecharge).cid.ToString();
                     if ((i + num) != Values.Count)
                     {
-                        str += "_" + (Values[i + num] as XmlRecharge).cid;
+                        key += "_" + (Values[i + num] as XmlRecharge).cid;
                     }
-                    mEquipmentCollection.Add(str);
+                    mEquipmentCollection.Add(key);
                 }
                 mListContent.DataProvider = mEquipmentCollection;
                 // The entry animation is skipped while OnListValidata is about to spring to the
