@@ -357,12 +357,12 @@ public class QuestController : Window {
             string []rewardStr  =info.reward.Split('_');
             // Gains are merged by "type,id" so duplicates add their counts into one popup entry.
             // For example, "1_731_1" and "1_731_2" become "1,731" with count 3.
-            string tempType = rewardStr[0] + "," + rewardStr[1];//1_731_1
-            if (mQuestRewardList.ContainsKey(tempType)) {
-                mQuestRewardList[tempType].mNum = ((int.Parse(mQuestRewardList[tempType].mNum) + int.Parse(rewardStr[2])).ToString());
+            string rewardKey = rewardStr[0] + "," + rewardStr[1];//1_731_1
+            if (mQuestRewardList.ContainsKey(rewardKey)) {
+                mQuestRewardList[rewardKey].mNum = ((int.Parse(mQuestRewardList[rewardKey].mNum) + int.Parse(rewardStr[2])).ToString());
             }
             else {
-                mQuestRewardList.Add(tempType, new QuestRewardInfo(rewardStr[0], rewardStr[1], rewardStr[2]));
+                mQuestRewardList.Add(rewardKey, new QuestRewardInfo(rewardStr[0], rewardStr[1], rewardStr[2]));
             }
 
             //潤屈(崝紐)
@@ -370,15 +370,15 @@ public class QuestController : Window {
 
                 int reNum = int.Parse(rewardStr[2]);
 
-                if (tempType == "13,1") {
+                if (rewardKey == "13,1") {
                     mCampModel.MedalData.copper_medal += reNum;
                 }
 
-                if (tempType == "14,1") {
+                if (rewardKey == "14,1") {
                     mCampModel.MedalData.sliver_medal += reNum;
                 }
 
-                if (tempType == "15,1") {
+                if (rewardKey == "15,1") {
                     mCampModel.MedalData.gold_medal += reNum;
                 }
             }
@@ -659,8 +659,8 @@ public class QuestController : Window {
     /// <returns></returns>
     private string QuestInfoPersonal(GainInfoValue data) {
 
-        string[] str = data.reward.Split('_');
-        int num = int.Parse(str[1]);
+        string[] rewardParts = data.reward.Split('_');
+        int rewardId = int.Parse(rewardParts[1]);
         string info = string.Empty;
 
         XmlProbe xmlProbe = XmlModel.Get("XmlProbe", data.arenaId) as XmlProbe;
@@ -672,7 +672,7 @@ public class QuestController : Window {
 
             // QulityStr is indexed by colour and wrapped with "[-]" to close the colour tag. A
             // reward missing from the current area's table yields an empty line.
-            info = ColorConfig.QulityStr[openRenderInfo.probe_colour] + string.Format(XmlModel.GetLanguage("quest_mLblPersonaInfo"), areaStr, openRenderInfo.name, str[2]) + "[-]\n";
+            info = ColorConfig.QulityStr[openRenderInfo.probe_colour] + string.Format(XmlModel.GetLanguage("quest_mLblPersonaInfo"), areaStr, openRenderInfo.name, rewardParts[2]) + "[-]\n";
         }
         return info;
     }
@@ -686,8 +686,8 @@ public class QuestController : Window {
 
         //rewards:1_283_1 
 
-        string[] str = data.reward.Split('_');
-        int num = int.Parse(str[1]);
+        string[] rewardParts = data.reward.Split('_');
+        int rewardId = int.Parse(rewardParts[1]);
         string info = string.Empty;
         XmlProbe xmlProbe = XmlModel.Get("XmlProbe", data.prob_id) as XmlProbe;
         string areaStr = xmlProbe.probe_name;
@@ -695,7 +695,7 @@ public class QuestController : Window {
         XmlProbeReward openRenderInfo = GetRewardInfo(data.reward);
         if (openRenderInfo != null) {
 
-            info = ColorConfig.QulityStr[openRenderInfo.probe_colour] + string.Format(XmlModel.GetLanguage("quest_mLblPublicInfo"), new object[] { data.nickname, areaStr, openRenderInfo.name, str[2] }) + "[-]\n";
+            info = ColorConfig.QulityStr[openRenderInfo.probe_colour] + string.Format(XmlModel.GetLanguage("quest_mLblPublicInfo"), new object[] { data.nickname, areaStr, openRenderInfo.name, rewardParts[2] }) + "[-]\n";
         }
 
         return info;

@@ -57,14 +57,14 @@ public class SmithyEquipViewController : Controller
         mList.ItemRenderer = AssetManager.LoadAtControls("ItemItemRender");
         mList.EventHandler = OnSelectItem;
 
-        GameObject obj = UnityHelper.GetObject(transform, "View/ButtonView");
-        mBtTidy = UnityHelper.GetButton(obj, "btnTidy");
+        GameObject buttonView = UnityHelper.GetObject(transform, "View/ButtonView");
+        mBtTidy = UnityHelper.GetButton(buttonView, "btnTidy");
         UnityHelper.GetLabel(mBtTidy.gameObject, "Label").text = XmlModel.GetLanguage("generalsHeroPopu_runes_title");
-        mBtSell = UnityHelper.GetButton(obj, "btnSell");
+        mBtSell = UnityHelper.GetButton(buttonView, "btnSell");
         UnityHelper.GetLabel(mBtSell.gameObject, "Label").text = XmlModel.GetLanguage("bag_maichu");
-        mBtGet = UnityHelper.GetButton(obj, "btnGet");
+        mBtGet = UnityHelper.GetButton(buttonView, "btnGet");
         UnityHelper.GetLabel(mBtGet.gameObject, "Label").text = XmlModel.GetLanguage("bag_lingqu");
-        mBtBuy = UnityHelper.GetButton(obj, "btnAdd");
+        mBtBuy = UnityHelper.GetButton(buttonView, "btnAdd");
         UnityHelper.GetLabel(mBtBuy.gameObject, "Label").text = XmlModel.GetLanguage("bag_kuochong");
         EventDelegate.Add(mBtTidy.onClick, OnRunes);
         EventDelegate.Add(mBtSell.onClick, OnSell);

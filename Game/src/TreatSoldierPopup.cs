@@ -296,25 +296,25 @@ public class TreatSoldierPopup: Popup {
 	/// </summary>
 	private void OnChangeSlider(int num) {
 		AudioManager.PlayButtonSound();
-		int tempCnt = mSliderNum + num;
-		if (0 > tempCnt) {
-			tempCnt = 0;
+		int newNum = mSliderNum + num;
+		if (0 > newNum) {
+			newNum = 0;
 		}
-		if (MAX_TREAT_NUM < tempCnt) {
-			tempCnt = MAX_TREAT_NUM;
+		if (MAX_TREAT_NUM < newNum) {
+			newNum = MAX_TREAT_NUM;
 		}
-		mSliderNum = tempCnt;
+		mSliderNum = newNum;
 		// When MAX_TREAT_NUM is 0 the step and sub buttons are disabled, so this division is only
 		// reached with a positive maximum.
-		mTreatSlider.value = (float)tempCnt / (float)MAX_TREAT_NUM;
+		mTreatSlider.value = (float)newNum / (float)MAX_TREAT_NUM;
 	}
 	
 	private void OnSliderChange() {
 		// The stored count changes only when the slider moves at least one whole soldier, or
 		// reaches 0. Small drags keep the count set by the +/- buttons rather than truncating it.
-		float tempCnt = mTreatSlider.value * MAX_TREAT_NUM;
-		if (Math.Abs(tempCnt - (float)mSliderNum) >= DEFAULT_CHANGE || 0f == tempCnt) {
-			mSliderNum = (int)tempCnt;
+		float newNum = mTreatSlider.value * MAX_TREAT_NUM;
+		if (Math.Abs(newNum - (float)mSliderNum) >= DEFAULT_CHANGE || 0f == newNum) {
+			mSliderNum = (int)newNum;
 		}
 		
 		mLbSoldierCost.text = FormatString("arena_cost", (int)(mSliderNum * mSoldierData.xml.military));
@@ -377,8 +377,8 @@ public class TreatSoldierPopup: Popup {
 	}
 	
 	private void OnFastClearCD(object obj) {
-		SFastClearCD tempInfo = (SFastClearCD)obj;
-		mModel.FastSoldierProcess(EArenaType.Hospital, tempInfo.itemID, tempInfo.number, tempInfo.buyFlag);
+		SFastClearCD data = (SFastClearCD)obj;
+		mModel.FastSoldierProcess(EArenaType.Hospital, data.itemID, data.number, data.buyFlag);
 	}
 	
 	private void OnCloseFast(object obj) {

@@ -180,13 +180,13 @@ public class UIFamilyActivityItemRenderer : UIItemRenderer
         else if (data is BattleCityRedPointValue)
         {
             var battleCityRedPointValue = data as BattleCityRedPointValue;
-            var num = 0;
-            var num2 = 0;
+            var joinBattleRedNum = 0;
+            var incomeRedNum = 0;
             for (var i = 0; i < battleCityRedPointValue.List_vo.Red_joinBattle.Length; i++)
             {
                 if (battleCityRedPointValue.List_vo.Red_joinBattle[i].Red != 0)
                 {
-                    num++;
+                    joinBattleRedNum++;
                 }
             }
 
@@ -194,13 +194,13 @@ public class UIFamilyActivityItemRenderer : UIItemRenderer
             {
                 if (battleCityRedPointValue.List_vo.Red_income[j].Red != 0)
                 {
-                    num2++;
+                    incomeRedNum++;
                 }
             }
 
             // The dot shows if any join-battle or income entry has a non-zero Red value. Both
             // arrays must be non-null.
-            if (num > 0 || num2 > 0)
+            if (joinBattleRedNum > 0 || incomeRedNum > 0)
             {
                 mSprPoint.gameObject.SetActive(true);
             }

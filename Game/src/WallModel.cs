@@ -186,12 +186,12 @@ public class WallModel : Model
 				{
 					string[] soldiersitem = soldiers[i].Split(new char[]{':'});
 
-					WallSoldierVO temvo = new WallSoldierVO();
+					WallSoldierVO soldierVo = new WallSoldierVO();
 					
-					temvo.sid = int.Parse(soldiersitem[0]);
-					temvo.num = int.Parse(soldiersitem[1]);
+					soldierVo.sid = int.Parse(soldiersitem[0]);
+					soldierVo.num = int.Parse(soldiersitem[1]);
 					
-					tempSoliderVo[i] = temvo;
+					tempSoliderVo[i] = soldierVo;
 				}
 			}
 

@@ -125,15 +125,15 @@ namespace SLGLibrary{
 			if(mBuildData!=null){
 				// Removes the effect rows from the last refresh before new Data is assigned. Each
 				// list is destroyed over its own index range.
-				var array = UnityHelper.GetObject(mNowInfo.gameObject,"Effer").gameObject.GetComponentsInChildren<TownItemRender>(true);
-				var array2 = UnityHelper.GetObject(mFutureInfo.gameObject,"Effer").gameObject.GetComponentsInChildren<TownItemRender>(true);
-				if(array.Length>0){
-					for (int i = 0; i < array.Length; i++) {
-						UnityEngine.Object.Destroy(array[i].gameObject);
+				var nowItems = UnityHelper.GetObject(mNowInfo.gameObject,"Effer").gameObject.GetComponentsInChildren<TownItemRender>(true);
+				var futureItems = UnityHelper.GetObject(mFutureInfo.gameObject,"Effer").gameObject.GetComponentsInChildren<TownItemRender>(true);
+				if(nowItems.Length>0){
+					for (int i = 0; i < nowItems.Length; i++) {
+						UnityEngine.Object.Destroy(nowItems[i].gameObject);
 					}
 				}
-				for (int i = 0; i < array2.Length; i++) {
-					UnityEngine.Object.Destroy(array2[i].gameObject);
+				for (int i = 0; i < futureItems.Length; i++) {
+					UnityEngine.Object.Destroy(futureItems[i].gameObject);
 				}
 				// The cooldown view is hidden first. It comes back only if coldlist has an entry
 				// whose qid equals this building's bid.

@@ -126,16 +126,16 @@ namespace SLGLibrary
 			AudioManager.PlayButtonSound();
 			// Builds the badge string in the same "top,middle,bottom" form as mMain.iconNum, such
 			// as "3,7,12", so the equality check below can tell when nothing was changed.
-			string str = this.iconTop.index.ToString() + "," + this.iconMiddle.index.ToString();
-			str = str + "," + this.iconBottom.index.ToString();
+			string changeIcon = this.iconTop.index.ToString() + "," + this.iconMiddle.index.ToString();
+			changeIcon = changeIcon + "," + this.iconBottom.index.ToString();
 			// If the selection is unchanged, the popup closes without sending a request. Otherwise
 			// no close happens here, and the popup stays open after the request.
-			if (str == this.mMain.iconNum)
+			if (changeIcon == this.mMain.iconNum)
 			{
 				this.Close();
 				return;
 			}
-			( ModelManager.GetModel<FamilyModel>() ).RequestFamilyBadge(str);
+			( ModelManager.GetModel<FamilyModel>() ).RequestFamilyBadge(changeIcon);
 		}
 		
 		private void OnClickClose()
@@ -153,108 +153,108 @@ namespace SLGLibrary
 		{
 			if (this.mMain.iconNum != "")
 			{
-				string[] array = this.mMain.iconNum.Split(new char[]
+				string[] iconNumArr = this.mMain.iconNum.Split(new char[]
 				{
 					','
 				});
 				// Sprite names are the part position, an underscore, then the part number, such as
 				// "1_5". OnChangeIcon builds them the same way.
-				this.SprTop.spriteName = "1_" + array[0];
-				this.SprMiddle.spriteName = "2_" + array[1];
-				this.SprBottom.spriteName = "3_" + array[2];
+				this.SprTop.spriteName = "1_" + iconNumArr[0];
+				this.SprMiddle.spriteName = "2_" + iconNumArr[1];
+				this.SprBottom.spriteName = "3_" + iconNumArr[2];
 				// The denominators match the loop bounds below: 36 top parts, 12 middle parts and
 				// 22 bottom parts, each numbered from 1.
-				this.mLblIconNum1.text = array[0] + "/36";
-				this.mLblIconNum2.text = array[1] + "/12";
-				this.mLblIconNum3.text = array[2] + "/22";
+				this.mLblIconNum1.text = iconNumArr[0] + "/36";
+				this.mLblIconNum2.text = iconNumArr[1] + "/12";
+				this.mLblIconNum3.text = iconNumArr[2] + "/22";
 				// The current part is added first so it heads the list. The next loop adds the
 				// remaining parts in ascending order and skips it, so each part appears exactly
 				// once.
 				for (int i = 1; i < 37; i++)
 				{
-					if (i == int.Parse(array[0]))
+					if (i == int.Parse(iconNumArr[0]))
 					{
 						FamilyIconData iconData = new FamilyIconData();
 						iconData.pos = 1;
-						iconData.index = int.Parse(array[0]);
+						iconData.index = int.Parse(iconNumArr[0]);
 						iconData.isSelected = true;
 						this.iconTop = iconData;
 						this.listTop.DataProvider.Add(iconData);
 					}
 				}
-				for (int j = 1; j < 37; j++)
+				for (int i = 1; i < 37; i++)
 				{
-					if (j != int.Parse(array[0]))
+					if (i != int.Parse(iconNumArr[0]))
 					{
-						FamilyIconData iconData2 = new FamilyIconData();
-						iconData2.pos = 1;
-						iconData2.index = j;
-						this.listTop.DataProvider.Add(iconData2);
+						FamilyIconData iconData = new FamilyIconData();
+						iconData.pos = 1;
+						iconData.index = i;
+						this.listTop.DataProvider.Add(iconData);
 					}
 				}
-				for (int k = 1; k < 13; k++)
+				for (int i = 1; i < 13; i++)
 				{
-					if (k == int.Parse(array[1]))
+					if (i == int.Parse(iconNumArr[1]))
 					{
-						FamilyIconData iconData3 = new FamilyIconData();
-						iconData3.pos = 2;
-						iconData3.index = int.Parse(array[1]);
-						iconData3.isSelected = true;
-						this.iconMiddle = iconData3;
-						this.listMiddle.DataProvider.Add(iconData3);
+						FamilyIconData iconData = new FamilyIconData();
+						iconData.pos = 2;
+						iconData.index = int.Parse(iconNumArr[1]);
+						iconData.isSelected = true;
+						this.iconMiddle = iconData;
+						this.listMiddle.DataProvider.Add(iconData);
 					}
 				}
-				for (int l = 1; l < 13; l++)
+				for (int i = 1; i < 13; i++)
 				{
-					if (l != int.Parse(array[1]))
+					if (i != int.Parse(iconNumArr[1]))
 					{
-						FamilyIconData iconData4 = new FamilyIconData();
-						iconData4.pos = 2;
-						iconData4.index = l;
-						this.listMiddle.DataProvider.Add(iconData4);
+						FamilyIconData iconData = new FamilyIconData();
+						iconData.pos = 2;
+						iconData.index = i;
+						this.listMiddle.DataProvider.Add(iconData);
 					}
 				}
-				for (int m = 1; m < 23; m++)
+				for (int i = 1; i < 23; i++)
 				{
-					if (m == int.Parse(array[2]))
+					if (i == int.Parse(iconNumArr[2]))
 					{
-						FamilyIconData iconData5 = new FamilyIconData();
-						iconData5.pos = 3;
-						iconData5.index = int.Parse(array[2]);
-						iconData5.isSelected = true;
-						this.iconBottom = iconData5;
+						FamilyIconData iconData = new FamilyIconData();
+						iconData.pos = 3;
+						iconData.index = int.Parse(iconNumArr[2]);
+						iconData.isSelected = true;
+						this.iconBottom = iconData;
 						// isAccord is true when the guild level is below the unlock level, and
 						// lvOpen then holds the level the part needs. The current part is checked
 						// as well, so a saved part can show as locked.
-						if (this.mMain.FamilyLevel >= this.arrLevel[m])
+						if (this.mMain.FamilyLevel >= this.arrLevel[i])
 						{
-							iconData5.isAccord = false;
+							iconData.isAccord = false;
 						}
 						else
 						{
-							iconData5.isAccord = true;
-							iconData5.lvOpen = this.arrLevel[m];
+							iconData.isAccord = true;
+							iconData.lvOpen = this.arrLevel[i];
 						}
-						this.listBottom.DataProvider.Add(iconData5);
+						this.listBottom.DataProvider.Add(iconData);
 					}
 				}
-				for (int n = 1; n < 23; n++)
+				for (int i = 1; i < 23; i++)
 				{
-					if (n != int.Parse(array[2]))
+					if (i != int.Parse(iconNumArr[2]))
 					{
-						FamilyIconData iconData6 = new FamilyIconData();
-						iconData6.pos = 3;
-						iconData6.index = n;
-						if (this.mMain.FamilyLevel >= this.arrLevel[n])
+						FamilyIconData iconData = new FamilyIconData();
+						iconData.pos = 3;
+						iconData.index = i;
+						if (this.mMain.FamilyLevel >= this.arrLevel[i])
 						{
-							iconData6.isAccord = false;
+							iconData.isAccord = false;
 						}
 						else
 						{
-							iconData6.isAccord = true;
-							iconData6.lvOpen = this.arrLevel[n];
+							iconData.isAccord = true;
+							iconData.lvOpen = this.arrLevel[i];
 						}
-						this.listBottom.DataProvider.Add(iconData6);
+						this.listBottom.DataProvider.Add(iconData);
 					}
 				}
 			}
@@ -303,17 +303,17 @@ namespace SLGLibrary
 		{
 			if (this.mMain.iconNum != "")
 			{
-				string[] array = this.mMain.iconNum.Split(new char[]
+				string[] iconNumArr = this.mMain.iconNum.Split(new char[]
 				{
 					','
 				});
-				if (int.Parse(array[0]) > 4)
+				if (int.Parse(iconNumArr[0]) > 4)
 				{
-					int num = int.Parse(array[0]);
+					int iNum = int.Parse(iconNumArr[0]);
 					// Scrolls the list so the saved part is in view. Parts 1 to 4 need no scroll.
 					// Each later part moves the list 110 units left, on top of a 166 offset. For
 					// example, part 6 gives (6-4)*-110-166 = -386.
-					Vector3 pos = new Vector3((float)(num - 4) * -110f - 166f, 0f);
+					Vector3 pos = new Vector3((float)(iNum - 4) * -110f - 166f, 0f);
 					SpringPanel.Begin(this.listTop.transform.parent.GetComponent<UIScrollView>().panel.cachedGameObject, pos, 50f);
 				}
 			}
@@ -323,14 +323,14 @@ namespace SLGLibrary
 		{
 			if (this.mMain.iconNum != "")
 			{
-				string[] array = this.mMain.iconNum.Split(new char[]
+				string[] iconNumArr = this.mMain.iconNum.Split(new char[]
 				{
 					','
 				});
-				if (int.Parse(array[1]) > 4)
+				if (int.Parse(iconNumArr[1]) > 4)
 				{
-					int num = int.Parse(array[1]);
-					Vector3 pos = new Vector3((float)(num - 4) * -110f - 166f, 0f);
+					int iNum = int.Parse(iconNumArr[1]);
+					Vector3 pos = new Vector3((float)(iNum - 4) * -110f - 166f, 0f);
 					SpringPanel.Begin(this.listMiddle.transform.parent.GetComponent<UIScrollView>().panel.cachedGameObject, pos, 50f);
 				}
 			}
@@ -340,14 +340,14 @@ namespace SLGLibrary
 		{
 			if (this.mMain.iconNum != "")
 			{
-				string[] array = this.mMain.iconNum.Split(new char[]
+				string[] iconNumArr = this.mMain.iconNum.Split(new char[]
 				{
 					','
 				});
-				if (int.Parse(array[2]) > 4)
+				if (int.Parse(iconNumArr[2]) > 4)
 				{
-					int num = int.Parse(array[2]);
-					Vector3 pos = new Vector3((float)(num - 4) * -110f - 166f, 0f);
+					int iNum = int.Parse(iconNumArr[2]);
+					Vector3 pos = new Vector3((float)(iNum - 4) * -110f - 166f, 0f);
 					SpringPanel.Begin(this.listBottom.transform.parent.GetComponent<UIScrollView>().panel.cachedGameObject, pos, 50f);
 				}
 			}
