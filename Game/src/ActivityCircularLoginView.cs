@@ -154,7 +154,7 @@ public class ActivityCircularLoginView : TabView
 	/// </summary>
 	private int FindLastNoArrive(DaySevenListValue[] list)
 	{
-		int minDay = 2147483647;
+		int minDay = int.MaxValue;
 		foreach (DaySevenListValue daySevenListValue in list)
 		{
 			if (daySevenListValue.flag == 0 && daySevenListValue.day < minDay)

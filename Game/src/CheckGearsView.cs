@@ -47,7 +47,7 @@ public class CheckGearsView : Script
 		lblCounselNum.text = mData.total_intelligence.ToString();
 		// Slots are ordered weapon, armor, horse, shoes; an item's place value is 1 to 4 and maps
 		// to index place minus 1.
-		UIItemItemRenderer[] gearsIcon = new UIItemItemRenderer[4];
+		UIItemItemRenderer[] gearsIcon = new UIItemItemRenderer[GEARS_NUM];
 		gearsIcon[0] = UnityHelper.Get<UIItemItemRenderer>(base.transform, "EquipGroup/EquipWeaponItem/icon");
 		gearsIcon[1] = UnityHelper.Get<UIItemItemRenderer>(base.transform, "EquipGroup/EquipArmorItem/icon");
 		gearsIcon[2] = UnityHelper.Get<UIItemItemRenderer>(base.transform, "EquipGroup/EquipHorseItem/icon");
