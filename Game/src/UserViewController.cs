@@ -12,8 +12,8 @@ public class UserViewController : Script
         UILabel lbAccount = UnityHelper.GetLabel(transform, "lbAccount");
         lbAccount.text = XmlModel.GetLanguage("set_currentaccount") + GlobalModel.GetUser().nickname;
         UILabel lbServer = UnityHelper.GetLabel(transform, "lbServer");
-        // The server line also shows the user's nickname.
-        lbServer.text = XmlModel.GetLanguage("set_currentserver") + GlobalModel.GetUser().nickname;
+        // The server line shows the server (channel) logged into.
+        lbServer.text = XmlModel.GetLanguage("set_currentserver") + ModelManager.GetModel<LoginModel>().ChannelValue.name;
 
         UILabel lbBindAccount = UnityHelper.GetLabel(transform, "btnBindAccount/lbBindAccount");
         lbBindAccount.text = XmlModel.GetLanguage("set_bindaccount");

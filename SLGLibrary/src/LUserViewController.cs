@@ -16,8 +16,8 @@ namespace SLGLibrary
             lbAccount.text = XmlModel.GetLanguage("set_currentaccount") + GlobalModel.GetUser().nickname;
 
             UILabel lbServer = UnityHelper.GetLabel(this.transform, "lbServer");
-            // This line also appends the nickname, as the account label does.
-            lbServer.text = XmlModel.GetLanguage("set_currentserver") + GlobalModel.GetUser().nickname;
+            // The server line shows the server (channel) logged into.
+            lbServer.text = XmlModel.GetLanguage("set_currentserver") + ModelManager.GetModel<LoginModel>().ChannelValue.name;
 
             UILabel lbBindAccount = UnityHelper.GetLabel(this.transform, "btnBindAccount/lbBindAccount");
             lbBindAccount.text = XmlModel.GetLanguage("set_bindaccount");

@@ -60,6 +60,20 @@ public class SettingTests : IDisposable
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void TheAccountViewShowsTheServerLoggedInto()
+    {
+        TestSupport.ToCity(mServer);
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/Navigations/More");
+        TestSupport.Click("Index/City/UIPanel/AnchorBottomRight/MorePanel/Setting");
+        SettingController setting = TestSupport.WaitFor(SETTING.TrimEnd('/')).GetComponent<SettingController>();
+        GameObject view = UnityEngine.Object.Instantiate(setting.UserView);
+        view.name = "AccountView";
+        view.transform.parent = setting.transform;
+
+        Assert.Equal(XmlModel.GetLanguage("set_currentserver") + "Local", TestSupport.Text(SETTING + "AccountView/lbServer"));
+    }
+
     private static void SetConfig(string key, int id, int open, int type)
     {
         XmlSetConfig row = new XmlSetConfig();
