@@ -501,7 +501,7 @@ public class LoginModel : Model
         dic.Add("username", username);
         dic.Add("password", password);
         dic.Add("repassword", password);
-        string url = "http://develop.game.example/api/dev/register.php";
+        string url = "https://develop.game.example/api/dev/register.php";
         HttpHelper.CreatePostHttpResponse(url, dic, RegisterCallback, 10000);
     }
 
@@ -511,7 +511,7 @@ public class LoginModel : Model
         dic.Add("username", username);
         dic.Add("password", password);
         dic.Add("token", MD5.Sum(username + "REGISTER_SALT_PLACEHOLDER"));
-        string url = "http://" + mChannelValue.host + "/api/appstore/register.php ";
+        string url = "https://" + mChannelValue.host + "/api/appstore/register.php ";
         HttpHelper.CreatePostHttpResponse(url, dic, RegisterCallback, 10000);
     }
 	#endregion
