@@ -76,11 +76,11 @@ public class CampAdvancedGotoGetMaterailPopup : Popup {
     void OnClickBigMap()
     {
         XmlBuild tempXml = ModelManager.GetModel<CityModel>().GetXmlByName("BigMap");
-        if (tempXml != null)
+        if (tempXml != null && GlobalModel.GetUser().level >= tempXml.open_point)
         {
             ModuleManager.Show("BigMap");
         }
-        else if (GlobalModel.GetUser().level >= tempXml.open_point)
+        else if (tempXml == null)
         {
             LabelAlert.Show(XmlModel.GetLanguage("com_unopened"), null, 1.5f);
         }

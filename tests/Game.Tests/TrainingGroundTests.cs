@@ -119,5 +119,18 @@ public class TrainingGroundTests : CityTest
         Assert.Equal("5 /[fef76f]20[-]", TestSupport.Text(ADVANCE + "heroDesc/left/cailiao1"));
         TestSupport.Click(ADVANCE + "Up");
         Assert.Equal("Not enough medals. Win them here:", TestSupport.Text("Index/CampAdvancedGotoGetMaterailPopup(Clone)/Tips"));
+
+        // the world map below its open level is refused with that level; with no row it is not open yet
+        XmlBuild bigMap = ModelManager.GetModel<CityModel>().GetXmlByName("BigMap");
+        bigMap.open_point = 5;
+        TestSupport.Click("Index/CampAdvancedGotoGetMaterailPopup(Clone)/BigMap");
+        Assert.Equal("Opens at level 5", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        TestSupport.Frames(() => Engine.Find("Index/LabelAlert(Clone)") == null);
+        Assert.Null(Engine.Find("Index/City/BigMap"));
+        bigMap.key = "None";
+        TestSupport.Click(ADVANCE + "Up");
+        TestSupport.Click("Index/CampAdvancedGotoGetMaterailPopup(Clone)/BigMap");
+        Assert.Equal("Not open yet", TestSupport.Text("Index/LabelAlert(Clone)/label"));
+        Assert.Empty(Engine.Exceptions);
     }
 }
