@@ -55,9 +55,9 @@ public class BigMapLinePopup : UIScriptBehaviour {
 		int totalTime = data.etime - data.stime;
 		int time = Mathf.Max(0, totalTime - remainTime);
 		bool me = data.userid == GlobalModel.GetUser().id;
-		// routeType 2 marks a march already returning: recall is hidden and the speed button is
+		// move_type 2 marks a march already returning: recall is hidden and the speed button is
 		// centred.
-		if (data.routeType == 2) {
+		if (data.move_type == 2) {
 			string text = "[" + data.familyname + "]" + data.nickname + "\n";
 			text += XmlModel.GetLanguage("bigmap_fanhuizhong") + "\n";
 			text += XmlModel.GetLanguage("bigmap_daodashijian") + TimeHelper.GetString(time);

@@ -75,4 +75,21 @@ public class WorldMapTests : CityTest
         TestSupport.Click(MAP + "Position/Collect");
         Assert.Equal("Bo Chen", TestSupport.Text(MAP + "BigMapMarkPopup/Canvas/ScrollView/Layout/item1/Name"));
     }
+
+    [Fact]
+    public void AMarchLinesDetailOffersTheRecallOnlyOnTheWayOut()
+    {
+        // the player's own march, as the map opens its line's detail: out on a capital path, then back on a normal one
+        GameObject go = NGUITools.AddChild(Engine.Find("Index/City/BigMap"), AssetManager.LoadAtModule("BigMapLinePopup", "BigMap"));
+        BigMapLineListValue line = new BigMapLineListValue { userid = GlobalModel.GetUser().id, eventid = "1", stime = (int)TimeHelper.ticks,
+            etime = (int)TimeHelper.ticks + 600, ex = 18, ey = 21, move_type = 1, routeType = 2 };
+        go.GetComponent<BigMapLinePopup>().Data = line;
+        Assert.True(TestSupport.WaitFor(MAP + "BigMapLinePopup/Recall").activeSelf);
+
+        line.move_type = 2;
+        line.routeType = 1;
+        go.GetComponent<BigMapLinePopup>().Data = line;
+        Assert.False(Engine.Find(MAP + "BigMapLinePopup/Recall").activeSelf);
+        Assert.True(Engine.Find(MAP + "BigMapLinePopup/Speed").activeSelf);
+    }
 }
