@@ -14,6 +14,7 @@ public class MeetingTeconologyController : Script
 	private UIScrollView mListScrollView = null;
 	private UIListContent mScrollView = null;
 	private MilitaryViewData mCurValue = null;
+	private MilitaryViewData mUpValue = null;//the item whose upgrade request is out
 	private ListCollection mListCollection = null;
 	private UISprite mSpLeft = null;
 	private UISprite mSpRight = null;
@@ -131,6 +132,7 @@ public class MeetingTeconologyController : Script
 	private void handler (string type, object data) {
 		if (type == "UPGRADE_TECHNOLOGY") {
 			//耗费资源
+				mUpValue = mCurValue;
 				mModel.UpdateMilitary(mCurValue.militaryValue.tech_id);
 		} if (type == "UpdateResource") {
 
@@ -150,9 +152,10 @@ public class MeetingTeconologyController : Script
 	//升级
 	private void UpCallBack (object data) {
 		// The level is bumped locally before the new row is read, so every lookup below uses the
-		// level just reached; mCurValue must still be the item that was upgraded.
-		mCurValue.militaryValue.cur_level++;
-		string id = mCurValue.militaryValue.tech_id + "_" + mCurValue.militaryValue.cur_level;
+		// level just reached; mUpValue is the item the request was sent for, even if another item
+		// was picked since.
+		mUpValue.militaryValue.cur_level++;
+		string id = mUpValue.militaryValue.tech_id + "_" + mUpValue.militaryValue.cur_level;
 		XmlTechnology tXmlTechnology = XmlModel.Get<XmlTechnology> (id);
 		// A new level with no table row shows no gift animation.
 		if (tXmlTechnology != null && tXmlTechnology.lvup_gift != string.Empty) {
@@ -164,7 +167,7 @@ public class MeetingTeconologyController : Script
 			postion.Add (Vector3.zero);
 			RewardAnimationPopup.Show (reward, postion);
 		}
-		string preId = mCurValue.militaryValue.tech_id + "_" + (mCurValue.militaryValue.cur_level - 1);
+		string preId = mUpValue.militaryValue.tech_id + "_" + (mUpValue.militaryValue.cur_level - 1);
 		XmlTechnology preXmlTechnology = XmlModel.Get<XmlTechnology> (preId);
 		if(null != preXmlTechnology && null != tXmlTechnology){
 			// The prosperity gain is the difference between the new and the previous row, e.g. 120
@@ -176,36 +179,36 @@ public class MeetingTeconologyController : Script
 
 		// Going past the cap hands off to the busy view and skips the cooldown and the model level
 		// write-back.
-		if (mCurValue.militaryValue.cur_level > mMaxLevel) {
+		if (mUpValue.militaryValue.cur_level > mMaxLevel) {
 			mModel.OpenBusyView();
 		} else {
 			updateLabelData (mCurValue);
 			for (int i = 0; i < mModel.MilitaryData.Length; i++) {
-				if (mModel.MilitaryData [i].tech_id == mCurValue.militaryValue.tech_id) {
+				if (mModel.MilitaryData [i].tech_id == mUpValue.militaryValue.tech_id) {
 					if (tXmlTechnology != null && preXmlTechnology != null) {
-						mGlobalModel.FormCold.tid = mCurValue.militaryValue.tech_id;
+						mGlobalModel.FormCold.tid = mUpValue.militaryValue.tech_id;
 						mGlobalModel.FormCold.btype = 3;
 						mGlobalModel.FormCold.stype = 2;
 						// Cooldown uses the previous level's time, shortened by the speed bonus in
 						// thousandths: 600 / (1 + 250/1000) = 480; CeilToInt keeps any fraction
 						// from rounding down to zero.
 						mGlobalModel.FormCold.ctime = Mathf.CeilToInt (preXmlTechnology.time_required / (1 + mNowProductionItem.stength / 1000.0f));
-						mGlobalModel.FormCold.lv = mCurValue.militaryValue.cur_level;
+						mGlobalModel.FormCold.lv = mUpValue.militaryValue.cur_level;
 						mGlobalModel.FormCold.quick = 1;
 						MeetingQueueBarController.coolTime = mGlobalModel.FormCold;
 					}
 					// Copies the new level into the model array so a later UpdateViewInfo rebuild
 					// keeps it.
-					mModel.MilitaryData [i].cur_level = mCurValue.militaryValue.cur_level;
+					mModel.MilitaryData [i].cur_level = mUpValue.militaryValue.cur_level;
 					break;
 				}
 			}
 		}
 		if (tXmlTechnology != null) {
 			string[] limits = tXmlTechnology.upgrade_limit.Split (new char[]{':'});
-			mCurValue.isFlag = mCityModel.GetBuildDataById (mCityModel.openBuildID).clv >= int.Parse (limits [2]) && mCurValue.militaryValue.cur_level < mMaxLevel;
+			mUpValue.isFlag = mCityModel.GetBuildDataById (mCityModel.openBuildID).clv >= int.Parse (limits [2]) && mUpValue.militaryValue.cur_level < mMaxLevel;
 		}
-		mListCollection.UpdateItem (mCurValue);
+		mListCollection.UpdateItem (mUpValue);
 		AudioManager.PlaySound ("item_up");
 	}
 
@@ -272,6 +275,7 @@ public class MeetingTeconologyController : Script
 			LabelAlert.Show (XmlModel.GetLanguage ("8_8"), null, 1.5f, 888);
 			return;
 		}
+		mUpValue = mCurValue;
 		mModel.UpdateMilitary (mCurValue.militaryValue.tech_id);
 	}
 

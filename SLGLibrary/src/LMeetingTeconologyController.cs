@@ -18,6 +18,7 @@ namespace SLGLibrary
         private UIScrollView mListScrollView;
         private UIListContent mScrollView;
         private MilitaryViewData mCurValue;
+        private MilitaryViewData mUpValue;//the item whose upgrade request is out
         private ListCollection mListCollection;
 
         private UILabel mLblCost;
@@ -98,16 +99,16 @@ namespace SLGLibrary
         }
 
         /// <summary>
-        /// Applies a confirmed upgrade to the selected item locally instead of reloading the whole
-        /// list, unless the new level passes 41.
+        /// Applies a confirmed upgrade to the item it was sent for locally instead of reloading the
+        /// whole list, unless the new level passes 41.
         /// </summary>
         void UpCallBack(object data)
         {
             
             // The level is bumped on the view item first; the model's matching MilitaryData entry
             // is copied from it below.
-            mCurValue.militaryValue.cur_level++;
-            if (mCurValue.militaryValue.cur_level > 41)
+            mUpValue.militaryValue.cur_level++;
+            if (mUpValue.militaryValue.cur_level > 41)
             {
                 mModel.OpenBusyView();
             }
@@ -117,9 +118,9 @@ namespace SLGLibrary
 
                 for (int i = 0; i < mModel.MilitaryData.Length; i++)
                 {
-                    if (mModel.MilitaryData[i].tech_id == mCurValue.militaryValue.tech_id)
+                    if (mModel.MilitaryData[i].tech_id == mUpValue.militaryValue.tech_id)
                     {
-                        mModel.MilitaryData[i].cur_level = mCurValue.militaryValue.cur_level;
+                        mModel.MilitaryData[i].cur_level = mUpValue.militaryValue.cur_level;
                         break;
                     }
                 }
@@ -127,24 +128,24 @@ namespace SLGLibrary
 
             // The requirement is looked up for the new level. It reads the key "techId_level" and
             // the third ':'-separated field of upgrade_limit, which is the building level.
-            string key = mCurValue.militaryValue.tech_id + "_" + mCurValue.militaryValue.cur_level;
+            string key = mUpValue.militaryValue.tech_id + "_" + mUpValue.militaryValue.cur_level;
             XmlTechnology xmlTech = XmlModel.Get("XmlTechnology", key) as XmlTechnology;
 
             if (xmlTech != null)
             {
                 string[] str = xmlTech.upgrade_limit.Split(':');
-                if (mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(str[2]) && mCurValue.militaryValue.cur_level < 41)
+                if (mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(str[2]) && mUpValue.militaryValue.cur_level < 41)
                 {
-                    mCurValue.isFlag = true;
+                    mUpValue.isFlag = true;
                 }
                 else
                 {
-                    mCurValue.isFlag = false;
+                    mUpValue.isFlag = false;
                 }
             }
 
 
-            mListCollection.UpdateItem(mCurValue);
+            mListCollection.UpdateItem(mUpValue);
 
             AudioManager.PlaySound("item_up");
             LabelAlert.Show(XmlModel.GetLanguage("3_3"));
@@ -256,6 +257,7 @@ namespace SLGLibrary
             }
             else
             {
+                mUpValue = mCurValue;
                 mModel.UpdateMilitary(mCurValue.militaryValue.tech_id);
             }
         }

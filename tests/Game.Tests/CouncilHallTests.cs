@@ -75,6 +75,24 @@ public class CouncilHallTests : CityTest
     }
 
     [Fact]
+    public void ATechnologyPickedWhileAnotherUpgradesLeavesTheUpgradeToTheOther()
+    {
+        TestSupport.Click(HALL + "TabView/listContent/item3/mToggle");
+        string list = HALL + "TabView3/ScrollView/ListContent/";
+        Assert.Equal("Sharp Blades", TestSupport.Text(list + "item0/name"));
+        TestSupport.Click(list + "item0");
+        // War Drills is picked before the reply to Sharp Blades' upgrade comes in
+        GameObject upgrade = TestSupport.WaitFor("Index/ProductionUpgradePopup(Clone)/UpgradeBtn");
+        Engine.Frame();
+        UICamera.Notify(upgrade, "OnClick", null);
+        UICamera.Notify(Engine.Find(list + "item1"), "OnClick", null);
+        Assert.Equal("Sharp Blades Lv.2", TestSupport.Text(HALL + "MeetingQueueBar(Clone)/ProgressBar/Title", "Sharp Blades Lv.2"));
+        Assert.Equal("2", TestSupport.Text(list + "item0/level"));
+        Assert.Equal("0", TestSupport.Text(list + "item1/level"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void GoldFinishesTheResearchInTheQueue()
     {
         TestSupport.Click(HALL + "TabView/listContent/item1/mToggle");
