@@ -27,6 +27,9 @@ public class MeetingBusinessController : Script
     // 当前数据
     private BusinessViewData mCurValue;
 
+    // the item whose upgrade request is out
+    private BusinessViewData mUpValue;
+
     #endregion
 
     //  国策数据
@@ -168,6 +171,7 @@ public class MeetingBusinessController : Script
     {
         if (type == "UPGRADE_TECHNOLOGY")
         {
+            mUpValue = mCurValue;
             mModel.UpdateBusy(mCurValue.busValue.business_id);
         }
     }
@@ -189,10 +193,10 @@ public class MeetingBusinessController : Script
     private void UpCallBack(object data)
     {
         // 获取技术倒计时实体类
-        mCurValue.busValue.cur_level++;
+        mUpValue.busValue.cur_level++;
         // Config keys are "<business_id>_<level>"; cur_level is incremented first, so this key is
         // the new level.
-        string xmlID = mCurValue.busValue.business_id + "_" + mCurValue.busValue.cur_level;
+        string xmlID = mUpValue.busValue.business_id + "_" + mUpValue.busValue.cur_level;
         XmlConstruction xml = XmlModel.Get<XmlConstruction>(xmlID); // 获取升级后的实体类
         // 如果有升级礼包
         if (xml != null && xml.lvup_gift != string.Empty)
@@ -206,7 +210,7 @@ public class MeetingBusinessController : Script
             listVector.Add(Vector3.zero);
             RewardAnimationPopup.Show(reward, listVector);
         }
-        string last = mCurValue.busValue.business_id + "_" + (mCurValue.busValue.cur_level - 1);
+        string last = mUpValue.busValue.business_id + "_" + (mUpValue.busValue.cur_level - 1);
         XmlConstruction xmlLevel = XmlModel.Get<XmlConstruction>(last); // 获取升级前的实体类
         // 为了在下方界面更新其提高数据
         if (xmlLevel != null && xml != null && (xml.prosperity_value - xmlLevel.prosperity_value) > 0)
@@ -214,7 +218,7 @@ public class MeetingBusinessController : Script
             TextAlert.Show(XmlModel.GetLanguage("city_gradeup") + "\n" + XmlModel.GetLanguage("city_frdzengjia") + (xml.prosperity_value - xmlLevel.prosperity_value), Color.green, 45);
         }
         // 更新国策显示数据，如果数据不存在，那么需要重新更新最高等级
-        if (mCurValue.busValue.cur_level > mMaxLevel)
+        if (mUpValue.busValue.cur_level > mMaxLevel)
         {
             mModel.OpenBusyView();
         }
@@ -222,24 +226,24 @@ public class MeetingBusinessController : Script
         {
             for (int i = 0; i < mModel.BusinessData.Length; i++)
             {
-                if (mModel.BusinessData[i].business_id == mCurValue.busValue.business_id)
+                if (mModel.BusinessData[i].business_id == mUpValue.busValue.business_id)
                 {
                     if (xml != null && xmlLevel != null)
                     {
-                        mGloablModel.FormCold.tid = mCurValue.busValue.business_id;
+                        mGloablModel.FormCold.tid = mUpValue.busValue.business_id;
                         mGloablModel.FormCold.btype = 3;
                         mGloablModel.FormCold.stype = 1;
                         // Cooldown is the old level's time divided by the strength factor, plus a
                         // fixed extra: e.g. 600 s with strength 500 gives 600/1.5 = 400, plus the
                         // extra, rounded up. With no old level's row the cooldown is skipped.
                         mGloablModel.FormCold.ctime = Mathf.CeilToInt((xmlLevel.time_required / (1 + mNowProductionItem.stength / 1000f)) + int.Parse(XmlModel.GetLanguage("city_add_cd")));
-                        mGloablModel.FormCold.lv = mCurValue.busValue.cur_level;
+                        mGloablModel.FormCold.lv = mUpValue.busValue.cur_level;
                         mGloablModel.FormCold.quick = 1;
                         MeetingQueueBarController.coolTime = mGloablModel.FormCold;
                     }
                     // Keeps the model's copy in step with the view copy, so later refreshes show
                     // the new level.
-                    mModel.BusinessData[i].cur_level = mCurValue.busValue.cur_level;
+                    mModel.BusinessData[i].cur_level = mUpValue.busValue.cur_level;
                     break;
                 }
             }
@@ -249,9 +253,9 @@ public class MeetingBusinessController : Script
         if (xml != null)
         {
             string[] conditions = (xml != null ? xml.upgrade_limit : string.Empty).Split(':');
-            mCurValue.isFlag = mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(conditions[2]) && mCurValue.busValue.cur_level < mMaxLevel;
+            mUpValue.isFlag = mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(conditions[2]) && mUpValue.busValue.cur_level < mMaxLevel;
         }
-        mListCollection.UpdateItem(mCurValue);
+        mListCollection.UpdateItem(mUpValue);
 
         AudioManager.PlaySound("item_up");
     }
@@ -351,6 +355,7 @@ public class MeetingBusinessController : Script
             LabelAlert.Show(XmlModel.GetLanguage("8_4"), null, 1.5f, 888);
         }
         else {
+            mUpValue = mCurValue;
             mModel.UpdateBusy(mCurValue.busValue.business_id);
         }
     }

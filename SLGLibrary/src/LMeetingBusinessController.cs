@@ -19,6 +19,7 @@ namespace SLGLibrary
         private UIScrollView mListScrollView;
         private UIListContent mScrollView;
         private BusinessViewData mCurValue;
+        private BusinessViewData mUpValue;//the item whose upgrade request is out
         private ListCollection mListCollection;
         private UILabel mLblCost;
 
@@ -84,10 +85,10 @@ namespace SLGLibrary
         private void UpCallBack(object data)
         {
             // The server sent no new level, so the level is bumped locally on success.
-            this.mCurValue.busValue.cur_level = this.mCurValue.busValue.cur_level + 1;
+            this.mUpValue.busValue.cur_level = this.mUpValue.busValue.cur_level + 1;
 
             // Beyond level 26 the whole list is refetched instead of being patched locally.
-            if (this.mCurValue.busValue.cur_level > 26)
+            if (this.mUpValue.busValue.cur_level > 26)
             {
                 this.mModel.OpenBusyView();
             }
@@ -95,37 +96,37 @@ namespace SLGLibrary
             {
                 for (int i = 0; i < this.mModel.BusinessData.Length; i++)
                 {
-                    if (mModel.BusinessData[i].business_id == mCurValue.busValue.business_id)
+                    if (mModel.BusinessData[i].business_id == mUpValue.busValue.business_id)
                     {
                         // The model's cached array is updated too, so a later rebuild from it
                         // shows the new level.
-                        mModel.BusinessData[i].cur_level = mCurValue.busValue.cur_level;
+                        mModel.BusinessData[i].cur_level = mUpValue.busValue.cur_level;
                         break;
                     }
                 }
 
                 updateLabelData(mCurValue);
             }
-            string xmlID = mCurValue.busValue.business_id + "_" + mCurValue.busValue.cur_level;
+            string xmlID = mUpValue.busValue.business_id + "_" + mUpValue.busValue.cur_level;
             XmlConstruction xmlCon = XmlModel.Get("XmlConstruction", xmlID) as XmlConstruction;
             if (xmlCon != null)
             {
                 string[] c = xmlCon.upgrade_limit.Split(':');
                 // The third field of upgrade_limit is the required open-building level; the marker
                 // is shown only when that is met and the cap of 26 has not been reached.
-                if ((mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(c[2])) && mCurValue.busValue.cur_level < 26)
+                if ((mCityModel.GetBuildDataById(mCityModel.openBuildID).clv >= int.Parse(c[2])) && mUpValue.busValue.cur_level < 26)
                 {
-                    mCurValue.isFlag = true;
+                    mUpValue.isFlag = true;
                 }
                 else
                 {
-                    mCurValue.isFlag = false;
+                    mUpValue.isFlag = false;
                 }
             }
 
 
             // The cell is redrawn last so it shows both the new level and the marker.
-            mListCollection.UpdateItem(mCurValue);
+            mListCollection.UpdateItem(mUpValue);
             AudioManager.PlaySound("item_up");
             LabelAlert.Show(XmlModel.GetLanguage("3_3"));
         }
@@ -228,6 +229,7 @@ namespace SLGLibrary
                 LabelAlert.Show(XmlModel.GetLanguage("8_4"));
                 return;
             }
+            mUpValue = mCurValue;
             mModel.UpdateBusy(this.mCurValue.busValue.business_id);
         }
         public void UpdateSelected(BusinessViewData value)

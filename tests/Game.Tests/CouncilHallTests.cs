@@ -74,21 +74,24 @@ public class CouncilHallTests : CityTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Fact]
-    public void ATechnologyPickedWhileAnotherUpgradesLeavesTheUpgradeToTheOther()
+    // the business (Transport Lv.0, then one at Lv.1) and the military (Sharp Blades Lv.1, War Drills Lv.0) tabs
+    [Theory]
+    [InlineData(1, "Transport", "Transport Lv.1", "1", "1")]
+    [InlineData(3, "Sharp Blades", "Sharp Blades Lv.2", "2", "0")]
+    public void AnItemPickedWhileAnotherUpgradesLeavesTheUpgradeToTheOther(int tab, string name, string queue, string level0, string level1)
     {
-        TestSupport.Click(HALL + "TabView/listContent/item3/mToggle");
-        string list = HALL + "TabView3/ScrollView/ListContent/";
-        Assert.Equal("Sharp Blades", TestSupport.Text(list + "item0/name"));
+        TestSupport.Click(HALL + "TabView/listContent/item" + tab + "/mToggle");
+        string list = HALL + "TabView" + tab + "/ScrollView/ListContent/";
+        Assert.Equal(name, TestSupport.Text(list + "item0/name"));
         TestSupport.Click(list + "item0");
-        // War Drills is picked before the reply to Sharp Blades' upgrade comes in
+        // the second is picked before the reply to the first's upgrade comes in
         GameObject upgrade = TestSupport.WaitFor("Index/ProductionUpgradePopup(Clone)/UpgradeBtn");
         Engine.Frame();
         UICamera.Notify(upgrade, "OnClick", null);
         UICamera.Notify(Engine.Find(list + "item1"), "OnClick", null);
-        Assert.Equal("Sharp Blades Lv.2", TestSupport.Text(HALL + "MeetingQueueBar(Clone)/ProgressBar/Title", "Sharp Blades Lv.2"));
-        Assert.Equal("2", TestSupport.Text(list + "item0/level"));
-        Assert.Equal("0", TestSupport.Text(list + "item1/level"));
+        Assert.Equal(queue, TestSupport.Text(HALL + "MeetingQueueBar(Clone)/ProgressBar/Title", queue));
+        Assert.Equal(level0, TestSupport.Text(list + "item0/level"));
+        Assert.Equal(level1, TestSupport.Text(list + "item1/level"));
         Assert.Empty(Engine.Exceptions);
     }
 
