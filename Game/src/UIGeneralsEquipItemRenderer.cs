@@ -38,7 +38,7 @@ public class UIGeneralsEquipItemRenderer : UIItemRenderer
         mLblEquipType.text = "" +xml.item_type;
         mLblLimitLv.text = XmlModel.GetLanguage("marker_lvlimit")+ xml.limit_lv; 
         // Only the first career requirement is shown.
-        mLblJobLimit.text = XmlModel.GetLanguage ("bag_zhiyexianzhi")+xml.career[0];
+        mLblJobLimit.text = XmlModel.GetLanguage ("bag_zhiyexianzhi")+xml.careers[0];
         mLblGold.text = "" + xml.sale_price;
     }
 
