@@ -92,6 +92,20 @@ public class GeneralsTests : CityTest
     }
 
     [Fact]
+    public void ReRolledTalentsCountInTheHerosPower()
+    {
+        Tab(4);
+        Assert.Equal("106557", TestSupport.Text(G + "TabView4/Buttom/power/Label"));
+        TestSupport.Click(G + "TabView4/HeroDecs/Talent");
+        // 2-2: Marcus, with no talents, re-rolls one; his power counts it
+        TestSupport.Click(G + "TabView4/GeneralsTalentManage(Clone)/buttom/ReTalent");
+        TestSupport.Click("Index/GoldAlert(Clone)/btnYes");
+        Assert.Equal("106657", TestSupport.Text(G + "TabView4/Buttom/power/Label", "106657"));
+        Assert.Equal("18010003", GlobalModel.GetInstance().selectHero.hero.talent_id_arr);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void AHerosRuneIsStrengthenedForItsCost()
     {
         Tab(6);
