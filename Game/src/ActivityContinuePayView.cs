@@ -46,8 +46,8 @@ public class ActivityContinuePayView : ActivityCommonView
 	{
 		ContinuePayRewardListData continuePayRewardListData = data as ContinuePayRewardListData;
 		this.mCurGetValue = continuePayRewardListData;
-		// The request uses the row's day, which is the same daynum for every row.
-		this.mModel.GetContinuePayAward(continuePayRewardListData.day);
+		// The request names the row's own day requirement, not the daynum every row shares.
+		this.mModel.GetContinuePayAward(continuePayRewardListData.value.day);
 	}
 
 	private void GetAwardCallBack(object data)

@@ -57,7 +57,7 @@ namespace SLGLibrary
 			ContinuePayRewardListData value = data as ContinuePayRewardListData;
 			// The row is saved before the request so the callback can mark it claimed.
 			mCurGetValue = value;
-			mModel.GetContinuePayAward (value.day);
+			mModel.GetContinuePayAward (value.value.day);
 		}
 		
 		private void GetAwardCallBack (object data)

@@ -55,6 +55,19 @@ public class ActivityTests : CityTest
     }
 
     [Fact]
+    public void ATopUpStreakRewardIsClaimedForItsOwnDays()
+    {
+        // topped up on 2 days in a row: the 1-day reward is asked for by its own day, not by the 2 days
+        TestSupport.Click(NAVIGATIONS + "Activity");
+        TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item6");
+        string rows = ACTIVITY + "TabView6/ScrollView/ListContent/";
+        Assert.Equal("(2/1)", TestSupport.Text(rows + "item0/lbProgress"));
+        TestSupport.Click(rows + "item0/btnGet");
+        Assert.Equal("300", TestSupport.Text("Index/RewardPopup(Clone)/Grid/ItemNameRender(Clone)/ItemItemRender/lbNum"));
+        Assert.Equal("Claimed", TestSupport.Text(rows + "item0/background/lbFinish"));
+    }
+
+    [Fact]
     public void ASevenDayRewardIsClaimedAndAJumpToAFeatureNotOpenIsRefused()
     {
         // the button shows because the seven-day reply at load has time left to claim
