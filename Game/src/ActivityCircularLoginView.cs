@@ -61,9 +61,9 @@ public class ActivityCircularLoginView : TabView
 		ResultDaySevenListValue resultDaySevenListValue = data as ResultDaySevenListValue;
 		this.mAllData = resultDaySevenListValue.listValue;
 		int num = 0;
-		// nowDay is -1 only on the first data load, so later refreshes keep the player's selected
+		// nowDay is -1 until a load with days, so later refreshes keep the player's selected
 		// day instead of jumping.
-		if (this.nowDay == -1)
+		if (this.nowDay == -1 && resultDaySevenListValue.listValue != null)
 		{
 			this.nowDay = this.FindLastAward(resultDaySevenListValue.listValue);
 			this.TOMORROW = this.FindLastNoArrive(resultDaySevenListValue.listValue);
@@ -75,8 +75,7 @@ public class ActivityCircularLoginView : TabView
 			{
 				DaySevenListData daySevenListData = new DaySevenListData();
 				daySevenListData.value = resultDaySevenListValue.listValue[i];
-				// nowData stays null if no entry matches nowDay, and ChangeDay reads it without a
-				// check.
+				// nowData stays null if no entry matches nowDay; ChangeDay then disables the button.
 				if (resultDaySevenListValue.listValue[i].day == this.nowDay)
 				{
 					daySevenListData.isSelected = true;
@@ -188,8 +187,9 @@ public class ActivityCircularLoginView : TabView
 
 	private void ChangeDay()
 	{
-		// flag 0 is not yet reached, 1 claimable, 2 claimed; only 1 enables the button.
-		if (this.nowData.value.flag == 0)
+		// flag 0 is not yet reached, 1 claimable, 2 claimed; only 1 enables the button. With no
+		// day chosen there is nothing to claim.
+		if (this.nowData == null || this.nowData.value.flag == 0)
 		{
 			this.mBtnGet.isEnabled = false;
 			this.mLblGet.text = XmlModel.GetLanguage("activity_canget");
@@ -240,8 +240,11 @@ public class ActivityCircularLoginView : TabView
 		DaySevenListData daySevenListData = data as DaySevenListData;
 		// The previous selection is cleared before the new one is set so only one day is
 		// highlighted.
-		this.nowData.isSelected = false;
-		this.mListDay.DataProvider.UpdateItem(this.nowData);
+		if (this.nowData != null)
+		{
+			this.nowData.isSelected = false;
+			this.mListDay.DataProvider.UpdateItem(this.nowData);
+		}
 		daySevenListData.isSelected = true;
 		this.mListDay.DataProvider.UpdateItem(daySevenListData);
 		this.nowData = daySevenListData;

@@ -68,6 +68,17 @@ public class ActivityTests : CityTest
     }
 
     [Fact]
+    public void ALoginCycleWithNoDaysOpensWithNothingToClaim()
+    {
+        TestSupport.Click(NAVIGATIONS + "Activity");
+        TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item7");
+        UIButton get = TestSupport.WaitFor(ACTIVITY + "TabView7/Bottom/Btn_get").GetComponent<UIButton>();
+        TestSupport.Frames(() => !get.isEnabled || Engine.Exceptions.Count > 0);
+        Assert.Empty(Engine.Exceptions);
+        Assert.False(get.isEnabled);
+    }
+
+    [Fact]
     public void ASevenDayRewardIsClaimedAndAJumpToAFeatureNotOpenIsRefused()
     {
         // the button shows because the seven-day reply at load has time left to claim
