@@ -224,16 +224,17 @@ public class ActivitySlotMachineView : TabView {
             num = mAllGold;
         }
 
-        // Positive bets update the totals only when the scale tween finishes. A zero bet, as sent
-        // by OnReset, updates them at once.
+        // Positive bets update the totals at once, so the next tap is clamped against them, and
+        // their labels only when the scale tween finishes. A zero bet, as sent by OnReset, updates
+        // both at once.
         if (num > 0)
         {            
+            mGold += num;
+            mAllGold -= num;
             var tween = TweenScale.Begin(mLbGold.gameObject, 0.6f, new Vector3(2, 2));
             tween.method = UITweener.Method.EaseOut;
             EventDelegate.Add(tween.onFinished, ()=>{
-                mGold += num;
 				mLbGold.text=mGold.ToString();
-                mAllGold -= num;
                 mLbAllGold.text = mAllGold.ToString();
                 mLbGold.transform.localScale = Vector3.one;
             }, true);

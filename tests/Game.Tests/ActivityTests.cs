@@ -79,6 +79,21 @@ public class ActivityTests : CityTest
     }
 
     [Fact]
+    public void QuickStakesOnTheSlotMachineStopAtTheGemsThePlayerHas()
+    {
+        // two taps of 100 before the first one's count-up ends: the player has 100 gems, so the second is refused
+        TestSupport.Click(NAVIGATIONS + "Activity");
+        TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item8");
+        string slot = ACTIVITY + "TabView8/BottomView/";
+        Assert.Equal("100 gems", TestSupport.Text(slot + "SlotButtons/2/Label", "100 gems"));
+        TestSupport.Click(slot + "SlotButtons/2");
+        TestSupport.Click(slot + "SlotButtons/2");
+        Assert.Equal("Not enough gold. Recharge now?", TestSupport.Text("Index/Alert(Clone)/text"));
+        Assert.Equal("100", TestSupport.Text(slot + "SlotMachine/Bets/Label", "100"));
+        Assert.Equal("0", TestSupport.Text(slot + "SlotMachine/Own/Label"));
+    }
+
+    [Fact]
     public void ASevenDayRewardIsClaimedAndAJumpToAFeatureNotOpenIsRefused()
     {
         // the button shows because the seven-day reply at load has time left to claim
