@@ -196,17 +196,21 @@ public class UIActivityCommonItemRenderer : UIItemRenderer
 
     protected void SetButton(int flag)
     {
-        // Any flag outside 0–2 leaves the button unchanged. State 2 hides the button, and no
-        // branch shows it again if the renderer is reused.
+        // Any flag outside 0–2 leaves the button unchanged. State 2 hides the button, and states
+        // 0 and 1 show it again (and hide the finish label) when the renderer is reused.
         switch (flag)
         {
             case 0:         //不可领取
                 mLblGet.text = XmlModel.GetLanguage("activity_canget");
                 mBtnGet.isEnabled = false;
+                mLbFinish.gameObject.SetActive(false);
+                mBtnGet.gameObject.SetActive(true);
                 break;
             case 1:         //可领取
                 mLblGet.text = XmlModel.GetLanguage("activity_canget");
                 mBtnGet.isEnabled = true;
+                mLbFinish.gameObject.SetActive(false);
+                mBtnGet.gameObject.SetActive(true);
                 break;
             case 2:         //已领取
                 mBtnGet.isEnabled = false;

@@ -164,4 +164,20 @@ public class ActivityTests : CityTest
         TestSupport.Click(panel + "Toggle2/Button");
         Assert.Equal("[Iron]Iron Wolves", TestSupport.Text(panel + "GloryKingView/KingDetail/Family/Name"));
     }
+
+    [Fact]
+    public void AClaimedRowShowsItsButtonAgainWhenItIsReusedForAGiftToClaim()
+    {
+        TestSupport.Click(NAVIGATIONS + "Activity");
+        TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item1");
+        string gifts = ACTIVITY + "TabView1/ScrollView/ListContent/";
+        TestSupport.Click(gifts + "item0/btnGet");
+        Assert.Equal("Claimed", TestSupport.Text(gifts + "item0/background/lbFinish"));
+        Assert.False(Engine.Find(gifts + "item0/btnGet").activeSelf);
+        // the gifts asked for again: the reply's level 1 gift is to claim, drawn in the same row
+        ModelManager.GetModel<ActivityModel>().OpenLevelInfoView();
+        TestSupport.Frames(() => Engine.Find(gifts + "item0/btnGet").activeSelf);
+        Assert.True(Engine.Find(gifts + "item0/btnGet").GetComponent<UIButton>().isEnabled);
+        Assert.False(Engine.Find(gifts + "item0/background/lbFinish").activeSelf);
+    }
 }
