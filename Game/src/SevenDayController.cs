@@ -365,7 +365,7 @@ public class SevenDayController : Window
         //设置奖励列表
         ListCollection source = new ListCollection();
         // Only config rows for the current day and page are shown. Server entries are matched by
-        // id against xmlTask.ratio, so that config field is the task id.
+        // id against xmlTask.id; xmlTask.ratio is the task's goal.
         foreach (XmlSevenTasks xmlTask in mXmlSevenTasks)
         {
             if (UISevenDayItemRender.INDEX != xmlTask.open_day
@@ -385,7 +385,7 @@ public class SevenDayController : Window
             foreach (ListSevenTaskValue listValue in taskValue)
             {
                 //给任务目标(奖励)设置
-                if (int.Parse(listValue.id) == xmlTask.ratio)
+                if (int.Parse(listValue.id) == xmlTask.id)
                 {
                     reward.ratio = listValue.num;
                     reward.finish = listValue.finish;
@@ -403,7 +403,7 @@ public class SevenDayController : Window
         {
             // The claimed row is found by TASK_ID plus the current day and page. finish 2 is the
             // claimed state, matching ButtonType.Got in the model.
-            if (value.xml.ratio == UISevenDayRewardItemRender.TASK_ID && value.xml.open_day == UISevenDayItemRender.INDEX && value.xml.task_page == UISevenDayItemRender.PAGE)
+            if (value.xml.id == UISevenDayRewardItemRender.TASK_ID && value.xml.open_day == UISevenDayItemRender.INDEX && value.xml.task_page == UISevenDayItemRender.PAGE)
             {
                 value.finish = 2;
                 mRewardList.DataProvider.UpdateItem(value);

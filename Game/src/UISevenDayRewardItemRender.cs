@@ -127,8 +127,8 @@ public class UISevenDayRewardItemRender : UIItemRenderer
                 }
                 break;
             case ButtonType.Get:
-                // The value stored and sent as the task id is xml.ratio.
-                TASK_ID = xmlSevenTask.ratio;
+                // The task's config id is stored and sent as the task id.
+                TASK_ID = xmlSevenTask.id;
                 if (eventHandler != null)
                 {
                     eventHandler("RewardEquip", TASK_ID.ToString());

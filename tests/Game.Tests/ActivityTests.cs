@@ -180,4 +180,18 @@ public class ActivityTests : CityTest
         Assert.True(Engine.Find(gifts + "item0/btnGet").GetComponent<UIButton>().isEnabled);
         Assert.False(Engine.Find(gifts + "item0/background/lbFinish").activeSelf);
     }
+
+    [Fact]
+    public void ASevenDayRewardIsClaimedByItsTaskIdNotItsGoal()
+    {
+        // "Train 2 soldiers." is task 4 with a goal of 2; the server lists it by its id as done
+        TestSupport.Click(NAVIGATIONS + "SevenDay");
+        TestSupport.Click("Index/City/ModulePanel/SevenDay/pageButton/listContent/item2");
+        string rewards = "Index/City/ModulePanel/SevenDay/rewardView/listContent/";
+        Assert.Equal("Train 2 soldiers.", TestSupport.Text(rewards + "item0/lbTitle", "Train 2 soldiers."));
+        Assert.Equal("2/2", TestSupport.Text(rewards + "item0/lbProgress"));
+        TestSupport.Click(rewards + "item0/button");
+        Assert.Equal("Claimed", TestSupport.Text(rewards + "item0/button/label", "Claimed"));
+        Assert.Equal("600", TestSupport.Text("Index/RewardPopup(Clone)/Grid/ItemNameRender(Clone)/ItemItemRender/lbNum"));
+    }
 }
