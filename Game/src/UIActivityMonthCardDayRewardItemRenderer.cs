@@ -44,10 +44,8 @@ public class UIActivityMonthCardDayRewardItemRenderer : UIItemRenderer
         {
             CommonRewardValue reward = mData as CommonRewardValue;
             mLblNumber.text = "x " + reward.num;
-            // This changes the shared reward object, so after the first bind its num is 1; binding
-            // the same object again would show "x 1".
-            reward.num = 1;
-            mItem.Data = reward;
+            // The icon gets a copy with a count of 1, so the shared reward keeps its count.
+            mItem.Data = new CommonRewardValue { bid = reward.bid, ctype = reward.ctype, id = reward.id, num = 1 };
         }
     }
 }

@@ -194,4 +194,19 @@ public class ActivityTests : CityTest
         Assert.Equal("Claimed", TestSupport.Text(rewards + "item0/button/label", "Claimed"));
         Assert.Equal("600", TestSupport.Text("Index/RewardPopup(Clone)/Grid/ItemNameRender(Clone)/ItemItemRender/lbNum"));
     }
+
+    [Fact]
+    public void TheMonthCardKeepsItsDailyAmountsWhenItRedrawsAfterAClaim()
+    {
+        TestSupport.Click(NAVIGATIONS + "Activity");
+        TestSupport.Click(ACTIVITY + "ScrollView/ListContent/item4");
+        string page = ACTIVITY + "TabView4/Page1/";
+        Assert.Equal("x 5000", TestSupport.Text(page + "Right/ScrollView/ListContent/item0/Number"));
+        // today's reward claimed (the card's own claim button is on its page for a bought card): the
+        // page redraws from the same rewards
+        ModelManager.GetModel<ActivityModel>().RequestGetMonthCardAward();
+        Assert.Equal("5000", TestSupport.Text("Index/RewardPopup(Clone)/Grid/ItemNameRender(Clone)[1]/ItemItemRender/lbNum"));
+        Assert.Equal("x 5000", TestSupport.Text(page + "Right/ScrollView/ListContent/item0/Number"));
+        Assert.Equal("150000", TestSupport.Text(page + "ScrollView/ListContent/item1/lbNum"));
+    }
 }
