@@ -40,13 +40,13 @@ public class CityWarTipPopup : Popup {
         OnClose();
     }
     /// <summary>
-    /// Ticking the toggle stores today's server day of the month, which turns off both this tip and
-    /// the hero popup for the rest of that day.
+    /// Ticking the toggle stores today's server date as a day number, which turns off both this tip
+    /// and the hero popup for the rest of that day.
     /// </summary>
     protected override void OnClose() {
         if (mToggle.value)
         {
-            PlayerPrefs.SetInt("todayIsShowGodHeroAndCityWarTip", TimeHelper.GetServerTime().Day);
+            PlayerPrefs.SetInt("todayIsShowGodHeroAndCityWarTip", (int)(TimeHelper.GetServerTime().Ticks / TimeSpan.TicksPerDay));
         }
         base.OnClose();
     }
@@ -73,10 +73,8 @@ public class CityWarTipPopup : Popup {
         if (time.DayOfWeek != DayOfWeek.Tuesday && time.DayOfWeek != DayOfWeek.Thursday && time.DayOfWeek != DayOfWeek.Sunday)
             return true;
 
-        // The key is compared only to the day of the month, so a day number saved in an earlier
-        // month also matches the same date later.
         if (PlayerPrefs.GetInt("todayIsShowGodHeroAndCityWarTip", -1) != -1 && 
-            PlayerPrefs.GetInt("todayIsShowGodHeroAndCityWarTip") == time.Day)
+            PlayerPrefs.GetInt("todayIsShowGodHeroAndCityWarTip") == (int)(time.Ticks / TimeSpan.TicksPerDay))
             return true;
 
         return false;

@@ -90,8 +90,8 @@ public class GodHeroCityPopup : Popup {
         GodHeroCityPopup popup = inst.GetComponent<GodHeroCityPopup>();
         popup.mHeroId = heroId;
         popup.mIsLand = isLand;
-        // OnClose is called straight after the popup is created.
-        popup.OnClose();
+        PopupManager.AddPopup(inst, true);
+        popup.InvalidNow();
     }
 
     static bool CheckIsOpen()
@@ -104,9 +104,9 @@ public class GodHeroCityPopup : Popup {
             return true;
         }
 
-        // Without the -1 default, a key that was never set reads as 0; no server day of the month
-        // is 0, so this does not match.
-        if (PlayerPrefs.GetInt("todayIsShowGodHeroAndCityWarTip") == TimeHelper.GetServerTime().Day)
+        // Without the -1 default, a key that was never set reads as 0; no server day number is 0,
+        // so this does not match.
+        if (PlayerPrefs.GetInt("todayIsShowGodHeroAndCityWarTip") == (int)(TimeHelper.GetServerTime().Ticks / System.TimeSpan.TicksPerDay))
             return true;
 
         return false;

@@ -130,3 +130,49 @@ public class CityTests : CityTest
         Assert.Equal("1,200", TestSupport.Text("Index/City/UIPanel/AnchorTopRight/InfoGrid/Grain/Label", "1,200"));
     }
 }
+
+// The god hero offer and the city war tip, which the city shows to a player past his first week
+[Collection("Engine")]
+public class CityOfferTests : CityTest
+{
+    private const string TIP = "Index/CityWarTipPopup(Clone)";
+
+    // A server clock at noon of the date
+    private static void Today(int year, int month, int day)
+    {
+        TimeHelper.ticks = new DateTimeOffset(year, month, day, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
+    }
+
+    [Fact]
+    public void AGodHeroNotYetPaidForIsOfferedOnceTheChargeIsKnown()
+    {
+        // a player in his second week, out of the guide; the first hero a god hero that 100 gold of
+        // charge unlocks, and the server's charge count (2-25) none
+        GlobalModel.GetUser().reg_day = 7;
+        GlobalModel.GetInstance().isInGuide = false;
+        XmlHero hero = XmlModel.GetAll<XmlHero>()[0];
+        hero.if_godhero = 1;
+        hero.recharge_num = 100;
+        ModelManager.GetModel<TavernModel>().GetChargeNumber();
+        Assert.Equal("[ffbe07]" + hero.name + "[-]", TestSupport.Text("Index/GodHeroCityPopup(Clone)/Info/Label3"));
+    }
+
+    [Fact]
+    public void TheWarTipTurnedOffForADayShowsAgainOnTheSameDateAMonthLater()
+    {
+        GlobalModel.GetUser().reg_day = 7;
+        Today(2026, 2, 1);
+        CityWarTipPopup.Show();
+        TestSupport.Click(TIP + "/Button");
+        Today(2026, 2, 1);
+        TestSupport.Click(TIP + "/btnClose");
+        Assert.Null(Engine.Find(TIP));
+        CityWarTipPopup.Show();
+        Assert.Null(Engine.Find(TIP));
+
+        // the 1st of March is a Sunday too, a war day
+        Today(2026, 3, 1);
+        CityWarTipPopup.Show();
+        Assert.NotNull(Engine.Find(TIP));
+    }
+}
