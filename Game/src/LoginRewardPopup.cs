@@ -48,12 +48,12 @@ public class LoginRewardPopup : Controller
 				{
 					hasClaimable = true;
 				}
-				// The instance is built unparented and then moved under the grid, so the grid
-				// reposition below sets the final layout.
+				// The instance is moved under the grid before its place and scale are set, so they
+				// stay local to the grid; the grid reposition below sets the final layout.
 				GameObject go = UnityEngine.Object.Instantiate<GameObject>(prefab);
+				go.transform.parent = this.mListContent.transform;
 				go.transform.localPosition = Vector3.zero;
 				go.transform.localScale = Vector3.one;
-				go.transform.parent = this.mListContent.transform;
 				UILoginRewardItemRenderer render = go.GetComponent<UILoginRewardItemRenderer>();
 				render.Data = reward;
 				render.eventHandler = new TypeEventHandler(this.Handler);

@@ -210,3 +210,18 @@ public class ActivityTests : CityTest
         Assert.Equal("150000", TestSupport.Text(page + "ScrollView/ListContent/item1/lbNum"));
     }
 }
+
+// The login rewards' list under a UI root that scales the screen, as the engine's root does to fit it
+[Collection("Engine")]
+public class ActivityLoginRewardScaleTests : CityTest
+{
+    [Fact]
+    public void TheLoginRewardsKeepTheirSizeUnderAScaledRoot()
+    {
+        Engine.Find("Index").transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+        TestSupport.Click("Index/City/UIPanel/AnchorTopRight/Buttons/Navigations/Activity");
+        TestSupport.Click("Index/City/ModulePanel/Activity/ScrollView/ListContent/item2");
+        GameObject item = TestSupport.WaitFor("Index/City/ModulePanel/Activity/TabView2/ScrollView/ListContent/LoginRewardItemRender(Clone)");
+        Assert.Equal(Vector3.one, item.transform.localScale);
+    }
+}
