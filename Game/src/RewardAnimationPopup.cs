@@ -212,6 +212,7 @@ public class RewardAnimationPopup : MonoBehaviour
 	/// <param name="isRepeat">If set to <c>true</c> is repeat.</param>
 	private IEnumerator CreateAnimItemRender(object data, EResourceType type, float delaySecond = 0, bool isRepeat = false)
 	{
+		Count++;
 		int posIndex = 0;
 		//设置了出发点就按设置来显示
 		if (isSetOriginPos)
@@ -250,8 +251,6 @@ public class RewardAnimationPopup : MonoBehaviour
 
 		scrip.Data = data;
 		scrip.Move(mDicPos[type].Key, DefaultSpeed, AnimEventHandler);
-
-		Count++;
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -102,5 +103,17 @@ public class TaskTests : CityTest
         UISprite chest = Engine.Find(list + "/item0/mChest").GetComponent<UISprite>();
         TestSupport.Frames(() => chest.spriteName == "got");
         Assert.Equal("got", chest.spriteName);
+    }
+
+    [Fact]
+    public void ALaterRewardsIconStillFliesAfterTheFirstHasLanded()
+    {
+        // the gems start on their own counter and land at once; the silver follows half a second later
+        Vector3 gems = UnityHelper.GetObject(ModuleManager.UIPanel, "AnchorTopLeft/UserInfoControl/UserPanel/Diamond/Sprite").transform.position;
+        Vector3 silver = UnityHelper.GetObject(ModuleManager.UIPanel, "AnchorTopRight/InfoGrid/Gold/Sprite").transform.position;
+        RewardAnimationPopup.Show(new string[] { "1,1,10", "2,2,500" }, new List<Vector3> { gems, silver });
+        UISprite sprite = TestSupport.WaitFor("Index/RewardAnimationPopup(Clone)/RewardMiniItemRenderer(Clone)/Icon").GetComponent<UISprite>();
+        TestSupport.Frames(() => sprite.spriteName == "silver");
+        Assert.Equal("silver", sprite.spriteName);
     }
 }
