@@ -218,8 +218,8 @@ public class FamilyCreateSetPopup : Popup
     private void OnClickSetLeft()
     {
         AudioManager.PlayButtonSound();
-        // Wraps from 1 back to 3, so the rule stays in 1..3 once it starts there.
-        if (type == 1)
+        // Wraps from 1 (or the unset 0) back to 3, so the rule stays in 1..3.
+        if (type <= 1)
         {
             type = 3;
             mLblWay.text = XmlModel.GetLanguage("family_set" + type);

@@ -238,4 +238,17 @@ public class FamilyTests : CityTest
         TestSupport.Click(LIST + "FamilyList/List/item0/Normal/Join");
         Assert.Equal("[IW]Iron Wolves", TestSupport.Text(OWN + "FamilyInfo/FamilyName", "[IW]Iron Wolves"));
     }
+
+    [Fact]
+    public void TheJoinRuleShownWithoutDataStepsBackToClosed()
+    {
+        ASObject sent = null;
+        FamilyCreateSetPopup.Show("Create", null, (name, param) => sent = param as ASObject);
+        TestSupport.Click(CREATE + "FamilySet/Set/BtnLeft");
+        Assert.Equal("Closed", TestSupport.Text(CREATE + "FamilySet/Set/Type"));
+        TestSupport.Type(CREATE + "FamilyName/LongName/Input", "Ann's Legion");
+        TestSupport.Type(CREATE + "FamilyName/ShortName/Input", "AL");
+        TestSupport.Click(CREATE + "Create");
+        Assert.Equal(3, sent["setid"]);
+    }
 }
