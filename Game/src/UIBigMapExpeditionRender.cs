@@ -69,8 +69,7 @@ public class UIBigMapExpeditionRender : UIItemRenderer {
                 mValue                  = num;
                 mCount.text             = mValue.ToString("N0");
             
-                // Only user-driven changes notify the screen, and only when the count actually
-                // changes.
+                // The screen is told only when the count actually changes, by a drag or by Value.
                 eventHandler("Change", this);
             }
         }
@@ -80,8 +79,8 @@ public class UIBigMapExpeditionRender : UIItemRenderer {
         get {
             return mValue;
         }
-        // Moves the slider without notifying. mValue is set after the slider moves, so
-        // OnChangeSlider sees the new count and stays silent when rounding agrees.
+        // Moves the slider. mValue is set after the slider moves, so OnChangeSlider still sees
+        // the old count and notifies the screen, whose troop totals (Quick, Clear) rest on it.
         set {
             if (mValue != value) {
                 if (!mIsStart) {
