@@ -119,4 +119,15 @@ public class UIActivityNorCityButton : MonoBehaviour
         //这个地方应该算是个bug吧，表现层方面，因为进出这个界面，这个按钮会一直在，按钮的完成度跟其他的不一样，那些都是删除后重新加载
         transform.localRotation = Quaternion.FromToRotation(transform.localRotation.eulerAngles, Vector3.zero);
     }
+
+    void OnDestroy()
+    {
+        // The model's observer and the one-second timer are removed so neither calls into the
+        // destroyed button.
+        if (mModel != null)
+        {
+            mModel.RemoveObserver("OpenNormalActivityView", OnUpdateData);
+        }
+        UpdateManager.GetInstance().RemoveTimerHandler(CounterRefresh);
+    }
 }
